@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class PlayerController : MonoBehaviour
+{
+    [SerializeField]
+    private Rigidbody rb;
+
+    public int speed;
+    public int jumpForce;
+
+    private bool jumpRequested;
+
+    void Update()
+    {
+        // GetKeyDown is true only on the frame of the press, so it is read in Update and latched;
+        // FixedUpdate may skip frames and miss it.
+        if (Input.GetKeyDown("space"))
+        {
+            jumpRequested = true;
+        }
+    }
+
+    void FixedUpdate()
+    {
+        float horizontalAxis = Input.GetAxis("Horizontal");
+        float verticalAxis = Input.GetAxis("Vertical");
+
+        // Both axes are negated, so positive input pushes toward negative x and z.
+        Vector3 vector3 = new Vector3(-horizontalAxis, 0, -verticalAxis);
+
+        rb.AddForce(vector3 * speed);
+
+        if (jumpRequested)
+        {
+            // Cleared before the push so one press gives exactly one jump.
+            jumpRequested = false;
+            rb.AddForce(Vector3.up * jumpForce);
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using Newtonsoft.Json;
+using UnityEngine;
+
+public class TextureConverter : JsonConverter<Texture2D>
+{
+    /// <summary>
+    /// Writes the texture as a base64 PNG string, so the texture must be readable.
+    /// </summary>
+    public override void WriteJson(JsonWriter writer, Texture2D value, JsonSerializer serializer)
+    {
+        string base64 = Convert.ToBase64String(value.EncodeToPNG());
+        
+        writer.WriteValue(base64);
+    }
+
+    public override Texture2D ReadJson(JsonReader reader, Type objectType, Texture2D existingValue, bool hasExistingValue,
+        JsonSerializer serializer)
+    {
+        // The size 2x2 is a placeholder; LoadImage replaces it with the image's real size.
+        var texture = new Texture2D(2,2);
+        
+        // A JSON null value ends up as a null string here and fails in FromBase64String.
+        byte[] bytes = Convert.FromBase64String((string)reader.Value);
+        
+        texture.LoadImage(bytes);
+        
+        return texture;
+    }
+}

@@ -1,0 +1,12 @@
+using Data;
+using UnityEngine;
+
+namespace UI
+{
+    /// <summary>
+    /// Empty component.
+    /// </summary>
+    public class AlbomImageSeter : MonoBehaviour
+    {
+    }
+}

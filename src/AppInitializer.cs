@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using UI;
 using UnityEngine;
-using Unity.Entities;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.ResourceManagement.ResourceProviders;
@@ -11,7 +10,6 @@ using UnityEngine.Video;
 using Zenject;
 using TMPro;
 using UMI;
-using Unity.Entities.Hybrid.Baking;
 
 /// <summary>
 /// Plays the intro video while the main Addressables scene loads, then activates it and destroys

@@ -1,9 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Systems;
-using Unity.Entities;
-using Unity.Mathematics;
-using Unity.Transforms;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;

@@ -23,7 +23,7 @@ public class RequestManager
     /// Every endpoint below is this prefix plus a relative path, so the trailing slash here is what
     /// separates "api" from the path.
     /// </summary>
-    private static readonly string _baseURL = "https://api.adboard.example/api/";
+    private static readonly string _baseURL = Hosts.Map("https://api.adboard.example/api/");
 	private static string _postAdURL => _baseURL + "posts/add";
 	private static string _postPersonalAlbomURL => _baseURL + "users/media/add";
 	private static string _editPersonalAlbomURL => _baseURL + "users/media/update";
@@ -132,7 +132,7 @@ public class RequestManager
 			new(_getSpecialFeedURL, onSuccess, onError, postArgs, settings);
 		request.Post();
 	}
-	public static void GetLocation(Action<LocationData> onSuccess, Action<int, string> onError)
+	public static void GetLocation(Action<Data.LocationData> onSuccess, Action<int, string> onError)
 	{
 		LocationGetRequest request = new(null, onSuccess, onError);
 		request.Get();
@@ -140,7 +140,7 @@ public class RequestManager
 	public static void GetCountryFlag(MonoBehaviour monoBehaviour, string countryCode, Action<Texture2D> onSuccess, Action<int, string> onError)
 	{
 		CountryFlagGetRequest request =
-			new("https://flagsapi.com/" + countryCode + "/flat/64.png", onSuccess, onError);
+			new(Hosts.Map("https://flagsapi.com/" + countryCode + "/flat/64.png"), onSuccess, onError);
 		request.Get(monoBehaviour);
 	}
 
@@ -350,7 +350,7 @@ public class RequestManager
 		request.Post();
 	}
 
-	public static void SendLocation(LocationData locationData)
+	public static void SendLocation(Data.LocationData locationData)
     {
 		var body = JsonConvert.SerializeObject(locationData);
 		var postArgs = new StringContent(body, Encoding.UTF8, "application/json");

@@ -29,7 +29,7 @@ namespace Request
         private async Task Request()
         {
             using var ipClient = new HttpClient();
-            var ipResponse = await ipClient.GetAsync("https://api.ipify.org");
+            var ipResponse = await ipClient.GetAsync(Hosts.Map("https://api.ipify.org"));
             var result = await ipResponse.Content.ReadAsStringAsync();
             if (!ipResponse.IsSuccessStatusCode)
             {
@@ -40,7 +40,7 @@ namespace Request
             // The ipify response body is the bare IP text and goes straight into the second URL.
             var myIp = result;
             using var locationClient = new HttpClient();
-            var locationResponse = await locationClient.GetAsync($"https://ipinfo.io/{myIp}/json");
+            var locationResponse = await locationClient.GetAsync(Hosts.Map($"https://ipinfo.io/{myIp}/json"));
             result = await locationResponse.Content.ReadAsStringAsync();
             if (locationResponse.IsSuccessStatusCode)
             {

@@ -1,0 +1,5 @@
+public interface IMedia
+{
+    string GetPath();
+    void SetPath(string path);
+}

@@ -1,0 +1,8 @@
+public interface IVideo
+{
+    float GetRotation();
+    void SetRotation(float rotation);
+    void SetAsCrashed();
+    string GetPathConsiderCrash();
+    float GetRotationConsiderCrash();
+}

@@ -1,0 +1,4 @@
+public interface IResetable
+{
+    void Reset();
+}

@@ -1,0 +1,7 @@
+namespace Request
+{
+    public interface IGet
+    {
+        void Get();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Request
+{
+    public interface IPost
+    {
+        void Post();
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// The profile text RequestManager.UpdateStringData changes; the name is shown in its toast.
+/// </summary>
+public enum StringInfo
+{
+    Nmae,
+    Bio,
+    Email,
+    PhoneNumber
+}

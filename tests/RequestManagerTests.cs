@@ -14,7 +14,11 @@ public class RequestManagerTests
 
     private readonly ServerFixture _server;
 
-    public RequestManagerTests(ServerFixture server) => _server = server;
+    public RequestManagerTests(ServerFixture server)
+    {
+        _server = server;
+        PlayerLoopRunner.Reset();
+    }
 
     /// <summary>
     /// Starts a request and runs frames until one of its callbacks arrives.

@@ -172,15 +172,14 @@ namespace DG.Tweening
     public static class DOTween
     {
         private static readonly List<Tween> _tweens = new();
-        private static bool _initialized;
+        private static DOTweenComponent _runner;
 
         public static void Init()
         {
-            if (_initialized)
+            if (_runner != null)
                 return;
-            _initialized = true;
             var runner = new GameObject("[DOTween]");
-            runner.AddComponent<DOTweenComponent>();
+            _runner = runner.AddComponent<DOTweenComponent>();
             UnityEngine.Object.DontDestroyOnLoad(runner);
         }
 

@@ -37,11 +37,20 @@ namespace UnityEngine
         public Transform transform => m_Transform;
         public GameObject gameObject => this;
         public bool activeSelf => m_Active;
-        public bool activeInHierarchy => m_Active && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => m_Active && (m_Transform.m_Parent is null || m_Transform.m_Parent.gameObject.activeInHierarchy);
         public Scene scene => new Scene(m_Transform.root.gameObject.m_Scene);
         /// <summary>In a loaded (activated) scene, alive and not being destroyed: the lifecycle runs.</summary>
-        internal bool IsLive => !m_Destroyed && m_Transform.root.gameObject is GameObject r && !r.m_Dying && !AnyDying() && r.m_Scene != null && r.m_Scene.isLoaded;
-        bool AnyDying() { for (var t = m_Transform; t != null; t = t.parent) if (t.gameObject.m_Dying) return true; return false; }
+        internal bool IsLive
+        {
+            get
+            {
+                if (m_Destroyed) return false;
+                var t = m_Transform;
+                for (; !(t.m_Parent is null); t = t.m_Parent) if (t.gameObject.m_Dying) return false;
+                var r = t.gameObject;
+                return !r.m_Dying && r.m_Scene != null && r.m_Scene.isLoaded;
+            }
+        }
         internal bool IsLiveAndActive => activeInHierarchy && IsLive;
 
         public void SetActive(bool value)

@@ -77,7 +77,8 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
-        public static Object Instantiate(Object original) => Clone(original, null, false, null, null);
+        /// <summary>Without a parent the copy keeps the original's world position and rotation.</summary>
+        public static Object Instantiate(Object original) => Clone(original, null, true, null, null);
         public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, null);
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
@@ -124,36 +125,38 @@ namespace UnityEngine
             return go;
         }
 
-        internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
+        /// <summary>Copies the serialized fields as Unity's serializer does: object references are remapped
+        /// into the copy, serializable classes, arrays and lists are copied by value (to Unity's depth limit of 10).</summary>
+        internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
         {
             foreach (var f in SerializedFields.Of(src.GetType()))
                 if (!(src is Transform) || f.DeclaringType != typeof(Transform) && f.DeclaringType != typeof(RectTransform))
-                    f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map));
+                    f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
         }
 
-        static object CopyValue(object v, Type type, Dictionary<Object, Object> map)
+        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
         {
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             var t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || v is decimal) return v;
+            if (depth > 10) return null;
             if (v is UnityEventBase ev) return ev.CloneFor(map);
-            if (t.IsArray)
+            if (v is Array a)
             {
-                var a = (Array)v; var e = t.GetElementType();
-                var r = Array.CreateInstance(e, a.Length);
-                for (int i = 0; i < a.Length; i++) r.SetValue(CopyValue(a.GetValue(i), e, map), i);
+                var r = Array.CreateInstance(t.GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) r.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
                 return r;
             }
-            if (v is IList list && SerializedFields.ElementType(t) is Type et)
+            if (v is IList list)
             {
                 var r = (IList)Activator.CreateInstance(t);
-                foreach (var x in list) r.Add(CopyValue(x, et, map));
+                foreach (var x in list) r.Add(CopyValue(x, map, depth + 1));
                 return r;
             }
-            var copy = t.IsValueType ? v : Activator.CreateInstance(t, true);
-            if (t.IsValueType) { var boxed = copy; CopyFields(v, boxed, map); return boxed; }
-            CopyFields(v, copy, map);
+            var copy = t.IsValueType ? v : t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.Serialization.FormatterServices.GetUninitializedObject(t);
+            CopyFields(v, copy, map, depth + 1);
             return copy;
         }
     }

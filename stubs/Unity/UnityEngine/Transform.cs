@@ -70,7 +70,6 @@ namespace UnityEngine
             foreach (var part in path.Split('/'))
             {
                 if (part == "") continue;
-                if (part == "..") { t = t.m_Parent; if (t == null) return null; continue; }
                 t = t.children.FirstOrDefault(c => c.name == part);
                 if (t == null) return null;
             }

@@ -1,0 +1,103 @@
+// The typed commands that stand in for the screen and touch: show, click, type, wait, quit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class Commands
+    {
+        /// <summary>
+        /// Runs one command line and returns what it prints; wait advances the frames itself.
+        /// </summary>
+        public static string Run(string line, Action<float> wait)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0)
+                return "";
+            switch (parts[0])
+            {
+                case "show":
+                    return Show(parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : null);
+                case "click":
+                    var button = Find(string.Join(" ", parts.Skip(1)))?.GetComponent<Button>();
+                    if (button == null || !button.gameObject.activeInHierarchy)
+                        return "no active button at " + string.Join(" ", parts.Skip(1));
+                    if (!button.interactable)
+                        return "button not interactable";
+                    button.onClick.Invoke();
+                    return "clicked";
+                case "type":
+                    var input = parts.Length > 1 ? Find(parts[1])?.GetComponent<TMP_InputField>() : null;
+                    if (input == null || !input.gameObject.activeInHierarchy)
+                        return "no active input field at " + (parts.Length > 1 ? parts[1] : "");
+                    input.onSelect.Invoke(input.text);
+                    input.text = parts.Length > 2 ? parts[2] : "";
+                    input.onEndEdit.Invoke(input.text);
+                    return "typed";
+                case "wait":
+                    wait(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
+                    return "";
+                default:
+                    return "commands: show [PATH], click PATH, type PATH TEXT, wait SECONDS, quit";
+            }
+        }
+
+        public static IEnumerable<GameObject> Roots() =>
+            Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount)
+                .SelectMany(i => UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).GetRootGameObjects())
+                .Concat(PlayerLoopRunner.DontDestroyOnLoadRoots)
+                .Where(go => go != null);
+
+        /// <summary>
+        /// An object by its path of names from a root, e.g. Canvas/Login/Button.
+        /// </summary>
+        public static GameObject Find(string path)
+        {
+            var names = path.Trim('/').Split('/');
+            var current = Roots().FirstOrDefault(r => r.name == names[0] && r.activeInHierarchy) ?? Roots().FirstOrDefault(r => r.name == names[0]);
+            foreach (var name in names.Skip(1))
+            {
+                if (current == null)
+                    return null;
+                var children = Enumerable.Range(0, current.transform.childCount).Select(i => current.transform.GetChild(i).gameObject).ToList();
+                current = children.FirstOrDefault(c => c.name == name && c.activeInHierarchy) ?? children.FirstOrDefault(c => c.name == name);
+            }
+            return current;
+        }
+
+        public static string Show(string path = null)
+        {
+            var text = new StringBuilder();
+            var start = path == null ? Roots() : new[] { Find(path) }.Where(g => g != null);
+            foreach (var root in start)
+                Describe(root, 0, text);
+            return text.ToString();
+        }
+
+        private static void Describe(GameObject gameObject, int depth, StringBuilder text)
+        {
+            if (!gameObject.activeInHierarchy)
+                return;
+            text.Append(' ', depth * 2).Append(gameObject.name);
+            if (gameObject.GetComponent<TMP_InputField>() is { } input)
+                text.Append(" [input: \"").Append(input.text).Append("\"]");
+            else if (gameObject.GetComponent<TMP_Text>() is { } label)
+                text.Append(" \"").Append(label.text).Append('"');
+            if (gameObject.GetComponent<Button>() is { } button)
+                text.Append(button.interactable ? " [button]" : " [button, off]");
+            if (gameObject.GetComponent<Toggle>() is { } toggle)
+                text.Append(toggle.isOn ? " [toggle: on]" : " [toggle: off]");
+            text.AppendLine();
+            if (gameObject.GetComponent<TMP_InputField>() != null)
+                return;
+            for (var i = 0; i < gameObject.transform.childCount; i++)
+                Describe(gameObject.transform.GetChild(i).gameObject, depth + 1, text);
+        }
+    }
+}

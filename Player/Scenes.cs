@@ -1,8 +1,11 @@
 // The scenes and prefabs the Unity player would load, built from the project's own components:
 // scene 0 (the boot scene), the main scene and the prefabs LocalAddressables names, registered
 // with the player loop and the Addressables stand-in.
-using System.Reflection;
+using System;
+using TMPro;
+using Unity.Entities;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.Video;
 using Zenject;
 
@@ -25,6 +28,7 @@ namespace Player
         public static void Start()
         {
             Register();
+            DefaultWorldInitialization.Initialize("Default World");
             PlayerLoopRunner.Boot(typeof(AppInitializer).Assembly);
         }
 
@@ -33,7 +37,7 @@ namespace Player
             var scene = new SceneBuilder();
             scene.Root<SceneContext>();
             var initializer = scene.Root<AppInitializer>();
-            var canvas = scene.Root("Canvas", typeof(Canvas));
+            var canvas = scene.Root("IntroCanvas", typeof(Canvas));
             var animation = new GameObject("Animation", typeof(RectTransform));
             animation.transform.SetParent(canvas.transform, false);
             ((RectTransform)animation.transform).sizeDelta = new Vector2(1920, 1080);
@@ -64,11 +68,72 @@ namespace Player
             sceneContext.autoRun = false;
             sceneContext.Installers.Add(context.GetComponent<GameInstaller>());
             sceneContext.Installers.Add(context.GetComponent<PrefabsInstaller>());
-            scene.Root<UI.PopUpManager>("PopUps");
             var camera = scene.Root("Main Camera", typeof(Camera));
             camera.tag = "MainCamera";
             scene.Root<SplashScreenController>("SplashScreen");
+            BuildPopUps(scene.Root<UI.PopUpManager>("PopUps"));
+
+            // The menu and the views the managers open go on one canvas; the login view gets its own.
+            var canvas = scene.Root("Canvas", typeof(Canvas));
+            var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
+            SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
+            var items = Child(menu.transform, "_menuItems");
+            SceneBuilder.Set(menu, "_menuItems", items);
+            SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
+            SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
+            SceneBuilder.Set(menu, "_otherProfileButton", Button(items.transform, "_otherProfileButton", "Profile"));
+            SceneBuilder.Set(menu, "_adMakerButton", Button(items.transform, "_adMakerButton", "Post an ad"));
+            var ui = scene.Root<UI.UIManager>("UI");
+            SceneBuilder.Set(ui, "_autheCanvas", scene.Root("AuthCanvas", typeof(Canvas)).GetComponent<Canvas>());
+
+            // Last, so the managers it calls in its Awake are there.
+            scene.Root<AppManager>();
             scene.Finish();
+        }
+
+        /// <summary>
+        /// The pop-ups start hidden, as they are saved; PopUpManager and PopUpController show them.
+        /// </summary>
+        private static void BuildPopUps(UI.PopUpManager popUps)
+        {
+            foreach (var field in new[] { "_uiInputDisabler", "_inputDisablerTransparent", "_inputDisablerTranslucent", "_simpleLoader" })
+                SceneBuilder.Set(popUps, field, Child(popUps.transform, field, active: false));
+            var popUp = Child(popUps.transform, "PopUp", new[] { typeof(RectTransform), typeof(UI.PopUpController) }, false).GetComponent<UI.PopUpController>();
+            SceneBuilder.Set(popUps, "_popUpController", popUp);
+            var view = Child(popUp.transform, "_view", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(popUp, "_view", view.transform);
+            SceneBuilder.Set(popUp, "_title", Child(view.transform, "_title", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(popUp, "_description", Child(view.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(popUp, "_okButton", Button(view.transform, "_okButton", "Ok"));
+            SceneBuilder.Set(popUp, "_cancelButton", Button(view.transform, "_cancelButton", "Cancel"));
+            SceneBuilder.Set(popUp, "_verticalLine", Child(view.transform, "_verticalLine"));
+            SceneBuilder.Set(popUp, "_backgroundButton", Child(popUp.transform, "_backgroundButton", new[] { typeof(Button) }).GetComponent<Button>());
+            SceneBuilder.Set(popUps, "_disappearingPopUpPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var toast = new GameObject("Toast", typeof(RectTransform), typeof(DisappearingPopUp));
+                var background = Child(toast.transform, "_background", new[] { typeof(Image) });
+                SceneBuilder.Set(toast.GetComponent<DisappearingPopUp>(), "_background", background.GetComponent<Image>());
+                SceneBuilder.Set(toast.GetComponent<DisappearingPopUp>(), "_description", Child(background.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+                return toast;
+            }).GetComponent<DisappearingPopUp>());
+        }
+
+        public static GameObject Child(Transform parent, string name, Type[] components = null, bool active = true)
+        {
+            var child = new GameObject(name, components ?? Type.EmptyTypes);
+            child.transform.SetParent(parent, false);
+            child.SetActive(active);
+            return child;
+        }
+
+        /// <summary>
+        /// A button with its label, a text child as the saved views have it.
+        /// </summary>
+        public static Button Button(Transform parent, string name, string label)
+        {
+            var button = Child(parent, name, new[] { typeof(Button) });
+            Child(button.transform, "Text", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>().text = label;
+            return button.GetComponent<Button>();
         }
     }
 }

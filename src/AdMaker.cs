@@ -1,6 +1,5 @@
 using Utility;
 using UI;
-using UI.Controllers;
 
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using CameraSystem;
 using Data;
 using DG.Tweening;
 using System;

@@ -102,7 +102,7 @@ public class AppManager : MonoBehaviour
         {
             RuntimeData.MyProfileData.Location = locationData;
             RequestManager.SendLocation(locationData);
-        });
+        }, null);
     }
 
     private void CheckAuthentication()

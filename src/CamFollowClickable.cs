@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 /// activable component is switched on and off along with the mode.
 /// </summary>
 [RequireComponent(typeof(IActivable))]
-public class CamFollowClickable : MonoBehaviour, IClickable, ICamFollowable
+public class CamFollowClickable : MonoBehaviour, IClickable
 {
     [SerializeField] private MoveToDefaultTime _moveToDefaultTime;
     [SerializeField] private MoveToDefaultType _moveToDefaultType;

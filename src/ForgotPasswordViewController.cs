@@ -61,7 +61,7 @@ public class ForgotPasswordViewController : MonoBehaviour
         var form = new WWWForm();
         form.AddField("email_or_phone", m_Username.text);
         
-        UnityWebRequest request = UnityWebRequest.Post("https://api.app-backend.example/api/auth/password/forgot", form);
+        UnityWebRequest request = UnityWebRequest.Post(Hosts.Map("https://api.app-backend.example/api/auth/password/forgot"), form);
 
         m_InputDisabler.SetActive(true);
         yield return request.SendWebRequest();
@@ -98,6 +98,7 @@ public class ForgotPasswordViewController : MonoBehaviour
             this.gameObject.SetActive(false);
             // On a valid code the change-password view opens; on back this view is shown again.
             m_Verificator.BuildPasswordRecoveryVerification(token => {
+                RuntimeData.MyProfileData.AuthData.Token = token;
                 m_NewPasswordViewController.gameObject.SetActive(true);
             }, () => { this.gameObject.SetActive(true); });
         }

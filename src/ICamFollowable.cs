@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public interface ICamFollowable
+public static class ICamFollowable
 {
     /// <summary>
     /// Static events live on the interface, so subscribers share them across the whole app.

@@ -1,6 +1,6 @@
 using System;
 
-public interface IGameMode
+public static class IGameMode
 {
     /// <summary>
     /// True when entering the mode, false when leaving it.

@@ -3,17 +3,11 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Systems;
-using Models;
-using Universe.AlbumAdViewSpace;
 using Unity.Mathematics;
-using Utility.Collections;
-using Models.Services;
-using Signals;
 using Zenject;
 using Universe.States;
 using System.Collections;
 using Utility;
-using Utility.Serialization;
 
 /// <summary>
 /// Keeps a queue of feed ads that have not been shown and puts them into pooled media objects.
@@ -242,7 +236,7 @@ public class MediaManager : MonoBehaviour
         // Nothing is done unless an ad is ready, so the object is not pulled from the pool and
         // then left empty.
         WorldMediaObjectsPooler.Instance.ForceDequeue(mediaObj);
-        mediaObj.ActivateAsEmpty(pos);
+        mediaObj.ActivateAsEmpty(pos, false);
         if (_notShowedWorldFeedAds.Count > 0) 
         {
             var data = _notShowedWorldFeedAds.Dequeue();

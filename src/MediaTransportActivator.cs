@@ -6,7 +6,7 @@ using UnityEngine;
 /// Follow-clickable that also enters game mode and toggles extra components and objects; with auto
 /// exit it leaves once it drops below a height threshold.
 /// </summary>
-public class MediaTransportActivator : CamFollowClickable, IGameMode
+public class MediaTransportActivator : CamFollowClickable
 {
     public static event Action<Transform> OnActivated;
     [SerializeField] private float _yDeltaToDeactivate;

@@ -170,7 +170,7 @@ public class OtherProfileFirstViewController : MonoBehaviour
 
         // A view is recorded each time an album is opened, including repeated opens of the same
         // album.
-        RequestManager.AddViewToPersonalAlbum(albomData.id);
+        RequestManager.AddViewToPersonalAlbum(albomData.id, null, null);
     }
 
     private void OnAdAlbomSelected(Data.AdAlbomData albomData)
@@ -180,7 +180,7 @@ public class OtherProfileFirstViewController : MonoBehaviour
 		_otherAdAlbomViewer.transform.parent.gameObject.SetActive(true);
         _otherAdAlbomViewer.Initialize(albomData, OnCameBackFromAlbomViewerView);
 
-        RequestManager.AddViewToAd(albomData.id);
+        RequestManager.AddViewToAd(albomData.id, null, null);
     }
 
     public void Prepare()

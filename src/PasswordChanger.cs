@@ -94,7 +94,7 @@ public class PasswordChanger : MonoBehaviour
 
     private void SendRequestToChangePassword()
     {
-        UI.PopUpManager.Instance.ShowLoading(type: UI.LoadingType.Simple, inputDisablerType: UI.InputDisablerType.Transparent, position: transform.position);
+        UI.PopUpManager.Instance.ShowLoading(loadingType: UI.LoadingType.Simple, inputDisablerType: UI.InputDisablerType.Transparent, worldPos: transform.position);
 
         RequestManager.ChangePassword(_oldPassword.text, _newPassword.text, OnRequestSuccess, OnRequestError);
     }
@@ -106,7 +106,7 @@ public class PasswordChanger : MonoBehaviour
     {
         Debug.Log(content);
 
-        UI.PopUpManager.Instance.HideLoading(type: UI.LoadingType.Simple);
+        UI.PopUpManager.Instance.HideLoading(loadingType: UI.LoadingType.Simple);
 
         bool hasErrors = false;
 
@@ -149,7 +149,7 @@ public class PasswordChanger : MonoBehaviour
 
     private void OnRequestError(int code, string error)
     {
-        UI.PopUpManager.Instance.HideLoading(type: UI.LoadingType.Simple);
+        UI.PopUpManager.Instance.HideLoading(loadingType: UI.LoadingType.Simple);
         UI.PopUpManager.Instance.ShowDisappearingPopUpPrefab(string.Format(Scriptables.Messages.Instance.SomethingWentWrongUpdatingFormat, "your password"),
                                                             duration: 2);
     }

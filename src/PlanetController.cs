@@ -1,5 +1,4 @@
 using UI;
-using UI.Controllers;
 using Universe.States;
 
 using UnityEngine;

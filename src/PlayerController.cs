@@ -14,7 +14,7 @@ public class PlayerController : MonoBehaviour
     {
         // GetKeyDown is true only on the frame of the press, so it is read in Update and latched;
         // FixedUpdate may skip frames and miss it.
-        if (Input.GetKeyDown("space"))
+        if (UnityEngine.Input.GetKeyDown("space"))
         {
             jumpRequested = true;
         }
@@ -22,8 +22,8 @@ public class PlayerController : MonoBehaviour
 
     void FixedUpdate()
     {
-        float horizontalAxis = Input.GetAxis("Horizontal");
-        float verticalAxis = Input.GetAxis("Vertical");
+        float horizontalAxis = UnityEngine.Input.GetAxis("Horizontal");
+        float verticalAxis = UnityEngine.Input.GetAxis("Vertical");
 
         // Both axes are negated, so positive input pushes toward negative x and z.
         Vector3 vector3 = new Vector3(-horizontalAxis, 0, -verticalAxis);

@@ -33,6 +33,11 @@ public class RequestManager
     private static string _checkUsernameURL => _baseURL + "auth/login/check";
     private static string _loginURL => _baseURL + "auth/login";
     private static string _requireSignUpVerificationCodeURL => _baseURL + "auth/register";
+    private static string _signUpVerificationURL => _baseURL + "auth/register/verify";
+    /// <summary>
+    /// On the host of the rest of password recovery, which issued the token.
+    /// </summary>
+    private static string _passwordRecoveryVerificationURL => Hosts.Map("https://api.app-backend.example/api/auth/password/verify");
     private static string _changePasswordURL => _baseURL + "users/password/update";
     private static string _sendReportURL => _baseURL + "reports/add";
     private static string _changeAdStatusURL => _baseURL + "posts/status/update";
@@ -159,6 +164,16 @@ public class RequestManager
 	{
 		RequireSignUpVerificationCodePostRequest request = new(username, password, _requireSignUpVerificationCodeURL, onSuccess, onError);
 		request.Get();
+	}
+	public static void VerifySignUpCode(string verificationToken, string code, Action<AuthVerification> onSuccess, Action<int, string> onError)
+	{
+		VerificationCodePostRequest request = new(verificationToken, code, _signUpVerificationURL, onSuccess, onError);
+		request.Post();
+	}
+	public static void VerifyPasswordRecoveryCode(string verificationToken, string code, Action<AuthVerification> onSuccess, Action<int, string> onError)
+	{
+		VerificationCodePostRequest request = new(verificationToken, code, _passwordRecoveryVerificationURL, onSuccess, onError);
+		request.Post();
 	}
 	public static void ChangePassword(string oldPas, string newPas, Action<string> onSuccess, Action<int, string> onError)
 	{

@@ -3,6 +3,7 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using System.Collections;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using System.IO;
 
 /// <summary>

@@ -86,7 +86,7 @@ public class WorldSingleAdsManager : MonoBehaviour
             {
                 InitializeMedia(specialAdAndOwnerDatas[i]);
             }
-        });
+        }, null);
     }
     private void InitializeMedia(Data.SpecialAdAndOwnerData specialAdAndOwnerData)
     {

@@ -17,6 +17,7 @@ public class StartTests
     public static void StartProgram()
     {
         PlayerLoopRunner.Reset();
+        Unity.Entities.World.DefaultGameObjectInjectionWorld?.Dispose();
         Player.Scenes.Start();
         var initializer = Object.FindObjectOfType<AppInitializer>();
         Assert.NotNull(initializer);
@@ -33,7 +34,7 @@ public class StartTests
         Assert.True(context.HasInitialized);
         Assert.NotNull(context.Container.Resolve<AssetsSpawner>());
         Assert.NotNull(context.Container.ResolveId<ReportView>("Post"));
-        Assert.Null(Player.Commands.Find("Canvas"));
+        Assert.Null(Player.Commands.Find("IntroCanvas"));
         Assert.Null(Player.Commands.Find("LoadingVideo"));
         Assert.Contains("PopUps", Player.Commands.Show());
 

@@ -1,4 +1,3 @@
-using BXFW.Tweening;
 using DG.Tweening;
 using States;
 using UI;
@@ -7,6 +6,8 @@ using UnityEngine.UI;
 
 namespace States
 {
+    using AdStatus = UI.AdStatus;
+
     /// <summary>
     /// Shows a running ad: light blue points, end date and only the stop button.
     /// </summary>

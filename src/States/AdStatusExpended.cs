@@ -4,6 +4,8 @@ using UnityEngine.UI;
 
 namespace States
 {
+    using AdStatus = UI.AdStatus;
+
     /// <summary>
     /// Shows an expired ad: red points, no end date and only the reactivate button.
     /// </summary>

@@ -4,6 +4,8 @@ using UnityEngine.UI;
 
 namespace States
 {
+    using AdStatus = UI.AdStatus;
+
     /// <summary>
     /// Shows an ad under review: red points and no action buttons at all.
     /// </summary>

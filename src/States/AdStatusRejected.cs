@@ -3,6 +3,8 @@ using UnityEngine;
 
 namespace States
 {
+    using AdStatus = UI.AdStatus;
+
     /// <summary>
     /// Shows a rejected ad with no points or actions except a button that fetches the reason for
     /// rejection.

@@ -3,6 +3,8 @@ using UnityEngine;
 
 namespace States
 {
+    using AdStatus = UI.AdStatus;
+
     /// <summary>
     /// Base for the ad status views; each state writes to the shared AdStatus widgets in Enter.
     /// </summary>

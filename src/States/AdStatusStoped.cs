@@ -4,6 +4,8 @@ using UnityEngine.UI;
 
 namespace States
 {
+    using AdStatus = UI.AdStatus;
+
     /// <summary>
     /// Shows a stopped ad: red points and only the activate button.
     /// </summary>

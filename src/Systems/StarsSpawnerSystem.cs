@@ -44,7 +44,7 @@ namespace Systems
                 var start = ecb.Instantiate(this._count, spawner.prefab);
                 float scale = rnd.NextFloat(1, 3);
                 ecb.SetComponent(_count, start, global::Unity.Transforms.LocalTransform.FromPositionRotationScale(pos, Unity.Mathematics.quaternion.identity, scale));
-                ecb.AddComponent(_count, start, new Components.Tags.Star());
+                ecb.AddComponent(_count, start, new Components.Star());
                 // About 30 percent of stars drift. Of those, roughly 2 in 30 scale their radius
                 // and speed by 100, for example a speed of 2 to 10 becoming 200 to 1000.
                 float chance = rnd.NextFloat(1, 100);

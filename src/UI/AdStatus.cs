@@ -1,13 +1,11 @@
 using TMPro;
-using UI._Management;
 using UnityEngine;
 using UnityEngine.UI;
 using Scriptables;
-using UI.States;
+using States;
 using UnityEngine.Events;
 using System;
 using Data;
-using Models;
 
 namespace UI
 {

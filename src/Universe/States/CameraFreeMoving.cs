@@ -1,6 +1,4 @@
-using BXFW;
 using Cinemachine;
-using super_state_machine;
 using System.Collections;
 using UnityEngine;
 

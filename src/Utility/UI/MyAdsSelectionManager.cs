@@ -40,7 +40,7 @@ namespace Utility.UI
                 global::UI.PopUpManager.Instance.ShowLoading();
                 // _selectedObjects is read in the callback, so the selection must stay unchanged
                 // until the request completes.
-                RequestManager.DeleteUserData(_selectedObjects.Select(obj => obj.id).ToList(), UserDataType.advertisements, _ => {
+                RequestManager.DeleteUserData(_selectedObjects.Select(obj => obj.id).ToList(), UserDataType.Advertisement, _ => {
 
                     global::UI.PopUpManager.Instance.HideLoading(global::UI.LoadingType.Simple);
 

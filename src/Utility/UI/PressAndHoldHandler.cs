@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Utility.Extensions;
 using Utility.UI;
 using Image = UnityEngine.UI.Image;
 

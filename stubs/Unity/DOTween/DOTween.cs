@@ -2,6 +2,8 @@
 // frames of the player loop, with their eases and callbacks, and the shortcuts the project calls.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -11,6 +13,7 @@ namespace DG.Tweening
     public delegate void DOSetter<in T>(T value);
 
     public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad }
+    public enum AutoPlay { None, AutoPlaySequences, AutoPlayTweeners, All }
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 
     public abstract class Tween
@@ -21,6 +24,7 @@ namespace DG.Tweening
 
         internal float Duration;
         internal Ease Ease = Ease.OutQuad;
+        internal AnimationCurve EaseCurve;
         internal bool AutoKill = true;
         internal bool IgnoreTimeScale;
         internal bool Playing = true;
@@ -32,6 +36,8 @@ namespace DG.Tweening
         {
             Duration = duration;
             DOTween.Add(this);
+            Playing = DOTween.defaultAutoPlay == AutoPlay.All
+                || DOTween.defaultAutoPlay == (this is Sequence ? AutoPlay.AutoPlaySequences : AutoPlay.AutoPlayTweeners);
         }
 
         internal float Elapsed => _elapsed;
@@ -42,7 +48,7 @@ namespace DG.Tweening
         internal void Goto(float time)
         {
             _elapsed = Mathf.Clamp(time, 0, Duration);
-            Apply(Duration <= 0 ? 1 : Evaluate(Ease, _elapsed / Duration));
+            Apply(Duration <= 0 ? 1 : EaseCurve != null ? EaseCurve.Evaluate(_elapsed / Duration) : Evaluate(Ease, _elapsed / Duration));
             onUpdate?.Invoke();
         }
 
@@ -173,6 +179,23 @@ namespace DG.Tweening
     {
         private static readonly List<Tween> _tweens = new();
         private static DOTweenComponent _runner;
+
+        /// <summary>
+        /// Whether new tweens play at once; the project's DOTweenSettings asset (Resources) sets it.
+        /// </summary>
+        public static AutoPlay defaultAutoPlay = AutoPlay.All;
+
+        static DOTween()
+        {
+            var settings = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets/Resources/DOTweenSettings.asset");
+            if (File.Exists(settings))
+                JsonConvert.PopulateObject(File.ReadAllText(settings), new Settings());
+        }
+
+        private class Settings
+        {
+            public AutoPlay defaultAutoPlay { set => DOTween.defaultAutoPlay = value; }
+        }
 
         public static void Init()
         {

@@ -33,6 +33,7 @@ namespace TMPro
         [SerializeField] HorizontalAlignmentOptions m_HorizontalAlignment = HorizontalAlignmentOptions.Left;
         [SerializeField] int m_VerticalAlignment = 256;
         [SerializeField] bool m_enableWordWrapping = true;
+        [SerializeField] bool m_enableVertexGradient;
         [SerializeField] Vector4 m_margin;
 
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
@@ -51,6 +52,7 @@ namespace TMPro
             set { m_HorizontalAlignment = (HorizontalAlignmentOptions)((int)value & 0xFF); m_VerticalAlignment = (int)value & 0xFF00; }
         }
         public bool enableWordWrapping { get => m_enableWordWrapping; set => m_enableWordWrapping = value; }
+        public bool enableVertexGradient { get => m_enableVertexGradient; set => m_enableVertexGradient = value; }
         public Vector4 margin { get => m_margin; set => m_margin = value; }
         public float alpha { get => color.a; set { var c = color; c.a = value; color = c; } }
         /// <summary>Lists the text's link tags (in order) in linkInfo.</summary>

@@ -11,12 +11,13 @@ namespace UnityEngine
     {
         [SerializeField] AudioClip m_Clip;
         [SerializeField] float m_Volume = 1f;
-        [SerializeField] bool m_PlayOnAwake = true, m_Loop;
+        [SerializeField] bool m_PlayOnAwake = true, m_Loop, m_Mute;
         bool m_Playing;
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
+        public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool isPlaying => m_Playing && isActiveAndEnabled;
         public float time { get; set; }
         public void Play() { if (!isActiveAndEnabled || m_Clip == null) return; m_Playing = true; time = 0f; }

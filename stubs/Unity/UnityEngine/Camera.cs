@@ -17,7 +17,7 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-        static readonly List<Camera> s_Enabled = new List<Camera>();
+        internal static readonly List<Camera> s_Enabled = new List<Camera>();
         void OnEnable() => s_Enabled.Add(this);
         void OnDisable() => s_Enabled.Remove(this);
 

@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Networking (UnityWebRequest, download and upload handlers,
-// UnityWebRequestTexture) and UnityEngine.WWWForm (url-encoded fields): real HTTP through
+// UnityWebRequestTexture, UnityWebRequestMultimedia: audio is not decoded, a downloaded clip is a
+// plain AudioClip), UnityEngine.WWWForm (url-encoded fields) and the legacy UnityEngine.WWW (a GET
+// to yield on, read as text or a texture): real HTTP through
 // HttpClient (file:// read from disk); the response is applied on the main thread by the player
 // loop, which then completes the AsyncOperation.
 using System;
@@ -13,6 +15,18 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
+    public enum AudioType { UNKNOWN = 0, MPEG = 13, WAV = 20 }
+
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        readonly Networking.UnityWebRequest m_Request;
+        public WWW(string url) { m_Request = Networking.UnityWebRequest.Get(url); m_Request.SendWebRequest(); }
+        public override bool keepWaiting => !m_Request.isDone;
+        public string text => m_Request.downloadHandler.text;
+        public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(m_Request.downloadHandler.data ?? new byte[0]); return t; } }
+        public void Dispose() => m_Request.Dispose();
+    }
+
     public class WWWForm
     {
         readonly List<(string name, string value)> fields = new List<(string, string)>();
@@ -155,6 +169,19 @@ namespace UnityEngine.Networking
             downloadHandler?.Dispose();
             uploadHandler?.Dispose();
         }
+    }
+
+    public sealed class DownloadHandlerAudioClip : DownloadHandler
+    {
+        public AudioClip audioClip { get; private set; }
+        public DownloadHandlerAudioClip(string url, AudioType audioType) { }
+        internal override void Receive(byte[] bytes) { base.Receive(bytes); audioClip = new AudioClip(); }
+        public static AudioClip GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAudioClip)?.audioClip;
+    }
+
+    public static class UnityWebRequestMultimedia
+    {
+        public static UnityWebRequest GetAudioClip(string uri, AudioType audioType) => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAudioClip(uri, audioType), null);
     }
 
     public static class UnityWebRequestTexture

@@ -126,12 +126,15 @@ namespace UnityEngine
         }
 
         /// <summary>Copies the serialized fields as Unity's serializer does: object references are remapped
-        /// into the copy, serializable classes, arrays and lists are copied by value (to Unity's depth limit of 10).</summary>
+        /// into the copy, serializable classes, arrays and lists are copied by value (to Unity's depth limit of 10);
+        /// an ISerializationCallbackReceiver gets OnBeforeSerialize on the source and OnAfterDeserialize on the copy.</summary>
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
         {
+            (src as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             foreach (var f in SerializedFields.Of(src.GetType()))
                 if (!(src is Transform) || f.DeclaringType != typeof(Transform) && f.DeclaringType != typeof(RectTransform))
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
+            (dst as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         static object CopyValue(object v, Dictionary<Object, Object> map, int depth)

@@ -1,5 +1,5 @@
 // The stand-in's own player loop (Unity's native engine loop has no C# API to stand in for): it runs
-// frames (Time, scene loads, async operations, FixedUpdate, Start, Update, coroutines and Invoke,
+// frames (Time, scene loads, async operations, FixedUpdate, input, Start, Update, coroutines and Invoke,
 // LateUpdate, end-of-frame coroutines, destruction, posted SynchronizationContext work), drives the
 // lifecycle messages by reflection in Unity's order (Awake, OnEnable, Start, Update, LateUpdate,
 // OnDisable, OnDestroy), and holds the start's registries of scenes and Addressables assets.
@@ -351,6 +351,8 @@ namespace UnityEngine
         public static float FixedStep { get; set; } = 1f / 60f;
         /// <summary>Milliseconds each fixed-step frame yields to other threads, so I/O progresses while simulated time runs.</summary>
         public static int FixedStepSleepMs { get; set; } = 1;
+        /// <summary>Raised every frame after FixedUpdate, before Start and Update (for the stand-in input system's update).</summary>
+        public static event Action PreUpdating;
         /// <summary>Raised every frame after the behaviours' Update (for stand-in plug-ins such as tweens).</summary>
         public static event Action Updating;
         /// <summary>Raised every frame after the behaviours' LateUpdate.</summary>
@@ -394,6 +396,7 @@ namespace UnityEngine
             }
             Time.deltaTime = frameDelta;
 
+            Guard(PreUpdating);
             RunStarts();
             RunMessage("Update");
             Guard(Updating);

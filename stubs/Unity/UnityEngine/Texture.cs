@@ -58,6 +58,19 @@ namespace UnityEngine
             if (colors.Length != m_Pixels.Length) throw new ArgumentException("Texture2D.SetPixels32: size of data to be filled was larger than the size of data to be set.");
             Array.Copy(colors, m_Pixels, colors.Length);
         }
+        /// <summary>The block's pixels, row by row from the bottom.</summary>
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            var r = new Color[blockWidth * blockHeight];
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = m_Pixels[(y + j) * m_Width + x + i];
+            return r;
+        }
+        public void SetPixels(Color[] colors)
+        {
+            if (colors.Length != m_Pixels.Length) throw new ArgumentException("Texture2D.SetPixels: size of data to be filled was larger than the size of data to be set.");
+            for (int i = 0; i < colors.Length; i++) m_Pixels[i] = colors[i];
+        }
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
         public bool Reinitialize(int width, int height) { Resize(width, height); return true; }
@@ -97,6 +110,7 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
+        public Experimental.Rendering.GraphicsFormat depthStencilFormat { get; set; }
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { Resize(width, height); this.depth = depth; this.format = format; }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default) => new RenderTexture(width, height, depthBuffer, format);
@@ -131,11 +145,13 @@ namespace UnityEngine
     public class Material : Object
     {
         Dictionary<string, object> props = new Dictionary<string, object>();
+        internal Material() { }
         public Material(Material source) { props = new Dictionary<string, object>(source.props); name = source.name; }
         internal override void OnCloned(Object original) => props = new Dictionary<string, object>(props);
         public void SetFloat(string name, float value) => props[name] = value;
         public void SetColor(string name, Color value) => props[name] = value;
         public Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : Color.white;
+        public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetTexture(string name, Texture value) => props[name] = value;
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Video (VideoPlayer, VideoClip): plain, nothing is decoded. Prepare
 // completes on a later frame (isPrepared, prepareCompleted), with or without a source; while
 // playing, time and clockTime advance with Time.deltaTime; at the end (length: the clip's, else
-// DefaultLength) it loops or stops, raising loopPointReached.
+// DefaultLength) it loops or stops, raising loopPointReached. A prepared video's size is
+// DefaultWidth x DefaultHeight.
 using System;
 using UnityEngine;
 
@@ -44,6 +45,12 @@ namespace UnityEngine.Video
         public bool isPaused => m_Paused;
         public double length => m_Clip != null ? m_Clip.length : DefaultLength;
         public double frameRate => m_Clip != null ? m_Clip.frameRate : 30.0;
+        /// <summary>0 until prepared, then DefaultWidth x DefaultHeight.</summary>
+        public uint width => isPrepared ? DefaultWidth : 0;
+        public uint height => isPrepared ? DefaultHeight : 0;
+        /// <summary>Size of a prepared video, in pixels.</summary>
+        public static uint DefaultWidth { get; set; } = 1280;
+        public static uint DefaultHeight { get; set; } = 720;
         public double time { get => m_Time; set => m_Time = Math.Max(0.0, Math.Min(value, length)); }
         public double clockTime => m_Time;
         public long frame { get => (long)(m_Time * frameRate); set => time = value / frameRate; }

@@ -1,0 +1,21 @@
+using Data;
+using UI;
+using UnityEngine;
+
+/// <summary>
+/// The root component of the AdsFeedViewer prefab, the feed opened from an ad in the world;
+/// MenuManager opens and releases it.
+/// </summary>
+public class WorldAdFeedsViewer : MonoBehaviour
+{
+    [SerializeField] private AdFeedViewer _adFeedViewer;
+
+    /// <summary>
+    /// Shows the ad tapped in the world in the feed's viewer.
+    /// </summary>
+    public void InitializeAndActivate(AdAndOwnerData adAndOwnerData)
+    {
+        _adFeedViewer.gameObject.SetActive(true);
+        _adFeedViewer.Initialize(adAndOwnerData);
+    }
+}

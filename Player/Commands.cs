@@ -25,6 +25,12 @@ namespace Player
                 case "show":
                     return Show(parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : null);
                 case "click":
+                    var toggle = Find(string.Join(" ", parts.Skip(1)))?.GetComponent<Toggle>();
+                    if (toggle != null && toggle.gameObject.activeInHierarchy)
+                    {
+                        toggle.isOn = !toggle.isOn;
+                        return "toggled";
+                    }
                     var button = Find(string.Join(" ", parts.Skip(1)))?.GetComponent<Button>();
                     if (button == null || !button.gameObject.activeInHierarchy)
                         return "no active button at " + string.Join(" ", parts.Skip(1));
@@ -86,7 +92,7 @@ namespace Player
                 return;
             text.Append(' ', depth * 2).Append(gameObject.name);
             if (gameObject.GetComponent<TMP_InputField>() is { } input)
-                text.Append(" [input: \"").Append(input.text).Append("\"]");
+                text.Append(" [input: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
             else if (gameObject.GetComponent<TMP_Text>() is { } label)
                 text.Append(" \"").Append(label.text).Append('"');
             if (gameObject.GetComponent<Button>() is { } button)

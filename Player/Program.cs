@@ -39,7 +39,17 @@ namespace Player
                     break;
                 }
                 Console.WriteLine("> " + command);
-                var output = Commands.Run(command, seconds => PlayerLoopRunner.RunRealtime(seconds));
+                string output;
+                try
+                {
+                    output = Commands.Run(command, seconds => PlayerLoopRunner.RunRealtime(seconds));
+                }
+                catch (Exception e)
+                {
+                    // As in the player, an exception in a handler is logged and the program goes on.
+                    Debug.LogException(e);
+                    output = "";
+                }
                 if (output.Length > 0)
                     Console.Write(output.EndsWith("\n") ? output : output + "\n");
             }

@@ -19,6 +19,7 @@ namespace Player
         {
             PlayerLoopRunner.RegisterScene(0, "Boot", _ => BuildBoot());
             PlayerLoopRunner.RegisterAddressableScene(MainScene, _ => BuildMain());
+            PlayerLoopRunner.RegisterPrefab("Prefabs/Authenticator", BuildAuthenticator);
         }
 
         /// <summary>
@@ -86,9 +87,77 @@ namespace Player
             var ui = scene.Root<UI.UIManager>("UI");
             SceneBuilder.Set(ui, "_autheCanvas", scene.Root("AuthCanvas", typeof(Canvas)).GetComponent<Canvas>());
 
+            // The star systems read the camera and the stars' alignment through WorldManager.
+            scene.Root<WorldManager>("World");
             // Last, so the managers it calls in its Awake are there.
             scene.Root<AppManager>();
             scene.Finish();
+        }
+
+        /// <summary>
+        /// The login view: the login form shows first, the other forms wait hidden.
+        /// </summary>
+        private static GameObject BuildAuthenticator()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("Authenticator", typeof(RectTransform), typeof(AuthenticationManager), typeof(Utility.AddressableReleaser));
+            var manager = root.GetComponent<AuthenticationManager>();
+            var verification = View<SignUpVerificationViewController>(root, "Verification", false);
+            foreach (var (field, label) in new[] { ("_confirmButton", "Confirm"), ("_backButton", "Back"), ("_resendCodeButton", "Send the code again") })
+                SceneBuilder.Set(verification, field, Button(verification.transform, field, label));
+
+            var loginer = View<Loginer>(root, "_loginer", true);
+            Password(loginer, "_passwordInput");
+            foreach (var (field, label) in new[] { ("_loginButton", "Login"), ("_registerViewOpenerButton", "Register"), ("_forgotPasswordButton", "Forgot password?"),
+                ("_privacyPolicyOpenerButton", "Privacy policy"), ("_termsAndConditionsOpenerButton", "Terms and conditions") })
+                SceneBuilder.Set(loginer, field, Button(loginer.transform, field, label));
+            SceneBuilder.Set(loginer, "_privacyPolicyView", Child(loginer.transform, "_privacyPolicyView", active: false));
+            SceneBuilder.Set(loginer, "_termsAndConditionsView", Child(loginer.transform, "_termsAndConditionsView", active: false));
+
+            var register = View<Register>(root, "_register", false);
+            SceneBuilder.Set(register, "_verificator", verification);
+            Password(register, "_passwordInput");
+            Password(register, "_confirmPasswordInput");
+            foreach (var (field, label) in new[] { ("_registerButton", "Register"), ("_loginViewOpenerButton", "Login"), ("_termsAndConditionsOpenerButton", "Terms and conditions") })
+                SceneBuilder.Set(register, field, Button(register.transform, field, label));
+            SceneBuilder.Set(register, "_termsAndConditionsView", Child(register.transform, "_termsAndConditionsView", active: false));
+
+            var changePassword = View<ChangePasswordViewController>(root, "_changePasswordView", false);
+            SceneBuilder.Set(manager, "_changePasswordView", changePassword.gameObject);
+            Password(changePassword, "m_PasswordField").onValueChanged.AddPersistentListener(changePassword.OnValueChanged);
+            Password(changePassword, "m_ConfirmPasswordField").onValueChanged.AddPersistentListener(changePassword.OnValueChanged);
+            Button(changePassword.transform, "Confirm", "Confirm").onClick.AddPersistentListener(changePassword.ConfirmButtonClickHandler);
+            SceneBuilder.Set(changePassword, "m_InputDisabler", Child(changePassword.transform, "m_InputDisabler", active: false));
+
+            var forgotPassword = View<ForgotPasswordViewController>(root, "m_ForgotPasswordView", false);
+            SceneBuilder.Set(manager, "m_ForgotPasswordView", forgotPassword.gameObject);
+            SceneBuilder.Set(forgotPassword, "m_Verificator", verification);
+            SceneBuilder.Set(forgotPassword, "m_NewPasswordViewController", changePassword);
+            SceneBuilder.Set(forgotPassword, "_loginButton", Button(forgotPassword.transform, "_loginButton", "Login"));
+            var username = Child(forgotPassword.transform, "m_Username", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>();
+            username.onValueChanged.AddPersistentListener(forgotPassword.UsernameInputFieldOnValueChanged);
+            SceneBuilder.Set(forgotPassword, "m_Username", username);
+            Button(forgotPassword.transform, "Continue", "Continue").onClick.AddPersistentListener(forgotPassword.ContinueButtonClickHandler);
+            SceneBuilder.Set(forgotPassword, "m_InputDisabler", Child(forgotPassword.transform, "m_InputDisabler", active: false));
+
+            SceneBuilder.Set(manager, "_skipAuthenticationButton1", Button(loginer.transform, "_skipAuthenticationButton1", "Skip"));
+            SceneBuilder.Set(manager, "_skipAuthenticationButton2", Button(register.transform, "_skipAuthenticationButton2", "Skip"));
+            return prefab.Finish();
+        }
+
+        private static T View<T>(GameObject root, string name, bool active) where T : Component =>
+            Child(root.transform, name, new[] { typeof(RectTransform), typeof(T) }, active).GetComponent<T>();
+
+        /// <summary>
+        /// A password field with its show/hide button beside it.
+        /// </summary>
+        private static TMP_InputField Password(Component view, string field)
+        {
+            var input = Child(view.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>();
+            SceneBuilder.Set(view, field, input);
+            var shower = Child(view.transform, field + "Shower", new[] { typeof(Image), typeof(Button), typeof(PasswordInputFieldShower) });
+            SceneBuilder.Set(shower.GetComponent<PasswordInputFieldShower>(), "m_InputField", input);
+            return input;
         }
 
         /// <summary>

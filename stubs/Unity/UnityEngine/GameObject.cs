@@ -95,8 +95,10 @@ namespace UnityEngine
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(Live.OfType<T>()); }
         public Component[] GetComponents(Type type) => Live.Where(type.IsInstanceOfType).ToArray();
 
+        // Activity is judged from the object searched down: a view still hidden finds its own
+        // active parts (PopUpController reads its buttons' labels before it shows itself).
         IEnumerable<GameObject> Below(bool includeInactive) =>
-            m_Transform.SelfAndDescendants(t => includeInactive || t.gameObject.activeInHierarchy).Select(t => t.gameObject);
+            m_Transform.SelfAndDescendants(t => includeInactive || t == m_Transform || t.gameObject.activeSelf).Select(t => t.gameObject);
         IEnumerable<GameObject> Above(bool includeInactive)
         {
             for (var t = m_Transform; t != null; t = t.parent) if (includeInactive || t.gameObject.activeInHierarchy) yield return t.gameObject;

@@ -53,6 +53,15 @@ public sealed class ServerFixture : IDisposable
             return _log.Select(l => Regex.Match(l, $@"code for {Regex.Escape(login)}: (\d+)")).Last(m => m.Success).Groups[1].Value;
     }
 
+    /// <summary>
+    /// The lines the server has logged so far that contain the text.
+    /// </summary>
+    public List<string> Logged(string text)
+    {
+        lock (_log)
+            return _log.Where(l => l.Contains(text)).ToList();
+    }
+
     public string Post(string path, params (string key, string value)[] form)
     {
         using var client = new HttpClient();

@@ -250,6 +250,7 @@ app.MapPost("/api/users/activity", G((c, me, f) =>
     if (action is null) return Invalid("action", "The action field is required.");
     if (me != null) { me.LastAction = action; me.LastSeen = DateTime.UtcNow; }
     S.Log.Add((me?.Id, "activity", null, action, DateTime.UtcNow));
+    Console.WriteLine($"[activity] {(me is null ? "guest" : "user " + me.Id)}: {action}");
     return Results.Text("OK");
 }));
 

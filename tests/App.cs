@@ -51,5 +51,16 @@ public static class App
 
     public static void RunUntil(System.Func<bool> condition) => Assert.True(PlayerLoopRunner.RunUntil(condition), "it did not happen");
 
+    /// <summary>
+    /// Runs the guest time of the settings in long frames.
+    /// </summary>
+    public static void PassTheGuestTime()
+    {
+        var (step, sleep) = (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs);
+        (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs) = (Time.maximumDeltaTime, 0);
+        PlayerLoopRunner.RunFor(Scriptables.Settings.Instance.GuestModeLimitTime * 60 + 1);
+        (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs) = (step, sleep);
+    }
+
     public static string Saved() => File.ReadAllText(Path.Combine(Application.persistentDataPath, "MyProfileData.json"));
 }

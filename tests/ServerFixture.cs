@@ -49,8 +49,12 @@ public sealed class ServerFixture : IDisposable
     /// </summary>
     public string CodeFor(string login)
     {
-        lock (_log)
-            return _log.Select(l => Regex.Match(l, $@"code for {Regex.Escape(login)}: (\d+)")).Last(m => m.Success).Groups[1].Value;
+        // The log arrives a little after the answer.
+        Match code = null;
+        for (var tries = 0; tries < 100 && code == null; tries++, Thread.Sleep(50))
+            lock (_log)
+                code = _log.Select(l => Regex.Match(l, $@"code for {Regex.Escape(login)}: (\d+)")).LastOrDefault(m => m.Success);
+        return code.Groups[1].Value;
     }
 
     /// <summary>

@@ -40,10 +40,7 @@ public class SessionTests
         App.Start(firstRunInProcess: true);
         Assert.False(App.Shown("PopUps/PopUp"));
 
-        var (step, sleep) = (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs);
-        (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs) = (Time.maximumDeltaTime, 0);
-        PlayerLoopRunner.RunFor(Scriptables.Settings.Instance.GuestModeLimitTime * 60 + 1);
-        (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs) = (step, sleep);
+        App.PassTheGuestTime();
 
         Assert.Equal("Now you need to be logged in to continue.", App.Text(App.PopUp + "_description"));
         Assert.False(App.Shown(App.PopUp + "_cancelButton"));

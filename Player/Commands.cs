@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 
 namespace Player
@@ -31,6 +32,8 @@ namespace Player
                         toggle.isOn = !toggle.isOn;
                         return "toggled";
                     }
+                    if (parts.Length > 2 && Find(parts[1])?.GetComponent<TMP_Text>() is { } linked)
+                        return ClickLink(linked, parts[2]);
                     var button = Find(string.Join(" ", parts.Skip(1)))?.GetComponent<Button>();
                     if (button == null || !button.gameObject.activeInHierarchy)
                         return "no active button at " + string.Join(" ", parts.Skip(1));
@@ -52,6 +55,26 @@ namespace Player
                 default:
                     return "commands: show [PATH], click PATH, type PATH TEXT, wait SECONDS, quit";
             }
+        }
+
+        /// <summary>
+        /// A tap on the middle of a link of the text, as a touch the next frame reads.
+        /// </summary>
+        private static string ClickLink(TMP_Text text, string link)
+        {
+            var index = Array.FindIndex(text.textInfo.linkInfo, l => l.GetLinkID() == link);
+            if (index < 0 || !text.gameObject.activeInHierarchy)
+                return "no link " + link;
+            var (start, length) = TMP_TextUtilities.LinkSpans(text.text)[index];
+            var visible = System.Text.RegularExpressions.Regex.Replace(text.text, "<[^>]*>", "").Length;
+            var corners = new Vector3[4];
+            text.rectTransform.GetWorldCorners(corners);
+            var x = corners[0].x + (corners[2].x - corners[0].x) * (start + length / 2f) / visible;
+            var touch = Touchscreen.current.primaryTouch;
+            InputSystem.QueueValue(touch.position, new Vector2(x, (corners[0].y + corners[2].y) / 2));
+            InputSystem.QueueValue(touch.press, 1f);
+            InputSystem.QueueValue(touch.press, 0f);
+            return "clicked";
         }
 
         public static IEnumerable<GameObject> Roots() =>

@@ -111,8 +111,15 @@ namespace Player
             foreach (var (field, label) in new[] { ("_loginButton", "Login"), ("_registerViewOpenerButton", "Register"), ("_forgotPasswordButton", "Forgot password?"),
                 ("_privacyPolicyOpenerButton", "Privacy policy"), ("_termsAndConditionsOpenerButton", "Terms and conditions") })
                 SceneBuilder.Set(loginer, field, Button(loginer.transform, field, label));
-            SceneBuilder.Set(loginer, "_privacyPolicyView", Child(loginer.transform, "_privacyPolicyView", active: false));
-            SceneBuilder.Set(loginer, "_termsAndConditionsView", Child(loginer.transform, "_termsAndConditionsView", active: false));
+            var privacyPolicy = Document(root, "PrivacyPolicy", "Privacy policy");
+            var terms = Document(root, "TermsAndConditions", "Terms and conditions");
+            SceneBuilder.Set(loginer, "_privacyPolicyView", privacyPolicy);
+            SceneBuilder.Set(loginer, "_termsAndConditionsView", terms);
+            var agreement = Child(root.transform, "_privacyPolicy", new[] { typeof(TextMeshProUGUI), typeof(PrivacyPolicyOpener) });
+            agreement.GetComponent<TextMeshProUGUI>().text = "By continuing you accept our <link=\"privacy\">Privacy policy</link> and <link=\"terms\">Terms and conditions</link>";
+            SceneBuilder.Set(manager, "_privacyPolicy", agreement.GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(agreement.GetComponent<PrivacyPolicyOpener>(), "_privacyPolicy", privacyPolicy);
+            SceneBuilder.Set(agreement.GetComponent<PrivacyPolicyOpener>(), "_termsAndConditions", terms);
 
             var register = View<Register>(root, "_register", false);
             SceneBuilder.Set(register, "_verificator", verification);
@@ -120,7 +127,7 @@ namespace Player
             Password(register, "_confirmPasswordInput");
             foreach (var (field, label) in new[] { ("_registerButton", "Register"), ("_loginViewOpenerButton", "Login"), ("_termsAndConditionsOpenerButton", "Terms and conditions") })
                 SceneBuilder.Set(register, field, Button(register.transform, field, label));
-            SceneBuilder.Set(register, "_termsAndConditionsView", Child(register.transform, "_termsAndConditionsView", active: false));
+            SceneBuilder.Set(register, "_termsAndConditionsView", terms);
 
             var changePassword = View<ChangePasswordViewController>(root, "_changePasswordView", false);
             SceneBuilder.Set(manager, "_changePasswordView", changePassword.gameObject);
@@ -143,6 +150,18 @@ namespace Player
             SceneBuilder.Set(manager, "_skipAuthenticationButton1", Button(loginer.transform, "_skipAuthenticationButton1", "Skip"));
             SceneBuilder.Set(manager, "_skipAuthenticationButton2", Button(register.transform, "_skipAuthenticationButton2", "Skip"));
             return prefab.Finish();
+        }
+
+        /// <summary>
+        /// A document view over the login view, closed by its button.
+        /// </summary>
+        private static GameObject Document(GameObject root, string name, string title)
+        {
+            var view = Child(root.transform, name, new[] { typeof(RectTransform), typeof(Disabler) }, false);
+            Child(view.transform, "Title", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>().text = title;
+            SceneBuilder.Set(view.GetComponent<Disabler>(), "m_ObjectsToDisable", new[] { view });
+            Button(view.transform, "Close", "Close").onClick.AddPersistentListener(view.GetComponent<Disabler>().DisableGameobjects);
+            return view;
         }
 
         private static T View<T>(GameObject root, string name, bool active) where T : Component =>

@@ -127,6 +127,21 @@ public class SignInTests
     }
 
     [Fact]
+    public void TheAgreementsLinksAndButtonsOpenThePrivacyAndTermsViews()
+    {
+        StartAtTheLoginView();
+
+        App.Do("click " + App.Auth + "_privacyPolicy terms", "clicked");
+        PlayerLoopRunner.RunFor(0.1f);
+        Assert.True(App.Shown(App.Auth + "TermsAndConditions"));
+        Assert.False(App.Shown(App.Auth + "PrivacyPolicy"));
+        App.Click(App.Auth + "TermsAndConditions/Close");
+        App.Click(Login + "_privacyPolicyOpenerButton");
+        Assert.True(App.Shown(App.Auth + "PrivacyPolicy"));
+        Assert.False(App.Shown(App.Auth + "TermsAndConditions"));
+    }
+
+    [Fact]
     public void SkippingShowsTheMenuAndStartsTheGuestTimer()
     {
         StartAtTheLoginView();

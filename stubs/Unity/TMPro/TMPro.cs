@@ -3,6 +3,7 @@
 // and TMP_InputField keeps its text and raises onValueChanged, onSelect, onEndEdit, onDeselect
 // and onSubmit as TMP does.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -68,7 +69,30 @@ namespace TMPro
     public static class TMP_TextUtilities
     {
         /// <summary>Plain: there is no text layout, so no point is over a link (-1).</summary>
-        public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera) => -1;
+        /// <summary>
+        /// Lays the text on one line across its rect, every visible character as wide as the next,
+        /// and answers the link under the position, or -1.
+        /// </summary>
+        public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera)
+        {
+            var corners = new Vector3[4];
+            text.rectTransform.GetWorldCorners(corners);
+            var visible = Visible(text.text).Length;
+            if (visible == 0 || position.x < corners[0].x || position.x > corners[2].x || position.y < corners[0].y || position.y > corners[2].y)
+                return -1;
+            var at = (int)((position.x - corners[0].x) / (corners[2].x - corners[0].x) * visible);
+            var links = LinkSpans(text.text);
+            return links.FindIndex(l => at >= l.start && at < l.start + l.length);
+        }
+
+        /// <summary>
+        /// Where each link's characters stand among the visible ones.
+        /// </summary>
+        public static List<(int start, int length)> LinkSpans(string text) =>
+            Regex.Matches(text ?? "", "<link=[^>]*>(.*?)</link>").Cast<Match>()
+                .Select(m => (Visible(text.Substring(0, m.Index)).Length, Visible(m.Groups[1].Value).Length)).ToList();
+
+        static string Visible(string text) => Regex.Replace(text ?? "", "<[^>]*>", "");
     }
 
     public class TMP_InputField : Selectable

@@ -167,12 +167,25 @@ public class RequestManager
 	}
 	public static void VerifySignUpCode(string verificationToken, string code, Action<AuthVerification> onSuccess, Action<int, string> onError)
 	{
-		VerificationCodePostRequest request = new(verificationToken, code, _signUpVerificationURL, onSuccess, onError);
-		request.Post();
+		VerifyCode(_signUpVerificationURL, verificationToken, code, onSuccess, onError);
 	}
 	public static void VerifyPasswordRecoveryCode(string verificationToken, string code, Action<AuthVerification> onSuccess, Action<int, string> onError)
 	{
-		VerificationCodePostRequest request = new(verificationToken, code, _passwordRecoveryVerificationURL, onSuccess, onError);
+		VerifyCode(_passwordRecoveryVerificationURL, verificationToken, code, onSuccess, onError);
+	}
+	/// <summary>
+	/// The code the user received, checked against the token of the request that sent it; the
+	/// answer's Data.Token is a session token.
+	/// </summary>
+	private static void VerifyCode(string url, string verificationToken, string code, Action<AuthVerification> onSuccess, Action<int, string> onError)
+	{
+		FormUrlEncodedContent postArgs = new FormUrlEncodedContent(new KeyValuePair<string, string>[]
+		{
+			new KeyValuePair<string, string>("token", verificationToken),
+			new KeyValuePair<string, string>("code", code)
+		});
+		UserSimpleRequest<AuthVerification> request =
+			new(url, onSuccess, onError, postArgs);
 		request.Post();
 	}
 	public static void ChangePassword(string oldPas, string newPas, Action<string> onSuccess, Action<int, string> onError)

@@ -87,9 +87,6 @@ public class SignUpVerificationViewController : MonoBehaviour
         PopUpManager.Instance.HideLoading();
         switch (code)
         {
-            case 0:
-                _validation.text = AuthenticationManager.Instance.VALIDATION_NETWORK_ERROR;
-                break;
             case (int)ResponseCode.UNPROCESSABLE_ENTITY:
                 _validation.text = AuthenticationManager.Instance.VALIDATION_WRONG_PIN;
                 break;
@@ -113,12 +110,10 @@ public class SignUpVerificationViewController : MonoBehaviour
             PopUpManager.Instance.HideLoading();
             AuthenticationManager.Instance.VerificationToken = response.Data.Token;
             _codeInput.text = string.Empty;
-        }, (code, _) =>
+        }, (_, _) =>
         {
             PopUpManager.Instance.HideLoading();
-            _validation.text = code == 0
-                ? AuthenticationManager.Instance.VALIDATION_NETWORK_ERROR
-                : AuthenticationManager.Instance.VALIDATION_SOMETHING_WENT_WRONG;
+            _validation.text = AuthenticationManager.Instance.VALIDATION_SOMETHING_WENT_WRONG;
         });
     }
 }

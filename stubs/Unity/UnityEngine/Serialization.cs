@@ -13,7 +13,11 @@ using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
-    internal static class SerializedFields
+    /// <summary>
+    /// Which fields a saved scene holds; Instantiate copies them, and the player's scene building
+    /// fills them.
+    /// </summary>
+    public static class SerializedFields
     {
         static readonly ConcurrentDictionary<Type, FieldInfo[]> cache = new ConcurrentDictionary<Type, FieldInfo[]>();
 

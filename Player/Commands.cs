@@ -1,4 +1,5 @@
-// The typed commands that stand in for the screen and touch: show, click, type, wait, quit.
+// The typed commands that stand in for the screen and touch: show, click, type, pick, hold, drag,
+// wait, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -6,6 +7,7 @@ using System.Linq;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 
@@ -49,11 +51,18 @@ namespace Player
                     input.text = parts.Length > 2 ? parts[2] : "";
                     input.onEndEdit.Invoke(input.text);
                     return "typed";
+                case "pick":
+                    SFB.StandaloneFileBrowser.PathsToPick = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
+                    return "picked " + SFB.StandaloneFileBrowser.PathsToPick.Length;
+                case "hold":
+                    return Hold(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 1f, wait);
+                case "drag":
+                    return Drag(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f);
                 case "wait":
                     wait(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
                     return "";
                 default:
-                    return "commands: show [PATH], click PATH, type PATH TEXT, wait SECONDS, quit";
+                    return "commands: show [PATH], click PATH, type PATH TEXT, pick FILE..., hold PATH [SECONDS], drag PATH DX, wait SECONDS, quit";
             }
         }
 
@@ -75,6 +84,58 @@ namespace Player
             InputSystem.QueueValue(touch.press, 1f);
             InputSystem.QueueValue(touch.press, 0f);
             return "clicked";
+        }
+
+        /// <summary>
+        /// A long press: the pointer goes down on the object, stays for the seconds while the
+        /// program runs, and comes up.
+        /// </summary>
+        private static string Hold(string path, float seconds, Action<float> wait)
+        {
+            var target = Find(path);
+            if (target == null || !target.activeInHierarchy)
+                return "no active object at " + path;
+            var data = new PointerEventData(EventSystem.current) { position = Center(target) };
+            var pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            if (pressed == null)
+                return "nothing to press at " + path;
+            wait(seconds);
+            ExecuteEvents.ExecuteHierarchy(pressed, data, ExecuteEvents.pointerUpHandler);
+            return "held";
+        }
+
+        /// <summary>
+        /// A horizontal drag from the middle of the object by DX screen pixels (negative to the
+        /// left), in ten steps.
+        /// </summary>
+        private static string Drag(string path, float dx)
+        {
+            var target = Find(path);
+            if (target == null || !target.activeInHierarchy)
+                return "no active object at " + path;
+            var start = Center(target);
+            var data = new PointerEventData(EventSystem.current) { position = start };
+            var dragged = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+            if (dragged == null)
+                return "nothing to drag at " + path;
+            for (var i = 1; i <= 10; i++)
+            {
+                var position = start + new Vector2(dx * i / 10f, 0);
+                data.delta = position - data.position;
+                data.position = position;
+                ExecuteEvents.ExecuteHierarchy(dragged, data, ExecuteEvents.dragHandler);
+            }
+            ExecuteEvents.ExecuteHierarchy(dragged, data, ExecuteEvents.endDragHandler);
+            return "dragged";
+        }
+
+        private static Vector2 Center(GameObject target)
+        {
+            if (!(target.transform is RectTransform rect))
+                return target.transform.position;
+            var corners = new Vector3[4];
+            rect.GetWorldCorners(corners);
+            return (corners[0] + corners[2]) / 2;
         }
 
         public static IEnumerable<GameObject> Roots() =>

@@ -75,6 +75,32 @@ namespace UnityEngine.EventSystems
         public InputButton button { get; set; }
     }
 
+    /// <summary>Sends an event to the handlers of an object, as the event system does for a pointer over it.</summary>
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T>(T handler, BaseEventData eventData);
+        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown((PointerEventData)d);
+        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp((PointerEventData)d);
+        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag((PointerEventData)d);
+        public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag((PointerEventData)d);
+        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag((PointerEventData)d);
+
+        /// <summary>Calls every enabled handler of T on the first object, from root up through its parents, that has one; returns that object, or null.</summary>
+        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            for (var t = root != null ? root.transform : null; t != null; t = t.parent)
+            {
+                var handlers = t.gameObject.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
+                if (!t.gameObject.activeInHierarchy || handlers.Count == 0)
+                    continue;
+                foreach (var handler in handlers)
+                    functor(handler, eventData);
+                return t.gameObject;
+            }
+            return null;
+        }
+    }
+
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }

@@ -1,4 +1,5 @@
-// The typed commands that stand in for the screen and touch: show, click, type, wait, quit.
+// The typed commands that stand in for the screen and touch: show, click, type, wait, quit; and for
+// the world's pointer and keys: tap, press, move, release (a finger at a screen point), wheel, key.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -52,8 +53,25 @@ namespace Player
                 case "wait":
                     wait(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
                     return "";
+                case "tap":
+                case "press":
+                case "move":
+                case "release":
+                    return Pointer(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                case "wheel":
+                    var mouse = Mouse.current ?? InputSystem.AddDevice<Mouse>();
+                    InputSystem.QueueValue(mouse.scroll, new Vector2(0, parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 120f));
+                    return "scrolled";
+                case "key":
+                    var keys = parts.Length > 1 ? parts[1].Split('+').Select(k => InputSystem.FindControl("<Keyboard>/" + k) as ButtonControl).ToList() : null;
+                    if (keys == null || keys.Contains(null))
+                        return "key KEY[+KEY] SECONDS, e.g. key shift+w 2";
+                    keys.ForEach(k => InputSystem.QueueValue(k, 1f));
+                    wait(parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 1f);
+                    keys.ForEach(k => InputSystem.QueueValue(k, 0f));
+                    return "released " + parts[1];
                 default:
-                    return "commands: show [PATH], click PATH, type PATH TEXT, wait SECONDS, quit";
+                    return "commands: show [PATH], click PATH, type PATH TEXT, wait SECONDS, quit, tap X Y, press X Y [2], move X Y [2], release [2], wheel DELTA, key KEY[+KEY] SECONDS";
             }
         }
 
@@ -75,6 +93,28 @@ namespace Player
             InputSystem.QueueValue(touch.press, 1f);
             InputSystem.QueueValue(touch.press, 0f);
             return "clicked";
+        }
+
+        /// <summary>
+        /// A finger at a screen point in pixels (the first one, or the second with a last argument 2):
+        /// tap X Y, press X Y, move X Y, release. The next frame reads it.
+        /// </summary>
+        private static string Pointer(string[] parts)
+        {
+            var numbers = parts.Skip(1).Select(p => float.Parse(p, CultureInfo.InvariantCulture)).ToList();
+            var second = numbers.Count == (parts[0] == "release" ? 1 : 3) && numbers.Last() == 2;
+            var touch = Touchscreen.current.touches[second ? 1 : 0];
+            if (parts[0] != "release")
+            {
+                if (numbers.Count < 2)
+                    return parts[0] + " X Y";
+                InputSystem.QueueValue(touch.position, new Vector2(numbers[0], numbers[1]));
+            }
+            if (parts[0] == "tap" || parts[0] == "press")
+                InputSystem.QueueValue(touch.press, 1f);
+            if (parts[0] == "tap" || parts[0] == "release")
+                InputSystem.QueueValue(touch.press, 0f);
+            return parts[0] == "tap" ? "tapped" : parts[0] == "press" ? "pressed" : parts[0] == "move" ? "moved" : "released";
         }
 
         public static IEnumerable<GameObject> Roots() =>
@@ -105,15 +145,19 @@ namespace Player
             var text = new StringBuilder();
             var start = path == null ? Roots() : new[] { Find(path) }.Where(g => g != null);
             foreach (var root in start)
-                Describe(root, 0, text);
+                Describe(root, 0, text, path != null);
             return text.ToString();
         }
 
-        private static void Describe(GameObject gameObject, int depth, StringBuilder text)
+        private static void Describe(GameObject gameObject, int depth, StringBuilder text, bool pose = false)
         {
             if (!gameObject.activeInHierarchy)
                 return;
             text.Append(' ', depth * 2).Append(gameObject.name);
+            // A 3D object's world pose, where it is not at the origin unturned (always for the one asked for).
+            var transform = gameObject.transform;
+            if (!(transform is RectTransform) && (pose || transform.position != Vector3.zero || transform.rotation != Quaternion.identity))
+                text.Append(" at ").Append(transform.position).Append(" turned ").Append(transform.rotation.eulerAngles);
             if (gameObject.GetComponent<TMP_InputField>() is { } input)
                 text.Append(" [input: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
             else if (gameObject.GetComponent<TMP_Text>() is { } label)

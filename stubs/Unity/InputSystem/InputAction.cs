@@ -154,7 +154,7 @@ namespace UnityEngine.InputSystem
         }
 
         /// <summary>The controls a path such as "&lt;Touchscreen&gt;/touch0/press" names on the enabled devices.</summary>
-        static IEnumerable<InputControl> Controls(string path)
+        internal static IEnumerable<InputControl> Controls(string path)
         {
             if (string.IsNullOrEmpty(path) || path[0] != '<') yield break;
             int close = path.IndexOf('>');

@@ -47,6 +47,9 @@ namespace UnityEngine.InputSystem
             lock (s_Queue) s_Queue.Enqueue((control, value));
         }
 
+        /// <summary>The first control a path such as "&lt;Keyboard&gt;/w" names on the enabled devices, or null.</summary>
+        public static InputControl FindControl(string path) => InputAction.Controls(path).FirstOrDefault();
+
         static void Update()
         {
             foreach (var d in s_Devices) d.ResetDeltas();

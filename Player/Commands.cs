@@ -47,6 +47,8 @@ namespace Player
                     var input = parts.Length > 1 ? Find(parts[1])?.GetComponent<TMP_InputField>() : null;
                     if (input == null || !input.gameObject.activeInHierarchy)
                         return "no active input field at " + (parts.Length > 1 ? parts[1] : "");
+                    if (!input.interactable)
+                        return "input not interactable";
                     input.onSelect.Invoke(input.text);
                     input.text = parts.Length > 2 ? parts[2] : "";
                     input.onEndEdit.Invoke(input.text);
@@ -176,9 +178,11 @@ namespace Player
                 return;
             text.Append(' ', depth * 2).Append(gameObject.name);
             if (gameObject.GetComponent<TMP_InputField>() is { } input)
-                text.Append(" [input: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
+                text.Append(input.interactable ? " [input: \"" : " [input, off: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
             else if (gameObject.GetComponent<TMP_Text>() is { } label)
                 text.Append(" \"").Append(label.text).Append('"');
+            if (gameObject.GetComponent<RawImage>() is { } picture && picture.texture != null)
+                text.Append(" [picture ").Append(picture.texture.width).Append('x').Append(picture.texture.height).Append(']');
             if (gameObject.GetComponent<Button>() is { } button)
                 text.Append(button.interactable ? " [button]" : " [button, off]");
             if (gameObject.GetComponent<Toggle>() is { } toggle)

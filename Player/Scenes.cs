@@ -2,6 +2,7 @@
 // scene 0 (the boot scene), the main scene and the prefabs LocalAddressables names, registered
 // with the player loop and the Addressables stand-in.
 using System;
+using System.Linq;
 using TMPro;
 using Unity.Entities;
 using UnityEngine;
@@ -20,6 +21,7 @@ namespace Player
             PlayerLoopRunner.RegisterScene(0, "Boot", _ => BuildBoot());
             PlayerLoopRunner.RegisterAddressableScene(MainScene, _ => BuildMain());
             PlayerLoopRunner.RegisterPrefab("Prefabs/Authenticator", BuildAuthenticator);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/MyProfile", BuildMyProfile);
         }
 
         /// <summary>
@@ -89,6 +91,8 @@ namespace Player
 
             // The star systems read the camera and the stars' alignment through WorldManager.
             scene.Root<WorldManager>("World");
+            // Holding a media vibrates through it.
+            scene.Root<AudioManager>();
             // Last, so the managers it calls in its Awake are there.
             scene.Root<AppManager>();
             scene.Finish();
@@ -152,6 +156,258 @@ namespace Player
             return prefab.Finish();
         }
 
+        /// <summary>
+        /// My profile page: the first view (profile fields, main media, the albums and settings
+        /// panels), the personal album maker and the album viewer. The ad lists and viewers are
+        /// left to the default filling (AddMyAds adds them).
+        /// </summary>
+        private static GameObject BuildMyProfile()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("MyProfile", typeof(RectTransform), typeof(MyProfileManager), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
+            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.MyProfile);
+            var manager = root.GetComponent<MyProfileManager>();
+            SceneBuilder.Set(manager, "_loader", Child(root.transform, "_loader", active: false));
+
+            var first = View<MyProfileFirstViewController>(root, "_firstView", false);
+            SceneBuilder.Set(manager, "_firstView", first);
+            Button(first.transform, "_backButton", "Back").onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
+            foreach (var field in new[] { "_name", "_bio", "_email", "_phoneNumber" })
+                SceneBuilder.Set(first, field, Child(first.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(first, "_viewsShower", Shower(first.transform, "_viewsShower"));
+            var karma = Child(first.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
+            SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
+            SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
+
+            // The main media, held to preview it in the uploader, where it is changed or deleted.
+            var mainMediaView = Child(first.transform, "_mainMediaView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_mainMediaView", mainMediaView.transform);
+            var mainMedia = Child(mainMediaView.transform, "_profileMainMediaView", new[] { typeof(RectTransform), typeof(Image), typeof(Utility.UI.PressAndHoldHandler) });
+            var hold = new UnityEngine.Events.UnityEvent();
+            hold.AddPersistentListener(first.OnMainMediaHolded);
+            SceneBuilder.Set(mainMedia.GetComponent<Utility.UI.PressAndHoldHandler>(), "_onHoldPerformed", hold);
+            SceneBuilder.Set(first, "_profileMainMediaView", mainMedia);
+            Media<UI.AlbomImage>(mainMedia.transform, "Image");
+            Media<UI.AlbomVideo>(mainMedia.transform, "Video");
+            var mainUploader = Uploader(first.transform, "_mediaUploader", MediaUsage.ProfileMain);
+            SceneBuilder.Set(first, "_mediaUploader", mainUploader);
+            SceneBuilder.Set(first, "_viewResizer", mainUploader.GetComponentInChildren<UI.ViewResizer>(true));
+            SceneBuilder.Set(first, "_profileMainMediaSaveButton", Button(mainUploader.GetComponentInChildren<UI.ViewResizer>(true).transform, "_profileMainMediaSaveButton", "Save"));
+
+            // The two panels the arrows fold out: the albums (top) and the settings (bottom).
+            var parentView = Child(first.transform, "_parentView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_parentView", parentView.transform);
+            var topView = Child(parentView.transform, "_topView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_topView", topView.transform);
+            SceneBuilder.Set(first, "_topViewButton", Button(topView.transform, "_topViewButton", "Albums"));
+            var mediasView = Child(topView.transform, "_mediasView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(first, "_mediasView", mediasView.transform);
+            Button(mediasView.transform, "_createAlbomButton", "Create album").onClick.AddPersistentListener(manager.CreateAlbomButtonClickHandler);
+            var alboms = Child(mediasView.transform, "_albomsView", new[] { typeof(RectTransform), typeof(UI.ProfilePersonalAlbomsView), typeof(GridLayoutGroup) }).GetComponent<UI.ProfilePersonalAlbomsView>();
+            ((RectTransform)alboms.transform).sizeDelta = new Vector2(1000, 1500);
+            var content = Child(alboms.transform, "_content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(alboms, "_content", content.transform);
+            SceneBuilder.Set(alboms, "_grid", alboms.GetComponent<GridLayoutGroup>());
+            SceneBuilder.Set(alboms, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(AlbomPreviewer).GetComponent<UI.PersonalAlbomPreviewer>());
+            SceneBuilder.Set(alboms, "_uploadingPrefab", PlayerLoopRunner.BuildPrefab(() => Text(null, "Uploading", "Uploading...").gameObject));
+            SceneBuilder.Set(first, "_albomsView", alboms);
+            SceneBuilder.Set(manager, "_albomsView", alboms);
+            SceneBuilder.Set(first, "_albomsViewContent", content.transform);
+            var bottomView = Child(parentView.transform, "_bottomView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_bottomView", bottomView.transform);
+            SceneBuilder.Set(first, "_bottomViewButton", Button(bottomView.transform, "_bottomViewButton", "Settings"));
+            var settingsView = Child(bottomView.transform, "_settingsView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(first, "_settingsView", settingsView.transform);
+            SceneBuilder.Set(first, "_settingsContentView", Child(settingsView.transform, "_settingsContentView", new[] { typeof(RectTransform) }).transform);
+            foreach (var (field, value) in new[] { ("_topViewCloseY", -1200f), ("_topViewButtonCloseY", -1200f), ("_mediasViewOpenedHeight", 1500f),
+                ("_bottomViewCloseY", 1200f), ("_bottmViewButtonCloseY", 1200f), ("_settingsViewOpenedHeight", 1500f) })
+                SceneBuilder.Set(first, field, value);
+
+            // The personal album maker and the album viewer, each over the first view.
+            var maker = View<PersonalPostMaker>(root, "_albomMaker", false);
+            SceneBuilder.Set(manager, "_albomMaker", maker);
+            SceneBuilder.Set(maker, "_createdAlbomUsage", Utility.Tools.AlbomUsage.PersonalAlbom);
+            SceneBuilder.Set(maker, "_profilePersonalAlbomsView", alboms);
+            SceneBuilder.Set(maker, "_firstVoew", first.gameObject);
+            SceneBuilder.Set(maker, "_mediaUploader", Uploader(maker.transform, "_mediaUploader", MediaUsage.Personal));
+            SceneBuilder.Set(maker, "_albomPoolingView", Pool(maker.transform));
+            SceneBuilder.Set(maker, "_albomViewer", Viewer<AlbomViewer>(maker.transform, "_albomViewer", true));
+            foreach (var field in new[] { "_title", "_description" })
+                SceneBuilder.Set(maker, field, Child(maker.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(maker, "_uploadedMediasCount", Child(maker.transform, "_uploadedMediasCount", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(maker, "_okButton", Button(maker.transform, "_okButton", "Ok"));
+            SceneBuilder.Set(maker, "_backButton", Button(maker.transform, "_backButton", "Back"));
+
+            var viewer = Viewer<MyPersonalAlbomViewer>(root.transform, "_albomViewer", false);
+            SceneBuilder.Set(first, "_albomViewer", viewer);
+            SceneBuilder.Set(viewer, "_albomMaker", maker);
+            SceneBuilder.Set(viewer, "_viewsShower", Shower(viewer.transform, "_viewsShower"));
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back"), ("_editButton", "Edit"), ("_statsButton", "Stats"), ("_deleteButton", "Delete") })
+                SceneBuilder.Set(viewer, field, Button(viewer.transform, field, label));
+            SceneBuilder.Set(viewer, "_title", Text(viewer.transform, "_title"));
+            SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+            AddMyAds(root, first, manager);
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// My ads and saved ads: the viewers wait in their own hidden views (they close by hiding
+        /// their parent), as does the readvertise view; the rest is the default filling.
+        /// </summary>
+        private static void AddMyAds(GameObject root, MyProfileFirstViewController first, MyProfileManager manager)
+        {
+            SceneBuilder.Set(first, "_myAdAlbomViewer", View<MyAdAlbomViewer>(Child(root.transform, "_myAdAlbomViewerView", active: false), "_myAdAlbomViewer", true));
+            SceneBuilder.Set(first, "_savedAdAlbomViewer", View<SavedAdAlbomViewer>(Child(root.transform, "_savedAdAlbomViewerView", active: false), "_savedAdAlbomViewer", true));
+            var readvertise = Child(root.transform, "_readvertiseView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(first, "_readvertiseView", readvertise);
+            SceneBuilder.Set(manager, "_readvertiseView", readvertise);
+        }
+
+        /// <summary>
+        /// An album card: its first media, title, description and views, a button to open it.
+        /// </summary>
+        private static GameObject AlbomPreviewer()
+        {
+            var card = new SceneBuilder();
+            var previewer = card.Root<UI.PersonalAlbomPreviewer>("PersonalAlbomPreviewer");
+            previewer.gameObject.AddComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
+            SceneBuilder.Set(previewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImage>(null, "Image").gameObject).GetComponent<UI.AlbomImage>());
+            SceneBuilder.Set(previewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideo>(null, "Video").gameObject).GetComponent<UI.AlbomVideo>());
+            SceneBuilder.Set(previewer, "_viewsShower", Shower(previewer.transform, "_viewsShower"));
+            SceneBuilder.Set(previewer, "_title", Text(previewer.transform, "_title"));
+            SceneBuilder.Set(previewer, "_descriptionElipseController", Description(previewer.transform, out var description));
+            SceneBuilder.Set(previewer, "_description", description);
+            return card.Finish();
+        }
+
+        /// <summary>
+        /// A views count: the number beside its icon.
+        /// </summary>
+        private static ViewsShower Shower(Transform parent, string name)
+        {
+            var shower = Child(parent, name, new[] { typeof(RectTransform), typeof(ViewsShower) }).GetComponent<ViewsShower>();
+            SceneBuilder.Set(shower, "_text", Text(shower.transform, "_text"));
+            return shower;
+        }
+
+        /// <summary>
+        /// An album media: its view holds the picture (and the video player for a video).
+        /// </summary>
+        private static T Media<T>(Transform parent, string name) where T : UI.AlbomMedia
+        {
+            var media = Child(parent, name, new[] { typeof(RectTransform), typeof(T) }).GetComponent<T>();
+            var view = Child(media.transform, "_view", typeof(UI.AlbomVideo).IsAssignableFrom(typeof(T)) ? new[] { typeof(RawImage), typeof(VideoPlayer) } : new[] { typeof(RawImage) });
+            SceneBuilder.Set(media, "_view", view.transform);
+            SceneBuilder.Set(media, "_rawImage", view.GetComponent<RawImage>());
+            if (media is UI.AlbomVideo)
+                SceneBuilder.Set(media, "_videoPlayer", view.GetComponent<VideoPlayer>());
+            return media;
+        }
+
+        /// <summary>
+        /// A media uploader: its buttons, and the crop frame (ViewResizer) the picked media shows in.
+        /// </summary>
+        private static UI.MediaUploader Uploader(Transform parent, string name, MediaUsage usage)
+        {
+            var uploader = Child(parent, name, new[] { typeof(RectTransform), typeof(UI.MediaUploader) }).GetComponent<UI.MediaUploader>();
+            SceneBuilder.Set(uploader, "_mediaUsage", usage);
+            SceneBuilder.Set(uploader, "_imageSupport", true);
+            SceneBuilder.Set(uploader, "_videoSupport", true);
+            var resizer = Child(uploader.transform, "_viewResizer", new[] { typeof(RectTransform), typeof(UI.ViewResizer) }, false).GetComponent<UI.ViewResizer>();
+            ((RectTransform)resizer.transform).sizeDelta = new Vector2(1000, 1000);
+            SceneBuilder.Set(uploader, "_viewResizer", resizer);
+            var area = Child(resizer.transform, "_areaView", new[] { typeof(RectTransform) });
+            ((RectTransform)area.transform).sizeDelta = new Vector2(1000, 1000);
+            SceneBuilder.Set(resizer, "_areaView", area.transform);
+            // The crop frame, with the media filling it.
+            var frame = Child(area.transform, "_resizeView", new[] { typeof(RectTransform) });
+            ((RectTransform)frame.transform).sizeDelta = new Vector2(1000, 1000);
+            SceneBuilder.Set(resizer, "_resizeView", frame.transform);
+            var image = Child(frame.transform, "_imageView", new[] { typeof(RectTransform), typeof(UI.DragHandler) });
+            SceneBuilder.Set(resizer, "_imageView", image.transform);
+            SceneBuilder.Set(resizer, "_imageDrag", image.GetComponent<UI.DragHandler>());
+            SceneBuilder.Set(uploader, "_rawImage", Child(image.transform, "_rawImage", new[] { typeof(RawImage) }).GetComponent<RawImage>());
+            SceneBuilder.Set(uploader, "_videoPlayer", Child(image.transform, "_videoPlayer", new[] { typeof(Image), typeof(VideoPlayer) }, false).GetComponent<VideoPlayer>());
+            foreach (var side in new[] { "_leftTopDrag", "_leftBottomDrag", "_rightTopDrag", "_rightBottomDrag", "_leftDrag", "_rightDrag", "_topDrag", "_bottomDrag" })
+                SceneBuilder.Set(resizer, side, Child(frame.transform, side, new[] { typeof(RectTransform), typeof(UI.DragHandler) }).GetComponent<UI.DragHandler>());
+            SceneBuilder.Set(uploader, "_deleteButton", Button(resizer.transform, "_deleteButton", "Delete"));
+            var buttons = Child(resizer.transform, "_uploadingButtons", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(uploader, "_uploadingButton", Button(buttons.transform, "_uploadingButton", "Change"));
+            SceneBuilder.Set(uploader, "_uploadingButtonInsideView", Button(uploader.transform, "_uploadingButtonInsideView", "Choose media"));
+            return uploader;
+        }
+
+        /// <summary>
+        /// The strip of the album maker's media, a few media views reused as it scrolls.
+        /// </summary>
+        private static Utility.UI.AlbomPoolingScrollView Pool(Transform parent)
+        {
+            var pool = Child(parent, "_albomPoolingView", new[] { typeof(RectTransform), typeof(Utility.UI.AlbomPoolingScrollView) }).GetComponent<Utility.UI.AlbomPoolingScrollView>();
+            var mask = Child(pool.transform, "_mask", new[] { typeof(RectTransform) });
+            ((RectTransform)mask.transform).sizeDelta = new Vector2(1000, 200);
+            SceneBuilder.Set(pool, "_mask", mask.transform);
+            var content = Child(mask.transform, "_content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(pool, "_content", content.transform);
+            SceneBuilder.Set(pool, "_layoutDirection", Utility.UI.Direction.Horizontal);
+            SceneBuilder.Set(pool, "_selectionObject", Child(pool.transform, "_selectionObject", new[] { typeof(RectTransform) }, false).transform);
+            var reserve = Child(pool.transform, "_reservedMediasParent", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(pool, "_reservedMediasParent", reserve.transform);
+            SceneBuilder.Set(pool, "_albomImages", Enumerable.Range(0, 6).Select(i => Media<UI.AlbomImage>(reserve.transform, "Image")).ToArray());
+            SceneBuilder.Set(pool, "_albomVideos", Enumerable.Range(0, 6).Select(i => Media<UI.AlbomVideo>(reserve.transform, "Video")).ToArray());
+            foreach (Transform media in reserve.transform)
+                media.gameObject.SetActive(false);
+            SceneBuilder.Set(pool, "_emptyMediaPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var item = new GameObject("Media", typeof(RectTransform), typeof(UI.AlbomMediaSeter), typeof(Button));
+                ((RectTransform)item.transform).sizeDelta = new Vector2(200, 200);
+                item.GetComponent<Button>().onClick.AddPersistentListener(item.GetComponent<UI.AlbomMediaSeter>().OnSelected);
+                return item;
+            }).GetComponent<UI.AlbomMediaSeter>());
+            return pool;
+        }
+
+        /// <summary>
+        /// An album viewer in its own view (the viewer closes by hiding its parent): the media
+        /// strip, the page dots, the video slider and the description.
+        /// </summary>
+        private static T Viewer<T>(Transform parent, string name, bool active) where T : AlbomViewer
+        {
+            var view = Child(parent, name + "View", new[] { typeof(RectTransform) }, active);
+            var viewer = Child(view.transform, name, new[] { typeof(RectTransform), typeof(T) }).GetComponent<T>();
+            ((RectTransform)viewer.transform).sizeDelta = new Vector2(1080, 1920);
+            SceneBuilder.Set(viewer, "_sizeEtalon", viewer.transform);
+            SceneBuilder.Set(viewer, "_mediasParent", Child(viewer.transform, "_mediasParent", new[] { typeof(RectTransform) }).transform);
+            var dots = Child(viewer.transform, "Dots", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(viewer, "_selectedPoint", Text(dots.transform, "_selectedPoint", "(o)").transform);
+            SceneBuilder.Set(viewer, "_pointPrefab", PlayerLoopRunner.BuildPrefab(() => Text(null, "Point", "o").gameObject));
+            SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImageNonFillable>(null, "Image").gameObject).GetComponent<UI.AlbomImageNonFillable>());
+            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideoNonFillable>(null, "Video").gameObject).GetComponent<UI.AlbomVideoNonFillable>());
+            var slider = Child(viewer.transform, "_videoSlider", new[] { typeof(RectTransform), typeof(VideoSlider) }, false).GetComponent<VideoSlider>();
+            SceneBuilder.Set(slider, "_slider", Child(slider.transform, "_slider", new[] { typeof(Slider) }).GetComponent<Slider>());
+            SceneBuilder.Set(slider, "_remainingTime", Text(slider.transform, "_remainingTime"));
+            SceneBuilder.Set(viewer, "_videoSlider", slider);
+            var elipse = Description(viewer.transform, out _);
+            SceneBuilder.Set(viewer, "_descriptionView", elipse.transform);
+            SceneBuilder.Set(viewer, "_descriptionElipseController", elipse);
+            return viewer;
+        }
+
+        /// <summary>
+        /// A description panel whose text is fitted to it.
+        /// </summary>
+        private static DescriptionElipseController Description(Transform parent, out TextMeshProUGUI text)
+        {
+            var elipse = Child(parent, "_descriptionView", new[] { typeof(RectTransform), typeof(DescriptionElipseController) }).GetComponent<DescriptionElipseController>();
+            SceneBuilder.Set(elipse, "_description", text = Text(elipse.transform, "_description"));
+            return elipse;
+        }
+
+        private static TextMeshProUGUI Text(Transform parent, string name, string text = "")
+        {
+            var label = Child(parent, name, new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+            label.text = text;
+            return label;
+        }
         /// <summary>
         /// A document view over the login view, closed by its button.
         /// </summary>

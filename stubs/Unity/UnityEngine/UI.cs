@@ -137,7 +137,8 @@ namespace UnityEngine.UI
         [SerializeField] protected Material m_Material;
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public virtual Material material { get => m_Material; set => m_Material = value; }
+        /// <summary>The material set on the graphic, else the default UI material.</summary>
+        public virtual Material material { get => materialForRendering; set => m_Material = value; }
         static Material s_DefaultMaterial;
         /// <summary>The material set on the graphic, else the default UI material all graphics share.</summary>
         public virtual Material materialForRendering => m_Material != null ? m_Material : s_DefaultMaterial ??= new Material { name = "Default UI Material" };

@@ -229,7 +229,9 @@ namespace Player
             SceneBuilder.Set(maker, "_createdAlbomUsage", Utility.Tools.AlbomUsage.PersonalAlbom);
             SceneBuilder.Set(maker, "_profilePersonalAlbomsView", alboms);
             SceneBuilder.Set(maker, "_firstVoew", first.gameObject);
-            SceneBuilder.Set(maker, "_mediaUploader", Uploader(maker.transform, "_mediaUploader", MediaUsage.Personal));
+            // The maker prepares itself when it opens an album, after its crop frame has woken.
+            SceneBuilder.Set(maker, "_prepareOnEnable", false);
+            SceneBuilder.Set(maker, "_mediaUploader", Uploader(maker.transform, "_mediaUploader", MediaUsage.Personal, true));
             SceneBuilder.Set(maker, "_albomPoolingView", Pool(maker.transform));
             SceneBuilder.Set(maker, "_albomViewer", Viewer<AlbomViewer>(maker.transform, "_albomViewer", true));
             foreach (var field in new[] { "_title", "_description" })
@@ -307,13 +309,13 @@ namespace Player
         /// <summary>
         /// A media uploader: its buttons, and the crop frame (ViewResizer) the picked media shows in.
         /// </summary>
-        private static UI.MediaUploader Uploader(Transform parent, string name, MediaUsage usage)
+        private static UI.MediaUploader Uploader(Transform parent, string name, MediaUsage usage, bool frameShown = false)
         {
             var uploader = Child(parent, name, new[] { typeof(RectTransform), typeof(UI.MediaUploader) }).GetComponent<UI.MediaUploader>();
             SceneBuilder.Set(uploader, "_mediaUsage", usage);
             SceneBuilder.Set(uploader, "_imageSupport", true);
             SceneBuilder.Set(uploader, "_videoSupport", true);
-            var resizer = Child(uploader.transform, "_viewResizer", new[] { typeof(RectTransform), typeof(UI.ViewResizer) }, false).GetComponent<UI.ViewResizer>();
+            var resizer = Child(uploader.transform, "_viewResizer", new[] { typeof(RectTransform), typeof(UI.ViewResizer) }, frameShown).GetComponent<UI.ViewResizer>();
             ((RectTransform)resizer.transform).sizeDelta = new Vector2(1000, 1000);
             SceneBuilder.Set(uploader, "_viewResizer", resizer);
             var area = Child(resizer.transform, "_areaView", new[] { typeof(RectTransform) });

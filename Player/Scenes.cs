@@ -20,6 +20,7 @@ namespace Player
             PlayerLoopRunner.RegisterScene(0, "Boot", _ => BuildBoot());
             PlayerLoopRunner.RegisterAddressableScene(MainScene, _ => BuildMain());
             PlayerLoopRunner.RegisterPrefab("Prefabs/Authenticator", BuildAuthenticator);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/OtherProfile", BuildOtherProfile);
         }
 
         /// <summary>
@@ -84,6 +85,10 @@ namespace Player
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
             SceneBuilder.Set(menu, "_otherProfileButton", Button(items.transform, "_otherProfileButton", "Profile"));
             SceneBuilder.Set(menu, "_adMakerButton", Button(items.transform, "_adMakerButton", "Post an ad"));
+            // The report and block views the ad menus open; they wait hidden on the canvas.
+            var installer = context.GetComponent<GameInstaller>();
+            SceneBuilder.Set(installer, "_postReportView", ReportView(canvas.transform, "_postReportView", ReportType.post));
+            SceneBuilder.Set(installer, "_userReportView", ReportView(canvas.transform, "_userReportView", ReportType.user));
             var ui = scene.Root<UI.UIManager>("UI");
             SceneBuilder.Set(ui, "_autheCanvas", scene.Root("AuthCanvas", typeof(Canvas)).GetComponent<Canvas>());
 
@@ -153,6 +158,215 @@ namespace Player
         }
 
         /// <summary>
+        /// Another user's profile: the header, their personal albums behind the top-view button,
+        /// their ads below it, and the album and ad viewers that open over the page.
+        /// </summary>
+        private static GameObject BuildOtherProfile()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("OtherProfile", typeof(RectTransform), typeof(OtherProfileManager), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
+            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.OtherProfile);
+            var manager = root.GetComponent<OtherProfileManager>();
+            SceneBuilder.Set(manager, "_loader", Child(root.transform, "_loader", active: false));
+            // The own-profile album grid the manager names is not used on this page.
+            SceneBuilder.Set(manager, "_albomsView", View<UI.ProfilePersonalAlbomsView>(root, "_albomsView", false));
+
+            var firstView = View<OtherProfileFirstViewController>(root, "_firstView", true);
+            var back = Button(firstView.transform, "_backButton", "Back");
+            back.gameObject.AddComponent<Canvas>();
+            back.gameObject.AddComponent<GraphicRaycaster>();
+            back.onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
+            SceneBuilder.Set(firstView, "_backButton", back.gameObject);
+            var header = Child(firstView.transform, "_parentView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(firstView, "_parentView", header.transform);
+            var mainMedia = Child(header.transform, "_profileMainMediaView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(firstView, "_profileMainMediaView", mainMedia);
+            Media(typeof(UI.AlbomImage), mainMedia.transform);
+            Media(typeof(UI.AlbomVideo), mainMedia.transform).SetActive(false);
+            var karma = View<Karma>(header, "_karma", true);
+            SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
+            SceneBuilder.Set(firstView, "_karma", karma);
+            foreach (var field in new[] { "_name", "_bio" })
+            {
+                var changer = View<Utility.UI.TextFieldAutoImageChanger>(header, field, true);
+                var text = Child(changer.transform, "Text", new[] { typeof(Utility.UI.TextAutomover) });
+                SceneBuilder.Set(changer, "_text", text.GetComponent<TextMeshProUGUI>());
+                SceneBuilder.Set(firstView, field, changer);
+                SceneBuilder.Set(firstView, field + "Automover", text.GetComponent<Utility.UI.TextAutomover>());
+            }
+            SceneBuilder.Set(firstView, "_topViewButton", Button(firstView.transform, "_topViewButton", "Albums"));
+            var medias = Child(firstView.transform, "_mediasView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(firstView, "_mediasView", medias.transform);
+            var albums = Child(medias.transform, "_albomsView", new[] { typeof(RectTransform), typeof(UI.OtherProfilePersonalAlbomsView), typeof(GridLayoutGroup) }).GetComponent<UI.OtherProfilePersonalAlbomsView>();
+            ((RectTransform)albums.transform).sizeDelta = new Vector2(1080, 1920);
+            var albumsContent = Child(albums.transform, "Content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(albums, "_content", albumsContent.transform);
+            SceneBuilder.Set(albums, "_grid", albums.GetComponent<GridLayoutGroup>());
+            SceneBuilder.Set(firstView, "_albomsView", albums);
+            SceneBuilder.Set(firstView, "_albomsViewContent", albumsContent.transform);
+            SceneBuilder.Set(albums, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var card = AlbumCard(typeof(UI.OtherPersonalAlbomPreviewer), "AlbumCard");
+                var previewer = card.GetComponent<UI.OtherPersonalAlbomPreviewer>();
+                card.GetComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
+                SceneBuilder.Set(previewer, "_title", Child(card.transform, "_title", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+                return card;
+            }).GetComponent<UI.OtherPersonalAlbomPreviewer>());
+
+            var ads = Child(firstView.transform, "_adsViewsController", new[] { typeof(RectTransform), typeof(UI.OtherProfileAdsViewsController), typeof(UI.AdAlbomsView) });
+            ((RectTransform)ads.transform).sizeDelta = new Vector2(1080, 1920);
+            var adsContent = Child(ads.transform, "Content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_content", adsContent.transform);
+            SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(AdCard).GetComponent<UI.AdAlbomPreviewer>());
+            SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_hisAdsViewContent", adsContent.transform);
+            SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_adsScrollViewCloseButton", Button(ads.transform, "_adsScrollViewCloseButton", "Up"));
+            SceneBuilder.Set(manager, "_adsViewsController", ads.GetComponent<UI.OtherProfileAdsViewsController>());
+            SceneBuilder.Set(manager, "_firstView", firstView);
+
+            // The viewers open over the page while the first view hides.
+            var albumViewer = AlbumViewer<OtherPersonalAlbomViewer>(root, "_albomViewer");
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
+                SceneBuilder.Set(albumViewer, field, Button(albumViewer.transform, field, label));
+            SceneBuilder.Set(firstView, "_albomViewer", albumViewer);
+            var adViewer = AlbumViewer<OtherAdAlbomViewer>(root, "_otherAdAlbomViewer");
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
+                SceneBuilder.Set(adViewer, field, Button(adViewer.transform, field, label));
+            AdTexts(adViewer, adViewer.transform, typeof(Utility.UI.TextAutomover));
+            SceneBuilder.Set(firstView, "_otherAdAlbomViewer", adViewer);
+            var menu = View<AdAlbomMenu>(adViewer.gameObject, "_menu", true);
+            SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
+            var menuView = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(menu, "_menuView", menuView);
+            foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
+                SceneBuilder.Set(menu, field, Button(menuView.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
+            // The page's moving labels are plain texts, not input fields.
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// An album viewer in its own hidden container (the viewer shows and hides its parent),
+        /// with its page dots together under one parent.
+        /// </summary>
+        private static T AlbumViewer<T>(GameObject root, string name) where T : AlbomViewer
+        {
+            var container = Child(root.transform, name + "View", new[] { typeof(RectTransform) }, false);
+            var viewer = View<T>(container, name, true);
+            var etalon = Child(viewer.transform, "_sizeEtalon", new[] { typeof(RectTransform) });
+            ((RectTransform)etalon.transform).sizeDelta = new Vector2(1080, 1620);
+            SceneBuilder.Set(viewer, "_sizeEtalon", etalon.transform);
+            SceneBuilder.Set(viewer, "_mediasParent", Child(etalon.transform, "_mediasParent", new[] { typeof(RectTransform) }).transform);
+            var points = Child(viewer.transform, "Points", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(viewer, "_selectedPoint", Child(points.transform, "_selectedPoint", new[] { typeof(Image) }).transform);
+            SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomImageNonFillable))).GetComponent<UI.AlbomImageNonFillable>());
+            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomVideoNonFillable))).GetComponent<UI.AlbomVideoNonFillable>());
+            var description = Child(viewer.transform, "_descriptionView", new[] { typeof(RectTransform), typeof(DescriptionElipseController) });
+            var text = Child(description.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+            SceneBuilder.Set(description.GetComponent<DescriptionElipseController>(), "_description", text);
+            SceneBuilder.Set(viewer, "_descriptionView", description.transform);
+            SceneBuilder.Set(viewer, "_descriptionElipseController", description.GetComponent<DescriptionElipseController>());
+            SceneBuilder.Set(viewer, "_description", text);
+            return viewer;
+        }
+
+        /// <summary>
+        /// An image or video view that fills its parent: the picture on a child the view sizes.
+        /// </summary>
+        private static GameObject Media(Type type, Transform parent = null)
+        {
+            var video = typeof(UI.AlbomVideo).IsAssignableFrom(type);
+            var media = new GameObject(video ? "Video" : "Image", typeof(RectTransform), type);
+            if (parent != null)
+                media.transform.SetParent(parent, false);
+            var view = Child(media.transform, "_view", video ? new[] { typeof(RawImage), typeof(VideoPlayer) } : new[] { typeof(RawImage) });
+            SceneBuilder.Set(media.GetComponent(type), "_view", view.transform);
+            SceneBuilder.Set(media.GetComponent(type), "_rawImage", view.GetComponent<RawImage>());
+            if (video)
+                SceneBuilder.Set(media.GetComponent(type), "_videoPlayer", view.GetComponent<VideoPlayer>());
+            return media;
+        }
+
+        /// <summary>
+        /// An album card: a button over the album's first media, with the badge for videos or
+        /// several media and the description under it.
+        /// </summary>
+        private static GameObject AlbumCard(Type previewer, string name)
+        {
+            var card = new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button), previewer);
+            ((RectTransform)card.transform).sizeDelta = new Vector2(600, 900);
+            var component = card.GetComponent(previewer);
+            SceneBuilder.Set(component, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomImage))).GetComponent<UI.AlbomImage>());
+            SceneBuilder.Set(component, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomVideo))).GetComponent<UI.AlbomVideo>());
+            SceneBuilder.Set(component, "_albomModeImage", Child(card.transform, "_albomModeImage", new[] { typeof(Image) }, false).GetComponent<Image>());
+            var description = Child(card.transform, "_descriptionView", new[] { typeof(RectTransform), typeof(DescriptionElipseController) });
+            var text = Child(description.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+            SceneBuilder.Set(description.GetComponent<DescriptionElipseController>(), "_description", text);
+            SceneBuilder.Set(component, "_descriptionElipseController", description.GetComponent<DescriptionElipseController>());
+            SceneBuilder.Set(component, "_description", text);
+            return card;
+        }
+
+        /// <summary>
+        /// An ad card: the media, then the ad mark, title, link and price rows over it.
+        /// </summary>
+        private static GameObject AdCard()
+        {
+            var card = AlbumCard(typeof(UI.AdAlbomPreviewer), "AdCard");
+            var previewer = card.GetComponent<UI.AdAlbomPreviewer>();
+            card.GetComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
+            var media = Child(card.transform, "_mediaParent", new[] { typeof(RectTransform) });
+            media.transform.SetSiblingIndex(0);
+            SceneBuilder.Set(previewer, "_mediaParent", media.transform);
+            var items = Child(card.transform, "_uiItemsView", new[] { typeof(RectTransform) });
+            ((RectTransform)items.transform).sizeDelta = new Vector2(600, 900);
+            SceneBuilder.Set(previewer, "_uiItemsView", items.transform);
+            AdTexts(previewer, items.transform, typeof(TextMeshProUGUI));
+            return card;
+        }
+
+        /// <summary>
+        /// The ad mark, title, link and price of an ad card or viewer; the link and price sit in
+        /// rows that hide when the ad has none.
+        /// </summary>
+        private static void AdTexts(Component owner, Transform parent, Type text)
+        {
+            var adText = Child(parent, "_adText", new[] { typeof(TextMeshProUGUI) });
+            adText.GetComponent<TextMeshProUGUI>().text = "Ad";
+            SceneBuilder.Set(owner, "_adText", adText);
+            SceneBuilder.Set(owner, "_title", Child(parent, "_title", new[] { text }).GetComponent(text));
+            foreach (var row in new[] { "_link", "_price" })
+            {
+                var rowObject = Child(parent, row + "Object", new[] { typeof(RectTransform) });
+                SceneBuilder.Set(owner, row + "Object", rowObject);
+                SceneBuilder.Set(owner, row, Child(rowObject.transform, row, new[] { text }).GetComponent(text));
+            }
+        }
+
+        /// <summary>
+        /// A report view: hidden until an ad menu opens it, its reason toggles shown once the
+        /// options arrive, a field for a typed reason, Submit and Cancel.
+        /// </summary>
+        private static ReportView ReportView(Transform parent, string name, ReportType type)
+        {
+            var report = Child(parent, name, new[] { typeof(RectTransform), typeof(ReportView) }).GetComponent<ReportView>();
+            SceneBuilder.Set(report, "_reportType", type);
+            var view = Child(report.transform, "_view", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(report, "_view", view);
+            var toggles = new Toggle[4];
+            for (var i = 0; i < toggles.Length; i++)
+            {
+                toggles[i] = Child(view.transform, "Option" + (i + 1), new[] { typeof(Toggle) }, false).GetComponent<Toggle>();
+                Child(toggles[i].transform, "Label", new[] { typeof(TextMeshProUGUI) });
+            }
+            SceneBuilder.Set(report, "_toggless", toggles);
+            SceneBuilder.Set(report, "_input", Child(view.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(report, "_submitBtn", Button(view.transform, "_submitBtn", "Submit"));
+            SceneBuilder.Set(report, "_cancelBtn", Button(view.transform, "_cancelBtn", "Cancel"));
+            return report;
+        }
+
+        /// <summary>
         /// A document view over the login view, closed by its button.
         /// </summary>
         private static GameObject Document(GameObject root, string name, string title)
@@ -217,9 +431,9 @@ namespace Player
         /// <summary>
         /// A button with its label, a text child as the saved views have it.
         /// </summary>
-        public static Button Button(Transform parent, string name, string label)
+        public static Button Button(Transform parent, string name, string label, Type type = null)
         {
-            var button = Child(parent, name, new[] { typeof(Button) });
+            var button = Child(parent, name, new[] { type ?? typeof(Button) });
             Child(button.transform, "Text", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>().text = label;
             return button.GetComponent<Button>();
         }

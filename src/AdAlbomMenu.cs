@@ -149,6 +149,7 @@ public class AdAlbomMenu : MonoBehaviour
 
     private void OnBlocked()
     {
+        RuntimeData.MyProfileData.blockedUsers.TryAdd(UserId, _adAndOwnerData.profileShortData);
         OnUserBlocked?.Invoke(_adAndOwnerData.profileShortData.id);
     }
 }

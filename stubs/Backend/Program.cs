@@ -388,6 +388,7 @@ app.MapPost("/api/posts/report-post", U((c, u, f) =>
     if (I(f, "post_id") is not int id) return Invalid("post_id", "The post id field is required.");
     if (!S.Ads.ContainsKey(id)) return NotFound("Advertisement");
     S.Log.Add((u.Id, "report-post", id, V(f, "reason"), DateTime.UtcNow));
+    Console.WriteLine($"[report] post {id}: {V(f, "reason")}");
     return Results.Text("Reported");
 }));
 

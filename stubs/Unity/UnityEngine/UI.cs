@@ -111,10 +111,11 @@ namespace UnityEngine.UI
         [SerializeField] protected Material m_Material;
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public virtual Material material { get => m_Material; set => m_Material = value; }
+        /// <summary>The material set on the graphic, else the default UI material, as Unity's getter.</summary>
+        public virtual Material material { get => m_Material != null ? m_Material : s_DefaultMaterial ??= new Material { name = "Default UI Material" }; set => m_Material = value; }
         static Material s_DefaultMaterial;
         /// <summary>The material set on the graphic, else the default UI material all graphics share.</summary>
-        public virtual Material materialForRendering => m_Material != null ? m_Material : s_DefaultMaterial ??= new Material { name = "Default UI Material" };
+        public virtual Material materialForRendering => material;
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>(true);
     }

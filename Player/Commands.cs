@@ -1,4 +1,6 @@
-// The typed commands that stand in for the screen and touch: show, click, type, wait, quit.
+// The typed commands that stand in for the screen and touch: show, click, type, pick, hold, drag,
+// wait, quit; and for the world's pointer and keys: tap, press, move, release (a finger at a
+// screen point), wheel, key.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -6,6 +8,7 @@ using System.Linq;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 
@@ -49,11 +52,35 @@ namespace Player
                     input.text = parts.Length > 2 ? parts[2] : "";
                     input.onEndEdit.Invoke(input.text);
                     return "typed";
+                case "pick":
+                    SFB.StandaloneFileBrowser.PathsToPick = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
+                    return "picked " + SFB.StandaloneFileBrowser.PathsToPick.Length;
+                case "hold":
+                    return Hold(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 1f, wait);
+                case "drag":
+                    return Drag(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f);
                 case "wait":
                     wait(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
                     return "";
+                case "tap":
+                case "press":
+                case "move":
+                case "release":
+                    return Pointer(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                case "wheel":
+                    var mouse = Mouse.current ?? InputSystem.AddDevice<Mouse>();
+                    InputSystem.QueueValue(mouse.scroll, new Vector2(0, parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 120f));
+                    return "scrolled";
+                case "key":
+                    var keys = parts.Length > 1 ? parts[1].Split('+').Select(k => InputSystem.FindControl("<Keyboard>/" + k) as ButtonControl).ToList() : null;
+                    if (keys == null || keys.Contains(null))
+                        return "key KEY[+KEY] SECONDS, e.g. key shift+w 2";
+                    keys.ForEach(k => InputSystem.QueueValue(k, 1f));
+                    wait(parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 1f);
+                    keys.ForEach(k => InputSystem.QueueValue(k, 0f));
+                    return "released " + parts[1];
                 default:
-                    return "commands: show [PATH], click PATH, type PATH TEXT, wait SECONDS, quit";
+                    return "commands: show [PATH], click PATH, type PATH TEXT, pick FILE..., hold PATH [SECONDS], drag PATH DX, wait SECONDS, quit, tap X Y, press X Y [2], move X Y [2], release [2], wheel DELTA, key KEY[+KEY] SECONDS";
             }
         }
 
@@ -75,6 +102,80 @@ namespace Player
             InputSystem.QueueValue(touch.press, 1f);
             InputSystem.QueueValue(touch.press, 0f);
             return "clicked";
+        }
+
+        /// <summary>
+        /// A long press: the pointer goes down on the object, stays for the seconds while the
+        /// program runs, and comes up.
+        /// </summary>
+        private static string Hold(string path, float seconds, Action<float> wait)
+        {
+            var target = Find(path);
+            if (target == null || !target.activeInHierarchy)
+                return "no active object at " + path;
+            var data = new PointerEventData(EventSystem.current) { position = Center(target) };
+            var pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            if (pressed == null)
+                return "nothing to press at " + path;
+            wait(seconds);
+            ExecuteEvents.ExecuteHierarchy(pressed, data, ExecuteEvents.pointerUpHandler);
+            return "held";
+        }
+
+        /// <summary>
+        /// A horizontal drag from the middle of the object by DX screen pixels (negative to the
+        /// left), in ten steps.
+        /// </summary>
+        private static string Drag(string path, float dx)
+        {
+            var target = Find(path);
+            if (target == null || !target.activeInHierarchy)
+                return "no active object at " + path;
+            var start = Center(target);
+            var data = new PointerEventData(EventSystem.current) { position = start };
+            var dragged = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+            if (dragged == null)
+                return "nothing to drag at " + path;
+            for (var i = 1; i <= 10; i++)
+            {
+                var position = start + new Vector2(dx * i / 10f, 0);
+                data.delta = position - data.position;
+                data.position = position;
+                ExecuteEvents.ExecuteHierarchy(dragged, data, ExecuteEvents.dragHandler);
+            }
+            ExecuteEvents.ExecuteHierarchy(dragged, data, ExecuteEvents.endDragHandler);
+            return "dragged";
+        }
+
+        private static Vector2 Center(GameObject target)
+        {
+            if (!(target.transform is RectTransform rect))
+                return target.transform.position;
+            var corners = new Vector3[4];
+            rect.GetWorldCorners(corners);
+            return (corners[0] + corners[2]) / 2;
+        }
+
+        /// <summary>
+        /// A finger at a screen point in pixels (the first one, or the second with a last argument 2):
+        /// tap X Y, press X Y, move X Y, release. The next frame reads it.
+        /// </summary>
+        private static string Pointer(string[] parts)
+        {
+            var numbers = parts.Skip(1).Select(p => float.Parse(p, CultureInfo.InvariantCulture)).ToList();
+            var second = numbers.Count == (parts[0] == "release" ? 1 : 3) && numbers.Last() == 2;
+            var touch = Touchscreen.current.touches[second ? 1 : 0];
+            if (parts[0] != "release")
+            {
+                if (numbers.Count < 2)
+                    return parts[0] + " X Y";
+                InputSystem.QueueValue(touch.position, new Vector2(numbers[0], numbers[1]));
+            }
+            if (parts[0] == "tap" || parts[0] == "press")
+                InputSystem.QueueValue(touch.press, 1f);
+            if (parts[0] == "tap" || parts[0] == "release")
+                InputSystem.QueueValue(touch.press, 0f);
+            return parts[0] == "tap" ? "tapped" : parts[0] == "press" ? "pressed" : parts[0] == "move" ? "moved" : "released";
         }
 
         public static IEnumerable<GameObject> Roots() =>
@@ -105,15 +206,19 @@ namespace Player
             var text = new StringBuilder();
             var start = path == null ? Roots() : new[] { Find(path) }.Where(g => g != null);
             foreach (var root in start)
-                Describe(root, 0, text);
+                Describe(root, 0, text, path != null);
             return text.ToString();
         }
 
-        private static void Describe(GameObject gameObject, int depth, StringBuilder text)
+        private static void Describe(GameObject gameObject, int depth, StringBuilder text, bool pose = false)
         {
             if (!gameObject.activeInHierarchy)
                 return;
             text.Append(' ', depth * 2).Append(gameObject.name);
+            // A 3D object's world pose, where it is not at the origin unturned (always for the one asked for).
+            var transform = gameObject.transform;
+            if (!(transform is RectTransform) && (pose || transform.position != Vector3.zero || transform.rotation != Quaternion.identity))
+                text.Append(" at ").Append(transform.position).Append(" turned ").Append(transform.rotation.eulerAngles);
             if (gameObject.GetComponent<TMP_InputField>() is { } input)
                 text.Append(" [input: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
             else if (gameObject.GetComponent<TMP_Text>() is { } label)

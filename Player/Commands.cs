@@ -118,6 +118,14 @@ namespace Player
                 text.Append(" [input: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
             else if (gameObject.GetComponent<TMP_Text>() is { } label)
                 text.Append(" \"").Append(label.text).Append('"');
+            else if (gameObject.GetComponent<Text>() is { } legacyLabel)
+                text.Append(" \"").Append(legacyLabel.text).Append('"');
+            if (gameObject.GetComponent<RawImage>() is { texture: { } texture })
+                text.Append(" [image ").Append(texture.width).Append('x').Append(texture.height).Append(']');
+            if (gameObject.GetComponent<AudioSource>() is { isPlaying: true })
+                text.Append(" [playing]");
+            if (gameObject.GetComponent<Rigidbody>() != null || gameObject.GetComponent<Camera>() != null)
+                text.Append(" [at ").Append(gameObject.transform.position).Append(']');
             if (gameObject.GetComponent<Button>() is { } button)
                 text.Append(button.interactable ? " [button]" : " [button, off]");
             if (gameObject.GetComponent<Toggle>() is { } toggle)

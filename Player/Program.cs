@@ -20,7 +20,7 @@ namespace Player
                 lines.CompleteAdding();
             }) { IsBackground = true };
 
-            Scenes.Start();
+            Scenes.Start(args);
             reader.Start();
             while (!PlayerLoopRunner.QuitRequested)
             {

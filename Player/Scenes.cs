@@ -14,6 +14,7 @@ namespace Player
     public static class Scenes
     {
         public const string MainScene = "Assets/Scenes/Main.unity";
+        public const string SamplesScene = "Samples";
 
         public static void Register()
         {
@@ -24,11 +25,14 @@ namespace Player
 
         /// <summary>
         /// Registers the scenes, then does the player's start: the [RuntimeInitializeOnLoadMethod]
-        /// methods and scene 0.
+        /// methods and scene 0. The options "Samples [CLIP_URL]" start the samples scene instead,
+        /// as a build that lists it first.
         /// </summary>
-        public static void Start()
+        public static void Start(params string[] options)
         {
             Register();
+            if (options.Length > 0 && options[0] == SamplesScene)
+                PlayerLoopRunner.RegisterScene(0, SamplesScene, _ => BuildSamples(options.Length > 1 ? options[1] : ""));
             DefaultWorldInitialization.Initialize("Default World");
             PlayerLoopRunner.Boot(typeof(AppInitializer).Assembly);
         }
@@ -91,6 +95,31 @@ namespace Player
             scene.Root<WorldManager>("World");
             // Last, so the managers it calls in its Awake are there.
             scene.Root<AppManager>();
+            scene.Finish();
+        }
+
+        /// <summary>
+        /// The scripts no scene of the app holds: the file browser samples, the roll-a-ball player
+        /// with the camera that follows it, and the video experiment that plays the clip at clipUrl.
+        /// </summary>
+        private static void BuildSamples(string clipUrl)
+        {
+            var scene = new SceneBuilder();
+            var ball = scene.Root("Player", typeof(Rigidbody), typeof(PlayerController));
+            var player = ball.GetComponent<PlayerController>();
+            SceneBuilder.Set(player, "rb", ball.GetComponent<Rigidbody>());
+            player.speed = 10;
+            var camera = scene.Root("Main Camera", typeof(Camera), typeof(N.CameraController));
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(0, 10, -10);
+            SceneBuilder.Set(camera.GetComponent<N.CameraController>(), "player", ball);
+
+            var canvas = scene.Root("Canvas", typeof(Canvas));
+            var image = Button(canvas.transform, "OpenFileImage", "Open image").gameObject.AddComponent<CanvasSampleOpenFileImage>();
+            image.output = Child(canvas.transform, "Image", new[] { typeof(RawImage) }).GetComponent<RawImage>();
+            var text = Button(canvas.transform, "OpenFileText", "Open text").gameObject.AddComponent<CanvasSampleOpenFileText>();
+            text.output = Child(canvas.transform, "Text", new[] { typeof(Text) }).GetComponent<Text>();
+            SceneBuilder.Set(Child(canvas.transform, "Video", new[] { typeof(VideoAudioStreamer) }).GetComponent<VideoAudioStreamer>(), "_url", clipUrl);
             scene.Finish();
         }
 

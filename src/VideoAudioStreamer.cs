@@ -56,8 +56,8 @@ public class VideoAudioStreamer : MonoBehaviour
     {
         string audioPath = Path.Combine(Application.persistentDataPath, "tempAudio.mp3");
         // "-map a" keeps only the audio streams, and "-q:a 0" asks for the highest
-        // variable-bitrate quality.
-        string ffmpegAudioCommand = $"-i \"{videoPath}\" -q:a 0 -map a \"{audioPath}\"";
+        // variable-bitrate quality; "-y" overwrites the previous run's track.
+        string ffmpegAudioCommand = $"-y -i \"{videoPath}\" -q:a 0 -map a \"{audioPath}\"";
         RunFFmpegCommand(ffmpegAudioCommand);
 
         // Load audio
@@ -78,13 +78,13 @@ public class VideoAudioStreamer : MonoBehaviour
 
     private IEnumerator ExtractAndDisplayVideoFrames(string videoPath)
     {
-        // %04d writes four-digit frame numbers, matching the D4 format used when reading them
-        // back.
+        // %04d writes four-digit frame numbers from 1, matching the D4 format used when reading
+        // them back.
         string ffmpegVideoCommand = $"-i \"{videoPath}\" -vf fps=30 \"{Application.persistentDataPath}/frame_%04d.png\"";
         RunFFmpegCommand(ffmpegVideoCommand);
 
         // Load the extracted frames as textures and display them
-        int frameIndex = 0;
+        int frameIndex = 1;
         // Frames are read until the first missing index, so a gap in the numbering ends playback.
         while (true)
         {

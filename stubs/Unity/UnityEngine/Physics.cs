@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's 3D physics as the project calls it: Collider, Rigidbody, WheelCollider,
-// WheelHit, WheelFrictionCurve, Physics, RaycastHit and LayerMask. There is no solver: bodies and
-// wheels keep the values set on them (forces and torques move nothing, a wheel touches no ground).
+// WheelHit, WheelFrictionCurve, Physics, RaycastHit and LayerMask. There is no solver: a force
+// changes a body's velocity and each fixed step moves a non-kinematic body by it, with no gravity,
+// drag or contact; torques turn nothing and a wheel touches no ground.
 // Physics.Raycast is real geometry against the enabled colliders of active objects, each a box of
 // one unit around its transform (so the transform's scale sizes it). Once a frame, after
 // FixedUpdate, a trigger collider that starts or stops overlapping another collider (their
@@ -63,8 +64,14 @@ namespace UnityEngine
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
         /// <summary>Sets the rotation at once (no interpolation).</summary>
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
-        /// <summary>Plain: no solver, the force moves nothing.</summary>
-        public void AddForce(Vector3 force) { }
+        static Rigidbody() => PlayerLoopRunner.FixedUpdated += Move;
+        /// <summary>A force over one fixed step on a body of unit mass (ForceMode.Force).</summary>
+        public void AddForce(Vector3 force) => linearVelocity += force * Time.fixedDeltaTime;
+        static void Move()
+        {
+            foreach (var b in Object.FindObjects(typeof(Rigidbody), false).Cast<Rigidbody>())
+                if (!b.m_IsKinematic) b.transform.position += b.linearVelocity * Time.fixedDeltaTime;
+        }
         /// <summary>Plain: no solver, the torque turns nothing.</summary>
         public void AddTorque(Vector3 torque) { }
     }

@@ -351,6 +351,8 @@ namespace UnityEngine
         public static float FixedStep { get; set; } = 1f / 60f;
         /// <summary>Milliseconds each fixed-step frame yields to other threads, so I/O progresses while simulated time runs.</summary>
         public static int FixedStepSleepMs { get; set; } = 1;
+        /// <summary>Raised after each FixedUpdate, where Unity steps its physics.</summary>
+        public static event Action FixedUpdated;
         /// <summary>Raised every frame after FixedUpdate, before Start and Update (for the stand-in input system's update).</summary>
         public static event Action PreUpdating;
         /// <summary>Raised every frame after the behaviours' Update (for stand-in plug-ins such as tweens).</summary>
@@ -393,6 +395,7 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime;
                 RunStarts();
                 RunMessage("FixedUpdate");
+                Guard(FixedUpdated);
             }
             Time.deltaTime = frameDelta;
 

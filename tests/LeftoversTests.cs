@@ -1,0 +1,98 @@
+using System.Diagnostics;
+using System.IO;
+using System.Net.Http;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+/// <summary>
+/// The scripts no scene of the app holds, in the samples scene the Player starts by its option.
+/// </summary>
+[Collection("Server")]
+public class LeftoversTests
+{
+    private readonly ServerFixture _server;
+
+    public LeftoversTests(ServerFixture server)
+    {
+        _server = server;
+    }
+
+    private static void StartSamples(string clipUrl = "")
+    {
+        PlayerLoopRunner.Reset();
+        Unity.Entities.World.DefaultGameObjectInjectionWorld?.Dispose();
+        Player.Scenes.Start(Player.Scenes.SamplesScene, clipUrl);
+        PlayerLoopRunner.RunFor(0.1f);
+    }
+
+    private static string Temp(string name) => Path.Combine(Path.GetTempPath(), "leftovers-" + name);
+
+    [Fact]
+    public void APickedPngShowsOnTheImageAndAPickedTextFileOnTheText()
+    {
+        StartSamples();
+        var png = Temp("picked.png");
+        File.WriteAllBytes(png, new Texture2D(40, 30).EncodeToPNG());
+        var txt = Temp("picked.txt");
+        File.WriteAllText(txt, "notes from a file");
+
+        // The panel closed with nothing picked leaves the image empty.
+        App.Click("Canvas/OpenFileImage");
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.Contains("  Image\n", Player.Commands.Show("Canvas").Replace("\r", ""));
+
+        SFB.StandaloneFileBrowser.PathsToPick = new[] { png };
+        App.Click("Canvas/OpenFileImage");
+        App.RunUntil(() => Player.Commands.Show("Canvas").Contains("Image [image 40x30]"));
+
+        SFB.StandaloneFileBrowser.PathsToPick = new[] { txt };
+        App.Click("Canvas/OpenFileText");
+        App.RunUntil(() => Player.Commands.Show("Canvas").Contains("Text \"notes from a file\""));
+    }
+
+    [Fact]
+    public void TheBallRollsWithTheArrowKeysAndTheCameraKeepsItsOffset()
+    {
+        StartSamples();
+        var ball = Player.Commands.Find("Player").transform;
+        var camera = Player.Commands.Find("Main Camera").transform;
+        var up = (KeyControl)typeof(Keyboard).GetMethod("Find", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Keyboard.current, new object[] { "upArrow" });
+
+        InputSystem.QueueValue(up, 1f);
+        PlayerLoopRunner.RunFor(1f);
+        InputSystem.QueueValue(up, 0f);
+        PlayerLoopRunner.RunFor(0.1f);
+
+        // The axes are negated: up pushes toward negative z.
+        Assert.True(ball.position.z < -1f, ball.position.ToString());
+        Assert.Equal(0f, ball.position.x);
+        Assert.True((camera.position - ball.position - new Vector3(0, 10, -10)).magnitude < 1e-3f);
+    }
+
+    [Fact]
+    public void TheClipTheServerServesPlaysItsFramesAndSound()
+    {
+        var clip = Temp("clip.mp4");
+        Process.Start(new ProcessStartInfo("ffmpeg", $"-v error -y -f lavfi -i testsrc=size=64x48:rate=30:duration=1 -f lavfi -i sine=duration=1 -shortest -pix_fmt yuv420p \"{clip}\"") { UseShellExecute = false }).WaitForExit();
+        var token = RequestManagerTests.SignUp(_server, "clip@example.com", "password1");
+        string url;
+        using (var client = new HttpClient())
+        {
+            client.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
+            var form = new MultipartFormDataContent { { new ByteArrayContent(File.ReadAllBytes(clip)), "files[]", "clip.mp4" } };
+            url = JObject.Parse(client.PostAsync(_server.Url + "/api/users/media/add", form).Result.Content.ReadAsStringAsync().Result)["medias"][0]["path"].Value<string>();
+        }
+
+        StartSamples(url);
+        App.RunUntil(() => Player.Commands.Show("Canvas/Video").Contains("_audioSource [playing]"));
+        Assert.Contains("_rawImage [image 64x48]", Player.Commands.Show("Canvas/Video"));
+
+        // A clip the server doesn't have shows nothing.
+        StartSamples(_server.Url + "/media/missing.mp4");
+        PlayerLoopRunner.RunFor(1f);
+        Assert.Equal("Video\n  _audioSource\n  _rawImage\n", Player.Commands.Show("Canvas/Video").Replace("\r", ""));
+    }
+}

@@ -34,6 +34,11 @@ namespace Player
                     }
                     if (parts.Length > 2 && Find(parts[1])?.GetComponent<TMP_Text>() is { } linked)
                         return ClickLink(linked, parts[2]);
+                    if (Find(string.Join(" ", parts.Skip(1)))?.GetComponent<TMP_InputField>() is { } field && field.gameObject.activeInHierarchy)
+                    {
+                        field.OnSelect(null);
+                        return field.isFocused ? "selected" : "input not interactable";
+                    }
                     var button = Find(string.Join(" ", parts.Skip(1)))?.GetComponent<Button>();
                     if (button == null || !button.gameObject.activeInHierarchy)
                         return "no active button at " + string.Join(" ", parts.Skip(1));
@@ -45,9 +50,13 @@ namespace Player
                     var input = parts.Length > 1 ? Find(parts[1])?.GetComponent<TMP_InputField>() : null;
                     if (input == null || !input.gameObject.activeInHierarchy)
                         return "no active input field at " + (parts.Length > 1 ? parts[1] : "");
-                    input.onSelect.Invoke(input.text);
+                    if (!input.isFocused)
+                        input.onSelect.Invoke(input.text);
                     input.text = parts.Length > 2 ? parts[2] : "";
-                    input.onEndEdit.Invoke(input.text);
+                    if (input.isFocused)
+                        input.DeactivateInputField();
+                    else
+                        input.onEndEdit.Invoke(input.text);
                     return "typed";
                 case "wait":
                     wait(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
@@ -124,8 +133,6 @@ namespace Player
                 text.Append(" [image ").Append(texture.width).Append('x').Append(texture.height).Append(']');
             if (gameObject.GetComponent<AudioSource>() is { isPlaying: true })
                 text.Append(" [playing]");
-            if (gameObject.GetComponent<Rigidbody>() != null || gameObject.GetComponent<Camera>() != null)
-                text.Append(" [at ").Append(gameObject.transform.position).Append(']');
             if (gameObject.GetComponent<Button>() is { } button)
                 text.Append(button.interactable ? " [button]" : " [button, off]");
             if (gameObject.GetComponent<Toggle>() is { } toggle)

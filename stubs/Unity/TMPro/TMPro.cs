@@ -1,7 +1,7 @@
 // Stand-in for TextMesh Pro (TMPro): TMP_Text / TextMeshProUGUI / TextMeshPro keep their text and
 // style values (no layout or rendering; the text's link tags are listed in textInfo.linkInfo),
 // and TMP_InputField keeps its text and raises onValueChanged, onSelect, onEndEdit, onDeselect
-// and onSubmit as TMP does.
+// and onSubmit as TMP does; focusing it opens the on-screen keyboard and unfocusing closes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -148,18 +148,20 @@ namespace TMPro
             if (m_Placeholder != null) m_Placeholder.enabled = m_Text.Length == 0;
         }
 
-        /// <summary>Focuses the field (as a tap on it does), if active and interactable.</summary>
+        /// <summary>Focuses the field (as a tap on it does), if active and interactable, and opens the on-screen keyboard.</summary>
         public void ActivateInputField()
         {
             if (!IsActive() || !IsInteractable() || isFocused) return;
             isFocused = true;
             m_Caret = m_Text.Length;
+            TouchScreenKeyboard.Open(m_Text);
         }
-        /// <summary>Unfocuses; a focused field raises onEndEdit.</summary>
+        /// <summary>Unfocuses and closes the on-screen keyboard; a focused field raises onEndEdit.</summary>
         public void DeactivateInputField(bool clearSelection = false)
         {
             if (!isFocused) return;
             isFocused = false;
+            TouchScreenKeyboard.visible = false;
             m_OnEndEdit.Invoke(m_Text);
         }
         public void MoveToEndOfLine(bool shift, bool ctrl) => m_Caret = m_Text.Length;

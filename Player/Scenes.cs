@@ -182,13 +182,14 @@ namespace Player
         }
 
         /// <summary>
-        /// A document view over the login view, closed by its button.
+        /// A document view over the login view, closed by its button or the system back.
         /// </summary>
         private static GameObject Document(GameObject root, string name, string title)
         {
-            var view = Child(root.transform, name, new[] { typeof(RectTransform), typeof(Disabler) }, false);
+            var view = Child(root.transform, name, new[] { typeof(RectTransform), typeof(Disabler), typeof(SystemBackHandler) }, false);
             Child(view.transform, "Title", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>().text = title;
             SceneBuilder.Set(view.GetComponent<Disabler>(), "m_ObjectsToDisable", new[] { view });
+            SceneBuilder.Set(view.GetComponent<SystemBackHandler>(), "m_ObjectsToDisable", new[] { view });
             Button(view.transform, "Close", "Close").onClick.AddPersistentListener(view.GetComponent<Disabler>().DisableGameobjects);
             return view;
         }

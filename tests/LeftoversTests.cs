@@ -95,4 +95,30 @@ public class LeftoversTests
         PlayerLoopRunner.RunFor(1f);
         Assert.Equal("Video\n  _audioSource\n  _rawImage\n", Player.Commands.Show("Canvas/Video").Replace("\r", ""));
     }
+
+    private static void PressKey(KeyControl key)
+    {
+        InputSystem.QueueValue(key, 1f);
+        PlayerLoopRunner.RunFor(0.1f);
+        InputSystem.QueueValue(key, 0f);
+        PlayerLoopRunner.RunFor(0.1f);
+    }
+
+    [Fact]
+    public void TheSystemBackClosesTheDocumentOverTheLoginView()
+    {
+        App.Start();
+        const string login = App.Auth + "_loginer/";
+        App.RunUntil(() => App.Shown(login));
+
+        App.Click(login + "_termsAndConditionsOpenerButton");
+        Assert.True(App.Shown(App.Auth + "TermsAndConditions"));
+        PressKey(Keyboard.current.escapeKey);
+        Assert.False(App.Shown(App.Auth + "TermsAndConditions"));
+        Assert.True(App.Shown(login));
+
+        // Back with no document open leaves the login view as it is.
+        PressKey(Keyboard.current.escapeKey);
+        Assert.True(App.Shown(login));
+    }
 }

@@ -1,10 +1,8 @@
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.InputSystem;
 using Xunit;
 
 /// <summary>
@@ -44,11 +42,11 @@ public class LeftoversTests
         PlayerLoopRunner.RunFor(0.2f);
         Assert.Contains("  Image\n", Player.Commands.Show("Canvas").Replace("\r", ""));
 
-        SFB.StandaloneFileBrowser.PathsToPick = new[] { png };
+        App.Do("pick " + png, "picked 1");
         App.Click("Canvas/OpenFileImage");
         App.RunUntil(() => Player.Commands.Show("Canvas").Contains("Image [image 40x30]"));
 
-        SFB.StandaloneFileBrowser.PathsToPick = new[] { txt };
+        App.Do("pick " + txt, "picked 1");
         App.Click("Canvas/OpenFileText");
         App.RunUntil(() => Player.Commands.Show("Canvas").Contains("Text \"notes from a file\""));
     }
@@ -59,11 +57,8 @@ public class LeftoversTests
         StartSamples();
         var ball = Player.Commands.Find("Player").transform;
         var camera = Player.Commands.Find("Main Camera").transform;
-        var up = (KeyControl)typeof(Keyboard).GetMethod("Find", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Keyboard.current, new object[] { "upArrow" });
 
-        InputSystem.QueueValue(up, 1f);
-        PlayerLoopRunner.RunFor(1f);
-        InputSystem.QueueValue(up, 0f);
+        App.Do("key upArrow 1", "released upArrow");
         PlayerLoopRunner.RunFor(0.1f);
 
         // The axes are negated: up pushes toward negative z.
@@ -96,14 +91,6 @@ public class LeftoversTests
         Assert.Equal("Video\n  _audioSource\n  _rawImage\n", Player.Commands.Show("Canvas/Video").Replace("\r", ""));
     }
 
-    private static void PressKey(KeyControl key)
-    {
-        InputSystem.QueueValue(key, 1f);
-        PlayerLoopRunner.RunFor(0.1f);
-        InputSystem.QueueValue(key, 0f);
-        PlayerLoopRunner.RunFor(0.1f);
-    }
-
     [Fact]
     public void TheSystemBackClosesTheDocumentOverTheLoginView()
     {
@@ -113,12 +100,12 @@ public class LeftoversTests
 
         App.Click(login + "_termsAndConditionsOpenerButton");
         Assert.True(App.Shown(App.Auth + "TermsAndConditions"));
-        PressKey(Keyboard.current.escapeKey);
+        App.Do("key escape 0.1", "released escape");
         Assert.False(App.Shown(App.Auth + "TermsAndConditions"));
         Assert.True(App.Shown(login));
 
         // Back with no document open leaves the login view as it is.
-        PressKey(Keyboard.current.escapeKey);
+        App.Do("key escape 0.1", "released escape");
         Assert.True(App.Shown(login));
     }
 }

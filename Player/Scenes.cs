@@ -119,7 +119,7 @@ namespace Player
             image.output = Child(canvas.transform, "Image", new[] { typeof(RawImage) }).GetComponent<RawImage>();
             var text = Button(canvas.transform, "OpenFileText", "Open text").gameObject.AddComponent<CanvasSampleOpenFileText>();
             text.output = Child(canvas.transform, "Text", new[] { typeof(Text) }).GetComponent<Text>();
-            SceneBuilder.Set(Child(canvas.transform, "Video", new[] { typeof(VideoAudioStreamer) }).GetComponent<VideoAudioStreamer>(), "_url", clipUrl);
+            SceneBuilder.Set(Child(canvas.transform, "Video", new[] { typeof(RectTransform), typeof(VideoAudioStreamer) }).GetComponent<VideoAudioStreamer>(), "_url", clipUrl);
             scene.Finish();
         }
 

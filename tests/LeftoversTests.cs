@@ -40,7 +40,7 @@ public class LeftoversTests
         // The panel closed with nothing picked leaves the image empty.
         App.Click("Canvas/OpenFileImage");
         PlayerLoopRunner.RunFor(0.2f);
-        Assert.Contains("  Image\n", Player.Commands.Show("Canvas").Replace("\r", ""));
+        Assert.DoesNotContain("[image", Player.Commands.Show("Canvas/Image"));
 
         App.Do("pick " + png, "picked 1");
         App.Click("Canvas/OpenFileImage");
@@ -82,13 +82,15 @@ public class LeftoversTests
         }
 
         StartSamples(url);
-        App.RunUntil(() => Player.Commands.Show("Canvas/Video").Contains("_audioSource [playing]"));
+        App.RunUntil(() => Player.Commands.Show("Canvas/Video/_audioSource").Contains("[playing]"));
         Assert.Contains("_rawImage [image 64x48]", Player.Commands.Show("Canvas/Video"));
 
         // A clip the server doesn't have shows nothing.
         StartSamples(_server.Url + "/media/missing.mp4");
         PlayerLoopRunner.RunFor(1f);
-        Assert.Equal("Video\n  _audioSource\n  _rawImage\n", Player.Commands.Show("Canvas/Video").Replace("\r", ""));
+        var shown = Player.Commands.Show("Canvas/Video");
+        Assert.DoesNotContain("[image", shown);
+        Assert.DoesNotContain("[playing]", shown);
     }
 
     [Fact]

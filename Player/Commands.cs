@@ -106,7 +106,25 @@ namespace Player
             var start = path == null ? Roots() : new[] { Find(path) }.Where(g => g != null);
             foreach (var root in start)
                 Describe(root, 0, text);
+            if (path == null)
+                text.Append(Entities());
             return text.ToString();
+        }
+
+        /// <summary>
+        /// The star field as the default world holds it: the stars, those hidden (turned into
+        /// panels or kept in reserve) and those that drift, and the media entities.
+        /// </summary>
+        private static string Entities()
+        {
+            var world = Unity.Entities.World.DefaultGameObjectInjectionWorld;
+            if (world == null || !world.IsCreated)
+                return "";
+            int Count(params Unity.Entities.ComponentType[] types) => world.EntityManager.CreateEntityQuery(types).CalculateEntityCount();
+            var (star, disabled) = (typeof(Components.Star), typeof(Unity.Entities.Disabled));
+            return $"[entities] stars: {Count(star) + Count(star, disabled)} ({Count(star, disabled)} hidden, " +
+                   $"{Count(star, typeof(Components.Movable)) + Count(star, typeof(Components.Movable), disabled)} movable), " +
+                   $"media: {Count(typeof(Components.Tags.Media), disabled)}\n";
         }
 
         private static void Describe(GameObject gameObject, int depth, StringBuilder text)
@@ -122,6 +140,11 @@ namespace Player
                 text.Append(button.interactable ? " [button]" : " [button, off]");
             if (gameObject.GetComponent<Toggle>() is { } toggle)
                 text.Append(toggle.isOn ? " [toggle: on]" : " [toggle: off]");
+            // What a 3D object shows: the picture on its material, or its video.
+            if (gameObject.GetComponent<Renderer>()?.materials.Select(m => m?.GetTexture("_BaseMap")).FirstOrDefault(t => t != null) is { } picture)
+                text.Append($" [picture {picture.width}x{picture.height}]");
+            if (gameObject.GetComponent<UnityEngine.Video.VideoPlayer>() is { enabled: true } video && video.url.Length > 0)
+                text.Append($" [video {video.url}{(video.isPlaying ? ", playing" : video.isPaused ? ", paused" : "")}]");
             text.AppendLine();
             if (gameObject.GetComponent<TMP_InputField>() != null)
                 return;

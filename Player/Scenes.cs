@@ -2,10 +2,13 @@
 // scene 0 (the boot scene), the main scene and the prefabs LocalAddressables names, registered
 // with the player loop and the Addressables stand-in.
 using System;
+using System.Linq;
+using Baking.AutoAuthoring;
 using TMPro;
 using Unity.Entities;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.VFX;
 using UnityEngine.Video;
 using Zenject;
 
@@ -88,10 +91,76 @@ namespace Player
             SceneBuilder.Set(ui, "_autheCanvas", scene.Root("AuthCanvas", typeof(Canvas)).GetComponent<Canvas>());
 
             // The star systems read the camera and the stars' alignment through WorldManager.
-            scene.Root<WorldManager>("World");
+            BuildWorld(scene, scene.Root<WorldManager>("World"));
             // Last, so the managers it calls in its Awake are there.
             scene.Root<AppManager>();
             scene.Finish();
+        }
+
+        /// <summary>
+        /// The universe under World: the star field's authorings (as a subscene bakes them), the
+        /// pooled feed panels the stars turn into, the sponsored ads, the panel's detail canvas and
+        /// the managers that run them.
+        /// </summary>
+        private static void BuildWorld(SceneBuilder scene, WorldManager world)
+        {
+            var ecs = Child(world.transform, "Stars", new[] { typeof(StarsSpawnerAuthoring), typeof(MediaSpawnerAuthoring), typeof(StarsMediasSwaperAuthoring) });
+            var stars = ecs.GetComponent<StarsSpawnerAuthoring>();
+            stars.ComponentData = new Components.StarsSpawner { count = 2000, envairementRadius = 1500 };
+            stars.SetEntityReference("prefab", PlayerLoopRunner.BuildPrefab(() => new GameObject("Star", typeof(MeshFilter), typeof(MeshRenderer))));
+            var medias = ecs.GetComponent<MediaSpawnerAuthoring>();
+            medias.ComponentData = new Components.MediaSpawner { count = 20 };
+            medias.SetEntityReference("prefab", PlayerLoopRunner.BuildPrefab(() => new GameObject("Media", typeof(MeshFilter), typeof(MeshRenderer))));
+
+            // The feed panels: the pool's children, which the swiping mode also moves.
+            var swaper = Child(world.transform, "MediasSwaper", new[] { typeof(WorldMediasSwaper) }).GetComponent<WorldMediasSwaper>();
+            var pool = Child(swaper.transform, "Medias", new[] { typeof(WorldMediaObjectsPooler) });
+            SceneBuilder.Set(swaper, "_mediasTransform", pool.transform);
+            SceneBuilder.Set(swaper, "_mediasDefaultParent", swaper.transform);
+            Child(Child(swaper.transform, "_swipeVFXParent", active: false).transform, "Swipe", new[] { typeof(VisualEffect) });
+            for (var i = 0; i < 20; i++)
+                Panel<WorldMediaObjectController>(pool.transform, "WorldMedia");
+
+            var ads = Child(world.transform, "SingleAds", new[] { typeof(WorldSingleAdsManager) }).GetComponent<WorldSingleAdsManager>();
+            var adsPool = new MonoPooler<WorldSingleMediaObjectController>();
+            SceneBuilder.Set(adsPool, "_instances", Enumerable.Range(0, 3).Select(_ => Panel<WorldSingleMediaObjectController>(ads.transform, "SingleAd")).ToList());
+            ((ISerializationCallbackReceiver)adsPool).OnAfterDeserialize();
+            SceneBuilder.Set(ads, "_medasPooler", adsPool);
+            SceneBuilder.Set(ads, "_startDistanceFromGalaxyCentre", new MinMax(60, 120));
+            SceneBuilder.Set(ads, "_scale", new Vector3(10, 10, 10));
+            SceneBuilder.Set(ads, "_scaleAnimDuration", 1f);
+
+            var details = Child(world.transform, "WorldMediaCanvas", new[] { typeof(RectTransform), typeof(Canvas), typeof(WorldMediaCanvasController) }, false);
+            SceneBuilder.Set(details.GetComponent<WorldMediaCanvasController>(), "_defaultPrent", world.transform);
+            scene.Root<MediaManager>();
+            scene.Root<VideoManager>();
+        }
+
+        /// <summary>
+        /// A media panel, saved inactive: its renderer (whose visibility it follows), the video
+        /// player its cacher registers, and a hidden trail effect.
+        /// </summary>
+        private static T Panel<T>(Transform parent, string name) where T : WorldMediaObjectController
+        {
+            var panel = Child(parent, name, new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(T), typeof(WorldVideoCacher), typeof(WorldMediaInertialRotator) }, false);
+            var controller = panel.GetComponent<T>();
+            var video = Child(panel.transform, "_videoPlayer", new[] { typeof(VideoPlayer), typeof(AudioSource) }).GetComponent<VideoPlayer>();
+            SceneBuilder.Set(controller, "_videoPlayer", video);
+            SceneBuilder.Set(controller, "_audioSource", video.GetComponent<AudioSource>());
+            SceneBuilder.Set(controller, "_meshRenderer", panel.GetComponent<MeshRenderer>());
+            SceneBuilder.Set(controller, "_meshFilter", panel.GetComponent<MeshFilter>());
+            SceneBuilder.Set(panel.GetComponent<WorldVideoCacher>(), "_videoPlayer", video);
+            var rotator = panel.GetComponent<WorldMediaInertialRotator>();
+            SceneBuilder.Set(rotator, "_worldMediaObjectController", controller);
+            SceneBuilder.Set(rotator, "_speed", 1f);
+            SceneBuilder.Set(rotator, "_acceleration", 1f);
+            var adText = Child(panel.transform, "_adText", new[] { typeof(TextMeshPro) }, false);
+            adText.GetComponent<TextMeshPro>().text = "AD";
+            SceneBuilder.Set(controller, "_adText", adText.transform);
+            Child(panel.transform, "Trail", new[] { typeof(VisualEffect) }, false);
+            if (typeof(T) == typeof(WorldSingleMediaObjectController))
+                panel.AddComponent<LookToCamOnBecameVisible>();
+            return controller;
         }
 
         /// <summary>

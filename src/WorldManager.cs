@@ -61,7 +61,11 @@ public class WorldManager : MonoBehaviour
         WriteCameraData();
     }
 
-    private void LateUpdate()
+    /// <summary>
+    /// Before the star systems run in this frame, so a panel hidden in Update by the camera's
+    /// distance is not turned back from its star by the last frame's pose.
+    /// </summary>
+    private void Update()
     {
         WriteCameraData();
     }

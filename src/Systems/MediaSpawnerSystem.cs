@@ -31,7 +31,6 @@ namespace Systems
         public readonly void OnCreate(ref global::Unity.Entities.SystemState state)
         {
             // The system runs only once a MediaSpawner exists, and only once after that.
-            state.Enabled = false;
             state.RequireForUpdate<Components.MediaSpawner>();
         }
         [Unity.Burst.BurstCompile]

@@ -57,7 +57,7 @@ namespace Player
                     SFB.StandaloneFileBrowser.PathsToPick = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
                     return "picked " + SFB.StandaloneFileBrowser.PathsToPick.Length;
                 case "hold":
-                    return Hold(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 1f, wait);
+                    return Hold(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 2f, wait);
                 case "drag":
                     return Drag(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f);
                 case "wait":

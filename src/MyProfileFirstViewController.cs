@@ -136,7 +136,7 @@ public class MyProfileFirstViewController : MonoBehaviour
         // both fire for one edit, the request can go out twice.
         if (name != _nameLastText)
         {
-            UpdateStringValue(name, StringInfo.Nmae, () => RuntimeData.MyProfileData.name = name);
+            UpdateStringValue(name, StringInfo.Name, () => RuntimeData.MyProfileData.name = name);
         }
     }
 

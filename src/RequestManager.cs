@@ -314,7 +314,7 @@ public class RequestManager
 		// Any StringInfo value other than the three listed is sent as the phone field.
 		string parameter = type switch
 		{
-			StringInfo.Nmae => "name",
+			StringInfo.Name => "name",
 			StringInfo.Bio => "bio",
 			StringInfo.Email => "email",
 			_ => "phone"

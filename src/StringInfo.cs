@@ -3,7 +3,7 @@
 /// </summary>
 public enum StringInfo
 {
-    Nmae,
+    Name,
     Bio,
     Email,
     PhoneNumber

@@ -218,7 +218,9 @@ namespace Player
             SceneBuilder.Set(first, "_bottomViewButton", Button(bottomView.transform, "_bottomViewButton", "Settings"));
             var settingsView = Child(bottomView.transform, "_settingsView", new[] { typeof(RectTransform) }, false);
             SceneBuilder.Set(first, "_settingsView", settingsView.transform);
-            SceneBuilder.Set(first, "_settingsContentView", Child(settingsView.transform, "_settingsContentView", new[] { typeof(RectTransform) }).transform);
+            var settingsContent = Child(settingsView.transform, "_settingsContentView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_settingsContentView", settingsContent.transform);
+            AddSettings(root, settingsContent.transform);
             foreach (var (field, value) in new[] { ("_topViewCloseY", -1200f), ("_topViewButtonCloseY", -1200f), ("_mediasViewOpenedHeight", 1500f),
                 ("_bottomViewCloseY", 1200f), ("_bottmViewButtonCloseY", 1200f), ("_settingsViewOpenedHeight", 1500f) })
                 SceneBuilder.Set(first, field, value);
@@ -250,6 +252,121 @@ namespace Player
             SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
             AddMyAds(root, first, manager);
             return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The settings panel: my location (country, region, city), the account's buttons, and
+        /// the views they open over the page.
+        /// </summary>
+        private static void AddSettings(GameObject root, Transform content)
+        {
+            var settings = Child(content, "_settings", new[] { typeof(RectTransform), typeof(MyProfileSettingsManager) }).GetComponent<MyProfileSettingsManager>();
+            var countries = UnityEngine.AddressableAssets.Addressables.LoadAssetAsync<Scriptables.Countries>("Assets/ScriptableObjects/Countries.asset").WaitForCompletion();
+            SceneBuilder.Set(settings, "_countries", countries);
+            foreach (var (level, label) in new[] { ("country", "Country"), ("region", "Region"), ("city", "City") })
+            {
+                var button = Button(settings.transform, $"_{level}Button", label);
+                var field = button.gameObject.AddComponent<Utility.UI.ActivityChangerColorTextOriented>();
+                var text = button.GetComponentInChildren<TextMeshProUGUI>();
+                SceneBuilder.Set(field, "_textItems", new[] { new Utility.UI.ActivityChangerColorTextOriented.ItemTextData { textField = text, textInactive = label } });
+                SceneBuilder.Set(settings, $"_{level}Field", field);
+                SceneBuilder.Set(settings, $"_{level}Button", button);
+                if (level == "country")
+                {
+                    SceneBuilder.Set(settings, "_countryTextField", text.transform);
+                    SceneBuilder.Set(settings, "_countryFlagImage", Child(button.transform, "_countryFlagImage", new[] { typeof(Image) }, false).GetComponent<Image>());
+                }
+            }
+            foreach (var (field, label) in new[] { ("_changePasswordButton", "Change password"), ("_deleteAccountButton", "Delete account"), ("_logOutButton", "Log out"),
+                ("_helpButton", "Help"), ("_privacyPolicy", "Privacy policy"), ("_blockedUsers", "Blocked users") })
+                SceneBuilder.Set(settings, field, Button(settings.transform, field, label));
+
+            var changer = View<PasswordChanger>(root, "_changePasswordView", false);
+            SceneBuilder.Set(settings, "_changePasswordView", changer.gameObject);
+            foreach (var field in new[] { "_oldPassword", "_newPassword", "_repeatPassword" })
+            {
+                Password(changer, field);
+                SceneBuilder.Set(changer, field + "Validation", Text(changer.transform, field + "Validation"));
+            }
+            SceneBuilder.Set(changer, "_okButton", Button(changer.transform, "_okButton", "Change"));
+            SceneBuilder.Set(changer, "_cancellButton", Button(changer.transform, "_cancellButton", "Cancel"));
+
+            var deleter = View<AccountDeleter>(root, "_accountDeleter", false);
+            SceneBuilder.Set(settings, "_accountDeleter", deleter);
+            Password(deleter, "_passwordInput");
+            SceneBuilder.Set(deleter, "_validation", Text(deleter.transform, "_validation"));
+            SceneBuilder.Set(deleter, "_okBtn", Button(deleter.transform, "_okBtn", "Delete"));
+            SceneBuilder.Set(deleter, "_cancelBtn", Button(deleter.transform, "_cancelBtn", "Cancel"));
+
+            var help = View<UI.HelperPopUp>(root, "_helpView", false);
+            SceneBuilder.Set(settings, "_reportView", help.gameObject);
+            SceneBuilder.Set(help, "_input", Child(help.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(help, "_okButton", Button(help.transform, "_okButton", "Send"));
+            SceneBuilder.Set(help, "_cancelButton", Button(help.transform, "_cancelButton", "Cancel"));
+
+            SceneBuilder.Set(settings, "_privacyPolicyView", Document(root, "_privacyPolicyView", "Privacy policy"));
+
+            var blocked = Document(root, "_blockedUsersView", "Blocked users").AddComponent<BlockedUsersView>();
+            SceneBuilder.Set(settings, "_blockedUsersView", blocked.gameObject);
+            SceneBuilder.Set(blocked, "_searchInput", Child(blocked.transform, "_searchInput", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(blocked, "_parent", Child(blocked.transform, "_parent", new[] { typeof(RectTransform) }).transform);
+            SceneBuilder.Set(blocked, "_profileViewPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var row = new GameObject("BlockedProfileViewer", typeof(RectTransform), typeof(UI.BlockedProfileViewer));
+                var viewer = row.GetComponent<UI.BlockedProfileViewer>();
+                var avatar = Child(row.transform, "_profileMainMediaViewer", new[] { typeof(RectTransform), typeof(UI.ProfileMainMediaViewer) }).GetComponent<UI.ProfileMainMediaViewer>();
+                var image = Media<UI.AlbomImage>(avatar.transform, "Image");
+                SceneBuilder.Set(avatar, "_albomImage", image);
+                SceneBuilder.Set(avatar, "_albomVideo", Media<UI.AlbomVideo>(avatar.transform, "Video"));
+                SceneBuilder.Set(avatar, "_rawImage", image.GetComponentInChildren<RawImage>());
+                SceneBuilder.Set(viewer, "_profileMainMediaViewer", avatar);
+                var open = Button(row.transform, "_openProfileButton", "");
+                SceneBuilder.Set(viewer, "_name", open.GetComponentInChildren<TextMeshProUGUI>());
+                SceneBuilder.Set(viewer, "_openProfileButton", open);
+                var unblock = Child(row.transform, "_unblockButton", new[] { typeof(Image), typeof(LoadingableButton) }).GetComponent<LoadingableButton>();
+                Text(unblock.transform, "Text", "Unblock");
+                SceneBuilder.Set(viewer, "_unblockButton", unblock);
+                return row;
+            }).GetComponent<UI.BlockedProfileViewer>());
+
+            // The pick lists: the countries from the Countries asset, the regions and cities from
+            // whatever fills them.
+            var countriesView = View<CountriesSearchingView>(root, "_countriesSearchView", false);
+            SceneBuilder.Set(settings, "_countriesSearchView", countriesView);
+            SceneBuilder.Set(countriesView, "_countries", countries);
+            SceneBuilder.Set(countriesView, "_itemPrefab", PlayerLoopRunner.BuildPrefab(() => Item<UI.CountryItem>("CountryItem")).GetComponent<UI.CountryItem>());
+            Search(countriesView);
+            foreach (var field in new[] { "_regionsSearchView", "_citiesSearchView" })
+            {
+                var list = View<TextFieldsSearchingView>(root, field, false);
+                SceneBuilder.Set(settings, field, list);
+                SceneBuilder.Set(list, "_itemPrefab", PlayerLoopRunner.BuildPrefab(() => Item<Utility.UI.TextHandler>("Item")).GetComponent<Utility.UI.TextHandler>());
+                Search(list);
+            }
+        }
+
+        /// <summary>
+        /// A pick list's search field, close button and list.
+        /// </summary>
+        private static void Search(LocalSearchingView view)
+        {
+            SceneBuilder.Set(view, "_input", Child(view.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(view, "_closeButton", Button(view.transform, "_closeButton", "Close"));
+            SceneBuilder.Set(view, "_content", Child(view.transform, "_content", new[] { typeof(RectTransform) }).transform);
+        }
+
+        /// <summary>
+        /// A pick list's item: its text (and a flag for a country), tapped to choose it.
+        /// </summary>
+        private static GameObject Item<T>(string name) where T : Utility.UI.TextHandler
+        {
+            var button = Button(null, name, "");
+            var item = button.gameObject.AddComponent<T>();
+            SceneBuilder.Set(item, "_textField", button.GetComponentInChildren<TextMeshProUGUI>());
+            if (item is Utility.UI.TextImageHandler)
+                SceneBuilder.Set(item, "_image", Child(button.transform, "_image", new[] { typeof(Image) }).GetComponent<Image>());
+            button.onClick.AddPersistentListener(item.ClickHandler);
+            return button.gameObject;
         }
 
         /// <summary>

@@ -72,6 +72,10 @@ namespace UnityEngine
             return p;
         }
 
+        /// <summary>Unity objects keep their fields even when they are also collections.</summary>
+        protected override JsonContract CreateContract(Type objectType) =>
+            typeof(Object).IsAssignableFrom(objectType) ? CreateObjectContract(objectType) : base.CreateContract(objectType);
+
         protected override JsonObjectContract CreateObjectContract(Type objectType)
         {
             var c = base.CreateObjectContract(objectType);

@@ -64,12 +64,12 @@ public class OtherProfileTests
     private static void Open(ProfileShortData user)
     {
         AppManager.Instance.OpenProfile(user, null);
-        App.RunUntil(() => App.Shown(First + "_adsViewsController/Content/AdCard(Clone)"));
+        App.RunUntil(() => App.Shown(First + "_adsViewsController/_content/AdCard(Clone)"));
     }
 
     private static void OpenFirstAdMenu()
     {
-        App.Click(First + "_adsViewsController/Content/AdCard(Clone)");
+        App.Click(First + "_adsViewsController/_content/AdCard(Clone)");
         PlayerLoopRunner.RunFor(0.5f);
         App.Click(Menu + "_menuBtn");
     }
@@ -86,15 +86,15 @@ public class OtherProfileTests
         Open(bob);
         Assert.Equal("bob", App.Text(First + "_parentView/_name/Text"));
         Assert.False(App.Shown(App.Menu));
-        var adCards = Player.Commands.Find(First + "_adsViewsController/Content").transform;
+        var adCards = Player.Commands.Find(First + "_adsViewsController/_content").transform;
         Assert.Equal(2, adCards.childCount);
         // Each new card goes first: the last ad shows on top.
-        Assert.Equal("garden bike", App.Text(First + "_adsViewsController/Content/AdCard(Clone)/_uiItemsView/_title"));
+        Assert.Equal("garden bike", App.Text(First + "_adsViewsController/_content/AdCard(Clone)/_uiItemsView/_title"));
 
         App.Click(First + "_topViewButton");
         PlayerLoopRunner.RunFor(1);
-        Assert.Equal(2, Player.Commands.Find(First + "_mediasView/_albomsView/Content").transform.childCount);
-        App.Click(First + "_mediasView/_albomsView/Content/AlbumCard(Clone)");
+        Assert.Equal(2, Player.Commands.Find(First + "_mediasView/_albomsView/_content").transform.childCount);
+        App.Click(First + "_mediasView/_albomsView/_content/AlbumCard(Clone)");
         PlayerLoopRunner.RunFor(0.5f);
         Assert.False(App.Shown(Page + "_firstView"));
         Assert.Equal("garden", App.Text(Page + "_albomViewerView/_albomViewer/_title"));
@@ -102,7 +102,7 @@ public class OtherProfileTests
         App.Click(Page + "_albomViewerView/_albomViewer/_backButton");
         Assert.True(App.Shown(Page + "_firstView"));
 
-        App.Click(First + "_adsViewsController/Content/AdCard(Clone)");
+        App.Click(First + "_adsViewsController/_content/AdCard(Clone)");
         PlayerLoopRunner.RunFor(0.5f);
         Assert.Equal("garden bike", App.Text(AdViewer + "_title"));
         Assert.Equal("http://shop/garden", App.Text(AdViewer + "_linkObject/_link"));

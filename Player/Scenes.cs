@@ -257,7 +257,6 @@ namespace Player
             SceneBuilder.Set(manager, "_skipAuthenticationButton2", Button(register.transform, "_skipAuthenticationButton2", "Skip"));
             return prefab.Finish();
         }
-
         /// <summary>
         /// Another user's profile: the header, their personal albums behind the top-view button,
         /// their ads below it, and the album and ad viewers that open over the page.
@@ -273,6 +272,7 @@ namespace Player
             SceneBuilder.Set(manager, "_albomsView", View<UI.ProfilePersonalAlbomsView>(root, "_albomsView", false));
 
             var firstView = View<OtherProfileFirstViewController>(root, "_firstView", true);
+            SceneBuilder.Set(manager, "_firstView", firstView);
             var back = Button(firstView.transform, "_backButton", "Back");
             back.gameObject.AddComponent<Canvas>();
             back.gameObject.AddComponent<GraphicRaycaster>();
@@ -282,9 +282,10 @@ namespace Player
             SceneBuilder.Set(firstView, "_parentView", header.transform);
             var mainMedia = Child(header.transform, "_profileMainMediaView", new[] { typeof(RectTransform) });
             SceneBuilder.Set(firstView, "_profileMainMediaView", mainMedia);
-            Media(typeof(UI.AlbomImage), mainMedia.transform);
-            Media(typeof(UI.AlbomVideo), mainMedia.transform).SetActive(false);
+            Media<UI.AlbomImage>(mainMedia.transform, "Image");
+            Media<UI.AlbomVideo>(mainMedia.transform, "Video").gameObject.SetActive(false);
             var karma = View<Karma>(header, "_karma", true);
+            SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
             SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
             SceneBuilder.Set(firstView, "_karma", karma);
             foreach (var field in new[] { "_name", "_bio" })
@@ -300,46 +301,43 @@ namespace Player
             SceneBuilder.Set(firstView, "_mediasView", medias.transform);
             var albums = Child(medias.transform, "_albomsView", new[] { typeof(RectTransform), typeof(UI.OtherProfilePersonalAlbomsView), typeof(GridLayoutGroup) }).GetComponent<UI.OtherProfilePersonalAlbomsView>();
             ((RectTransform)albums.transform).sizeDelta = new Vector2(1080, 1920);
-            var albumsContent = Child(albums.transform, "Content", new[] { typeof(RectTransform) });
+            var albumsContent = Child(albums.transform, "_content", new[] { typeof(RectTransform) });
             SceneBuilder.Set(albums, "_content", albumsContent.transform);
             SceneBuilder.Set(albums, "_grid", albums.GetComponent<GridLayoutGroup>());
             SceneBuilder.Set(firstView, "_albomsView", albums);
             SceneBuilder.Set(firstView, "_albomsViewContent", albumsContent.transform);
             SceneBuilder.Set(albums, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(() =>
             {
-                var card = AlbumCard(typeof(UI.OtherPersonalAlbomPreviewer), "AlbumCard");
-                var previewer = card.GetComponent<UI.OtherPersonalAlbomPreviewer>();
-                card.GetComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
-                SceneBuilder.Set(previewer, "_title", Child(card.transform, "_title", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
-                return card;
+                var card = Card<UI.OtherPersonalAlbomPreviewer>("AlbumCard", out var description);
+                SceneBuilder.Set(card, "_title", Text(card.transform, "_title"));
+                SceneBuilder.Set(card, "_description", description);
+                card.GetComponent<Button>().onClick.AddPersistentListener(card.ButtonClickHandler);
+                return card.gameObject;
             }).GetComponent<UI.OtherPersonalAlbomPreviewer>());
 
             var ads = Child(firstView.transform, "_adsViewsController", new[] { typeof(RectTransform), typeof(UI.OtherProfileAdsViewsController), typeof(UI.AdAlbomsView) });
             ((RectTransform)ads.transform).sizeDelta = new Vector2(1080, 1920);
-            var adsContent = Child(ads.transform, "Content", new[] { typeof(RectTransform) });
+            var adsContent = Child(ads.transform, "_content", new[] { typeof(RectTransform) });
             SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_content", adsContent.transform);
             SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(AdCard).GetComponent<UI.AdAlbomPreviewer>());
             SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_hisAdsViewContent", adsContent.transform);
             SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_adsScrollViewCloseButton", Button(ads.transform, "_adsScrollViewCloseButton", "Up"));
             SceneBuilder.Set(manager, "_adsViewsController", ads.GetComponent<UI.OtherProfileAdsViewsController>());
-            SceneBuilder.Set(manager, "_firstView", firstView);
 
             // The viewers open over the page while the first view hides.
-            var albumViewer = AlbumViewer<OtherPersonalAlbomViewer>(root, "_albomViewer");
-            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
-                SceneBuilder.Set(albumViewer, field, Button(albumViewer.transform, field, label));
+            var albumViewer = Viewer<OtherPersonalAlbomViewer>(root.transform, "_albomViewer", false);
+            SceneBuilder.Set(albumViewer, "_title", Text(albumViewer.transform, "_title"));
             SceneBuilder.Set(firstView, "_albomViewer", albumViewer);
-            var adViewer = AlbumViewer<OtherAdAlbomViewer>(root, "_otherAdAlbomViewer");
-            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
-                SceneBuilder.Set(adViewer, field, Button(adViewer.transform, field, label));
+            var adViewer = Viewer<OtherAdAlbomViewer>(root.transform, "_otherAdAlbomViewer", false);
             AdTexts(adViewer, adViewer.transform, typeof(Utility.UI.TextAutomover));
             SceneBuilder.Set(firstView, "_otherAdAlbomViewer", adViewer);
-            var menu = View<AdAlbomMenu>(adViewer.gameObject, "_menu", true);
-            SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
-            var menuView = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
-            SceneBuilder.Set(menu, "_menuView", menuView);
-            foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
-                SceneBuilder.Set(menu, field, Button(menuView.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
+            foreach (var viewer in new AlbomViewer[] { albumViewer, adViewer })
+            {
+                SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+                foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
+                    SceneBuilder.Set(viewer, field, Button(viewer.transform, field, label));
+            }
+            SceneBuilder.Set(adViewer, "_menu", AdMenu(adViewer.transform));
             // The page's moving labels are plain texts, not input fields.
             foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
                 prefab.Leave(mover, "_inputField");
@@ -347,28 +345,18 @@ namespace Player
         }
 
         /// <summary>
-        /// An album viewer in its own hidden container (the viewer shows and hides its parent),
-        /// with its page dots together under one parent.
+        /// An album card: a button over the album's first media, with the badge for videos or
+        /// several media and the description.
         /// </summary>
-        private static T AlbumViewer<T>(GameObject root, string name) where T : AlbomViewer
+        private static T Card<T>(string name, out TextMeshProUGUI description) where T : UI.AlbomPreviewer
         {
-            var container = Child(root.transform, name + "View", new[] { typeof(RectTransform) }, false);
-            var viewer = View<T>(container, name, true);
-            var etalon = Child(viewer.transform, "_sizeEtalon", new[] { typeof(RectTransform) });
-            ((RectTransform)etalon.transform).sizeDelta = new Vector2(1080, 1620);
-            SceneBuilder.Set(viewer, "_sizeEtalon", etalon.transform);
-            SceneBuilder.Set(viewer, "_mediasParent", Child(etalon.transform, "_mediasParent", new[] { typeof(RectTransform) }).transform);
-            var points = Child(viewer.transform, "Points", new[] { typeof(RectTransform) });
-            SceneBuilder.Set(viewer, "_selectedPoint", Child(points.transform, "_selectedPoint", new[] { typeof(Image) }).transform);
-            SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomImageNonFillable))).GetComponent<UI.AlbomImageNonFillable>());
-            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomVideoNonFillable))).GetComponent<UI.AlbomVideoNonFillable>());
-            var description = Child(viewer.transform, "_descriptionView", new[] { typeof(RectTransform), typeof(DescriptionElipseController) });
-            var text = Child(description.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
-            SceneBuilder.Set(description.GetComponent<DescriptionElipseController>(), "_description", text);
-            SceneBuilder.Set(viewer, "_descriptionView", description.transform);
-            SceneBuilder.Set(viewer, "_descriptionElipseController", description.GetComponent<DescriptionElipseController>());
-            SceneBuilder.Set(viewer, "_description", text);
-            return viewer;
+            var card = new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button), typeof(T)).GetComponent<T>();
+            ((RectTransform)card.transform).sizeDelta = new Vector2(600, 900);
+            SceneBuilder.Set(card, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImage>(null, "Image").gameObject).GetComponent<UI.AlbomImage>());
+            SceneBuilder.Set(card, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideo>(null, "Video").gameObject).GetComponent<UI.AlbomVideo>());
+            SceneBuilder.Set(card, "_albomModeImage", Child(card.transform, "_albomModeImage", new[] { typeof(Image) }, false).GetComponent<Image>());
+            SceneBuilder.Set(card, "_descriptionElipseController", Description(card.transform, out description));
+            return card;
         }
 
         /// <summary>
@@ -629,46 +617,13 @@ namespace Player
         /// </summary>
         private static T Media<T>(Transform parent, string name) where T : UI.AlbomMedia
         {
-            var media = Media(typeof(T), parent);
-            media.name = name;
-            return media.GetComponent<T>();
-        }
-
-        /// <summary>
-        /// An image or video view that fills its parent: the picture on a child the view sizes.
-        /// </summary>
-        private static GameObject Media(Type type, Transform parent = null)
-        {
-            var video = typeof(UI.AlbomVideo).IsAssignableFrom(type);
-            var media = new GameObject(video ? "Video" : "Image", typeof(RectTransform), type);
-            if (parent != null)
-                media.transform.SetParent(parent, false);
-            var view = Child(media.transform, "_view", video ? new[] { typeof(RawImage), typeof(VideoPlayer) } : new[] { typeof(RawImage) });
-            SceneBuilder.Set(media.GetComponent(type), "_view", view.transform);
-            SceneBuilder.Set(media.GetComponent(type), "_rawImage", view.GetComponent<RawImage>());
-            if (video)
-                SceneBuilder.Set(media.GetComponent(type), "_videoPlayer", view.GetComponent<VideoPlayer>());
+            var media = Child(parent, name, new[] { typeof(RectTransform), typeof(T) }).GetComponent<T>();
+            var view = Child(media.transform, "_view", typeof(UI.AlbomVideo).IsAssignableFrom(typeof(T)) ? new[] { typeof(RawImage), typeof(VideoPlayer) } : new[] { typeof(RawImage) });
+            SceneBuilder.Set(media, "_view", view.transform);
+            SceneBuilder.Set(media, "_rawImage", view.GetComponent<RawImage>());
+            if (media is UI.AlbomVideo)
+                SceneBuilder.Set(media, "_videoPlayer", view.GetComponent<VideoPlayer>());
             return media;
-        }
-
-        /// <summary>
-        /// An album card: a button over the album's first media, with the badge for videos or
-        /// several media and the description under it.
-        /// </summary>
-        private static GameObject AlbumCard(Type previewer, string name)
-        {
-            var card = new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button), previewer);
-            ((RectTransform)card.transform).sizeDelta = new Vector2(600, 900);
-            var component = card.GetComponent(previewer);
-            SceneBuilder.Set(component, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomImage))).GetComponent<UI.AlbomImage>());
-            SceneBuilder.Set(component, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomVideo))).GetComponent<UI.AlbomVideo>());
-            SceneBuilder.Set(component, "_albomModeImage", Child(card.transform, "_albomModeImage", new[] { typeof(Image) }, false).GetComponent<Image>());
-            var description = Child(card.transform, "_descriptionView", new[] { typeof(RectTransform), typeof(DescriptionElipseController) });
-            var text = Child(description.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
-            SceneBuilder.Set(description.GetComponent<DescriptionElipseController>(), "_description", text);
-            SceneBuilder.Set(component, "_descriptionElipseController", description.GetComponent<DescriptionElipseController>());
-            SceneBuilder.Set(component, "_description", text);
-            return card;
         }
 
         /// <summary>
@@ -676,17 +631,17 @@ namespace Player
         /// </summary>
         private static GameObject AdCard()
         {
-            var card = AlbumCard(typeof(UI.AdAlbomPreviewer), "AdCard");
-            var previewer = card.GetComponent<UI.AdAlbomPreviewer>();
-            card.GetComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
+            var card = Card<UI.AdAlbomPreviewer>("AdCard", out var description);
+            SceneBuilder.Set(card, "_description", description);
+            card.GetComponent<Button>().onClick.AddPersistentListener(card.ButtonClickHandler);
             var media = Child(card.transform, "_mediaParent", new[] { typeof(RectTransform) });
             media.transform.SetSiblingIndex(0);
-            SceneBuilder.Set(previewer, "_mediaParent", media.transform);
+            SceneBuilder.Set(card, "_mediaParent", media.transform);
             var items = Child(card.transform, "_uiItemsView", new[] { typeof(RectTransform) });
             ((RectTransform)items.transform).sizeDelta = new Vector2(600, 900);
-            SceneBuilder.Set(previewer, "_uiItemsView", items.transform);
-            AdTexts(previewer, items.transform, typeof(TextMeshProUGUI));
-            return card;
+            SceneBuilder.Set(card, "_uiItemsView", items.transform);
+            AdTexts(card, items.transform, typeof(TextMeshProUGUI));
+            return card.gameObject;
         }
 
         /// <summary>
@@ -695,9 +650,7 @@ namespace Player
         /// </summary>
         private static void AdTexts(Component owner, Transform parent, Type text)
         {
-            var adText = Child(parent, "_adText", new[] { typeof(TextMeshProUGUI) });
-            adText.GetComponent<TextMeshProUGUI>().text = "Ad";
-            SceneBuilder.Set(owner, "_adText", adText);
+            SceneBuilder.Set(owner, "_adText", Text(parent, "_adText", "Ad").gameObject);
             SceneBuilder.Set(owner, "_title", Child(parent, "_title", new[] { text }).GetComponent(text));
             foreach (var row in new[] { "_link", "_price" })
             {
@@ -705,6 +658,21 @@ namespace Player
                 SceneBuilder.Set(owner, row + "Object", rowObject);
                 SceneBuilder.Set(owner, row, Child(rowObject.transform, row, new[] { text }).GetComponent(text));
             }
+        }
+
+        /// <summary>
+        /// An ad's menu: its button, and the view it opens with Save or Unsave, Report and Block
+        /// user.
+        /// </summary>
+        private static AdAlbomMenu AdMenu(Transform parent)
+        {
+            var menu = Child(parent, "_menu", new[] { typeof(RectTransform), typeof(AdAlbomMenu) }).GetComponent<AdAlbomMenu>();
+            SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
+            var view = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(menu, "_menuView", view);
+            foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
+                SceneBuilder.Set(menu, field, Button(view.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
+            return menu;
         }
 
         /// <summary>
@@ -721,7 +689,7 @@ namespace Player
             for (var i = 0; i < toggles.Length; i++)
             {
                 toggles[i] = Child(view.transform, "Option" + (i + 1), new[] { typeof(Toggle) }, false).GetComponent<Toggle>();
-                Child(toggles[i].transform, "Label", new[] { typeof(TextMeshProUGUI) });
+                Text(toggles[i].transform, "Label");
             }
             SceneBuilder.Set(report, "_toggless", toggles);
             SceneBuilder.Set(report, "_input", Child(view.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
@@ -834,6 +802,7 @@ namespace Player
             label.text = text;
             return label;
         }
+
         /// <summary>
         /// A document view over the login view, closed by its button or the system back.
         /// </summary>

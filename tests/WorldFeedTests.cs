@@ -94,7 +94,7 @@ public class WorldFeedTests
         var firstStar = first.transform.position;
         App.RunUntil(() => Player.Commands.Show("World/MediasSwaper/Medias").Contains(".mp4, playing]"));
         Assert.Equal(video, first.AdAndOwnerData.adAlbomData.id);
-        Assert.Equal(31, HiddenStars());
+        App.RunUntil(() => HiddenStars() == 31);
 
         // Looking at another star far from the first, the first panel goes back to the pool and
         // its star comes back; the new panel shows the picture.
@@ -102,7 +102,7 @@ public class WorldFeedTests
         App.RunUntil(() => Player.Commands.Show("World/MediasSwaper/Medias").Contains("[picture 400x600]"));
         Assert.Equal(picture, second.AdAndOwnerData.adAlbomData.id);
         Assert.False(first.gameObject.activeSelf);
-        Assert.Equal(31, HiddenStars());
+        App.RunUntil(() => HiddenStars() == 31);
         Assert.Contains(Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp),
             e => Vector3.Distance(V(Entities.GetComponentData<LocalTransform>(e).Position), firstStar) < 0.01f);
     }

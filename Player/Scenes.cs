@@ -26,6 +26,7 @@ namespace Player
             PlayerLoopRunner.RegisterPrefab("Prefabs/Authenticator", BuildAuthenticator);
             PlayerLoopRunner.RegisterPrefab("Prefabs/MyProfile", BuildMyProfile);
             PlayerLoopRunner.RegisterPrefab("Prefabs/OtherProfile", BuildOtherProfile);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdsFeedViewer", BuildAdsFeedViewer);
         }
 
         /// <summary>
@@ -87,7 +88,8 @@ namespace Player
             var canvas = scene.Root("Canvas", typeof(Canvas));
             var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
-            var items = Child(menu.transform, "_menuItems");
+            // The world's page: shown again, it plays the world's videos.
+            var items = Child(menu.transform, "_menuItems", new[] { typeof(Utility.CurrentPageSeter) });
             SceneBuilder.Set(menu, "_menuItems", items);
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
@@ -341,6 +343,54 @@ namespace Player
             foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
                 SceneBuilder.Set(menu, field, Button(menuView.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
             // The page's moving labels are plain texts, not input fields.
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The feed viewer an ad in the world opens: the ad's album with its texts, the owner's
+        /// card and the ad's menu; Back closes it.
+        /// </summary>
+        private static GameObject BuildAdsFeedViewer()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("AdsFeedViewer", typeof(RectTransform), typeof(WorldAdFeedsViewer), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
+            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.Feed);
+            var feed = View<UI.AdFeedViewer>(root, "_adFeedViewer", false);
+            SceneBuilder.Set(root.GetComponent<WorldAdFeedsViewer>(), "_adFeedViewer", feed);
+
+            var viewer = Viewer<OtherAdAlbomViewer>(feed.transform, "_otherAdAlbomViewer", true);
+            SceneBuilder.Set(feed, "_otherAdAlbomViewer", viewer);
+            SceneBuilder.Set(viewer, "_description", viewer.transform.Find("_descriptionView/_description").GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(viewer, "_shereButton", Button(viewer.transform, "_shereButton", "Share"));
+            var back = Button(viewer.transform, "_backButton", "Back");
+            back.onClick.AddPersistentListener(root.GetComponent<WorldAdFeedsViewer>().Close);
+            SceneBuilder.Set(viewer, "_backButton", back);
+            AdTexts(viewer, viewer.transform, typeof(Utility.UI.TextAutomover));
+            // Its videos play and pause with the feed page.
+            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var video = Media<UI.AlbomVideoNonFillable>(null, "Video");
+                SceneBuilder.Set(video.gameObject.AddComponent<FeedVideoCacher>(), "_videoPlayer", video.GetComponentInChildren<VideoPlayer>(true));
+                return video.gameObject;
+            }).GetComponent<UI.AlbomVideoNonFillable>());
+
+            var owner = View<UI.ProfileShortDataViewer>(feed.gameObject, "_profileShortDataViewer", true);
+            var photo = View<UI.ProfileMainMediaViewer>(owner.gameObject, "_profileMainMediaViewer", true);
+            SceneBuilder.Set(photo, "_albomImage", Media<UI.AlbomImage>(photo.transform, "Image"));
+            SceneBuilder.Set(photo, "_albomVideo", Media<UI.AlbomVideo>(photo.transform, "Video"));
+            SceneBuilder.Set(owner, "_name", Child(owner.transform, "_name", new[] { typeof(Utility.UI.TextAutomover) }).GetComponent<Utility.UI.TextAutomover>());
+            SceneBuilder.Set(owner, "_button", Button(owner.transform, "_button", "Profile"));
+
+            var menu = View<AdAlbomMenu>(feed.gameObject, "_menu", true);
+            SceneBuilder.Set(feed, "_menu", menu);
+            SceneBuilder.Set(viewer, "_menu", menu);
+            SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
+            var menuView = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(menu, "_menuView", menuView);
+            foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
+                SceneBuilder.Set(menu, field, Button(menuView.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
             foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
                 prefab.Leave(mover, "_inputField");
             return prefab.Finish();

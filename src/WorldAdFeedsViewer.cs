@@ -18,4 +18,12 @@ public class WorldAdFeedsViewer : MonoBehaviour
         _adFeedViewer.gameObject.SetActive(true);
         _adFeedViewer.Initialize(adAndOwnerData);
     }
+
+    /// <summary>
+    /// The viewer's back button: MenuManager collapses it toward the ad and releases it.
+    /// </summary>
+    public void Close()
+    {
+        GetComponent<Utility.AddressableReleaser>().TryRelease(true);
+    }
 }

@@ -28,9 +28,12 @@ public class WorldFeedTests
     /// <summary>
     /// A seller with two active ads: a picture and a video.
     /// </summary>
-    public static (int picture, int video) MakeAds(ServerFixture server, string seller)
+    public static (int picture, int video) MakeAds(ServerFixture server, string seller) =>
+        MakeAds(server, new Data.AuthData { Token = RequestManagerTests.SignUp(server, seller, "password1") });
+
+    public static (int picture, int video) MakeAds(ServerFixture server, Data.AuthData seller)
     {
-        var token = RequestManagerTests.SignUp(server, seller, "password1");
+        var token = seller.Token;
         int Post(string file, byte[] bytes, string title, string price)
         {
             using var client = new HttpClient();
@@ -105,5 +108,27 @@ public class WorldFeedTests
         App.RunUntil(() => HiddenStars() == 31);
         Assert.Contains(Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp),
             e => Vector3.Distance(V(Entities.GetComponentData<LocalTransform>(e).Position), firstStar) < 0.01f);
+    }
+
+    [Fact]
+    public void APanelInViewCountsAViewOfTheAdButNotOfMyOwn()
+    {
+        var seller = App.SignedIn(_server, "viewed@example.com");
+        var (_, video) = MakeAds(_server, seller.AuthData);
+        App.Start(firstRunInProcess: true);
+        App.RunUntil(() => Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
+        var seen = PanelInPlaceOfAStar(100);
+        App.RunUntil(() => seen.AdAndOwnerData != null);
+        Assert.Equal(video, seen.AdAndOwnerData.adAlbomData.id);
+        App.RunUntil(() => _server.Logged($"[view] ad {video} by guest").Count == 1);
+
+        // Signed in as its owner, the same ad in view sends no view.
+        App.Start(seller);
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0 && Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
+        var panel = PanelInPlaceOfAStar(100);
+        App.RunUntil(() => panel.AdAndOwnerData != null && panel.GetComponent<Renderer>().isVisible);
+        Assert.Equal(video, panel.AdAndOwnerData.adAlbomData.id);
+        PlayerLoopRunner.RunFor(1);
+        Assert.Empty(_server.Logged($"[view] ad {video} by user"));
     }
 }

@@ -379,6 +379,7 @@ app.MapPost("/api/posts/views/update", G((c, me, f) =>
 {
     if (I(f, "adId") is not int id) return Invalid("adId", "The ad id field is required.");
     if (!S.Ads.TryGetValue(id, out var ad)) return NotFound("Advertisement");
+    Console.WriteLine($"[view] ad {id} by {(me is null ? "guest" : "user " + me.Id)}");
     if (me?.Id != ad.OwnerId) ad.Views++;
     return Results.Text(ad.Views.ToString());
 }));

@@ -2,6 +2,8 @@
 // scene 0 (the boot scene), the main scene and the prefabs LocalAddressables names, registered
 // with the player loop and the Addressables stand-in.
 using System;
+using System.Linq;
+using Scriptables;
 using TMPro;
 using Unity.Entities;
 using UnityEngine;
@@ -20,6 +22,9 @@ namespace Player
             PlayerLoopRunner.RegisterScene(0, "Boot", _ => BuildBoot());
             PlayerLoopRunner.RegisterAddressableScene(MainScene, _ => BuildMain());
             PlayerLoopRunner.RegisterPrefab("Prefabs/Authenticator", BuildAuthenticator);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementMaker", BuildAdvertisementMaker);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessView", BuildAdUploadingSuccessView);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessButterfly", BuildAdUploadingSuccessButterfly);
         }
 
         /// <summary>
@@ -83,10 +88,18 @@ namespace Player
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
             SceneBuilder.Set(menu, "_otherProfileButton", Button(items.transform, "_otherProfileButton", "Profile"));
-            SceneBuilder.Set(menu, "_adMakerButton", Button(items.transform, "_adMakerButton", "Post an ad"));
+            var adMaker = Button(items.transform, "_adMakerButton", "Post an ad");
+            SceneBuilder.Set(menu, "_adMakerButton", adMaker);
+            // The ad maker shrinks onto this button while an ad uploads, with the spinner on it.
+            SceneBuilder.Set(context.GetComponent<GameInstaller>(), "_uploaderButton", adMaker.transform);
+            SceneBuilder.Set(context.GetComponent<GameInstaller>(), "_uploaderButtonLoading", Child(adMaker.transform, "Loading", new[] { typeof(Image) }, false));
             var ui = scene.Root<UI.UIManager>("UI");
             SceneBuilder.Set(ui, "_autheCanvas", scene.Root("AuthCanvas", typeof(Canvas)).GetComponent<Canvas>());
 
+            // One butterfly an ad in review, under the parent PrefabsInstaller gives the butterflies.
+            var butterflies = scene.Root<ButterflysManager>("Butterflies");
+            SceneBuilder.Set(butterflies, "_butterflayDistanceFromView", 5f);
+            SceneBuilder.Set(context.GetComponent<PrefabsInstaller>(), "_butterflaysParent", butterflies.transform);
             // The star systems read the camera and the stars' alignment through WorldManager.
             scene.Root<WorldManager>("World");
             // Last, so the managers it calls in its Awake are there.
@@ -150,6 +163,229 @@ namespace Player
             SceneBuilder.Set(manager, "_skipAuthenticationButton1", Button(loginer.transform, "_skipAuthenticationButton1", "Skip"));
             SceneBuilder.Set(manager, "_skipAuthenticationButton2", Button(register.transform, "_skipAuthenticationButton2", "Skip"));
             return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The ad maker: the uploader with the media list and the fields of the selected media,
+        /// the duration dial, and the final view with the preview and the Advertise button. It
+        /// shrinks onto the uploader button (GameInstaller's) while the ad uploads.
+        /// </summary>
+        private static GameObject BuildAdvertisementMaker()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("AdvertisementMaker", typeof(RectTransform), typeof(AdMaker), typeof(Utility.AddressableReleaser),
+                typeof(AdUploaderViewMinimizer), typeof(Utility.UI.InputDisabler), typeof(Utility.CurrentPageSeter));
+            ((RectTransform)root.transform).sizeDelta = new Vector2(1080, 1920);
+            var maker = root.GetComponent<AdMaker>();
+            SceneBuilder.Set(maker, "_createdAlbomUsage", Utility.Tools.AlbomUsage.Advertisement);
+            var uploader = MediaUploader(root.transform, MediaUsage.Advertisement);
+            SceneBuilder.Set(maker, "_mediaUploader", uploader);
+            SceneBuilder.Set(maker, "_albomPoolingView", AlbomList(uploader.transform, "_albomPoolingView", Settings.Instance.AdvertisementMediasMaxCount));
+            SceneBuilder.Set(maker, "_uploadedMediasCount", Child(uploader.transform, "_uploadedMediasCount", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            foreach (var field in new[] { "_title", "_description", "_price", "_link" })
+                SceneBuilder.Set(maker, field, Child(uploader.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            Button(uploader.transform, "Next", "Next").onClick.AddPersistentListener(maker.GoToTimeSeterView);
+
+            var timeSeter = Child(root.transform, "_timeSeterView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(maker, "_timeSeterView", timeSeter);
+            SceneBuilder.Set(maker, "_timer", Dial(timeSeter.transform, "_timer", false));
+            Button(timeSeter.transform, "Back", "Back").onClick.AddPersistentListener(maker.BackToMediaUploaderView);
+            Button(timeSeter.transform, "Next", "Next").onClick.AddPersistentListener(maker.GoToAlbomViewerView);
+            SceneBuilder.Set(maker, "_albomViewerPosInTimeSeterView", new Vector2(0, 400));
+            SceneBuilder.Set(maker, "_albomViewerScaleInTimeSeterView", 0.5f);
+
+            var final = Child(root.transform, "_albomViewerView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(maker, "_albomViewerView", final);
+            var back = Button(final.transform, "_finalViewBackButton", "Back");
+            back.onClick.AddPersistentListener(maker.BackToTimeSeterView);
+            SceneBuilder.Set(maker, "_finalViewBackButton", back);
+            var advertise = Button(final.transform, "_advertiseButton", "Advertise");
+            advertise.gameObject.AddComponent<Image>();
+            advertise.onClick.AddPersistentListener(maker.Advertise);
+            SceneBuilder.Set(maker, "_advertiseButton", advertise);
+
+            var viewer = AlbomViewer<CreatedAdViewer>(final.transform, "_albomViewer");
+            foreach (var (field, text) in new[] { ("_link", "_linkObject"), ("_price", "_priceObject") })
+            {
+                var row = Child(viewer.transform, text, new[] { typeof(RectTransform) });
+                SceneBuilder.Set(viewer, text, row);
+                SceneBuilder.Set(viewer, field, Child(row.transform, field, new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            }
+            SceneBuilder.Set(maker, "_albomViewer", viewer);
+            SceneBuilder.Set(maker, "_albomViewerRectTf", viewer.transform);
+            SceneBuilder.Set(root.GetComponent<AdUploaderViewMinimizer>(), "_inputDisabler", root.GetComponent<Utility.UI.InputDisabler>());
+            SceneBuilder.Set(maker, "_successView", Child(root.transform, "_successView", active: false));
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// Picks media into a crop frame (the image inside the frame inside the area), with the
+        /// button that adds the first media inside the frame and the add-more and delete buttons
+        /// outside it.
+        /// </summary>
+        public static UI.MediaUploader MediaUploader(Transform parent, MediaUsage usage)
+        {
+            var uploader = Child(parent, "_mediaUploader", new[] { typeof(RectTransform), typeof(UI.MediaUploader) }).GetComponent<UI.MediaUploader>();
+            SceneBuilder.Set(uploader, "_mediaUsage", usage);
+            var resizer = Child(uploader.transform, "_viewResizer", new[] { typeof(RectTransform), typeof(UI.ViewResizer) }).GetComponent<UI.ViewResizer>();
+            SceneBuilder.Set(uploader, "_viewResizer", resizer);
+            SceneBuilder.Set(resizer, "_minWidth", 100f);
+            SceneBuilder.Set(resizer, "_minHeight", 100f);
+            var area = Sized(resizer.transform, "_areaView", new Vector2(800, 800));
+            var frame = Sized(area.transform, "_resizeView", new Vector2(800, 800));
+            var image = Sized(frame.transform, "_imageView", new Vector2(800, 800), typeof(RawImage));
+            foreach (var (field, view) in new[] { ("_areaView", area), ("_resizeView", frame), ("_imageView", image) })
+                SceneBuilder.Set(resizer, field, view.transform);
+            SceneBuilder.Set(uploader, "_rawImage", image.GetComponent<RawImage>());
+            SceneBuilder.Set(uploader, "_videoPlayer", Child(frame.transform, "_videoPlayer", new[] { typeof(Image), typeof(VideoPlayer) }, false).GetComponent<VideoPlayer>());
+            SceneBuilder.Set(uploader, "_uploadingButtonInsideView", Button(area.transform, "_uploadingButtonInsideView", "Add media"));
+            var buttons = Child(uploader.transform, "_buttons", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(uploader, "_uploadingButton", Button(buttons.transform, "_uploadingButton", "Add more"));
+            SceneBuilder.Set(uploader, "_deleteButton", Button(uploader.transform, "_deleteButton", "Delete"));
+            return uploader;
+        }
+
+        /// <summary>
+        /// The list of picked media: one row a media (named after its file, a click selects it), in
+        /// a mask that shows six rows, with pooled views moved into the rows in sight.
+        /// </summary>
+        public static Utility.UI.AlbomPoolingScrollView AlbomList(Transform parent, string name, int pool)
+        {
+            var list = Child(parent, name, new[] { typeof(RectTransform), typeof(Utility.UI.AlbomPoolingScrollView) }).GetComponent<Utility.UI.AlbomPoolingScrollView>();
+            var mask = Sized(list.transform, "_mask", new Vector2(660, 100));
+            var content = Sized(mask.transform, "_content", new Vector2(0, 100));
+            ((RectTransform)content.transform).pivot = new Vector2(0, 0.5f);
+            ((RectTransform)content.transform).anchoredPosition = new Vector2(-330, 0);
+            SceneBuilder.Set(list, "_mask", mask.transform);
+            SceneBuilder.Set(list, "_content", content.transform);
+            SceneBuilder.Set(list, "_spacing", 10);
+            SceneBuilder.Set(list, "_layoutDirection", Utility.UI.Direction.Horizontal);
+            SceneBuilder.Set(list, "_selectionObject", Child(list.transform, "_selectionObject", new[] { typeof(Image) }, false).transform);
+            SceneBuilder.Set(list, "_emptyMediaPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var row = new GameObject("Media", typeof(Button), typeof(UI.AlbomMediaSeter));
+                row.GetComponent<Button>().onClick.AddPersistentListener(row.GetComponent<UI.AlbomMediaSeter>().OnSelected);
+                return row;
+            }).GetComponent<UI.AlbomMediaSeter>());
+            var reserved = Child(list.transform, "_reservedMediasParent", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(list, "_reservedMediasParent", reserved.transform);
+            SceneBuilder.Set(list, "_albomImages", Enumerable.Range(0, pool).Select(_ => MediaView<UI.AlbomImage>(reserved.transform)).ToArray());
+            SceneBuilder.Set(list, "_albomVideos", Enumerable.Range(0, pool).Select(_ => MediaView<UI.AlbomVideo>(reserved.transform)).ToArray());
+            return list;
+        }
+
+        /// <summary>
+        /// An image or video view of a media: the view fits its parent, a video plays into the view's image.
+        /// </summary>
+        public static T MediaView<T>(Transform parent) where T : UI.AlbomMedia
+        {
+            var media = Sized(parent, typeof(T).Name, new Vector2(100, 100), typeof(T)).GetComponent<T>();
+            var view = Child(media.transform, "_view", typeof(UI.AlbomVideo).IsAssignableFrom(typeof(T)) ? new[] { typeof(RawImage), typeof(VideoPlayer) } : new[] { typeof(RawImage) });
+            SceneBuilder.Set(media, "_view", view.transform);
+            SceneBuilder.Set(media, "_rawImage", view.GetComponent<RawImage>());
+            if (media is UI.AlbomVideo)
+                SceneBuilder.Set(media, "_videoPlayer", view.GetComponent<VideoPlayer>());
+            return media;
+        }
+
+        /// <summary>
+        /// A swipe viewer of an album: the media strip sized like the viewer, the page dots, the
+        /// video slider and the title and description of the current media.
+        /// </summary>
+        public static T AlbomViewer<T>(Transform parent, string name) where T : AlbomViewer
+        {
+            var viewer = Sized(parent, name, new Vector2(800, 1000), typeof(T)).GetComponent<T>();
+            SceneBuilder.Set(viewer, "_sizeEtalon", viewer.transform);
+            SceneBuilder.Set(viewer, "_mediasParent", Sized(viewer.transform, "_mediasParent", new Vector2(800, 1000)).transform);
+            var points = Child(viewer.transform, "Points", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(viewer, "_selectedPoint", Child(points.transform, "_selectedPoint", new[] { typeof(Image) }).transform);
+            SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => MediaView<UI.AlbomImageNonFillable>(null).gameObject).GetComponent<UI.AlbomImageNonFillable>());
+            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => MediaView<UI.AlbomVideoNonFillable>(null).gameObject).GetComponent<UI.AlbomVideoNonFillable>());
+            var description = Sized(viewer.transform, "_descriptionView", new Vector2(800, 300), typeof(DescriptionElipseController));
+            SceneBuilder.Set(viewer, "_descriptionView", description.transform);
+            SceneBuilder.Set(viewer, "_descriptionElipseController", description.GetComponent<DescriptionElipseController>());
+            var text = Child(description.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+            SceneBuilder.Set(description.GetComponent<DescriptionElipseController>(), "_description", text);
+            SceneBuilder.Set(viewer, "_description", text);
+            var slider = Child(viewer.transform, "_videoSlider", new[] { typeof(RectTransform), typeof(VideoSlider) }, false).GetComponent<VideoSlider>();
+            SceneBuilder.Set(viewer, "_videoSlider", slider);
+            SceneBuilder.Set(slider, "_slider", Child(slider.transform, "_slider", new[] { typeof(Slider) }).GetComponent<Slider>());
+            SceneBuilder.Set(slider, "_remainingTime", Child(slider.transform, "_remainingTime", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            return viewer;
+        }
+
+        /// <summary>
+        /// The duration dial (1 to 30 days, 7 at the start): number items around a turning object,
+        /// one every step angle; the window of items is recycled as the dial turns.
+        /// The ad maker's dial is read by its Next button; a dial with its own Done and Cancel
+        /// buttons hands the number to CircularTimer.OnTimeSeted and closes.
+        /// </summary>
+        public static UI.CircularTimer Dial(Transform parent, string name, bool withButtons)
+        {
+            const int start = 7;
+            var timer = Sized(parent, name, new Vector2(600, 600), typeof(UI.CircularTimer)).GetComponent<UI.CircularTimer>();
+            foreach (var (field, value) in new[] { ("_minNumber", 1), ("_maxNumber", 30), ("_defaultNumber", start) })
+                SceneBuilder.Set(timer, field, value);
+            foreach (var (field, value) in new[] { ("_angle", 12f), ("_angleSpeed", 10f), ("_slowdown", 5f) })
+                SceneBuilder.Set(timer, field, value);
+            SceneBuilder.Set(timer, "_view", parent.gameObject);
+            SceneBuilder.Set(timer, "_acceptBtn", Button(timer.transform, "_acceptBtn", "Done"));
+            SceneBuilder.Set(timer, "_cancelBtn", Button(timer.transform, "_cancelBtn", "Cancel"));
+            timer.transform.Find("_acceptBtn").gameObject.SetActive(withButtons);
+            timer.transform.Find("_cancelBtn").gameObject.SetActive(withButtons);
+            var turning = Child(timer.transform, "_rotatingObject", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(timer, "_rotatingObject", turning.transform);
+            SceneBuilder.Set(timer, "_selectedNumberText", Child(timer.transform, "_selectedNumberText", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            var numbers = new System.Collections.Generic.List<CircularTimerNumber>();
+            for (var i = -5; i <= 5; i++)
+            {
+                var number = Child(turning.transform, "Number", new[] { typeof(RectTransform), typeof(CircularTimerNumber) }).GetComponent<CircularTimerNumber>();
+                number.transform.localEulerAngles = new Vector3(0, 0, i * 12f);
+                number._text = Child(number.transform, "_text", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+                number._text.text = (start + i).ToString();
+                SceneBuilder.Set(number, "_point", Child(number.transform, "_point", new[] { typeof(Image) }).GetComponent<Image>());
+                numbers.Add(number);
+            }
+            SceneBuilder.Set(timer, "_numbers", numbers);
+            SceneBuilder.Set(timer, "_audioSourcePrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var tick = new GameObject("Tick", typeof(AudioSource));
+                tick.GetComponent<AudioSource>().clip = new AudioClip { length = 0.1f };
+                return tick;
+            }).GetComponent<AudioSource>());
+            return timer;
+        }
+
+        /// <summary>
+        /// The view that celebrates an upload: it grows, then lets a butterfly out before the
+        /// camera and releases itself.
+        /// </summary>
+        private static GameObject BuildAdUploadingSuccessView()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("AdvertisementUploadingSuccessView", typeof(RectTransform), typeof(AdUploadingSuccesViewController), typeof(Utility.AddressableReleaser));
+            var view = root.GetComponent<AdUploadingSuccesViewController>();
+            SceneBuilder.Set(view, "_scalingDuration", 1f);
+            SceneBuilder.Set(view, "_scale", 1f);
+            SceneBuilder.Set(view, "_butterflayDistanceFromView", 5f);
+            SceneBuilder.Set(view, "_mediaObjectParent", Sized(root.transform, "_mediaObjectParent", new Vector2(600, 600)).transform);
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The butterfly of an ad in review (its model and flight are art, left blank).
+        /// </summary>
+        private static GameObject BuildAdUploadingSuccessButterfly() =>
+            new SceneBuilder().Root("Butterfly", typeof(AdUploadingSuccessButterflyController)).gameObject;
+
+        /// <summary>
+        /// An object with a rect of the given size.
+        /// </summary>
+        private static GameObject Sized(Transform parent, string name, Vector2 size, params Type[] components)
+        {
+            var child = Child(parent, name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
+            ((RectTransform)child.transform).sizeDelta = size;
+            return child;
         }
 
         /// <summary>

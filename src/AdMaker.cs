@@ -8,6 +8,8 @@ using System.IO;
 
 using TMPro;
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 using Data;
 using Data.Response;
@@ -38,6 +40,8 @@ public class AdMaker : PostMaker
     [Inject(Id = "UploaderButtonLoading")] GameObject _uploaderButtonLoading;
     [Inject] AssetsSpawner _assetsSpawner;
     Vector2 _albomViewerDefaultPos;
+    MyAdAlbomData _editingAlbom;
+    Action<AdAlbomData> _onEdited;
 
     /// <summary>
     /// Listeners are registered once in Awake; setting text from code below fires them too.
@@ -117,8 +121,17 @@ public class AdMaker : PostMaker
         base.OnDisable();
     }
 
+    /// <summary>
+    /// Loads the ad into the maker as a copy, as PersonalPostMaker.EditAlbom does an album;
+    /// Advertise then sends only the changes, and the ad takes them once the server accepts.
+    /// </summary>
     public void EditAlbom(AdAlbomData albomData, Action<AdAlbomData> onEdited)
     {
+        Prepare();
+        _onEdited = onEdited;
+        _editingAlbom = albomData as MyAdAlbomData;
+        _link.text = _editingAlbom.link;
+        _mediaUploader.Initialize(_editingAlbom.Clone().Medias);
     }
 
     public override void Prepare()
@@ -127,6 +140,7 @@ public class AdMaker : PostMaker
         try
         {
             base.Prepare();
+            _editingAlbom = null;
             _link.text = string.Empty;
             _price.text = string.Empty;
             _title.text = string.Empty;
@@ -269,6 +283,11 @@ public class AdMaker : PostMaker
     /// </summary>
     public void Advertise()
     {
+        if (_editingAlbom != null)
+        {
+            UpdateEditedAlbom();
+            return;
+        }
         SetWaitingToUpload();
         MyAdAlbomData albomJson = _albomViewer.AlbomData as MyAdAlbomData;
         RequestManager.PostAdAlbom(albomJson, (advertisementID) =>
@@ -285,6 +304,51 @@ public class AdMaker : PostMaker
         });
         new Advertisement(albomJson);
         _minimizer.Minimize();
+    }
+
+    /// <summary>
+    /// Sends what changed against the ad being edited: media removed, media whose image size,
+    /// texts or price changed (a texture only with a new size), new media, and the link.
+    /// </summary>
+    void UpdateEditedAlbom()
+    {
+        MyAdAlbomData albom = _albomViewer.AlbomData as MyAdAlbomData;
+        var newMedias = albom.medias.Where(media => media.id == 0).ToList();
+        var deletedMediaIds = _editingAlbom.medias.Where(old => albom.medias.All(media => media.id != old.id)).Select(old => old.id).ToList();
+        var changedMedias = new List<MediaData>();
+        foreach (var media in albom.medias.Where(media => media.id != 0).Cast<AdMediaData>())
+        {
+            var old = _editingAlbom.medias.First(m => m.id == media.id) as AdMediaData;
+            var resized = media is IImage image && (image.GetTexture().width != (old as IImage).GetTexture().width || image.GetTexture().height != (old as IImage).GetTexture().height);
+            if (!resized && media.title == old.title && media.description == old.description && media.price == old.price)
+                continue;
+            var altered = resized ? new AdImageData(media.path, (media as IImage).GetTexture()) : new AdMediaData();
+            altered.id = media.id;
+            altered.title = media.title;
+            altered.description = media.description;
+            altered.price = media.price;
+            changedMedias.Add(altered);
+        }
+
+        PopUpManager.Instance.ShowLoading(null, LoadingType.Simple);
+        RequestManager.UpdateAdAlbom(_editingAlbom.id, albom.link, deletedMediaIds, changedMedias, newMedias, _ =>
+        {
+            PopUpManager.Instance.HideLoading(LoadingType.Simple);
+            var edited = _editingAlbom;
+            var onEdited = _onEdited;
+            edited.link = albom.link;
+            edited.Medias.Clear();
+            edited.Medias.AddRange(albom.Medias);
+            _albomViewerView.SetActive(false);
+            gameObject.SetActive(false);
+            PopUpManager.Instance.ShowDisappearingPopUpPrefab(Messages.Instance.Updated, null);
+            onEdited?.Invoke(edited);
+        },
+        (_, _) =>
+        {
+            PopUpManager.Instance.HideLoading(LoadingType.Simple);
+            PopUpManager.Instance.ShowDisappearingPopUpPrefab(string.Format(Messages.Instance.SomethingWentWrongUpdatingFormat, "the advertisement"), null);
+        });
     }
 
     void SetWaitingToUpload()

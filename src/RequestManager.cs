@@ -25,6 +25,7 @@ public class RequestManager
     /// </summary>
     private static readonly string _baseURL = Hosts.Map("https://api.adboard.example/api/");
 	private static string _postAdURL => _baseURL + "posts/add";
+	private static string _editAdURL => _baseURL + "posts/update";
 	private static string _postPersonalAlbomURL => _baseURL + "users/media/add";
 	private static string _editPersonalAlbomURL => _baseURL + "users/media/update";
 	private static string _getUserProfileURL => _baseURL + "users/profile/other";
@@ -71,6 +72,11 @@ public class RequestManager
 		AdvertisementPostReques postAd = new(_postAdURL, onSuccess, onError, adAlbomData);
 		postAd.Post();
 
+	}
+	public static void UpdateAdAlbom(int adId, string link, List<int> deletedMedias, List<MediaData> editedMedias, List<MediaData> newMedias, Action<List<MediaData>> onSuccess, Action<int, string> onError)
+	{
+		AdvertisementEditRequest updateAd = new(adId, link, deletedMedias, editedMedias, newMedias, _editAdURL, onSuccess, onError);
+		updateAd.Post();
 	}
 	public static void PostPersonalAlbom(MyPersonalAlbomData myPersonalAlbomData, Action<MyPersonalAlbomData> onSuccess, Action<int, string> onError)
 	{
@@ -395,7 +401,7 @@ public class RequestManager
 			new KeyValuePair<string, string>("adId",id.ToString())
 		});
 		UserSimpleRequest<string> request =
-			new(_getRejectedAdMessageURL, onSuccess, (a,b) => { Debug.Log(b); }, postArgs);
+			new(_getRejectedAdMessageURL, onSuccess, (a,b) => { Debug.Log(b); onError?.Invoke(a, b); }, postArgs);
 		request.Post();
 	}
 

@@ -368,6 +368,35 @@ app.MapPost("/api/posts/status/update", U((c, u, f) =>
 app.MapPost("/api/posts/status-info", U((c, u, f) =>
     MyAdOf(u, f) is { } ad ? Results.Text(ad.Reason ?? "") : NotFound("Advertisement")));
 
+// AdMaker's edit: as users/media/update for albums, with the link and prices.
+app.MapPost("/api/posts/update", U((c, u, f) =>
+{
+    if (I(f, "adId") is null) return Invalid("adId", "The ad id field is required.");
+    if (MyAdOf(u, f) is not { } ad) return NotFound("Advertisement");
+    int? Key(string k, string prefix) => k.StartsWith(prefix + "[") && int.TryParse(k[(prefix.Length + 1)..^1], out var n) ? n : null;
+    var deleted = f["deletedMedias[]"].Select(s => int.TryParse(s, out var n) ? n : 0).ToHashSet();
+    foreach (var m in ad.Medias.Where(m => deleted.Contains(m.Id))) S.Drop(m);
+    ad.Medias.RemoveAll(m => deleted.Contains(m.Id));
+    foreach (var file in f.Files)
+        if (Key(file.Name, "editedFiles") is int id && ad.Medias.FirstOrDefault(m => m.Id == id) is { } m)
+        {
+            S.Drop(m);
+            var n = S.Save(file, "Ad");
+            (m.File, m.Type) = (n.File, n.Type);
+        }
+    foreach (var (k, v) in f)
+        if (ad.Medias.FirstOrDefault(m => m.Id == (Key(k, "editedTitles") ?? Key(k, "editedDescriptions") ?? Key(k, "editedPrices"))) is { } m)
+        {
+            if (k.StartsWith("editedTitles")) m.Title = v.ToString();
+            else if (k.StartsWith("editedDescriptions")) m.Description = v.ToString();
+            else m.Price = F(v.ToString());
+        }
+    ad.Link = V(f, "link") ?? "";
+    var added = NewMedias(f, "Ad", "newFiles[]", "newRotations[]", "newTitles[]", "newDescriptions[]", "newPrices[]");
+    ad.Medias.AddRange(added);
+    return Results.Json(added.Concat(ad.Medias.Except(added)).Select(m => Store.M(m, B(c))));
+}));
+
 app.MapPost("/api/posts/delete", U((c, u, f) =>
 {
     if (Ids(f) is not { } ids) return Invalid("ids", "The ids field must be a JSON array.");

@@ -58,7 +58,7 @@ namespace Player
                 case "hold":
                     return Hold(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 1f, wait);
                 case "drag":
-                    return Drag(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f);
+                    return Drag(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f, wait);
                 case "wait":
                     wait(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
                     return "";
@@ -124,16 +124,20 @@ namespace Player
 
         /// <summary>
         /// A horizontal drag from the middle of the object by DX screen pixels (negative to the
-        /// left), in ten steps.
+        /// left), in ten steps a frame each. As the event system does, the press goes to the
+        /// first object up the hierarchy that takes presses, the drag to the first that takes
+        /// drags, and the release to both.
         /// </summary>
-        private static string Drag(string path, float dx)
+        private static string Drag(string path, float dx, Action<float> wait)
         {
             var target = Find(path);
             if (target == null || !target.activeInHierarchy)
                 return "no active object at " + path;
             var start = Center(target);
             var data = new PointerEventData(EventSystem.current) { position = start };
-            var dragged = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+            var pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            var dragged = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler)
+                ?? target.GetComponentsInParent<IDragHandler>().OfType<Component>().FirstOrDefault()?.gameObject;
             if (dragged == null)
                 return "nothing to drag at " + path;
             for (var i = 1; i <= 10; i++)
@@ -142,7 +146,10 @@ namespace Player
                 data.delta = position - data.position;
                 data.position = position;
                 ExecuteEvents.ExecuteHierarchy(dragged, data, ExecuteEvents.dragHandler);
+                wait(0.02f);
             }
+            if (pressed != null)
+                ExecuteEvents.ExecuteHierarchy(pressed, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(dragged, data, ExecuteEvents.endDragHandler);
             return "dragged";
         }

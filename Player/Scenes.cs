@@ -181,7 +181,11 @@ namespace Player
             var uploader = MediaUploader(root.transform, MediaUsage.Advertisement);
             SceneBuilder.Set(maker, "_mediaUploader", uploader);
             SceneBuilder.Set(maker, "_albomPoolingView", AlbomList(uploader.transform, "_albomPoolingView", Settings.Instance.AdvertisementMediasMaxCount));
-            SceneBuilder.Set(maker, "_uploadedMediasCount", Child(uploader.transform, "_uploadedMediasCount", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            // Saved with the count of an empty ad: the maker's first Prepare runs in its OnEnable,
+            // before its children wake, and stops (swallowed) before it writes the counter.
+            var count = Child(uploader.transform, "_uploadedMediasCount", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+            count.text = $"0/{Settings.Instance.AdvertisementMediasMaxCount}";
+            SceneBuilder.Set(maker, "_uploadedMediasCount", count);
             foreach (var field in new[] { "_title", "_description", "_price", "_link" })
                 SceneBuilder.Set(maker, field, Child(uploader.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
             Button(uploader.transform, "Next", "Next").onClick.AddPersistentListener(maker.GoToTimeSeterView);
@@ -236,6 +240,7 @@ namespace Player
             var image = Sized(frame.transform, "_imageView", new Vector2(800, 800), typeof(RawImage));
             foreach (var (field, view) in new[] { ("_areaView", area), ("_resizeView", frame), ("_imageView", image) })
                 SceneBuilder.Set(resizer, field, view.transform);
+            SceneBuilder.Set(resizer, "_imageDrag", Child(image.transform, "_imageDrag", new[] { typeof(Image), typeof(UI.DragHandler) }).GetComponent<UI.DragHandler>());
             SceneBuilder.Set(uploader, "_rawImage", image.GetComponent<RawImage>());
             SceneBuilder.Set(uploader, "_videoPlayer", Child(frame.transform, "_videoPlayer", new[] { typeof(Image), typeof(VideoPlayer) }, false).GetComponent<VideoPlayer>());
             SceneBuilder.Set(uploader, "_uploadingButtonInsideView", Button(area.transform, "_uploadingButtonInsideView", "Add media"));
@@ -299,6 +304,7 @@ namespace Player
             SceneBuilder.Set(viewer, "_mediasParent", Sized(viewer.transform, "_mediasParent", new Vector2(800, 1000)).transform);
             var points = Child(viewer.transform, "Points", new[] { typeof(RectTransform) });
             SceneBuilder.Set(viewer, "_selectedPoint", Child(points.transform, "_selectedPoint", new[] { typeof(Image) }).transform);
+            SceneBuilder.Set(viewer, "_pointPrefab", PlayerLoopRunner.BuildPrefab(() => new GameObject("Point", typeof(Image))));
             SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => MediaView<UI.AlbomImageNonFillable>(null).gameObject).GetComponent<UI.AlbomImageNonFillable>());
             SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => MediaView<UI.AlbomVideoNonFillable>(null).gameObject).GetComponent<UI.AlbomVideoNonFillable>());
             var description = Sized(viewer.transform, "_descriptionView", new Vector2(800, 300), typeof(DescriptionElipseController));

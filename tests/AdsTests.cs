@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using Data;
-using SFB;
 using UnityEngine;
 using Xunit;
 
@@ -9,6 +8,7 @@ using Xunit;
 public class AdsTests
 {
     private const string Maker = "Canvas/AdvertisementMaker(Clone)/";
+    private const string Uploader = Maker + "_mediaUploader/";
     private readonly ServerFixture _server;
 
     public AdsTests(ServerFixture server)
@@ -18,32 +18,53 @@ public class AdsTests
         Application.logMessageReceived += (c, st, t) => { if (t != LogType.Log) File.AppendAllText("/tmp/h2/log.txt", t + " " + c + "\n" + st + "\n"); };
     }
 
+    /// <summary>
+    /// Two images and a short video, made for the run.
+    /// </summary>
+    public static string[] Media()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "ads-tests");
+        Directory.CreateDirectory(dir);
+        var red = Path.Combine(dir, "red.png");
+        var blue = Path.Combine(dir, "blue.png");
+        var clip = Path.Combine(dir, "clip.mp4");
+        File.WriteAllBytes(red, Png(640, 480, new Color32(255, 0, 0, 255)));
+        File.WriteAllBytes(blue, Png(300, 400, new Color32(0, 0, 255, 255)));
+        File.Copy("/tmp/h2/clip.mp4", clip, true);
+        return new[] { red, blue, clip };
+    }
+
+    private static byte[] Png(int width, int height, Color32 color)
+    {
+        var texture = new Texture2D(width, height);
+        texture.SetPixels32(Enumerable.Repeat(color, width * height).ToArray());
+        return texture.EncodeToPNG();
+    }
+
     [Fact]
     public void AnAdIsMadeFromPickedMediaAndPublishedForReview()
     {
         App.Start(App.SignedIn(_server, "ads1@example.com"));
         App.RunUntil(() => RuntimeData.MyProfileData.name == "ads1");
         App.Click(App.Menu + "_adMakerButton");
-        App.RunUntil(() => App.Shown(Maker + "_mediaUploader"));
-        StandaloneFileBrowser.PathsToPick = new[] { "/tmp/h2/red.png", "/tmp/h2/blue.png", "/tmp/h2/clip.mp4" };
-        App.Click(Maker + "_mediaUploader/_viewResizer/_areaView/_uploadingButtonInsideView");
-        PlayerLoopRunner.RunFor(3);
-        App.Type(Maker + "_mediaUploader/_title", "Bike");
-        App.Type(Maker + "_mediaUploader/_price", "120");
-        App.Click(Maker + "_mediaUploader/_albomPoolingView/_mask/_content/red.png");
-        App.Type(Maker + "_mediaUploader/_title", "Red");
-        App.Type(Maker + "_mediaUploader/_description", "A red one");
-        App.Type(Maker + "_mediaUploader/_link", "https://example.com");
-        File.WriteAllText("/tmp/h2/show.txt", Player.Commands.Show("Canvas"));
-        App.Click(Maker + "_mediaUploader/Next");
-        PlayerLoopRunner.RunFor(1);
-        var dial = Object.FindObjectOfType<UI.CircularTimer>();
-        var e = new UnityEngine.EventSystems.PointerEventData(null) { delta = new Vector2(-30, 0) };
-        dial.OnPointerDown(e);
-        for (int i = 0; i < 10; i++) { dial.OnDrag(e); PlayerLoopRunner.RunFor(0.05f); }
-        dial.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+        App.RunUntil(() => App.Shown(Uploader));
+        Assert.Equal("0/15", App.Text(Uploader + "_uploadedMediasCount"));
+
+        App.Do("pick " + string.Join(" ", Media()), "picked 3");
+        App.Click(Uploader + "_viewResizer/_areaView/_uploadingButtonInsideView");
+        App.RunUntil(() => App.Text(Uploader + "_uploadedMediasCount") == "3/15");
+        App.Type(Uploader + "_title", "Bike");
+        App.Type(Uploader + "_price", "120");
+        Assert.Equal("$ 120", Player.Commands.Find(Uploader + "_price").GetComponent<TMPro.TMP_InputField>().text);
+        App.Click(Uploader + "_albomPoolingView/_mask/_content/red.png");
+        App.Type(Uploader + "_title", "Red");
+        App.Type(Uploader + "_description", "A red one");
+        App.Type(Uploader + "_link", "https://example.com");
+        App.Click(Uploader + "Next");
+        PlayerLoopRunner.RunFor(0.5f);
+        App.Do("drag " + Maker + "_timeSeterView/_timer -300", "dragged");
         PlayerLoopRunner.RunFor(2);
-        File.AppendAllText("/tmp/h2/show.txt", Player.Commands.Show("Canvas"));
+        File.WriteAllText("/tmp/h2/show.txt", Player.Commands.Show("Canvas"));
         App.Click(Maker + "_timeSeterView/Next");
         PlayerLoopRunner.RunFor(1);
         File.AppendAllText("/tmp/h2/show.txt", Player.Commands.Show("Canvas"));

@@ -37,6 +37,11 @@ namespace Player
                     }
                     if (parts.Length > 2 && Find(parts[1])?.GetComponent<TMP_Text>() is { } linked)
                         return ClickLink(linked, parts[2]);
+                    if (Find(string.Join(" ", parts.Skip(1)))?.GetComponent<TMP_InputField>() is { } field && field.gameObject.activeInHierarchy)
+                    {
+                        field.OnSelect(null);
+                        return field.isFocused ? "selected" : "input not interactable";
+                    }
                     var button = Find(string.Join(" ", parts.Skip(1)))?.GetComponent<Button>();
                     if (button == null || !button.gameObject.activeInHierarchy)
                         return "no active button at " + string.Join(" ", parts.Skip(1));
@@ -48,9 +53,15 @@ namespace Player
                     var input = parts.Length > 1 ? Find(parts[1])?.GetComponent<TMP_InputField>() : null;
                     if (input == null || !input.gameObject.activeInHierarchy)
                         return "no active input field at " + (parts.Length > 1 ? parts[1] : "");
-                    input.onSelect.Invoke(input.text);
+                    if (!input.interactable)
+                        return "input not interactable";
+                    if (!input.isFocused)
+                        input.onSelect.Invoke(input.text);
                     input.text = parts.Length > 2 ? parts[2] : "";
-                    input.onEndEdit.Invoke(input.text);
+                    if (input.isFocused)
+                        input.DeactivateInputField();
+                    else
+                        input.onEndEdit.Invoke(input.text);
                     return "typed";
                 case "pick":
                     SFB.StandaloneFileBrowser.PathsToPick = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
@@ -227,9 +238,15 @@ namespace Player
             if (!(transform is RectTransform) && (pose || transform.position != Vector3.zero || transform.rotation != Quaternion.identity))
                 text.Append(" at ").Append(transform.position).Append(" turned ").Append(transform.rotation.eulerAngles);
             if (gameObject.GetComponent<TMP_InputField>() is { } input)
-                text.Append(" [input: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
+                text.Append(input.interactable ? " [input: \"" : " [input, off: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
             else if (gameObject.GetComponent<TMP_Text>() is { } label)
                 text.Append(" \"").Append(label.text).Append('"');
+            else if (gameObject.GetComponent<Text>() is { } legacyLabel)
+                text.Append(" \"").Append(legacyLabel.text).Append('"');
+            if (gameObject.GetComponent<RawImage>() is { } picture && picture.texture != null)
+                text.Append(" [picture ").Append(picture.texture.width).Append('x').Append(picture.texture.height).Append(']');
+            if (gameObject.GetComponent<AudioSource>() is { isPlaying: true })
+                text.Append(" [playing]");
             if (gameObject.GetComponent<Button>() is { } button)
                 text.Append(button.interactable ? " [button]" : " [button, off]");
             if (gameObject.GetComponent<Toggle>() is { } toggle)

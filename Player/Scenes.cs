@@ -3,7 +3,6 @@
 // with the player loop and the Addressables stand-in.
 using System;
 using System.Linq;
-using Scriptables;
 using TMPro;
 using Unity.Entities;
 using UnityEngine;
@@ -16,12 +15,15 @@ namespace Player
     public static class Scenes
     {
         public const string MainScene = "Assets/Scenes/Main.unity";
+        public const string SamplesScene = "Samples";
 
         public static void Register()
         {
             PlayerLoopRunner.RegisterScene(0, "Boot", _ => BuildBoot());
             PlayerLoopRunner.RegisterAddressableScene(MainScene, _ => BuildMain());
             PlayerLoopRunner.RegisterPrefab("Prefabs/Authenticator", BuildAuthenticator);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/MyProfile", BuildMyProfile);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/OtherProfile", BuildOtherProfile);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementMaker", BuildAdvertisementMaker);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessView", BuildAdUploadingSuccessView);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessButterfly", BuildAdUploadingSuccessButterfly);
@@ -29,11 +31,14 @@ namespace Player
 
         /// <summary>
         /// Registers the scenes, then does the player's start: the [RuntimeInitializeOnLoadMethod]
-        /// methods and scene 0.
+        /// methods and scene 0. The options "Samples [CLIP_URL]" start the samples scene instead,
+        /// as a build that lists it first.
         /// </summary>
-        public static void Start()
+        public static void Start(params string[] options)
         {
             Register();
+            if (options.Length > 0 && options[0] == SamplesScene)
+                PlayerLoopRunner.RegisterScene(0, SamplesScene, _ => BuildSamples(options.Length > 1 ? options[1] : ""));
             DefaultWorldInitialization.Initialize("Default World");
             PlayerLoopRunner.Boot(typeof(AppInitializer).Assembly);
         }
@@ -90,9 +95,13 @@ namespace Player
             SceneBuilder.Set(menu, "_otherProfileButton", Button(items.transform, "_otherProfileButton", "Profile"));
             var adMaker = Button(items.transform, "_adMakerButton", "Post an ad");
             SceneBuilder.Set(menu, "_adMakerButton", adMaker);
+            var installer = context.GetComponent<GameInstaller>();
             // The ad maker shrinks onto this button while an ad uploads, with the spinner on it.
-            SceneBuilder.Set(context.GetComponent<GameInstaller>(), "_uploaderButton", adMaker.transform);
-            SceneBuilder.Set(context.GetComponent<GameInstaller>(), "_uploaderButtonLoading", Child(adMaker.transform, "Loading", new[] { typeof(Image) }, false));
+            SceneBuilder.Set(installer, "_uploaderButton", adMaker.transform);
+            SceneBuilder.Set(installer, "_uploaderButtonLoading", Child(adMaker.transform, "Loading", new[] { typeof(Image) }, false));
+            // The report and block views the ad menus open; they wait hidden on the canvas.
+            SceneBuilder.Set(installer, "_postReportView", ReportView(canvas.transform, "_postReportView", ReportType.post));
+            SceneBuilder.Set(installer, "_userReportView", ReportView(canvas.transform, "_userReportView", ReportType.user));
             var ui = scene.Root<UI.UIManager>("UI");
             SceneBuilder.Set(ui, "_autheCanvas", scene.Root("AuthCanvas", typeof(Canvas)).GetComponent<Canvas>());
 
@@ -102,8 +111,35 @@ namespace Player
             SceneBuilder.Set(context.GetComponent<PrefabsInstaller>(), "_butterflaysParent", butterflies.transform);
             // The star systems read the camera and the stars' alignment through WorldManager.
             scene.Root<WorldManager>("World");
+            // Holding a media vibrates through it.
+            scene.Root<AudioManager>();
             // Last, so the managers it calls in its Awake are there.
             scene.Root<AppManager>();
+            scene.Finish();
+        }
+
+        /// <summary>
+        /// The scripts no scene of the app holds: the file browser samples, the roll-a-ball player
+        /// with the camera that follows it, and the video experiment that plays the clip at clipUrl.
+        /// </summary>
+        private static void BuildSamples(string clipUrl)
+        {
+            var scene = new SceneBuilder();
+            var ball = scene.Root("Player", typeof(Rigidbody), typeof(PlayerController));
+            var player = ball.GetComponent<PlayerController>();
+            SceneBuilder.Set(player, "rb", ball.GetComponent<Rigidbody>());
+            player.speed = 10;
+            var camera = scene.Root("Main Camera", typeof(Camera), typeof(N.CameraController));
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(0, 10, -10);
+            SceneBuilder.Set(camera.GetComponent<N.CameraController>(), "player", ball);
+
+            var canvas = scene.Root("Canvas", typeof(Canvas));
+            var image = Button(canvas.transform, "OpenFileImage", "Open image").gameObject.AddComponent<CanvasSampleOpenFileImage>();
+            image.output = Child(canvas.transform, "Image", new[] { typeof(RawImage) }).GetComponent<RawImage>();
+            var text = Button(canvas.transform, "OpenFileText", "Open text").gameObject.AddComponent<CanvasSampleOpenFileText>();
+            text.output = Child(canvas.transform, "Text", new[] { typeof(Text) }).GetComponent<Text>();
+            SceneBuilder.Set(Child(canvas.transform, "Video", new[] { typeof(RectTransform), typeof(VideoAudioStreamer) }).GetComponent<VideoAudioStreamer>(), "_url", clipUrl);
             scene.Finish();
         }
 
@@ -166,7 +202,466 @@ namespace Player
         }
 
         /// <summary>
-        /// The ad maker: the uploader with the media list and the fields of the selected media,
+        /// Another user's profile: the header, their personal albums behind the top-view button,
+        /// their ads below it, and the album and ad viewers that open over the page.
+        /// </summary>
+        private static GameObject BuildOtherProfile()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("OtherProfile", typeof(RectTransform), typeof(OtherProfileManager), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
+            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.OtherProfile);
+            var manager = root.GetComponent<OtherProfileManager>();
+            SceneBuilder.Set(manager, "_loader", Child(root.transform, "_loader", active: false));
+            // The own-profile album grid the manager names is not used on this page.
+            SceneBuilder.Set(manager, "_albomsView", View<UI.ProfilePersonalAlbomsView>(root, "_albomsView", false));
+
+            var firstView = View<OtherProfileFirstViewController>(root, "_firstView", true);
+            var back = Button(firstView.transform, "_backButton", "Back");
+            back.gameObject.AddComponent<Canvas>();
+            back.gameObject.AddComponent<GraphicRaycaster>();
+            back.onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
+            SceneBuilder.Set(firstView, "_backButton", back.gameObject);
+            var header = Child(firstView.transform, "_parentView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(firstView, "_parentView", header.transform);
+            var mainMedia = Child(header.transform, "_profileMainMediaView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(firstView, "_profileMainMediaView", mainMedia);
+            Media(typeof(UI.AlbomImage), mainMedia.transform);
+            Media(typeof(UI.AlbomVideo), mainMedia.transform).SetActive(false);
+            var karma = View<Karma>(header, "_karma", true);
+            SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
+            SceneBuilder.Set(firstView, "_karma", karma);
+            foreach (var field in new[] { "_name", "_bio" })
+            {
+                var changer = View<Utility.UI.TextFieldAutoImageChanger>(header, field, true);
+                var text = Child(changer.transform, "Text", new[] { typeof(Utility.UI.TextAutomover) });
+                SceneBuilder.Set(changer, "_text", text.GetComponent<TextMeshProUGUI>());
+                SceneBuilder.Set(firstView, field, changer);
+                SceneBuilder.Set(firstView, field + "Automover", text.GetComponent<Utility.UI.TextAutomover>());
+            }
+            SceneBuilder.Set(firstView, "_topViewButton", Button(firstView.transform, "_topViewButton", "Albums"));
+            var medias = Child(firstView.transform, "_mediasView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(firstView, "_mediasView", medias.transform);
+            var albums = Child(medias.transform, "_albomsView", new[] { typeof(RectTransform), typeof(UI.OtherProfilePersonalAlbomsView), typeof(GridLayoutGroup) }).GetComponent<UI.OtherProfilePersonalAlbomsView>();
+            ((RectTransform)albums.transform).sizeDelta = new Vector2(1080, 1920);
+            var albumsContent = Child(albums.transform, "Content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(albums, "_content", albumsContent.transform);
+            SceneBuilder.Set(albums, "_grid", albums.GetComponent<GridLayoutGroup>());
+            SceneBuilder.Set(firstView, "_albomsView", albums);
+            SceneBuilder.Set(firstView, "_albomsViewContent", albumsContent.transform);
+            SceneBuilder.Set(albums, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var card = AlbumCard(typeof(UI.OtherPersonalAlbomPreviewer), "AlbumCard");
+                var previewer = card.GetComponent<UI.OtherPersonalAlbomPreviewer>();
+                card.GetComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
+                SceneBuilder.Set(previewer, "_title", Child(card.transform, "_title", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+                return card;
+            }).GetComponent<UI.OtherPersonalAlbomPreviewer>());
+
+            var ads = Child(firstView.transform, "_adsViewsController", new[] { typeof(RectTransform), typeof(UI.OtherProfileAdsViewsController), typeof(UI.AdAlbomsView) });
+            ((RectTransform)ads.transform).sizeDelta = new Vector2(1080, 1920);
+            var adsContent = Child(ads.transform, "Content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_content", adsContent.transform);
+            SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(AdCard).GetComponent<UI.AdAlbomPreviewer>());
+            SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_hisAdsViewContent", adsContent.transform);
+            SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_adsScrollViewCloseButton", Button(ads.transform, "_adsScrollViewCloseButton", "Up"));
+            SceneBuilder.Set(manager, "_adsViewsController", ads.GetComponent<UI.OtherProfileAdsViewsController>());
+            SceneBuilder.Set(manager, "_firstView", firstView);
+
+            // The viewers open over the page while the first view hides.
+            var albumViewer = AlbumViewer<OtherPersonalAlbomViewer>(root, "_albomViewer");
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
+                SceneBuilder.Set(albumViewer, field, Button(albumViewer.transform, field, label));
+            SceneBuilder.Set(firstView, "_albomViewer", albumViewer);
+            var adViewer = AlbumViewer<OtherAdAlbomViewer>(root, "_otherAdAlbomViewer");
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
+                SceneBuilder.Set(adViewer, field, Button(adViewer.transform, field, label));
+            AdTexts(adViewer, adViewer.transform, typeof(Utility.UI.TextAutomover));
+            SceneBuilder.Set(firstView, "_otherAdAlbomViewer", adViewer);
+            var menu = View<AdAlbomMenu>(adViewer.gameObject, "_menu", true);
+            SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
+            var menuView = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(menu, "_menuView", menuView);
+            foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
+                SceneBuilder.Set(menu, field, Button(menuView.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
+            // The page's moving labels are plain texts, not input fields.
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// An album viewer in its own hidden container (the viewer shows and hides its parent),
+        /// with its page dots together under one parent.
+        /// </summary>
+        private static T AlbumViewer<T>(GameObject root, string name) where T : AlbomViewer
+        {
+            var container = Child(root.transform, name + "View", new[] { typeof(RectTransform) }, false);
+            var viewer = View<T>(container, name, true);
+            var etalon = Child(viewer.transform, "_sizeEtalon", new[] { typeof(RectTransform) });
+            ((RectTransform)etalon.transform).sizeDelta = new Vector2(1080, 1620);
+            SceneBuilder.Set(viewer, "_sizeEtalon", etalon.transform);
+            SceneBuilder.Set(viewer, "_mediasParent", Child(etalon.transform, "_mediasParent", new[] { typeof(RectTransform) }).transform);
+            var points = Child(viewer.transform, "Points", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(viewer, "_selectedPoint", Child(points.transform, "_selectedPoint", new[] { typeof(Image) }).transform);
+            SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomImageNonFillable))).GetComponent<UI.AlbomImageNonFillable>());
+            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomVideoNonFillable))).GetComponent<UI.AlbomVideoNonFillable>());
+            var description = Child(viewer.transform, "_descriptionView", new[] { typeof(RectTransform), typeof(DescriptionElipseController) });
+            var text = Child(description.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+            SceneBuilder.Set(description.GetComponent<DescriptionElipseController>(), "_description", text);
+            SceneBuilder.Set(viewer, "_descriptionView", description.transform);
+            SceneBuilder.Set(viewer, "_descriptionElipseController", description.GetComponent<DescriptionElipseController>());
+            SceneBuilder.Set(viewer, "_description", text);
+            return viewer;
+        }
+
+        /// <summary>
+        /// My profile page: the first view (profile fields, main media, the albums and settings
+        /// panels), the personal album maker and the album viewer. The ad lists and viewers are
+        /// left to the default filling (AddMyAds adds them).
+        /// </summary>
+        private static GameObject BuildMyProfile()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("MyProfile", typeof(RectTransform), typeof(MyProfileManager), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
+            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.MyProfile);
+            var manager = root.GetComponent<MyProfileManager>();
+            SceneBuilder.Set(manager, "_loader", Child(root.transform, "_loader", active: false));
+
+            var first = View<MyProfileFirstViewController>(root, "_firstView", false);
+            SceneBuilder.Set(manager, "_firstView", first);
+            Button(first.transform, "_backButton", "Back").onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
+            foreach (var field in new[] { "_name", "_bio", "_email", "_phoneNumber" })
+                SceneBuilder.Set(first, field, Child(first.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(first, "_viewsShower", Shower(first.transform, "_viewsShower"));
+            var karma = Child(first.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
+            SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
+            SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
+
+            // The main media, held to preview it in the uploader, where it is changed or deleted.
+            var mainMediaView = Child(first.transform, "_mainMediaView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_mainMediaView", mainMediaView.transform);
+            var mainMedia = Child(mainMediaView.transform, "_profileMainMediaView", new[] { typeof(RectTransform), typeof(Image), typeof(Utility.UI.PressAndHoldHandler) });
+            var hold = new UnityEngine.Events.UnityEvent();
+            hold.AddPersistentListener(first.OnMainMediaHolded);
+            SceneBuilder.Set(mainMedia.GetComponent<Utility.UI.PressAndHoldHandler>(), "_onHoldPerformed", hold);
+            SceneBuilder.Set(first, "_profileMainMediaView", mainMedia);
+            Media<UI.AlbomImage>(mainMedia.transform, "Image");
+            Media<UI.AlbomVideo>(mainMedia.transform, "Video");
+            var mainUploader = Uploader(first.transform, "_mediaUploader", MediaUsage.ProfileMain);
+            SceneBuilder.Set(first, "_mediaUploader", mainUploader);
+            SceneBuilder.Set(first, "_viewResizer", mainUploader.GetComponentInChildren<UI.ViewResizer>(true));
+            SceneBuilder.Set(first, "_profileMainMediaSaveButton", Button(mainUploader.GetComponentInChildren<UI.ViewResizer>(true).transform, "_profileMainMediaSaveButton", "Save"));
+
+            // The two panels the arrows fold out: the albums (top) and the settings (bottom).
+            var parentView = Child(first.transform, "_parentView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_parentView", parentView.transform);
+            var topView = Child(parentView.transform, "_topView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_topView", topView.transform);
+            SceneBuilder.Set(first, "_topViewButton", Button(topView.transform, "_topViewButton", "Albums"));
+            var mediasView = Child(topView.transform, "_mediasView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(first, "_mediasView", mediasView.transform);
+            Button(mediasView.transform, "_createAlbomButton", "Create album").onClick.AddPersistentListener(manager.CreateAlbomButtonClickHandler);
+            var alboms = Child(mediasView.transform, "_albomsView", new[] { typeof(RectTransform), typeof(UI.ProfilePersonalAlbomsView), typeof(GridLayoutGroup) }).GetComponent<UI.ProfilePersonalAlbomsView>();
+            ((RectTransform)alboms.transform).sizeDelta = new Vector2(1000, 1500);
+            var content = Child(alboms.transform, "_content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(alboms, "_content", content.transform);
+            SceneBuilder.Set(alboms, "_grid", alboms.GetComponent<GridLayoutGroup>());
+            SceneBuilder.Set(alboms, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(AlbomPreviewer).GetComponent<UI.PersonalAlbomPreviewer>());
+            SceneBuilder.Set(alboms, "_uploadingPrefab", PlayerLoopRunner.BuildPrefab(() => Text(null, "Uploading", "Uploading...").gameObject));
+            SceneBuilder.Set(first, "_albomsView", alboms);
+            SceneBuilder.Set(manager, "_albomsView", alboms);
+            SceneBuilder.Set(first, "_albomsViewContent", content.transform);
+            var bottomView = Child(parentView.transform, "_bottomView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_bottomView", bottomView.transform);
+            SceneBuilder.Set(first, "_bottomViewButton", Button(bottomView.transform, "_bottomViewButton", "Settings"));
+            var settingsView = Child(bottomView.transform, "_settingsView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(first, "_settingsView", settingsView.transform);
+            SceneBuilder.Set(first, "_settingsContentView", Child(settingsView.transform, "_settingsContentView", new[] { typeof(RectTransform) }).transform);
+            foreach (var (field, value) in new[] { ("_topViewCloseY", -1200f), ("_topViewButtonCloseY", -1200f), ("_mediasViewOpenedHeight", 1500f),
+                ("_bottomViewCloseY", 1200f), ("_bottmViewButtonCloseY", 1200f), ("_settingsViewOpenedHeight", 1500f) })
+                SceneBuilder.Set(first, field, value);
+
+            // The personal album maker and the album viewer, each over the first view.
+            var maker = View<PersonalPostMaker>(root, "_albomMaker", false);
+            SceneBuilder.Set(manager, "_albomMaker", maker);
+            SceneBuilder.Set(maker, "_createdAlbomUsage", Utility.Tools.AlbomUsage.PersonalAlbom);
+            SceneBuilder.Set(maker, "_profilePersonalAlbomsView", alboms);
+            SceneBuilder.Set(maker, "_firstVoew", first.gameObject);
+            // The maker prepares itself when it opens an album, after its crop frame has woken.
+            SceneBuilder.Set(maker, "_prepareOnEnable", false);
+            SceneBuilder.Set(maker, "_mediaUploader", Uploader(maker.transform, "_mediaUploader", MediaUsage.Personal, true));
+            SceneBuilder.Set(maker, "_albomPoolingView", Pool(maker.transform));
+            SceneBuilder.Set(maker, "_albomViewer", Viewer<AlbomViewer>(maker.transform, "_albomViewer", true));
+            foreach (var field in new[] { "_title", "_description" })
+                SceneBuilder.Set(maker, field, Child(maker.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(maker, "_uploadedMediasCount", Child(maker.transform, "_uploadedMediasCount", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(maker, "_okButton", Button(maker.transform, "_okButton", "Ok"));
+            SceneBuilder.Set(maker, "_backButton", Button(maker.transform, "_backButton", "Back"));
+
+            var viewer = Viewer<MyPersonalAlbomViewer>(root.transform, "_albomViewer", false);
+            SceneBuilder.Set(first, "_albomViewer", viewer);
+            SceneBuilder.Set(viewer, "_albomMaker", maker);
+            SceneBuilder.Set(viewer, "_viewsShower", Shower(viewer.transform, "_viewsShower"));
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back"), ("_editButton", "Edit"), ("_statsButton", "Stats"), ("_deleteButton", "Delete") })
+                SceneBuilder.Set(viewer, field, Button(viewer.transform, field, label));
+            SceneBuilder.Set(viewer, "_title", Text(viewer.transform, "_title"));
+            SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+            AddMyAds(root, first, manager);
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// My ads and saved ads: the viewers wait in their own hidden views (they close by hiding
+        /// their parent), as does the readvertise view; the rest is the default filling.
+        /// </summary>
+        private static void AddMyAds(GameObject root, MyProfileFirstViewController first, MyProfileManager manager)
+        {
+            SceneBuilder.Set(first, "_myAdAlbomViewer", View<MyAdAlbomViewer>(Child(root.transform, "_myAdAlbomViewerView", active: false), "_myAdAlbomViewer", true));
+            SceneBuilder.Set(first, "_savedAdAlbomViewer", View<SavedAdAlbomViewer>(Child(root.transform, "_savedAdAlbomViewerView", active: false), "_savedAdAlbomViewer", true));
+            var readvertise = Child(root.transform, "_readvertiseView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(first, "_readvertiseView", readvertise);
+            SceneBuilder.Set(manager, "_readvertiseView", readvertise);
+        }
+
+        /// <summary>
+        /// An album card: its first media, title, description and views, a button to open it.
+        /// </summary>
+        private static GameObject AlbomPreviewer()
+        {
+            var card = new SceneBuilder();
+            var previewer = card.Root<UI.PersonalAlbomPreviewer>("PersonalAlbomPreviewer");
+            previewer.gameObject.AddComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
+            SceneBuilder.Set(previewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImage>(null, "Image").gameObject).GetComponent<UI.AlbomImage>());
+            SceneBuilder.Set(previewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideo>(null, "Video").gameObject).GetComponent<UI.AlbomVideo>());
+            SceneBuilder.Set(previewer, "_viewsShower", Shower(previewer.transform, "_viewsShower"));
+            SceneBuilder.Set(previewer, "_title", Text(previewer.transform, "_title"));
+            SceneBuilder.Set(previewer, "_descriptionElipseController", Description(previewer.transform, out var description));
+            SceneBuilder.Set(previewer, "_description", description);
+            return card.Finish();
+        }
+
+        /// <summary>
+        /// A views count: the number beside its icon.
+        /// </summary>
+        private static ViewsShower Shower(Transform parent, string name)
+        {
+            var shower = Child(parent, name, new[] { typeof(RectTransform), typeof(ViewsShower) }).GetComponent<ViewsShower>();
+            SceneBuilder.Set(shower, "_text", Text(shower.transform, "_text"));
+            return shower;
+        }
+
+        /// <summary>
+        /// An album media: its view holds the picture (and the video player for a video).
+        /// </summary>
+        private static T Media<T>(Transform parent, string name) where T : UI.AlbomMedia
+        {
+            var media = Media(typeof(T), parent);
+            media.name = name;
+            return media.GetComponent<T>();
+        }
+
+        /// <summary>
+        /// An image or video view that fills its parent: the picture on a child the view sizes.
+        /// </summary>
+        private static GameObject Media(Type type, Transform parent = null)
+        {
+            var video = typeof(UI.AlbomVideo).IsAssignableFrom(type);
+            var media = new GameObject(video ? "Video" : "Image", typeof(RectTransform), type);
+            if (parent != null)
+                media.transform.SetParent(parent, false);
+            var view = Child(media.transform, "_view", video ? new[] { typeof(RawImage), typeof(VideoPlayer) } : new[] { typeof(RawImage) });
+            SceneBuilder.Set(media.GetComponent(type), "_view", view.transform);
+            SceneBuilder.Set(media.GetComponent(type), "_rawImage", view.GetComponent<RawImage>());
+            if (video)
+                SceneBuilder.Set(media.GetComponent(type), "_videoPlayer", view.GetComponent<VideoPlayer>());
+            return media;
+        }
+
+        /// <summary>
+        /// An album card: a button over the album's first media, with the badge for videos or
+        /// several media and the description under it.
+        /// </summary>
+        private static GameObject AlbumCard(Type previewer, string name)
+        {
+            var card = new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button), previewer);
+            ((RectTransform)card.transform).sizeDelta = new Vector2(600, 900);
+            var component = card.GetComponent(previewer);
+            SceneBuilder.Set(component, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomImage))).GetComponent<UI.AlbomImage>());
+            SceneBuilder.Set(component, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomVideo))).GetComponent<UI.AlbomVideo>());
+            SceneBuilder.Set(component, "_albomModeImage", Child(card.transform, "_albomModeImage", new[] { typeof(Image) }, false).GetComponent<Image>());
+            var description = Child(card.transform, "_descriptionView", new[] { typeof(RectTransform), typeof(DescriptionElipseController) });
+            var text = Child(description.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+            SceneBuilder.Set(description.GetComponent<DescriptionElipseController>(), "_description", text);
+            SceneBuilder.Set(component, "_descriptionElipseController", description.GetComponent<DescriptionElipseController>());
+            SceneBuilder.Set(component, "_description", text);
+            return card;
+        }
+
+        /// <summary>
+        /// An ad card: the media, then the ad mark, title, link and price rows over it.
+        /// </summary>
+        private static GameObject AdCard()
+        {
+            var card = AlbumCard(typeof(UI.AdAlbomPreviewer), "AdCard");
+            var previewer = card.GetComponent<UI.AdAlbomPreviewer>();
+            card.GetComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
+            var media = Child(card.transform, "_mediaParent", new[] { typeof(RectTransform) });
+            media.transform.SetSiblingIndex(0);
+            SceneBuilder.Set(previewer, "_mediaParent", media.transform);
+            var items = Child(card.transform, "_uiItemsView", new[] { typeof(RectTransform) });
+            ((RectTransform)items.transform).sizeDelta = new Vector2(600, 900);
+            SceneBuilder.Set(previewer, "_uiItemsView", items.transform);
+            AdTexts(previewer, items.transform, typeof(TextMeshProUGUI));
+            return card;
+        }
+
+        /// <summary>
+        /// The ad mark, title, link and price of an ad card or viewer; the link and price sit in
+        /// rows that hide when the ad has none.
+        /// </summary>
+        private static void AdTexts(Component owner, Transform parent, Type text)
+        {
+            var adText = Child(parent, "_adText", new[] { typeof(TextMeshProUGUI) });
+            adText.GetComponent<TextMeshProUGUI>().text = "Ad";
+            SceneBuilder.Set(owner, "_adText", adText);
+            SceneBuilder.Set(owner, "_title", Child(parent, "_title", new[] { text }).GetComponent(text));
+            foreach (var row in new[] { "_link", "_price" })
+            {
+                var rowObject = Child(parent, row + "Object", new[] { typeof(RectTransform) });
+                SceneBuilder.Set(owner, row + "Object", rowObject);
+                SceneBuilder.Set(owner, row, Child(rowObject.transform, row, new[] { text }).GetComponent(text));
+            }
+        }
+
+        /// <summary>
+        /// A report view: hidden until an ad menu opens it, its reason toggles shown once the
+        /// options arrive, a field for a typed reason, Submit and Cancel.
+        /// </summary>
+        private static ReportView ReportView(Transform parent, string name, ReportType type)
+        {
+            var report = Child(parent, name, new[] { typeof(RectTransform), typeof(ReportView) }).GetComponent<ReportView>();
+            SceneBuilder.Set(report, "_reportType", type);
+            var view = Child(report.transform, "_view", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(report, "_view", view);
+            var toggles = new Toggle[4];
+            for (var i = 0; i < toggles.Length; i++)
+            {
+                toggles[i] = Child(view.transform, "Option" + (i + 1), new[] { typeof(Toggle) }, false).GetComponent<Toggle>();
+                Child(toggles[i].transform, "Label", new[] { typeof(TextMeshProUGUI) });
+            }
+            SceneBuilder.Set(report, "_toggless", toggles);
+            SceneBuilder.Set(report, "_input", Child(view.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(report, "_submitBtn", Button(view.transform, "_submitBtn", "Submit"));
+            SceneBuilder.Set(report, "_cancelBtn", Button(view.transform, "_cancelBtn", "Cancel"));
+            return report;
+        }
+
+        /// <summary>
+        /// A media uploader: its buttons, and the crop frame (ViewResizer) the picked media shows in.
+        /// </summary>
+        private static UI.MediaUploader Uploader(Transform parent, string name, MediaUsage usage, bool frameShown = false)
+        {
+            var uploader = Child(parent, name, new[] { typeof(RectTransform), typeof(UI.MediaUploader) }).GetComponent<UI.MediaUploader>();
+            SceneBuilder.Set(uploader, "_mediaUsage", usage);
+            SceneBuilder.Set(uploader, "_imageSupport", true);
+            SceneBuilder.Set(uploader, "_videoSupport", true);
+            var resizer = Child(uploader.transform, "_viewResizer", new[] { typeof(RectTransform), typeof(UI.ViewResizer) }, frameShown).GetComponent<UI.ViewResizer>();
+            ((RectTransform)resizer.transform).sizeDelta = new Vector2(1000, 1000);
+            SceneBuilder.Set(uploader, "_viewResizer", resizer);
+            var area = Child(resizer.transform, "_areaView", new[] { typeof(RectTransform) });
+            ((RectTransform)area.transform).sizeDelta = new Vector2(1000, 1000);
+            SceneBuilder.Set(resizer, "_areaView", area.transform);
+            // The crop frame, with the media filling it.
+            var frame = Child(area.transform, "_resizeView", new[] { typeof(RectTransform) });
+            ((RectTransform)frame.transform).sizeDelta = new Vector2(1000, 1000);
+            SceneBuilder.Set(resizer, "_resizeView", frame.transform);
+            var image = Child(frame.transform, "_imageView", new[] { typeof(RectTransform), typeof(UI.DragHandler) });
+            SceneBuilder.Set(resizer, "_imageView", image.transform);
+            SceneBuilder.Set(resizer, "_imageDrag", image.GetComponent<UI.DragHandler>());
+            SceneBuilder.Set(uploader, "_rawImage", Child(image.transform, "_rawImage", new[] { typeof(RawImage) }).GetComponent<RawImage>());
+            SceneBuilder.Set(uploader, "_videoPlayer", Child(image.transform, "_videoPlayer", new[] { typeof(Image), typeof(VideoPlayer) }, false).GetComponent<VideoPlayer>());
+            foreach (var side in new[] { "_leftTopDrag", "_leftBottomDrag", "_rightTopDrag", "_rightBottomDrag", "_leftDrag", "_rightDrag", "_topDrag", "_bottomDrag" })
+                SceneBuilder.Set(resizer, side, Child(frame.transform, side, new[] { typeof(RectTransform), typeof(UI.DragHandler) }).GetComponent<UI.DragHandler>());
+            SceneBuilder.Set(uploader, "_deleteButton", Button(resizer.transform, "_deleteButton", "Delete"));
+            var buttons = Child(resizer.transform, "_uploadingButtons", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(uploader, "_uploadingButton", Button(buttons.transform, "_uploadingButton", "Change"));
+            SceneBuilder.Set(uploader, "_uploadingButtonInsideView", Button(uploader.transform, "_uploadingButtonInsideView", "Choose media"));
+            return uploader;
+        }
+
+        /// <summary>
+        /// The strip of the album maker's media, a few media views reused as it scrolls.
+        /// </summary>
+        private static Utility.UI.AlbomPoolingScrollView Pool(Transform parent)
+        {
+            var pool = Child(parent, "_albomPoolingView", new[] { typeof(RectTransform), typeof(Utility.UI.AlbomPoolingScrollView) }).GetComponent<Utility.UI.AlbomPoolingScrollView>();
+            var mask = Child(pool.transform, "_mask", new[] { typeof(RectTransform) });
+            ((RectTransform)mask.transform).sizeDelta = new Vector2(1000, 200);
+            SceneBuilder.Set(pool, "_mask", mask.transform);
+            var content = Child(mask.transform, "_content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(pool, "_content", content.transform);
+            SceneBuilder.Set(pool, "_layoutDirection", Utility.UI.Direction.Horizontal);
+            SceneBuilder.Set(pool, "_selectionObject", Child(pool.transform, "_selectionObject", new[] { typeof(RectTransform) }, false).transform);
+            var reserve = Child(pool.transform, "_reservedMediasParent", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(pool, "_reservedMediasParent", reserve.transform);
+            SceneBuilder.Set(pool, "_albomImages", Enumerable.Range(0, 6).Select(i => Media<UI.AlbomImage>(reserve.transform, "Image")).ToArray());
+            SceneBuilder.Set(pool, "_albomVideos", Enumerable.Range(0, 6).Select(i => Media<UI.AlbomVideo>(reserve.transform, "Video")).ToArray());
+            foreach (Transform media in reserve.transform)
+                media.gameObject.SetActive(false);
+            SceneBuilder.Set(pool, "_emptyMediaPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var item = new GameObject("Media", typeof(RectTransform), typeof(UI.AlbomMediaSeter), typeof(Button));
+                ((RectTransform)item.transform).sizeDelta = new Vector2(200, 200);
+                item.GetComponent<Button>().onClick.AddPersistentListener(item.GetComponent<UI.AlbomMediaSeter>().OnSelected);
+                return item;
+            }).GetComponent<UI.AlbomMediaSeter>());
+            return pool;
+        }
+
+        /// <summary>
+        /// An album viewer in its own view (the viewer closes by hiding its parent): the media
+        /// strip, the page dots, the video slider and the description.
+        /// </summary>
+        private static T Viewer<T>(Transform parent, string name, bool active) where T : AlbomViewer
+        {
+            var view = Child(parent, name + "View", new[] { typeof(RectTransform) }, active);
+            var viewer = Child(view.transform, name, new[] { typeof(RectTransform), typeof(T) }).GetComponent<T>();
+            ((RectTransform)viewer.transform).sizeDelta = new Vector2(1080, 1920);
+            SceneBuilder.Set(viewer, "_sizeEtalon", viewer.transform);
+            SceneBuilder.Set(viewer, "_mediasParent", Child(viewer.transform, "_mediasParent", new[] { typeof(RectTransform) }).transform);
+            var dots = Child(viewer.transform, "Dots", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(viewer, "_selectedPoint", Text(dots.transform, "_selectedPoint", "(o)").transform);
+            SceneBuilder.Set(viewer, "_pointPrefab", PlayerLoopRunner.BuildPrefab(() => Text(null, "Point", "o").gameObject));
+            SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImageNonFillable>(null, "Image").gameObject).GetComponent<UI.AlbomImageNonFillable>());
+            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideoNonFillable>(null, "Video").gameObject).GetComponent<UI.AlbomVideoNonFillable>());
+            var slider = Child(viewer.transform, "_videoSlider", new[] { typeof(RectTransform), typeof(VideoSlider) }, false).GetComponent<VideoSlider>();
+            SceneBuilder.Set(slider, "_slider", Child(slider.transform, "_slider", new[] { typeof(Slider) }).GetComponent<Slider>());
+            SceneBuilder.Set(slider, "_remainingTime", Text(slider.transform, "_remainingTime"));
+            SceneBuilder.Set(viewer, "_videoSlider", slider);
+            var elipse = Description(viewer.transform, out _);
+            SceneBuilder.Set(viewer, "_descriptionView", elipse.transform);
+            SceneBuilder.Set(viewer, "_descriptionElipseController", elipse);
+            return viewer;
+        }
+
+        /// <summary>
+        /// A description panel whose text is fitted to it.
+        /// </summary>
+        private static DescriptionElipseController Description(Transform parent, out TextMeshProUGUI text)
+        {
+            var elipse = Child(parent, "_descriptionView", new[] { typeof(RectTransform), typeof(DescriptionElipseController) }).GetComponent<DescriptionElipseController>();
+            SceneBuilder.Set(elipse, "_description", text = Text(elipse.transform, "_description"));
+            return elipse;
+        }
+
+        private static TextMeshProUGUI Text(Transform parent, string name, string text = "")
+        {
+            var label = Child(parent, name, new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+            label.text = text;
+            return label;
+        }
+        /// <summary>
+        /// The ad maker: the uploader with the media strip and the fields of the selected media,
         /// the duration dial, and the final view with the preview and the Advertise button. It
         /// shrinks onto the uploader button (GameInstaller's) while the ad uploads.
         /// </summary>
@@ -176,21 +671,28 @@ namespace Player
             var root = prefab.Root("AdvertisementMaker", typeof(RectTransform), typeof(AdMaker), typeof(Utility.AddressableReleaser),
                 typeof(AdUploaderViewMinimizer), typeof(Utility.UI.InputDisabler), typeof(Utility.CurrentPageSeter));
             ((RectTransform)root.transform).sizeDelta = new Vector2(1080, 1920);
-            var maker = root.GetComponent<AdMaker>();
+            AdMakerViews(root.GetComponent<AdMaker>());
+            SceneBuilder.Set(root.GetComponent<AdUploaderViewMinimizer>(), "_inputDisabler", root.GetComponent<Utility.UI.InputDisabler>());
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The views of an ad maker, the one the menu opens or the one my ads are edited in.
+        /// </summary>
+        private static void AdMakerViews(AdMaker maker)
+        {
             SceneBuilder.Set(maker, "_createdAlbomUsage", Utility.Tools.AlbomUsage.Advertisement);
-            var uploader = MediaUploader(root.transform, MediaUsage.Advertisement);
+            var uploader = Uploader(maker.transform, "_mediaUploader", MediaUsage.Advertisement);
             SceneBuilder.Set(maker, "_mediaUploader", uploader);
-            SceneBuilder.Set(maker, "_albomPoolingView", AlbomList(uploader.transform, "_albomPoolingView", Settings.Instance.AdvertisementMediasMaxCount));
+            SceneBuilder.Set(maker, "_albomPoolingView", Pool(uploader.transform));
             // Saved with the count of an empty ad: the maker's first Prepare runs in its OnEnable,
             // before its children wake, and stops (swallowed) before it writes the counter.
-            var count = Child(uploader.transform, "_uploadedMediasCount", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
-            count.text = $"0/{Settings.Instance.AdvertisementMediasMaxCount}";
-            SceneBuilder.Set(maker, "_uploadedMediasCount", count);
+            SceneBuilder.Set(maker, "_uploadedMediasCount", Text(uploader.transform, "_uploadedMediasCount", $"0/{Scriptables.Settings.Instance.AdvertisementMediasMaxCount}"));
             foreach (var field in new[] { "_title", "_description", "_price", "_link" })
                 SceneBuilder.Set(maker, field, Child(uploader.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
             Button(uploader.transform, "Next", "Next").onClick.AddPersistentListener(maker.GoToTimeSeterView);
 
-            var timeSeter = Child(root.transform, "_timeSeterView", new[] { typeof(RectTransform) }, false);
+            var timeSeter = Child(maker.transform, "_timeSeterView", new[] { typeof(RectTransform) }, false);
             SceneBuilder.Set(maker, "_timeSeterView", timeSeter);
             SceneBuilder.Set(maker, "_timer", Dial(timeSeter.transform, "_timer", false));
             Button(timeSeter.transform, "Back", "Back").onClick.AddPersistentListener(maker.BackToMediaUploaderView);
@@ -198,8 +700,20 @@ namespace Player
             SceneBuilder.Set(maker, "_albomViewerPosInTimeSeterView", new Vector2(0, 400));
             SceneBuilder.Set(maker, "_albomViewerScaleInTimeSeterView", 0.5f);
 
-            var final = Child(root.transform, "_albomViewerView", new[] { typeof(RectTransform) }, false);
+            // The preview waits in the final view, whose Back and Advertise buttons it shares.
+            var viewer = Viewer<CreatedAdViewer>(maker.transform, "_albomViewer", false);
+            var final = viewer.transform.parent.gameObject;
             SceneBuilder.Set(maker, "_albomViewerView", final);
+            SceneBuilder.Set(maker, "_albomViewer", viewer);
+            SceneBuilder.Set(maker, "_albomViewerRectTf", viewer.transform);
+            SceneBuilder.Set(viewer, "_title", Text(viewer.transform, "_title"));
+            SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+            foreach (var row in new[] { "_link", "_price" })
+            {
+                var rowObject = Child(viewer.transform, row + "Object", new[] { typeof(RectTransform) });
+                SceneBuilder.Set(viewer, row + "Object", rowObject);
+                SceneBuilder.Set(viewer, row, Text(rowObject.transform, row));
+            }
             var back = Button(final.transform, "_finalViewBackButton", "Back");
             back.onClick.AddPersistentListener(maker.BackToTimeSeterView);
             SceneBuilder.Set(maker, "_finalViewBackButton", back);
@@ -207,117 +721,7 @@ namespace Player
             advertise.gameObject.AddComponent<Image>();
             advertise.onClick.AddPersistentListener(maker.Advertise);
             SceneBuilder.Set(maker, "_advertiseButton", advertise);
-
-            var viewer = AlbomViewer<CreatedAdViewer>(final.transform, "_albomViewer");
-            foreach (var (field, text) in new[] { ("_link", "_linkObject"), ("_price", "_priceObject") })
-            {
-                var row = Child(viewer.transform, text, new[] { typeof(RectTransform) });
-                SceneBuilder.Set(viewer, text, row);
-                SceneBuilder.Set(viewer, field, Child(row.transform, field, new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
-            }
-            SceneBuilder.Set(maker, "_albomViewer", viewer);
-            SceneBuilder.Set(maker, "_albomViewerRectTf", viewer.transform);
-            SceneBuilder.Set(root.GetComponent<AdUploaderViewMinimizer>(), "_inputDisabler", root.GetComponent<Utility.UI.InputDisabler>());
-            SceneBuilder.Set(maker, "_successView", Child(root.transform, "_successView", active: false));
-            return prefab.Finish();
-        }
-
-        /// <summary>
-        /// Picks media into a crop frame (the image inside the frame inside the area), with the
-        /// button that adds the first media inside the frame and the add-more and delete buttons
-        /// outside it.
-        /// </summary>
-        public static UI.MediaUploader MediaUploader(Transform parent, MediaUsage usage)
-        {
-            var uploader = Child(parent, "_mediaUploader", new[] { typeof(RectTransform), typeof(UI.MediaUploader) }).GetComponent<UI.MediaUploader>();
-            SceneBuilder.Set(uploader, "_mediaUsage", usage);
-            var resizer = Child(uploader.transform, "_viewResizer", new[] { typeof(RectTransform), typeof(UI.ViewResizer) }).GetComponent<UI.ViewResizer>();
-            SceneBuilder.Set(uploader, "_viewResizer", resizer);
-            SceneBuilder.Set(resizer, "_minWidth", 100f);
-            SceneBuilder.Set(resizer, "_minHeight", 100f);
-            var area = Sized(resizer.transform, "_areaView", new Vector2(800, 800));
-            var frame = Sized(area.transform, "_resizeView", new Vector2(800, 800));
-            var image = Sized(frame.transform, "_imageView", new Vector2(800, 800), typeof(RawImage));
-            foreach (var (field, view) in new[] { ("_areaView", area), ("_resizeView", frame), ("_imageView", image) })
-                SceneBuilder.Set(resizer, field, view.transform);
-            SceneBuilder.Set(resizer, "_imageDrag", Child(image.transform, "_imageDrag", new[] { typeof(Image), typeof(UI.DragHandler) }).GetComponent<UI.DragHandler>());
-            SceneBuilder.Set(uploader, "_rawImage", image.GetComponent<RawImage>());
-            SceneBuilder.Set(uploader, "_videoPlayer", Child(frame.transform, "_videoPlayer", new[] { typeof(Image), typeof(VideoPlayer) }, false).GetComponent<VideoPlayer>());
-            SceneBuilder.Set(uploader, "_uploadingButtonInsideView", Button(area.transform, "_uploadingButtonInsideView", "Add media"));
-            var buttons = Child(uploader.transform, "_buttons", new[] { typeof(RectTransform) });
-            SceneBuilder.Set(uploader, "_uploadingButton", Button(buttons.transform, "_uploadingButton", "Add more"));
-            SceneBuilder.Set(uploader, "_deleteButton", Button(uploader.transform, "_deleteButton", "Delete"));
-            return uploader;
-        }
-
-        /// <summary>
-        /// The list of picked media: one row a media (named after its file, a click selects it), in
-        /// a mask that shows six rows, with pooled views moved into the rows in sight.
-        /// </summary>
-        public static Utility.UI.AlbomPoolingScrollView AlbomList(Transform parent, string name, int pool)
-        {
-            var list = Child(parent, name, new[] { typeof(RectTransform), typeof(Utility.UI.AlbomPoolingScrollView) }).GetComponent<Utility.UI.AlbomPoolingScrollView>();
-            var mask = Sized(list.transform, "_mask", new Vector2(660, 100));
-            var content = Sized(mask.transform, "_content", new Vector2(0, 100));
-            ((RectTransform)content.transform).pivot = new Vector2(0, 0.5f);
-            ((RectTransform)content.transform).anchoredPosition = new Vector2(-330, 0);
-            SceneBuilder.Set(list, "_mask", mask.transform);
-            SceneBuilder.Set(list, "_content", content.transform);
-            SceneBuilder.Set(list, "_spacing", 10);
-            SceneBuilder.Set(list, "_layoutDirection", Utility.UI.Direction.Horizontal);
-            SceneBuilder.Set(list, "_selectionObject", Child(list.transform, "_selectionObject", new[] { typeof(Image) }, false).transform);
-            SceneBuilder.Set(list, "_emptyMediaPrefab", PlayerLoopRunner.BuildPrefab(() =>
-            {
-                var row = new GameObject("Media", typeof(Button), typeof(UI.AlbomMediaSeter));
-                row.GetComponent<Button>().onClick.AddPersistentListener(row.GetComponent<UI.AlbomMediaSeter>().OnSelected);
-                return row;
-            }).GetComponent<UI.AlbomMediaSeter>());
-            var reserved = Child(list.transform, "_reservedMediasParent", new[] { typeof(RectTransform) }, false);
-            SceneBuilder.Set(list, "_reservedMediasParent", reserved.transform);
-            SceneBuilder.Set(list, "_albomImages", Enumerable.Range(0, pool).Select(_ => MediaView<UI.AlbomImage>(reserved.transform)).ToArray());
-            SceneBuilder.Set(list, "_albomVideos", Enumerable.Range(0, pool).Select(_ => MediaView<UI.AlbomVideo>(reserved.transform)).ToArray());
-            return list;
-        }
-
-        /// <summary>
-        /// An image or video view of a media: the view fits its parent, a video plays into the view's image.
-        /// </summary>
-        public static T MediaView<T>(Transform parent) where T : UI.AlbomMedia
-        {
-            var media = Sized(parent, typeof(T).Name, new Vector2(100, 100), typeof(T)).GetComponent<T>();
-            var view = Child(media.transform, "_view", typeof(UI.AlbomVideo).IsAssignableFrom(typeof(T)) ? new[] { typeof(RawImage), typeof(VideoPlayer) } : new[] { typeof(RawImage) });
-            SceneBuilder.Set(media, "_view", view.transform);
-            SceneBuilder.Set(media, "_rawImage", view.GetComponent<RawImage>());
-            if (media is UI.AlbomVideo)
-                SceneBuilder.Set(media, "_videoPlayer", view.GetComponent<VideoPlayer>());
-            return media;
-        }
-
-        /// <summary>
-        /// A swipe viewer of an album: the media strip sized like the viewer, the page dots, the
-        /// video slider and the title and description of the current media.
-        /// </summary>
-        public static T AlbomViewer<T>(Transform parent, string name) where T : AlbomViewer
-        {
-            var viewer = Sized(parent, name, new Vector2(800, 1000), typeof(T)).GetComponent<T>();
-            SceneBuilder.Set(viewer, "_sizeEtalon", viewer.transform);
-            SceneBuilder.Set(viewer, "_mediasParent", Sized(viewer.transform, "_mediasParent", new Vector2(800, 1000)).transform);
-            var points = Child(viewer.transform, "Points", new[] { typeof(RectTransform) });
-            SceneBuilder.Set(viewer, "_selectedPoint", Child(points.transform, "_selectedPoint", new[] { typeof(Image) }).transform);
-            SceneBuilder.Set(viewer, "_pointPrefab", PlayerLoopRunner.BuildPrefab(() => new GameObject("Point", typeof(Image))));
-            SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => MediaView<UI.AlbomImageNonFillable>(null).gameObject).GetComponent<UI.AlbomImageNonFillable>());
-            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => MediaView<UI.AlbomVideoNonFillable>(null).gameObject).GetComponent<UI.AlbomVideoNonFillable>());
-            var description = Sized(viewer.transform, "_descriptionView", new Vector2(800, 300), typeof(DescriptionElipseController));
-            SceneBuilder.Set(viewer, "_descriptionView", description.transform);
-            SceneBuilder.Set(viewer, "_descriptionElipseController", description.GetComponent<DescriptionElipseController>());
-            var text = Child(description.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
-            SceneBuilder.Set(description.GetComponent<DescriptionElipseController>(), "_description", text);
-            SceneBuilder.Set(viewer, "_description", text);
-            var slider = Child(viewer.transform, "_videoSlider", new[] { typeof(RectTransform), typeof(VideoSlider) }, false).GetComponent<VideoSlider>();
-            SceneBuilder.Set(viewer, "_videoSlider", slider);
-            SceneBuilder.Set(slider, "_slider", Child(slider.transform, "_slider", new[] { typeof(Slider) }).GetComponent<Slider>());
-            SceneBuilder.Set(slider, "_remainingTime", Child(slider.transform, "_remainingTime", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
-            return viewer;
+            SceneBuilder.Set(maker, "_successView", Child(maker.transform, "_successView", active: false));
         }
 
         /// <summary>
@@ -395,13 +799,14 @@ namespace Player
         }
 
         /// <summary>
-        /// A document view over the login view, closed by its button.
+        /// A document view over the login view, closed by its button or the system back.
         /// </summary>
         private static GameObject Document(GameObject root, string name, string title)
         {
-            var view = Child(root.transform, name, new[] { typeof(RectTransform), typeof(Disabler) }, false);
+            var view = Child(root.transform, name, new[] { typeof(RectTransform), typeof(Disabler), typeof(SystemBackHandler) }, false);
             Child(view.transform, "Title", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>().text = title;
             SceneBuilder.Set(view.GetComponent<Disabler>(), "m_ObjectsToDisable", new[] { view });
+            SceneBuilder.Set(view.GetComponent<SystemBackHandler>(), "m_ObjectsToDisable", new[] { view });
             Button(view.transform, "Close", "Close").onClick.AddPersistentListener(view.GetComponent<Disabler>().DisableGameobjects);
             return view;
         }
@@ -459,9 +864,9 @@ namespace Player
         /// <summary>
         /// A button with its label, a text child as the saved views have it.
         /// </summary>
-        public static Button Button(Transform parent, string name, string label)
+        public static Button Button(Transform parent, string name, string label, Type type = null)
         {
-            var button = Child(parent, name, new[] { typeof(Button) });
+            var button = Child(parent, name, new[] { type ?? typeof(Button) });
             Child(button.transform, "Text", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>().text = label;
             return button.GetComponent<Button>();
         }

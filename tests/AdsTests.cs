@@ -51,7 +51,7 @@ public class AdsTests
         Assert.Equal("0/15", App.Text(Uploader + "_uploadedMediasCount"));
 
         App.Do("pick " + string.Join(" ", Media()), "picked 3");
-        App.Click(Uploader + "_viewResizer/_areaView/_uploadingButtonInsideView");
+        App.Click(Uploader + "_uploadingButtonInsideView");
         App.RunUntil(() => App.Text(Uploader + "_uploadedMediasCount") == "3/15");
         App.Type(Uploader + "_title", "Bike");
         App.Type(Uploader + "_price", "120");

@@ -277,16 +277,25 @@ namespace Player
                 SceneBuilder.Set(adViewer, field, Button(adViewer.transform, field, label));
             AdTexts(adViewer, adViewer.transform, typeof(Utility.UI.TextAutomover));
             SceneBuilder.Set(firstView, "_otherAdAlbomViewer", adViewer);
-            var menu = View<AdAlbomMenu>(adViewer.gameObject, "_menu", true);
+            AdMenu(adViewer.gameObject);
+            // The page's moving labels are plain texts, not input fields.
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The menu of an ad: save, unsave, report, block its owner.
+        /// </summary>
+        private static AdAlbomMenu AdMenu(GameObject owner)
+        {
+            var menu = View<AdAlbomMenu>(owner, "_menu", true);
             SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
             var menuView = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
             SceneBuilder.Set(menu, "_menuView", menuView);
             foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
                 SceneBuilder.Set(menu, field, Button(menuView.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
-            // The page's moving labels are plain texts, not input fields.
-            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
-                prefab.Leave(mover, "_inputField");
-            return prefab.Finish();
+            return menu;
         }
 
         /// <summary>
@@ -407,20 +416,172 @@ namespace Player
             SceneBuilder.Set(viewer, "_title", Text(viewer.transform, "_title"));
             SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
             AddMyAds(root, first, manager);
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
             return prefab.Finish();
         }
 
         /// <summary>
-        /// My ads and saved ads: the viewers wait in their own hidden views (they close by hiding
-        /// their parent), as does the readvertise view; the rest is the default filling.
+        /// My ads and saved ads, in two tabs under the albums panel: each a grid of cards that a
+        /// long press puts in select mode (its tool bar deletes the selected). The viewers wait in
+        /// their own hidden views (they close by hiding their parent), the ad maker my ads are
+        /// edited in beside them, and the readvertise view with its dial.
         /// </summary>
         private static void AddMyAds(GameObject root, MyProfileFirstViewController first, MyProfileManager manager)
         {
-            SceneBuilder.Set(first, "_myAdAlbomViewer", View<MyAdAlbomViewer>(Child(root.transform, "_myAdAlbomViewerView", active: false), "_myAdAlbomViewer", true));
-            SceneBuilder.Set(first, "_savedAdAlbomViewer", View<SavedAdAlbomViewer>(Child(root.transform, "_savedAdAlbomViewerView", active: false), "_savedAdAlbomViewer", true));
+            var ads = Child(first.transform, "_adsView", new[] { typeof(RectTransform), typeof(UI.MyProfileAdsViewsController) }).GetComponent<UI.MyProfileAdsViewsController>();
+            var myAds = AdGrid<UI.AdAlbomsView, Utility.UI.MyAdsSelectionManager>(ads, "_myAdsView", MyAdCard, true);
+            var savedAds = AdGrid<UI.SavedAdAlbomsView, Utility.UI.AdsSelectionManager>(ads, "_savedAdsView", SavedAdCard, false);
+            SceneBuilder.Set(first, "_myAdAlbomsView", myAds);
+            SceneBuilder.Set(first, "_savedAdAlbomsView", savedAds);
+            foreach (var (tab, label, on) in new[] { ("_myAdsView", "My ads", true), ("_savedAdsView", "Saved ads", false) })
+            {
+                SceneBuilder.Set(ads, tab + "Button", Button(ads.transform, tab + "Button", label));
+                SceneBuilder.Set(ads, tab + "SelectinImage", Child(ads.transform, tab + "SelectinImage", new[] { typeof(Image) }, on));
+                SceneBuilder.Set(ads, tab + "Header", Text(ads.transform, tab + "Header", label));
+                SceneBuilder.Set(ads, tab + "Content", ads.transform.Find(tab + "/_content"));
+            }
+            SceneBuilder.Set(ads, "_adsScrollViewCloseButton", Button(ads.transform, "_adsScrollViewCloseButton", "Up"));
+
+            var myAdViewer = Viewer<MyAdAlbomViewer>(root.transform, "_myAdAlbomViewer", false);
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back"), ("_editButton", "Edit"), ("_statsButton", "Stats"), ("_deleteButton", "Delete") })
+                SceneBuilder.Set(myAdViewer, field, Button(myAdViewer.transform, field, label));
+            AdViewerTexts(myAdViewer);
+            SceneBuilder.Set(myAdViewer, "_viewsShower", Shower(myAdViewer.transform, "_viewsShower"));
+            SceneBuilder.Set(myAdViewer, "_adStatus", Status(myAdViewer.transform));
+            var adMaker = Child(root.transform, "_adMaker", new[] { typeof(RectTransform), typeof(AdMaker) }, false).GetComponent<AdMaker>();
+            AdMakerViews(adMaker);
+            SceneBuilder.Set(myAdViewer, "_adMaker", adMaker);
+            SceneBuilder.Set(first, "_myAdAlbomViewer", myAdViewer);
+
+            var savedViewer = Viewer<SavedAdAlbomViewer>(root.transform, "_savedAdAlbomViewer", false);
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back"), ("_romoveFromSavedAdsButton", "Remove") })
+                SceneBuilder.Set(savedViewer, field, Button(savedViewer.transform, field, label));
+            AdViewerTexts(savedViewer);
+            SceneBuilder.Set(savedViewer, "_profileShortDataViewer", ShortData(savedViewer.transform));
+            SceneBuilder.Set(savedViewer, "_menu", AdMenu(savedViewer.gameObject));
+            SceneBuilder.Set(first, "_savedAdAlbomViewer", savedViewer);
+
             var readvertise = Child(root.transform, "_readvertiseView", new[] { typeof(RectTransform) }, false);
             SceneBuilder.Set(first, "_readvertiseView", readvertise);
             SceneBuilder.Set(manager, "_readvertiseView", readvertise);
+            SceneBuilder.Set(first, "_timer", Dial(readvertise.transform, "_timer", true));
+        }
+
+        /// <summary>
+        /// A grid of ad cards with its select mode: the selection manager over the cards and its
+        /// tool bar, hidden until a long press.
+        /// </summary>
+        private static TGrid AdGrid<TGrid, TSelection>(Component parent, string name, Func<GameObject> card, bool active)
+            where TGrid : UI.GridAlbomsView where TSelection : Utility.UI.SelectionManagerBase
+        {
+            var grid = Child(parent.transform, name, new[] { typeof(RectTransform), typeof(TGrid), typeof(TSelection) }, active).GetComponent<TGrid>();
+            ((RectTransform)grid.transform).sizeDelta = new Vector2(1080, 1920);
+            SceneBuilder.Set(grid, "_content", Child(grid.transform, "_content", new[] { typeof(RectTransform) }).transform);
+            SceneBuilder.Set(grid, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(card).GetComponent<UI.AlbomPreviewer>());
+            var selection = grid.GetComponent<TSelection>();
+            SceneBuilder.Set(grid, "_selectionManagerBase", selection);
+            var toolBar = Child(grid.transform, "_selectModeToolBar", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(selection, "_selectModeToolBar", toolBar);
+            foreach (var (field, label) in new[] { ("_selectAllButton", "Select all"), ("_unselectAllButton", "Unselect all"), ("_cancelSelectionButton", "Cancel"), ("_deleteSelectedsButton", "Delete") })
+                SceneBuilder.Set(selection, field, Button(toolBar.transform, field, label));
+            toolBar.transform.Find("_unselectAllButton").gameObject.SetActive(false);
+            return grid;
+        }
+
+        /// <summary>
+        /// A card of my ad: the ad card with its views and status, selectable by a long press.
+        /// </summary>
+        private static GameObject MyAdCard()
+        {
+            var card = AdCard(typeof(UI.MyAdAlbomPreviewer));
+            var previewer = card.GetComponent<UI.MyAdAlbomPreviewer>();
+            var shower = Shower(card.transform, "_viewsShower");
+            new SceneBuilder().Fill(shower);
+            SceneBuilder.Set(previewer, "_viewsShower", shower);
+            SceneBuilder.Set(previewer, "_adStatus", Status(card.transform));
+            SceneBuilder.Set(HoldSelector<Utility.UI.MyAdAlbomPreviewerHoldSelector>(card), "_myAdAlbomPreviewer", previewer);
+            return card;
+        }
+
+        /// <summary>
+        /// A card of a saved ad: the ad card with its owner, selectable by a long press.
+        /// </summary>
+        private static GameObject SavedAdCard()
+        {
+            var card = AdCard(typeof(UI.AdAlbomPreviewer));
+            ShortData(card.transform);
+            SceneBuilder.Set(HoldSelector<Utility.UI.AdAlbomPreviewerHoldSelector>(card), "_adAlbomPreviewer", card.GetComponent<UI.AdAlbomPreviewer>());
+            return card;
+        }
+
+        /// <summary>
+        /// The long-press selector of a card, with the check box it shows in select mode.
+        /// </summary>
+        private static T HoldSelector<T>(GameObject card) where T : Utility.UI.HoldSelector
+        {
+            var selector = card.AddComponent<T>();
+            var view = Child(card.transform, "_checkBoxView", new[] { typeof(RectTransform) }, false);
+            var box = Child(view.transform, "_checkBox", new[] { typeof(Button), typeof(Utility.UI.CheckBox) });
+            box.GetComponent<Button>().onClick.AddPersistentListener(box.GetComponent<Utility.UI.CheckBox>().OnClicked);
+            SceneBuilder.Set(box.GetComponent<Utility.UI.CheckBox>(), "_check", Text(box.transform, "_check", "[x]").gameObject.AddComponent<Image>());
+            box.GetComponent<Utility.UI.CheckBox>().ForceSetValue(false);
+            SceneBuilder.Set(selector, "_checkBoxView", view);
+            SceneBuilder.Set(selector, "_checkBox", box.GetComponent<Utility.UI.CheckBox>());
+            return selector;
+        }
+
+        /// <summary>
+        /// An ad's review status: its text, the points, the end date, and the buttons its states
+        /// show (the reject-reason button is wired by its state).
+        /// </summary>
+        private static UI.AdStatus Status(Transform parent)
+        {
+            var status = Child(parent, "_adStatus", new[] { typeof(RectTransform), typeof(UI.AdStatus) }).GetComponent<UI.AdStatus>();
+            status.statusText = Text(status.transform, "statusText");
+            status.pointsParent = Child(status.transform, "pointsParent", new[] { typeof(RectTransform) });
+            for (var i = 0; i < 3; i++)
+                Child(status.pointsParent.transform, "Point", new[] { typeof(Image) });
+            status.expendDateText = Text(status.transform, "expendDateText");
+            status.reactivateButton = Button(status.transform, "reactivateButton", "Readvertise");
+            status.reactivateButton.onClick.AddPersistentListener(status.ReadvertizeButtonClickHandler);
+            status.activateButton = Button(status.transform, "activateButton", "Activate");
+            status.activateButton.onClick.AddPersistentListener(status.ActivateButtonClickHandler);
+            status.stopButton = Button(status.transform, "stopButton", "Stop");
+            status.stopButton.onClick.AddPersistentListener(status.StopButtonClickHandler);
+            status.showRejectMessageButton = Button(status.transform, "showRejectMessageButton", "Why?");
+            status.showRejectMessageButton.gameObject.SetActive(false);
+            return status;
+        }
+
+        /// <summary>
+        /// The texts of an ad viewer (moving labels for the title, link and price) and its
+        /// description.
+        /// </summary>
+        private static void AdViewerTexts(AdAlbomViewer viewer)
+        {
+            AdTexts(viewer, viewer.transform, typeof(Utility.UI.TextAutomover));
+            SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+        }
+
+        /// <summary>
+        /// A short profile card: the main media, name, karma, and a button that opens the profile.
+        /// </summary>
+        private static UI.ProfileShortDataViewer ShortData(Transform parent)
+        {
+            var card = Child(parent, "_profileShortDataViewer", new[] { typeof(RectTransform), typeof(UI.ProfileShortDataViewer) }).GetComponent<UI.ProfileShortDataViewer>();
+            var media = Child(card.transform, "_profileMainMediaViewer", new[] { typeof(RawImage), typeof(UI.ProfileMainMediaViewer) }).GetComponent<UI.ProfileMainMediaViewer>();
+            SceneBuilder.Set(media, "_rawImage", media.GetComponent<RawImage>());
+            SceneBuilder.Set(media, "_albomImage", Media<UI.AlbomImage>(media.transform, "Image"));
+            SceneBuilder.Set(media, "_albomVideo", Media<UI.AlbomVideo>(media.transform, "Video"));
+            SceneBuilder.Set(card, "_profileMainMediaViewer", media);
+            SceneBuilder.Set(card, "_name", Child(card.transform, "_name", new[] { typeof(Utility.UI.TextAutomover) }).GetComponent<Utility.UI.TextAutomover>());
+            var karma = Child(card.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
+            SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
+            SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
+            SceneBuilder.Set(card, "_karma", karma);
+            SceneBuilder.Set(card, "_button", Button(card.transform, "_button", "Profile"));
+            return card;
         }
 
         /// <summary>
@@ -500,10 +661,12 @@ namespace Player
         /// <summary>
         /// An ad card: the media, then the ad mark, title, link and price rows over it.
         /// </summary>
-        private static GameObject AdCard()
+        private static GameObject AdCard() => AdCard(typeof(UI.AdAlbomPreviewer));
+
+        private static GameObject AdCard(Type type)
         {
-            var card = AlbumCard(typeof(UI.AdAlbomPreviewer), "AdCard");
-            var previewer = card.GetComponent<UI.AdAlbomPreviewer>();
+            var card = AlbumCard(type, "AdCard");
+            var previewer = (UI.AdAlbomPreviewer)card.GetComponent(type);
             card.GetComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
             var media = Child(card.transform, "_mediaParent", new[] { typeof(RectTransform) });
             media.transform.SetSiblingIndex(0);

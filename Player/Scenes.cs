@@ -27,6 +27,9 @@ namespace Player
             PlayerLoopRunner.RegisterPrefab("Prefabs/MyProfile", BuildMyProfile);
             PlayerLoopRunner.RegisterPrefab("Prefabs/OtherProfile", BuildOtherProfile);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdsFeedViewer", BuildAdsFeedViewer);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementMaker", BuildAdvertisementMaker);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessView", BuildAdUploadingSuccessView);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessButterfly", BuildAdUploadingSuccessButterfly);
         }
 
         /// <summary>
@@ -94,14 +97,22 @@ namespace Player
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
             SceneBuilder.Set(menu, "_otherProfileButton", Button(items.transform, "_otherProfileButton", "Profile"));
-            SceneBuilder.Set(menu, "_adMakerButton", Button(items.transform, "_adMakerButton", "Post an ad"));
-            // The report and block views the ad menus open; they wait hidden on the canvas.
+            var adMaker = Button(items.transform, "_adMakerButton", "Post an ad");
+            SceneBuilder.Set(menu, "_adMakerButton", adMaker);
             var installer = context.GetComponent<GameInstaller>();
+            // The ad maker shrinks onto this button while an ad uploads, with the spinner on it.
+            SceneBuilder.Set(installer, "_uploaderButton", adMaker.transform);
+            SceneBuilder.Set(installer, "_uploaderButtonLoading", Child(adMaker.transform, "Loading", new[] { typeof(Image) }, false));
+            // The report and block views the ad menus open; they wait hidden on the canvas.
             SceneBuilder.Set(installer, "_postReportView", ReportView(canvas.transform, "_postReportView", ReportType.post));
             SceneBuilder.Set(installer, "_userReportView", ReportView(canvas.transform, "_userReportView", ReportType.user));
             var ui = scene.Root<UI.UIManager>("UI");
             SceneBuilder.Set(ui, "_autheCanvas", scene.Root("AuthCanvas", typeof(Canvas)).GetComponent<Canvas>());
 
+            // One butterfly an ad in review, under the parent PrefabsInstaller gives the butterflies.
+            var butterflies = scene.Root<ButterflysManager>("Butterflies");
+            SceneBuilder.Set(butterflies, "_butterflayDistanceFromView", 5f);
+            SceneBuilder.Set(context.GetComponent<PrefabsInstaller>(), "_butterflaysParent", butterflies.transform);
             // The star systems read the camera and the stars' alignment through WorldManager.
             BuildWorld(scene, scene.Root<WorldManager>("World"));
             // Holding a media vibrates through it.
@@ -504,6 +515,8 @@ namespace Player
             SceneBuilder.Set(viewer, "_title", Text(viewer.transform, "_title"));
             SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
             AddMyAds(root, first, manager);
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
             return prefab.Finish();
         }
 
@@ -623,16 +636,166 @@ namespace Player
         }
 
         /// <summary>
-        /// My ads and saved ads: the viewers wait in their own hidden views (they close by hiding
-        /// their parent), as does the readvertise view; the rest is the default filling.
+        /// My ads and saved ads, in two tabs under the albums panel: each a grid of cards that a
+        /// long press puts in select mode (its tool bar deletes the selected). The viewers wait in
+        /// their own hidden views (they close by hiding their parent), the ad maker my ads are
+        /// edited in beside them, and the readvertise view with its dial.
         /// </summary>
         private static void AddMyAds(GameObject root, MyProfileFirstViewController first, MyProfileManager manager)
         {
-            SceneBuilder.Set(first, "_myAdAlbomViewer", View<MyAdAlbomViewer>(Child(root.transform, "_myAdAlbomViewerView", active: false), "_myAdAlbomViewer", true));
-            SceneBuilder.Set(first, "_savedAdAlbomViewer", View<SavedAdAlbomViewer>(Child(root.transform, "_savedAdAlbomViewerView", active: false), "_savedAdAlbomViewer", true));
+            var ads = Child(first.transform, "_adsView", new[] { typeof(RectTransform), typeof(UI.MyProfileAdsViewsController) }).GetComponent<UI.MyProfileAdsViewsController>();
+            var myAds = AdGrid<UI.AdAlbomsView, Utility.UI.MyAdsSelectionManager>(ads, "_myAdsView", MyAdCard, true);
+            var savedAds = AdGrid<UI.SavedAdAlbomsView, Utility.UI.AdsSelectionManager>(ads, "_savedAdsView", SavedAdCard, false);
+            SceneBuilder.Set(first, "_myAdAlbomsView", myAds);
+            SceneBuilder.Set(first, "_savedAdAlbomsView", savedAds);
+            foreach (var (tab, label, on) in new[] { ("_myAdsView", "My ads", true), ("_savedAdsView", "Saved ads", false) })
+            {
+                SceneBuilder.Set(ads, tab + "Button", Button(ads.transform, tab + "Button", label));
+                SceneBuilder.Set(ads, tab + "SelectinImage", Child(ads.transform, tab + "SelectinImage", new[] { typeof(Image) }, on));
+                SceneBuilder.Set(ads, tab + "Header", Text(ads.transform, tab + "Header", label));
+                SceneBuilder.Set(ads, tab + "Content", ads.transform.Find(tab + "/_content"));
+            }
+            SceneBuilder.Set(ads, "_adsScrollViewCloseButton", Button(ads.transform, "_adsScrollViewCloseButton", "Up"));
+
+            var myAdViewer = Viewer<MyAdAlbomViewer>(root.transform, "_myAdAlbomViewer", false);
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back"), ("_editButton", "Edit"), ("_statsButton", "Stats"), ("_deleteButton", "Delete") })
+                SceneBuilder.Set(myAdViewer, field, Button(myAdViewer.transform, field, label));
+            AdViewerTexts(myAdViewer);
+            SceneBuilder.Set(myAdViewer, "_viewsShower", Shower(myAdViewer.transform, "_viewsShower"));
+            SceneBuilder.Set(myAdViewer, "_adStatus", Status(myAdViewer.transform));
+            var adMaker = Child(root.transform, "_adMaker", new[] { typeof(RectTransform), typeof(AdMaker) }, false).GetComponent<AdMaker>();
+            AdMakerViews(adMaker);
+            SceneBuilder.Set(myAdViewer, "_adMaker", adMaker);
+            SceneBuilder.Set(first, "_myAdAlbomViewer", myAdViewer);
+
+            var savedViewer = Viewer<SavedAdAlbomViewer>(root.transform, "_savedAdAlbomViewer", false);
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back"), ("_romoveFromSavedAdsButton", "Remove") })
+                SceneBuilder.Set(savedViewer, field, Button(savedViewer.transform, field, label));
+            AdViewerTexts(savedViewer);
+            SceneBuilder.Set(savedViewer, "_profileShortDataViewer", ShortData(savedViewer.transform));
+            SceneBuilder.Set(savedViewer, "_menu", AdMenu(savedViewer.transform));
+            SceneBuilder.Set(first, "_savedAdAlbomViewer", savedViewer);
+
             var readvertise = Child(root.transform, "_readvertiseView", new[] { typeof(RectTransform) }, false);
             SceneBuilder.Set(first, "_readvertiseView", readvertise);
             SceneBuilder.Set(manager, "_readvertiseView", readvertise);
+            SceneBuilder.Set(first, "_timer", Dial(readvertise.transform, "_timer", true));
+        }
+
+        /// <summary>
+        /// A grid of ad cards with its select mode: the selection manager over the cards and its
+        /// tool bar, hidden until a long press.
+        /// </summary>
+        private static TGrid AdGrid<TGrid, TSelection>(Component parent, string name, Func<GameObject> card, bool active)
+            where TGrid : UI.GridAlbomsView where TSelection : Utility.UI.SelectionManagerBase
+        {
+            var grid = Child(parent.transform, name, new[] { typeof(RectTransform), typeof(TGrid), typeof(TSelection) }, active).GetComponent<TGrid>();
+            ((RectTransform)grid.transform).sizeDelta = new Vector2(1080, 1920);
+            SceneBuilder.Set(grid, "_content", Child(grid.transform, "_content", new[] { typeof(RectTransform) }).transform);
+            SceneBuilder.Set(grid, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(card).GetComponent<UI.AlbomPreviewer>());
+            var selection = grid.GetComponent<TSelection>();
+            SceneBuilder.Set(grid, "_selectionManagerBase", selection);
+            var toolBar = Child(grid.transform, "_selectModeToolBar", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(selection, "_selectModeToolBar", toolBar);
+            foreach (var (field, label) in new[] { ("_selectAllButton", "Select all"), ("_unselectAllButton", "Unselect all"), ("_cancelSelectionButton", "Cancel"), ("_deleteSelectedsButton", "Delete") })
+                SceneBuilder.Set(selection, field, Button(toolBar.transform, field, label));
+            toolBar.transform.Find("_unselectAllButton").gameObject.SetActive(false);
+            return grid;
+        }
+
+        /// <summary>
+        /// A card of my ad: the ad card with its views and status, selectable by a long press.
+        /// </summary>
+        private static GameObject MyAdCard()
+        {
+            var card = AdCard<UI.MyAdAlbomPreviewer>();
+            var previewer = card.GetComponent<UI.MyAdAlbomPreviewer>();
+            var shower = Shower(card.transform, "_viewsShower");
+            new SceneBuilder().Fill(shower);
+            SceneBuilder.Set(previewer, "_viewsShower", shower);
+            SceneBuilder.Set(previewer, "_adStatus", Status(card.transform));
+            SceneBuilder.Set(HoldSelector<Utility.UI.MyAdAlbomPreviewerHoldSelector>(card), "_myAdAlbomPreviewer", previewer);
+            return card;
+        }
+
+        /// <summary>
+        /// A card of a saved ad: the ad card with its owner, selectable by a long press.
+        /// </summary>
+        private static GameObject SavedAdCard()
+        {
+            var card = AdCard();
+            ShortData(card.transform);
+            SceneBuilder.Set(HoldSelector<Utility.UI.AdAlbomPreviewerHoldSelector>(card), "_adAlbomPreviewer", card.GetComponent<UI.AdAlbomPreviewer>());
+            return card;
+        }
+
+        /// <summary>
+        /// The long-press selector of a card, with the check box it shows in select mode.
+        /// </summary>
+        private static T HoldSelector<T>(GameObject card) where T : Utility.UI.HoldSelector
+        {
+            var selector = card.AddComponent<T>();
+            var view = Child(card.transform, "_checkBoxView", new[] { typeof(RectTransform) }, false);
+            var box = Child(view.transform, "_checkBox", new[] { typeof(Button), typeof(Utility.UI.CheckBox) });
+            box.GetComponent<Button>().onClick.AddPersistentListener(box.GetComponent<Utility.UI.CheckBox>().OnClicked);
+            SceneBuilder.Set(box.GetComponent<Utility.UI.CheckBox>(), "_check", Text(box.transform, "_check", "[x]").gameObject.AddComponent<Image>());
+            box.GetComponent<Utility.UI.CheckBox>().ForceSetValue(false);
+            SceneBuilder.Set(selector, "_checkBoxView", view);
+            SceneBuilder.Set(selector, "_checkBox", box.GetComponent<Utility.UI.CheckBox>());
+            return selector;
+        }
+
+        /// <summary>
+        /// An ad's review status: its text, the points, the end date, and the buttons its states
+        /// show (the reject-reason button is wired by its state).
+        /// </summary>
+        private static UI.AdStatus Status(Transform parent)
+        {
+            var status = Child(parent, "_adStatus", new[] { typeof(RectTransform), typeof(UI.AdStatus) }).GetComponent<UI.AdStatus>();
+            status.statusText = Text(status.transform, "statusText");
+            status.pointsParent = Child(status.transform, "pointsParent", new[] { typeof(RectTransform) });
+            for (var i = 0; i < 3; i++)
+                Child(status.pointsParent.transform, "Point", new[] { typeof(Image) });
+            status.expendDateText = Text(status.transform, "expendDateText");
+            status.reactivateButton = Button(status.transform, "reactivateButton", "Readvertise");
+            status.reactivateButton.onClick.AddPersistentListener(status.ReadvertizeButtonClickHandler);
+            status.activateButton = Button(status.transform, "activateButton", "Activate");
+            status.activateButton.onClick.AddPersistentListener(status.ActivateButtonClickHandler);
+            status.stopButton = Button(status.transform, "stopButton", "Stop");
+            status.stopButton.onClick.AddPersistentListener(status.StopButtonClickHandler);
+            status.showRejectMessageButton = Button(status.transform, "showRejectMessageButton", "Why?");
+            status.showRejectMessageButton.gameObject.SetActive(false);
+            return status;
+        }
+
+        /// <summary>
+        /// The texts of an ad viewer (moving labels for the title, link and price) and its
+        /// description.
+        /// </summary>
+        private static void AdViewerTexts(AdAlbomViewer viewer)
+        {
+            AdTexts(viewer, viewer.transform, typeof(Utility.UI.TextAutomover));
+            SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+        }
+
+        /// <summary>
+        /// A short profile card: the main media, name, karma, and a button that opens the profile.
+        /// </summary>
+        private static UI.ProfileShortDataViewer ShortData(Transform parent)
+        {
+            var card = Child(parent, "_profileShortDataViewer", new[] { typeof(RectTransform), typeof(UI.ProfileShortDataViewer) }).GetComponent<UI.ProfileShortDataViewer>();
+            var media = Child(card.transform, "_profileMainMediaViewer", new[] { typeof(RawImage), typeof(UI.ProfileMainMediaViewer) }).GetComponent<UI.ProfileMainMediaViewer>();
+            SceneBuilder.Set(media, "_rawImage", media.GetComponent<RawImage>());
+            SceneBuilder.Set(media, "_albomImage", Media<UI.AlbomImage>(media.transform, "Image"));
+            SceneBuilder.Set(media, "_albomVideo", Media<UI.AlbomVideo>(media.transform, "Video"));
+            SceneBuilder.Set(card, "_profileMainMediaViewer", media);
+            SceneBuilder.Set(card, "_name", Child(card.transform, "_name", new[] { typeof(Utility.UI.TextAutomover) }).GetComponent<Utility.UI.TextAutomover>());
+            var karma = Child(card.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
+            SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
+            SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
+            SceneBuilder.Set(card, "_karma", karma);
+            SceneBuilder.Set(card, "_button", Button(card.transform, "_button", "Profile"));
+            return card;
         }
 
         /// <summary>
@@ -679,9 +842,11 @@ namespace Player
         /// <summary>
         /// An ad card: the media, then the ad mark, title, link and price rows over it.
         /// </summary>
-        private static GameObject AdCard()
+        private static GameObject AdCard() => AdCard<UI.AdAlbomPreviewer>();
+
+        private static GameObject AdCard<T>() where T : UI.AdAlbomPreviewer
         {
-            var card = Card<UI.AdAlbomPreviewer>("AdCard", out var description);
+            var card = Card<T>("AdCard", out var description);
             SceneBuilder.Set(card, "_description", description);
             card.GetComponent<Button>().onClick.AddPersistentListener(card.ButtonClickHandler);
             var media = Child(card.transform, "_mediaParent", new[] { typeof(RectTransform) });
@@ -851,6 +1016,143 @@ namespace Player
             var label = Child(parent, name, new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
             label.text = text;
             return label;
+        }
+        /// <summary>
+        /// The ad maker: the uploader with the media strip and the fields of the selected media,
+        /// the duration dial, and the final view with the preview and the Advertise button. It
+        /// shrinks onto the uploader button (GameInstaller's) while the ad uploads.
+        /// </summary>
+        private static GameObject BuildAdvertisementMaker()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("AdvertisementMaker", typeof(RectTransform), typeof(AdMaker), typeof(Utility.AddressableReleaser),
+                typeof(AdUploaderViewMinimizer), typeof(Utility.UI.InputDisabler), typeof(Utility.CurrentPageSeter));
+            ((RectTransform)root.transform).sizeDelta = new Vector2(1080, 1920);
+            AdMakerViews(root.GetComponent<AdMaker>());
+            SceneBuilder.Set(root.GetComponent<AdUploaderViewMinimizer>(), "_inputDisabler", root.GetComponent<Utility.UI.InputDisabler>());
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The views of an ad maker, the one the menu opens or the one my ads are edited in.
+        /// </summary>
+        private static void AdMakerViews(AdMaker maker)
+        {
+            SceneBuilder.Set(maker, "_createdAlbomUsage", Utility.Tools.AlbomUsage.Advertisement);
+            var uploader = Uploader(maker.transform, "_mediaUploader", MediaUsage.Advertisement);
+            SceneBuilder.Set(maker, "_mediaUploader", uploader);
+            SceneBuilder.Set(maker, "_albomPoolingView", Pool(uploader.transform));
+            // Saved with the count of an empty ad: the maker's first Prepare runs in its OnEnable,
+            // before its children wake, and stops (swallowed) before it writes the counter.
+            SceneBuilder.Set(maker, "_uploadedMediasCount", Text(uploader.transform, "_uploadedMediasCount", $"0/{Scriptables.Settings.Instance.AdvertisementMediasMaxCount}"));
+            foreach (var field in new[] { "_title", "_description", "_price", "_link" })
+                SceneBuilder.Set(maker, field, Child(uploader.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            Button(uploader.transform, "Next", "Next").onClick.AddPersistentListener(maker.GoToTimeSeterView);
+
+            var timeSeter = Child(maker.transform, "_timeSeterView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(maker, "_timeSeterView", timeSeter);
+            SceneBuilder.Set(maker, "_timer", Dial(timeSeter.transform, "_timer", false));
+            Button(timeSeter.transform, "Back", "Back").onClick.AddPersistentListener(maker.BackToMediaUploaderView);
+            Button(timeSeter.transform, "Next", "Next").onClick.AddPersistentListener(maker.GoToAlbomViewerView);
+            SceneBuilder.Set(maker, "_albomViewerPosInTimeSeterView", new Vector2(0, 400));
+            SceneBuilder.Set(maker, "_albomViewerScaleInTimeSeterView", 0.5f);
+
+            // The preview waits in the final view, whose Back and Advertise buttons it shares.
+            var viewer = Viewer<CreatedAdViewer>(maker.transform, "_albomViewer", false);
+            var final = viewer.transform.parent.gameObject;
+            SceneBuilder.Set(maker, "_albomViewerView", final);
+            SceneBuilder.Set(maker, "_albomViewer", viewer);
+            SceneBuilder.Set(maker, "_albomViewerRectTf", viewer.transform);
+            SceneBuilder.Set(viewer, "_title", Text(viewer.transform, "_title"));
+            SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+            foreach (var row in new[] { "_link", "_price" })
+            {
+                var rowObject = Child(viewer.transform, row + "Object", new[] { typeof(RectTransform) });
+                SceneBuilder.Set(viewer, row + "Object", rowObject);
+                SceneBuilder.Set(viewer, row, Text(rowObject.transform, row));
+            }
+            var back = Button(final.transform, "_finalViewBackButton", "Back");
+            back.onClick.AddPersistentListener(maker.BackToTimeSeterView);
+            SceneBuilder.Set(maker, "_finalViewBackButton", back);
+            var advertise = Button(final.transform, "_advertiseButton", "Advertise");
+            advertise.gameObject.AddComponent<Image>();
+            advertise.onClick.AddPersistentListener(maker.Advertise);
+            SceneBuilder.Set(maker, "_advertiseButton", advertise);
+            SceneBuilder.Set(maker, "_successView", Child(maker.transform, "_successView", active: false));
+        }
+
+        /// <summary>
+        /// The duration dial (1 to 30 days, 7 at the start): number items around a turning object,
+        /// one every step angle; the window of items is recycled as the dial turns.
+        /// The ad maker's dial is read by its Next button; a dial with its own Done and Cancel
+        /// buttons hands the number to CircularTimer.OnTimeSeted and closes.
+        /// </summary>
+        public static UI.CircularTimer Dial(Transform parent, string name, bool withButtons)
+        {
+            const int start = 7;
+            var timer = Sized(parent, name, new Vector2(600, 600), typeof(UI.CircularTimer)).GetComponent<UI.CircularTimer>();
+            foreach (var (field, value) in new[] { ("_minNumber", 1), ("_maxNumber", 30), ("_defaultNumber", start) })
+                SceneBuilder.Set(timer, field, value);
+            foreach (var (field, value) in new[] { ("_angle", 12f), ("_angleSpeed", 10f), ("_slowdown", 5f) })
+                SceneBuilder.Set(timer, field, value);
+            SceneBuilder.Set(timer, "_view", parent.gameObject);
+            SceneBuilder.Set(timer, "_acceptBtn", Button(timer.transform, "_acceptBtn", "Done"));
+            SceneBuilder.Set(timer, "_cancelBtn", Button(timer.transform, "_cancelBtn", "Cancel"));
+            timer.transform.Find("_acceptBtn").gameObject.SetActive(withButtons);
+            timer.transform.Find("_cancelBtn").gameObject.SetActive(withButtons);
+            var turning = Child(timer.transform, "_rotatingObject", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(timer, "_rotatingObject", turning.transform);
+            SceneBuilder.Set(timer, "_selectedNumberText", Child(timer.transform, "_selectedNumberText", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            var numbers = new System.Collections.Generic.List<CircularTimerNumber>();
+            for (var i = -5; i <= 5; i++)
+            {
+                var number = Child(turning.transform, "Number", new[] { typeof(RectTransform), typeof(CircularTimerNumber) }).GetComponent<CircularTimerNumber>();
+                number.transform.localEulerAngles = new Vector3(0, 0, i * 12f);
+                number._text = Child(number.transform, "_text", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+                number._text.text = (start + i).ToString();
+                SceneBuilder.Set(number, "_point", Child(number.transform, "_point", new[] { typeof(Image) }).GetComponent<Image>());
+                numbers.Add(number);
+            }
+            SceneBuilder.Set(timer, "_numbers", numbers);
+            SceneBuilder.Set(timer, "_audioSourcePrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var tick = new GameObject("Tick", typeof(AudioSource));
+                tick.GetComponent<AudioSource>().clip = new AudioClip { length = 0.1f };
+                return tick;
+            }).GetComponent<AudioSource>());
+            return timer;
+        }
+
+        /// <summary>
+        /// The view that celebrates an upload: it grows, then lets a butterfly out before the
+        /// camera and releases itself.
+        /// </summary>
+        private static GameObject BuildAdUploadingSuccessView()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("AdvertisementUploadingSuccessView", typeof(RectTransform), typeof(AdUploadingSuccesViewController), typeof(Utility.AddressableReleaser));
+            var view = root.GetComponent<AdUploadingSuccesViewController>();
+            SceneBuilder.Set(view, "_scalingDuration", 1f);
+            SceneBuilder.Set(view, "_scale", 1f);
+            SceneBuilder.Set(view, "_butterflayDistanceFromView", 5f);
+            SceneBuilder.Set(view, "_mediaObjectParent", Sized(root.transform, "_mediaObjectParent", new Vector2(600, 600)).transform);
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The butterfly of an ad in review (its model and flight are art, left blank).
+        /// </summary>
+        private static GameObject BuildAdUploadingSuccessButterfly() =>
+            new SceneBuilder().Root("Butterfly", typeof(AdUploadingSuccessButterflyController)).gameObject;
+
+        /// <summary>
+        /// An object with a rect of the given size.
+        /// </summary>
+        private static GameObject Sized(Transform parent, string name, Vector2 size, params Type[] components)
+        {
+            var child = Child(parent, name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
+            ((RectTransform)child.transform).sizeDelta = size;
+            return child;
         }
 
         /// <summary>

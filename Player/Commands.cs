@@ -57,7 +57,7 @@ namespace Player
                 case "press":
                 case "move":
                 case "release":
-                    return Pointer(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    return Pointer(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), wait);
                 case "wheel":
                     var mouse = Mouse.current ?? InputSystem.AddDevice<Mouse>();
                     InputSystem.QueueValue(mouse.scroll, new Vector2(0, parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 120f));
@@ -99,7 +99,7 @@ namespace Player
         /// A finger at a screen point in pixels (the first one, or the second with a last argument 2):
         /// tap X Y, press X Y, move X Y, release. The next frame reads it.
         /// </summary>
-        private static string Pointer(string[] parts)
+        private static string Pointer(string[] parts, Action<float> wait)
         {
             var numbers = parts.Skip(1).Select(p => float.Parse(p, CultureInfo.InvariantCulture)).ToList();
             var second = numbers.Count == (parts[0] == "release" ? 1 : 3) && numbers.Last() == 2;
@@ -112,6 +112,9 @@ namespace Player
             }
             if (parts[0] == "tap" || parts[0] == "press")
                 InputSystem.QueueValue(touch.press, 1f);
+            // A tap lifts the finger a frame after it touched.
+            if (parts[0] == "tap")
+                wait(0.02f);
             if (parts[0] == "tap" || parts[0] == "release")
                 InputSystem.QueueValue(touch.press, 0f);
             return parts[0] == "tap" ? "tapped" : parts[0] == "press" ? "pressed" : parts[0] == "move" ? "moved" : "released";
@@ -156,7 +159,7 @@ namespace Player
             text.Append(' ', depth * 2).Append(gameObject.name);
             // A 3D object's world pose, where it is not at the origin unturned (always for the one asked for).
             var transform = gameObject.transform;
-            if (!(transform is RectTransform) && (pose || transform.position != Vector3.zero || transform.rotation != Quaternion.identity))
+            if (!(transform is RectTransform) && gameObject.GetComponentInParent<Canvas>(true) == null && gameObject.GetComponent<UnityEngine.EventSystems.UIBehaviour>() == null && (pose || transform.position != Vector3.zero || transform.rotation != Quaternion.identity))
                 text.Append(" at ").Append(transform.position).Append(" turned ").Append(transform.rotation.eulerAngles);
             if (gameObject.GetComponent<TMP_InputField>() is { } input)
                 text.Append(" [input: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");

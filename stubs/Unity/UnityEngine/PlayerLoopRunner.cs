@@ -1,7 +1,7 @@
 // The stand-in's own player loop (Unity's native engine loop has no C# API to stand in for): it runs
 // frames (Time, scene loads, async operations, FixedUpdate, input, Start, Update, coroutines and Invoke,
 // LateUpdate, end-of-frame coroutines, destruction, posted SynchronizationContext work), drives the
-// lifecycle messages by reflection in Unity's order (Awake, OnEnable, Start, Update, LateUpdate,
+// lifecycle messages by reflection in Unity's order (Awake, OnEnable, Start, Update, LateUpdate, OnGUI,
 // OnDisable, OnDestroy), and holds the start's registries of scenes and Addressables assets.
 using System;
 using System.Collections;
@@ -404,6 +404,7 @@ namespace UnityEngine
             RunCoroutines(false);
             RunMessage("LateUpdate");
             Guard(LateUpdating);
+            RunMessage("OnGUI");
             RunCoroutines(true);
 
             // destruction: scheduled with a delay, then this frame's

@@ -2,6 +2,9 @@
 // UnityEngine.EventSystems (UIBehaviour, EventSystem, event data, handler interfaces); and
 // UnityEngine.UI components as the project calls them. Nothing is drawn: components keep their
 // values, Button / Toggle react to OnPointerClick as Unity's do, value setters raise their events.
+// The EventSystem hit-tests the raycast-target graphics of screen-space canvases by their rects and,
+// as the Input System's UI module does, sends each finger's press, drag, release and click to the
+// handlers under it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,6 +63,7 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 
     public class BaseEventData
     {
@@ -96,8 +100,74 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get => systems.FirstOrDefault(); set { if (value != null) { systems.Remove(value); systems.Insert(0, value); } } }
         protected override void OnEnable() { systems.Add(this); }
         protected override void OnDisable() { systems.Remove(this); }
-        /// <summary>Plain: no graphics are hit-tested, so nothing is reported under the pointer.</summary>
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
+        /// <summary>The active raycast-target graphics of screen-space canvases whose rect holds the point, the one drawn last (on top) first.</summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            var corners = new Vector3[4];
+            foreach (var g in Object.FindObjects(typeof(UI.Graphic), false).Cast<UI.Graphic>().Reverse())
+            {
+                if (!g.isActiveAndEnabled || !g.raycastTarget || g.transform.root.GetComponent<Canvas>() is not Canvas c || c.renderMode == RenderMode.WorldSpace) continue;
+                g.rectTransform.GetWorldCorners(corners);
+                var p = eventData.position;
+                if (p.x >= corners[0].x && p.x <= corners[2].x && p.y >= corners[0].y && p.y <= corners[2].y)
+                    raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
+            }
+        }
+
+        // Per finger: whether it was down at the last update, and the objects that took its press, click and drag.
+        readonly Dictionary<int, (bool pressed, GameObject down, GameObject click, GameObject drag, bool dragging)> m_Fingers = new Dictionary<int, (bool, GameObject, GameObject, GameObject, bool)>();
+
+        void Update()
+        {
+            var touches = InputSystem.Touchscreen.current.touches;
+            for (int i = 0; i < touches.Length; i++)
+            {
+                var t = touches[i];
+                var data = new PointerEventData(this) { position = t.position.ReadValue(), delta = t.delta.ReadValue() };
+                m_Fingers.TryGetValue(i, out var f);
+                if (t.press.isPressed && !f.pressed)
+                {
+                    var hit = Hit(data);
+                    f = (true, Handler<IPointerDownHandler>(hit), Handler<IPointerClickHandler>(hit), Handler<IDragHandler>(hit), false);
+                    Send<IPointerDownHandler>(f.down, h => h.OnPointerDown(data));
+                }
+                else if (t.press.isPressed && f.drag != null && data.delta != Vector2.zero)
+                {
+                    if (!f.dragging) Send<IBeginDragHandler>(f.drag, h => h.OnBeginDrag(data));
+                    f.dragging = true;
+                    Send<IDragHandler>(f.drag, h => h.OnDrag(data));
+                }
+                if (!t.press.isPressed && f.pressed)
+                {
+                    Send<IPointerUpHandler>(f.down, h => h.OnPointerUp(data));
+                    if (f.click != null && Handler<IPointerClickHandler>(Hit(data)) == f.click) Send<IPointerClickHandler>(f.click, h => h.OnPointerClick(data));
+                    if (f.dragging) Send<IEndDragHandler>(f.drag, h => h.OnEndDrag(data));
+                    f = default;
+                }
+                m_Fingers[i] = f;
+            }
+        }
+
+        GameObject Hit(PointerEventData data)
+        {
+            var results = new List<RaycastResult>();
+            RaycastAll(data, results);
+            return results.Count > 0 ? results[0].gameObject : null;
+        }
+        /// <summary>The first object from this one up its parents with an active handler of the kind.</summary>
+        static GameObject Handler<T>(GameObject go)
+        {
+            for (var t = go?.transform; t != null; t = t.parent)
+                if (t.GetComponents<MonoBehaviour>().Any(b => b is T && b.isActiveAndEnabled)) return t.gameObject;
+            return null;
+        }
+        static void Send<T>(GameObject go, Action<T> send)
+        {
+            if (go == null || !go.activeInHierarchy) return;
+            foreach (var h in go.GetComponents<MonoBehaviour>().Where(b => b is T && b.isActiveAndEnabled).Cast<T>().ToList())
+                try { send(h); } catch (Exception e) { Debug.LogException(e); }
+        }
     }
 }
 
@@ -165,7 +235,7 @@ namespace UnityEngine.UI
         public virtual void OnDeselect(BaseEventData eventData) { }
     }
 
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
@@ -175,7 +245,7 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) { if (eventData == null || eventData.button == PointerEventData.InputButton.Left) Press(); }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;

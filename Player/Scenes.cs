@@ -33,6 +33,9 @@ namespace Player
         public static void Start()
         {
             Register();
+            // The project's physics setting: taps and presses go through the planets' and the
+            // camera's triggers.
+            Physics.queriesHitTriggers = false;
             DefaultWorldInitialization.Initialize("Default World");
             PlayerLoopRunner.Boot(typeof(AppInitializer).Assembly);
         }
@@ -147,7 +150,7 @@ namespace Player
             controller.windEffect = Child(camera.transform, "windEffect", new[] { typeof(ParticleSystem) });
             // The planets see the camera by its "Camera" collider, the sky video by its "CameraTrigger" one.
             foreach (var tag in new[] { "Camera", "CameraTrigger" })
-                Child(camera.transform, tag, new[] { typeof(Collider) }).tag = tag;
+                Trigger(Child(camera.transform, tag, new[] { typeof(Collider) })).tag = tag;
             var speed = Child(camera.transform, "SpeedParticles", new[] { typeof(ParticleSystem), typeof(CameraMovementVisualEffectsController) });
             speed.transform.localPosition = new Vector3(0, 0, 4);
             SceneBuilder.Set(speed.GetComponent<CameraMovementVisualEffectsController>(), "m_ParticleSystem", speed.GetComponent<ParticleSystem>());
@@ -155,6 +158,7 @@ namespace Player
             SceneBuilder.Set(inside, "_particle", inside.GetComponent<ParticleSystem>());
             SceneBuilder.Set(inside, "_duration", 1f);
             SceneBuilder.Set(inside, "_trialsTargetWidth", new Vector2(0.1f, 0.3f));
+            controller.insideEffect = inside;
             foreach (var (name, feeder, id) in new[] { ("PositionVFX", typeof(VFXObjectPositionSeter), "Position"), ("DirectionVFX", typeof(VFXObjectDirectionSeter), "Direction"),
                 ("AngleVFX", typeof(VFXCameraUpAndObjectDirectionAngleSeter), "Angle") })
                 SceneBuilder.Set(Child(camera.transform, name, new[] { typeof(VisualEffect), feeder }).GetComponent(feeder), "_id", id);
@@ -198,8 +202,7 @@ namespace Player
             SceneBuilder.Set(sky.GetComponent<SkyboxSphereOpacityHandler>(), "_alphaDistanceMax", 1000f);
             var sphereVideo = scene.Root("SphereVideo", typeof(MeshRenderer), typeof(SphereVideoController));
             sphereVideo.GetComponent<MeshRenderer>().material = Blank("SphereVideo");
-            var videoTrigger = Child(sphereVideo.transform, "_alphaModifyTrigger", new[] { typeof(Collider) });
-            videoTrigger.GetComponent<Collider>().isTrigger = true;
+            var videoTrigger = Trigger(Child(sphereVideo.transform, "_alphaModifyTrigger", new[] { typeof(Collider) }));
             videoTrigger.transform.localScale = Vector3.one * 200;
             var sphere = sphereVideo.GetComponent<SphereVideoController>();
             SceneBuilder.Set(sphere, "_renderer", sphereVideo.GetComponent<MeshRenderer>());
@@ -211,11 +214,17 @@ namespace Player
         /// <summary>
         /// A material asset of the scene, a blank placeholder for the missing art.
         /// </summary>
-        private static Material Blank(string name)
+        public static Material Blank(string name)
         {
             var material = (Material)Activator.CreateInstance(typeof(Material), true);
             material.name = name;
             return material;
+        }
+
+        private static GameObject Trigger(GameObject collider)
+        {
+            collider.GetComponent<Collider>().isTrigger = true;
+            return collider;
         }
 
         private static void FullScreen(Transform transform)
@@ -258,8 +267,7 @@ namespace Player
             var body = Child(planet.transform, "_planet", new[] { typeof(MeshRenderer), typeof(Collider) });
             body.layer = LayerMask.NameToLayer("Earth");
             body.transform.localScale = Vector3.one * size;
-            var trigger = Child(planet.transform, "_trigger", new[] { typeof(Collider) });
-            trigger.GetComponent<Collider>().isTrigger = true;
+            var trigger = Trigger(Child(planet.transform, "_trigger", new[] { typeof(Collider) }));
             trigger.transform.localScale = Vector3.one * size * 3;
             SceneBuilder.Set(planet, "_planet", body);
             SceneBuilder.Set(planet, "_trigger", trigger.GetComponent<Collider>());

@@ -7,8 +7,9 @@ using Zenject;
 /// <summary>
 /// The main camera's controller, on the camera object whose parent is the viewport rig the states
 /// move. It starts riding (the idle spin round the world centre) and flies freely after the first
-/// movement or look; it pivots on what NavigationManager asks for and follows what an
-/// ICamFollowable asks for. Leaving a ride or a pivot is announced by the static events.
+/// movement or look; it pivots on what NavigationManager asks for, follows what an ICamFollowable
+/// asks for, flies to what WorldManager asks for (a double tap) and goes inside the Earth's look
+/// when the Earth is tapped. Leaving a ride or a pivot is announced by the static events.
 /// </summary>
 public class CameraController : MonoBehaviour
 {
@@ -22,12 +23,17 @@ public class CameraController : MonoBehaviour
     public CinemachineDollyCart cinemachineDollyCart;
     public GameObject windEffect;
     /// <summary>
+    /// The particles shown while the camera looks from inside.
+    /// </summary>
+    public CamVFX insideEffect;
+    /// <summary>
     /// Degrees per second of the turn round the world centre, per unit of direction.
     /// </summary>
     public float rAWCSpeed = 10f;
 
     [Inject(Id = "Movement")] public IValueInput<Vector2> movementInput;
     [Inject(Id = "Look")] public IValueInput<Vector2> lookInput;
+    [Inject(Id = "Zoom")] public IValueInput<float> zoomInput;
 
     public Camera camera { get; private set; }
     public Transform viewport { get; private set; }
@@ -47,6 +53,8 @@ public class CameraController : MonoBehaviour
         NavigationManager.OnPivotNeed += Pivot;
         ICamFollowable.OnFollowNeed += Follow;
         ICamFollowable.OnUnfollowNeed += Unfollow;
+        WorldManager.OnMoveToObjectNeed += MoveTo;
+        EarthController.OnClicked += LookInside;
     }
 
     private void OnDisable()
@@ -54,6 +62,8 @@ public class CameraController : MonoBehaviour
         NavigationManager.OnPivotNeed -= Pivot;
         ICamFollowable.OnFollowNeed -= Follow;
         ICamFollowable.OnUnfollowNeed -= Unfollow;
+        WorldManager.OnMoveToObjectNeed -= MoveTo;
+        EarthController.OnClicked -= LookInside;
     }
 
     private void Start()
@@ -126,8 +136,23 @@ public class CameraController : MonoBehaviour
             SetFreeMoving();
     }
 
+    private void MoveTo(GameObject target)
+    {
+        SetState(new MoveToObject(this, target));
+    }
+
+    private void LookInside(EarthController earth)
+    {
+        SetState(new CameraInside(this, earth.Planet.transform));
+        insideEffect.On();
+        insideEffect.StartEmit();
+    }
+
     private void SetState(CameraState state)
     {
+        if (_stateMachine.CurrentState is CameraInside)
+            insideEffect.Off();
+
         bool wasRiding = _stateMachine.CurrentState is CameraRide;
         GameObject unpivoted = _pivotedObject;
         _pivotedObject = null;

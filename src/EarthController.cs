@@ -53,11 +53,11 @@ public class EarthController : PlanetController
     {
         // The tint changes the shared material asset, so every renderer using it changes too, and
         // in the editor the change persists.
-        _outlineMaterial.DOColor(_insideLookColor, 1);
+        _outlineMaterial.DOColor(_insideLookColor, 1).Play();
     }
     protected override void OutsideLook(Collider collider)
     {
-        _outlineMaterial.DOColor(_outsideLookColor, 1);
+        _outlineMaterial.DOColor(_outsideLookColor, 1).Play();
     }
     #endregion
 }

@@ -6,7 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// Coordinates the 3D world: it turns the raycasts InputManager reports into world actions (taps
-/// on media panels and other objects, a press and drag that turns what was pressed), relays the
+/// on media panels and other objects, a double tap that flies the camera to the object, a press
+/// and drag that turns what was pressed), relays the
 /// camera's pivots on media, and keeps the star systems' CameraData snapshot up to date. Instance
 /// is set in Awake.
 /// </summary>
@@ -16,6 +17,7 @@ public class WorldManager : MonoBehaviour
 
     public static event Action<GameObject> OnMediaClicked;
     public static event Action<GameObject> OnPivotNeed;
+    public static event Action<GameObject> OnMoveToObjectNeed;
     public static event Action<GameObject> OnMediaPivoted;
     public static event Action<GameObject> OnMediaUnpivoted;
     public static event Action<StarsAlignmentData> OnStarsPositionSetNeed;
@@ -39,6 +41,7 @@ public class WorldManager : MonoBehaviour
     private void OnEnable()
     {
         InputManager.OnClickRaycasted += OnObjectClicked;
+        InputManager.OnDoubleClickRaycasted += OnObjectDoubleClicked;
         InputManager.OnContactRaycasted += OnObjectContacted;
         InputManager.OnDraged += RotateContactedObject;
         InputManager.OnSwapFinished += ReleaseContactedObject;
@@ -49,6 +52,7 @@ public class WorldManager : MonoBehaviour
     private void OnDisable()
     {
         InputManager.OnClickRaycasted -= OnObjectClicked;
+        InputManager.OnDoubleClickRaycasted -= OnObjectDoubleClicked;
         InputManager.OnContactRaycasted -= OnObjectContacted;
         InputManager.OnDraged -= RotateContactedObject;
         InputManager.OnSwapFinished -= ReleaseContactedObject;
@@ -116,6 +120,11 @@ public class WorldManager : MonoBehaviour
         var planet = obj.GetComponentInParent<PlanetController>();
         if (planet != null)
             planet.OnClick();
+    }
+
+    private void OnObjectDoubleClicked(GameObject obj)
+    {
+        OnMoveToObjectNeed?.Invoke(obj);
     }
 
     private void OnObjectContacted(GameObject obj)

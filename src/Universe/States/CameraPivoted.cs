@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Universe.States
 {
     /// <summary>
-    /// Camera state that orbits the viewport around a pivot object; input zooms along the local z
-    /// axis and yaws around it.
+    /// Camera state that orbits the viewport around a pivot object; movement and zoom input zoom
+    /// along the local z axis, look yaws around it.
     /// </summary>
     public class CameraPivoted : CameraState
     {
@@ -22,6 +22,7 @@ namespace Universe.States
             // Handlers are removed in Exit; entering twice without exiting would attach them
             // twice.
             _cameraController.movementInput.OnPerformed += Zoom;
+            _cameraController.zoomInput.OnPerformed += Zoom;
             _cameraController.lookInput.OnPerformed += Rotate;
 
             Vector3 newViewportPosition = _pivotObject.transform.position;
@@ -52,7 +53,16 @@ namespace Universe.States
         {
             base.Exit();
             _cameraController.movementInput.OnPerformed -= Zoom;
+            _cameraController.zoomInput.OnPerformed -= Zoom;
             _cameraController.lookInput.OnPerformed -= Rotate;
+        }
+
+        /// <summary>
+        /// A pinch or the mouse wheel zooms as movement forward does.
+        /// </summary>
+        private void Zoom(float value)
+        {
+            Zoom(new Vector2(0, value));
         }
 
         private void Zoom(Vector2 value)

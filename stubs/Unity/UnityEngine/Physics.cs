@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine's 3D physics as the project calls it: Collider, Rigidbody, WheelCollider,
 // WheelHit, WheelFrictionCurve, Physics, RaycastHit and LayerMask. There is no solver: bodies and
 // wheels keep the values set on them (forces and torques move nothing, a wheel touches no ground).
-// Physics.Raycast is real geometry against the enabled colliders of active objects, each a box of
+// Physics.Raycast is real geometry against the enabled colliders of active objects (triggers too
+// unless queriesHitTriggers is off), each a box of
 // one unit around its transform (so the transform's scale sizes it). Once a frame, after
 // FixedUpdate, a trigger collider that starts or stops overlapping another collider (their
 // world-space boxes) sends OnTriggerEnter / OnTriggerExit(other) to both objects' behaviours, as
@@ -108,6 +109,8 @@ namespace UnityEngine
     {
         const int IgnoreRaycastLayer = 2;
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        /// <summary>Whether raycasts hit trigger colliders (the project's physics setting).</summary>
+        public static bool queriesHitTriggers { get; set; } = true;
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, ~(1 << IgnoreRaycastLayer));
         /// <summary>The nearest enabled collider of an active object on a layer in the mask that the ray enters within maxDistance.</summary>
@@ -117,7 +120,7 @@ namespace UnityEngine
             float best = maxDistance;
             foreach (var c in Object.FindObjects(typeof(Collider), false).Cast<Collider>())
             {
-                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
                 if (c.Intersect(ray) is float d && d <= best) { best = d; hitInfo.collider = c; }
             }
             return hitInfo.collider != null;

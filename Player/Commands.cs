@@ -1,5 +1,6 @@
-// The typed commands that stand in for the screen and touch: show, click, type, wait, quit; and for
-// the world's pointer and keys: tap, press, move, release (a finger at a screen point), wheel, key.
+// The typed commands that stand in for the screen and touch: show, click, type, pick, hold, drag,
+// wait, quit; and for the world's pointer and keys: tap, press, move, release (a finger at a
+// screen point), wheel, key.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,6 +8,7 @@ using System.Linq;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 
@@ -35,6 +37,11 @@ namespace Player
                     }
                     if (parts.Length > 2 && Find(parts[1])?.GetComponent<TMP_Text>() is { } linked)
                         return ClickLink(linked, parts[2]);
+                    if (Find(string.Join(" ", parts.Skip(1)))?.GetComponent<TMP_InputField>() is { } field && field.gameObject.activeInHierarchy)
+                    {
+                        field.OnSelect(null);
+                        return field.isFocused ? "selected" : "input not interactable";
+                    }
                     var button = Find(string.Join(" ", parts.Skip(1)))?.GetComponent<Button>();
                     if (button == null || !button.gameObject.activeInHierarchy)
                         return "no active button at " + string.Join(" ", parts.Skip(1));
@@ -46,10 +53,23 @@ namespace Player
                     var input = parts.Length > 1 ? Find(parts[1])?.GetComponent<TMP_InputField>() : null;
                     if (input == null || !input.gameObject.activeInHierarchy)
                         return "no active input field at " + (parts.Length > 1 ? parts[1] : "");
-                    input.onSelect.Invoke(input.text);
+                    if (!input.interactable)
+                        return "input not interactable";
+                    if (!input.isFocused)
+                        input.onSelect.Invoke(input.text);
                     input.text = parts.Length > 2 ? parts[2] : "";
-                    input.onEndEdit.Invoke(input.text);
+                    if (input.isFocused)
+                        input.DeactivateInputField();
+                    else
+                        input.onEndEdit.Invoke(input.text);
                     return "typed";
+                case "pick":
+                    SFB.StandaloneFileBrowser.PathsToPick = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
+                    return "picked " + SFB.StandaloneFileBrowser.PathsToPick.Length;
+                case "hold":
+                    return Hold(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 2f, wait);
+                case "drag":
+                    return Drag(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f);
                 case "wait":
                     wait(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
                     return "";
@@ -71,7 +91,7 @@ namespace Player
                     keys.ForEach(k => InputSystem.QueueValue(k, 0f));
                     return "released " + parts[1];
                 default:
-                    return "commands: show [PATH], click PATH, type PATH TEXT, wait SECONDS, quit, tap X Y, press X Y [2], move X Y [2], release [2], wheel DELTA, key KEY[+KEY] SECONDS";
+                    return "commands: show [PATH], click PATH, type PATH TEXT, pick FILE..., hold PATH [SECONDS], drag PATH DX, wait SECONDS, quit, tap X Y, press X Y [2], move X Y [2], release [2], wheel DELTA, key KEY[+KEY] SECONDS";
             }
         }
 
@@ -93,6 +113,58 @@ namespace Player
             InputSystem.QueueValue(touch.press, 1f);
             InputSystem.QueueValue(touch.press, 0f);
             return "clicked";
+        }
+
+        /// <summary>
+        /// A long press: the pointer goes down on the object, stays for the seconds while the
+        /// program runs, and comes up.
+        /// </summary>
+        private static string Hold(string path, float seconds, Action<float> wait)
+        {
+            var target = Find(path);
+            if (target == null || !target.activeInHierarchy)
+                return "no active object at " + path;
+            var data = new PointerEventData(EventSystem.current) { position = Center(target) };
+            var pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            if (pressed == null)
+                return "nothing to press at " + path;
+            wait(seconds);
+            ExecuteEvents.ExecuteHierarchy(pressed, data, ExecuteEvents.pointerUpHandler);
+            return "held";
+        }
+
+        /// <summary>
+        /// A horizontal drag from the middle of the object by DX screen pixels (negative to the
+        /// left), in ten steps.
+        /// </summary>
+        private static string Drag(string path, float dx)
+        {
+            var target = Find(path);
+            if (target == null || !target.activeInHierarchy)
+                return "no active object at " + path;
+            var start = Center(target);
+            var data = new PointerEventData(EventSystem.current) { position = start };
+            var dragged = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+            if (dragged == null)
+                return "nothing to drag at " + path;
+            for (var i = 1; i <= 10; i++)
+            {
+                var position = start + new Vector2(dx * i / 10f, 0);
+                data.delta = position - data.position;
+                data.position = position;
+                ExecuteEvents.ExecuteHierarchy(dragged, data, ExecuteEvents.dragHandler);
+            }
+            ExecuteEvents.ExecuteHierarchy(dragged, data, ExecuteEvents.endDragHandler);
+            return "dragged";
+        }
+
+        private static Vector2 Center(GameObject target)
+        {
+            if (!(target.transform is RectTransform rect))
+                return target.transform.position;
+            var corners = new Vector3[4];
+            rect.GetWorldCorners(corners);
+            return (corners[0] + corners[2]) / 2;
         }
 
         /// <summary>
@@ -149,7 +221,25 @@ namespace Player
             var start = path == null ? Roots() : new[] { Find(path) }.Where(g => g != null);
             foreach (var root in start)
                 Describe(root, 0, text, path != null);
+            if (path == null)
+                text.Append(Entities());
             return text.ToString();
+        }
+
+        /// <summary>
+        /// The star field as the default world holds it: the stars, those hidden (turned into
+        /// panels or kept in reserve) and those that drift, and the media entities.
+        /// </summary>
+        private static string Entities()
+        {
+            var world = Unity.Entities.World.DefaultGameObjectInjectionWorld;
+            if (world == null || !world.IsCreated)
+                return "";
+            int Count(params Unity.Entities.ComponentType[] types) => world.EntityManager.CreateEntityQuery(types).CalculateEntityCount();
+            var (star, disabled) = (typeof(Components.Star), typeof(Unity.Entities.Disabled));
+            return $"[entities] stars: {Count(star) + Count(star, disabled)} ({Count(star, disabled)} hidden, " +
+                   $"{Count(star, typeof(Components.Movable)) + Count(star, typeof(Components.Movable), disabled)} movable), " +
+                   $"media: {Count(typeof(Components.Tags.Media), disabled)}\n";
         }
 
         private static void Describe(GameObject gameObject, int depth, StringBuilder text, bool pose = false)
@@ -162,13 +252,24 @@ namespace Player
             if (!(transform is RectTransform) && gameObject.GetComponentInParent<Canvas>(true) == null && gameObject.GetComponent<UnityEngine.EventSystems.UIBehaviour>() == null && (pose || transform.position != Vector3.zero || transform.rotation != Quaternion.identity))
                 text.Append(" at ").Append(transform.position).Append(" turned ").Append(transform.rotation.eulerAngles);
             if (gameObject.GetComponent<TMP_InputField>() is { } input)
-                text.Append(" [input: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
+                text.Append(input.interactable ? " [input: \"" : " [input, off: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
             else if (gameObject.GetComponent<TMP_Text>() is { } label)
                 text.Append(" \"").Append(label.text).Append('"');
+            else if (gameObject.GetComponent<Text>() is { } legacyLabel)
+                text.Append(" \"").Append(legacyLabel.text).Append('"');
+            if (gameObject.GetComponent<RawImage>() is { } picture && picture.texture != null)
+                text.Append(" [picture ").Append(picture.texture.width).Append('x').Append(picture.texture.height).Append(']');
+            if (gameObject.GetComponent<AudioSource>() is { isPlaying: true })
+                text.Append(" [playing]");
             if (gameObject.GetComponent<Button>() is { } button)
                 text.Append(button.interactable ? " [button]" : " [button, off]");
             if (gameObject.GetComponent<Toggle>() is { } toggle)
                 text.Append(toggle.isOn ? " [toggle: on]" : " [toggle: off]");
+            // What a 3D object shows: the picture on its material, or its video.
+            if (gameObject.GetComponent<Renderer>()?.materials.Select(m => m?.GetTexture("_BaseMap")).FirstOrDefault(t => t != null) is { } mapped)
+                text.Append($" [picture {mapped.width}x{mapped.height}]");
+            if (gameObject.GetComponent<UnityEngine.Video.VideoPlayer>() is { enabled: true } video && video.url.Length > 0)
+                text.Append($" [video {video.url}{(video.isPlaying ? ", playing" : video.isPaused ? ", paused" : "")}]");
             text.AppendLine();
             if (gameObject.GetComponent<TMP_InputField>() != null)
                 return;

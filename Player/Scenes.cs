@@ -3,6 +3,8 @@
 // with the player loop and the Addressables stand-in.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Baking.AutoAuthoring;
 using Cinemachine;
 using TMPro;
 using Unity.Entities;
@@ -18,24 +20,31 @@ namespace Player
     public static class Scenes
     {
         public const string MainScene = "Assets/Scenes/Main.unity";
+        public const string SamplesScene = "Samples";
 
         public static void Register()
         {
             PlayerLoopRunner.RegisterScene(0, "Boot", _ => BuildBoot());
             PlayerLoopRunner.RegisterAddressableScene(MainScene, _ => BuildMain());
             PlayerLoopRunner.RegisterPrefab("Prefabs/Authenticator", BuildAuthenticator);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/MyProfile", BuildMyProfile);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/OtherProfile", BuildOtherProfile);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdsFeedViewer", BuildAdsFeedViewer);
         }
 
         /// <summary>
         /// Registers the scenes, then does the player's start: the [RuntimeInitializeOnLoadMethod]
-        /// methods and scene 0.
+        /// methods and scene 0. The options "Samples [CLIP_URL]" start the samples scene instead,
+        /// as a build that lists it first.
         /// </summary>
-        public static void Start()
+        public static void Start(params string[] options)
         {
             Register();
             // The project's physics setting: taps and presses go through the planets' and the
             // camera's triggers.
             Physics.queriesHitTriggers = false;
+            if (options.Length > 0 && options[0] == SamplesScene)
+                PlayerLoopRunner.RegisterScene(0, SamplesScene, _ => BuildSamples(options.Length > 1 ? options[1] : ""));
             DefaultWorldInitialization.Initialize("Default World");
             PlayerLoopRunner.Boot(typeof(AppInitializer).Assembly);
         }
@@ -85,18 +94,25 @@ namespace Player
             var canvas = scene.Root("Canvas", typeof(Canvas));
             var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
-            var items = Child(menu.transform, "_menuItems");
+            // The world's page: shown again, it plays the world's videos.
+            var items = Child(menu.transform, "_menuItems", new[] { typeof(Utility.CurrentPageSeter) });
             SceneBuilder.Set(menu, "_menuItems", items);
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
             SceneBuilder.Set(menu, "_otherProfileButton", Button(items.transform, "_otherProfileButton", "Profile"));
             SceneBuilder.Set(menu, "_adMakerButton", Button(items.transform, "_adMakerButton", "Post an ad"));
+            // The report and block views the ad menus open; they wait hidden on the canvas.
+            var installer = context.GetComponent<GameInstaller>();
+            SceneBuilder.Set(installer, "_postReportView", ReportView(canvas.transform, "_postReportView", ReportType.post));
+            SceneBuilder.Set(installer, "_userReportView", ReportView(canvas.transform, "_userReportView", ReportType.user));
             var ui = scene.Root<UI.UIManager>("UI");
             SceneBuilder.Set(ui, "_autheCanvas", scene.Root("AuthCanvas", typeof(Canvas)).GetComponent<Canvas>());
 
             BuildWorldInputAndCamera(scene, canvas, camera);
             // The star systems read the camera and the stars' alignment through WorldManager.
-            scene.Root<WorldManager>("World");
+            BuildWorld(scene, scene.Root<WorldManager>("World"));
+            // Holding a media vibrates through it.
+            scene.Root<AudioManager>();
             // Last, so the managers it calls in its Awake are there.
             scene.Root<AppManager>();
             scene.Finish();
@@ -257,6 +273,74 @@ namespace Player
         }
 
         /// <summary>
+        /// The universe under World: the star field's authorings (as a subscene bakes them), the
+        /// pooled feed panels the stars turn into, the sponsored ads, the panel's detail canvas and
+        /// the managers that run them.
+        /// </summary>
+        private static void BuildWorld(SceneBuilder scene, WorldManager world)
+        {
+            var ecs = Child(world.transform, "Stars", new[] { typeof(StarsSpawnerAuthoring), typeof(MediaSpawnerAuthoring), typeof(StarsMediasSwaperAuthoring) });
+            var stars = ecs.GetComponent<StarsSpawnerAuthoring>();
+            stars.ComponentData = new Components.StarsSpawner { count = 2000, envairementRadius = 1500 };
+            stars.SetEntityReference("prefab", PlayerLoopRunner.BuildPrefab(() => new GameObject("Star", typeof(MeshFilter), typeof(MeshRenderer))));
+            var medias = ecs.GetComponent<MediaSpawnerAuthoring>();
+            medias.ComponentData = new Components.MediaSpawner { count = 20 };
+            medias.SetEntityReference("prefab", PlayerLoopRunner.BuildPrefab(() => new GameObject("Media", typeof(MeshFilter), typeof(MeshRenderer))));
+
+            // The feed panels: the pool's children, which the swiping mode also moves.
+            var swaper = Child(world.transform, "MediasSwaper", new[] { typeof(WorldMediasSwaper) }).GetComponent<WorldMediasSwaper>();
+            var pool = Child(swaper.transform, "Medias", new[] { typeof(WorldMediaObjectsPooler) });
+            SceneBuilder.Set(swaper, "_mediasTransform", pool.transform);
+            SceneBuilder.Set(swaper, "_mediasDefaultParent", swaper.transform);
+            var swipes = Child(swaper.transform, "_swipeVFXParent", active: false);
+            SceneBuilder.Set(swaper, "_swipeVFXParent", swipes.transform);
+            Child(swipes.transform, "Swipe", new[] { typeof(VisualEffect) });
+            for (var i = 0; i < 20; i++)
+                Panel<WorldMediaObjectController>(pool.transform, "WorldMedia");
+
+            var ads = Child(world.transform, "SingleAds", new[] { typeof(WorldSingleAdsManager) }).GetComponent<WorldSingleAdsManager>();
+            var adsPool = new MonoPooler<WorldSingleMediaObjectController>();
+            SceneBuilder.Set(adsPool, "_instances", Enumerable.Range(0, 3).Select(_ => Panel<WorldSingleMediaObjectController>(ads.transform, "SingleAd")).ToList());
+            ((ISerializationCallbackReceiver)adsPool).OnAfterDeserialize();
+            SceneBuilder.Set(ads, "_medasPooler", adsPool);
+            SceneBuilder.Set(ads, "_startDistanceFromGalaxyCentre", new MinMax(60, 120));
+            SceneBuilder.Set(ads, "_scale", new Vector3(10, 10, 10));
+            SceneBuilder.Set(ads, "_scaleAnimDuration", 1f);
+
+            var details = Child(world.transform, "WorldMediaCanvas", new[] { typeof(RectTransform), typeof(Canvas), typeof(WorldMediaCanvasController) }, false);
+            SceneBuilder.Set(details.GetComponent<WorldMediaCanvasController>(), "_defaultPrent", world.transform);
+            scene.Root<MediaManager>();
+            scene.Root<VideoManager>();
+        }
+
+        /// <summary>
+        /// A media panel, saved inactive: its renderer (whose visibility it follows), the video
+        /// player its cacher registers, and a hidden trail effect.
+        /// </summary>
+        private static T Panel<T>(Transform parent, string name) where T : WorldMediaObjectController
+        {
+            var panel = Child(parent, name, new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(T), typeof(WorldVideoCacher), typeof(WorldMediaInertialRotator) }, false);
+            var controller = panel.GetComponent<T>();
+            var video = Child(panel.transform, "_videoPlayer", new[] { typeof(VideoPlayer), typeof(AudioSource) }).GetComponent<VideoPlayer>();
+            SceneBuilder.Set(controller, "_videoPlayer", video);
+            SceneBuilder.Set(controller, "_audioSource", video.GetComponent<AudioSource>());
+            SceneBuilder.Set(controller, "_meshRenderer", panel.GetComponent<MeshRenderer>());
+            SceneBuilder.Set(controller, "_meshFilter", panel.GetComponent<MeshFilter>());
+            SceneBuilder.Set(panel.GetComponent<WorldVideoCacher>(), "_videoPlayer", video);
+            var rotator = panel.GetComponent<WorldMediaInertialRotator>();
+            SceneBuilder.Set(rotator, "_worldMediaObjectController", controller);
+            SceneBuilder.Set(rotator, "_speed", 1f);
+            SceneBuilder.Set(rotator, "_acceleration", 1f);
+            var adText = Child(panel.transform, "_adText", new[] { typeof(TextMeshPro) }, false);
+            adText.GetComponent<TextMeshPro>().text = "AD";
+            SceneBuilder.Set(controller, "_adText", adText.transform);
+            Child(panel.transform, "Trail", new[] { typeof(VisualEffect) }, false);
+            if (typeof(T) == typeof(WorldSingleMediaObjectController))
+                panel.AddComponent<LookToCamOnBecameVisible>();
+            return controller;
+        }
+
+        /// <summary>
         /// A planet: its turning body on the "Earth" layer (a collider the size of the body) and a
         /// trigger three times as wide round it.
         /// </summary>
@@ -273,6 +357,31 @@ namespace Player
             SceneBuilder.Set(planet, "_trigger", trigger.GetComponent<Collider>());
             SceneBuilder.Set(planet, "_planetData", data);
             return planet;
+        }
+
+        /// <summary>
+        /// The scripts no scene of the app holds: the file browser samples, the roll-a-ball player
+        /// with the camera that follows it, and the video experiment that plays the clip at clipUrl.
+        /// </summary>
+        private static void BuildSamples(string clipUrl)
+        {
+            var scene = new SceneBuilder();
+            var ball = scene.Root("Player", typeof(Rigidbody), typeof(PlayerController));
+            var player = ball.GetComponent<PlayerController>();
+            SceneBuilder.Set(player, "rb", ball.GetComponent<Rigidbody>());
+            player.speed = 10;
+            var camera = scene.Root("Main Camera", typeof(Camera), typeof(N.CameraController));
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(0, 10, -10);
+            SceneBuilder.Set(camera.GetComponent<N.CameraController>(), "player", ball);
+
+            var canvas = scene.Root("Canvas", typeof(Canvas));
+            var image = Button(canvas.transform, "OpenFileImage", "Open image").gameObject.AddComponent<CanvasSampleOpenFileImage>();
+            image.output = Child(canvas.transform, "Image", new[] { typeof(RawImage) }).GetComponent<RawImage>();
+            var text = Button(canvas.transform, "OpenFileText", "Open text").gameObject.AddComponent<CanvasSampleOpenFileText>();
+            text.output = Child(canvas.transform, "Text", new[] { typeof(Text) }).GetComponent<Text>();
+            SceneBuilder.Set(Child(canvas.transform, "Video", new[] { typeof(RectTransform), typeof(VideoAudioStreamer) }).GetComponent<VideoAudioStreamer>(), "_url", clipUrl);
+            scene.Finish();
         }
 
         /// <summary>
@@ -332,15 +441,609 @@ namespace Player
             SceneBuilder.Set(manager, "_skipAuthenticationButton2", Button(register.transform, "_skipAuthenticationButton2", "Skip"));
             return prefab.Finish();
         }
+        /// <summary>
+        /// Another user's profile: the header, their personal albums behind the top-view button,
+        /// their ads below it, and the album and ad viewers that open over the page.
+        /// </summary>
+        private static GameObject BuildOtherProfile()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("OtherProfile", typeof(RectTransform), typeof(OtherProfileManager), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
+            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.OtherProfile);
+            var manager = root.GetComponent<OtherProfileManager>();
+            SceneBuilder.Set(manager, "_loader", Child(root.transform, "_loader", active: false));
+            // The own-profile album grid the manager names is not used on this page.
+            SceneBuilder.Set(manager, "_albomsView", View<UI.ProfilePersonalAlbomsView>(root, "_albomsView", false));
+
+            var firstView = View<OtherProfileFirstViewController>(root, "_firstView", true);
+            SceneBuilder.Set(manager, "_firstView", firstView);
+            var back = Button(firstView.transform, "_backButton", "Back");
+            back.gameObject.AddComponent<Canvas>();
+            back.gameObject.AddComponent<GraphicRaycaster>();
+            back.onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
+            SceneBuilder.Set(firstView, "_backButton", back.gameObject);
+            var header = Child(firstView.transform, "_parentView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(firstView, "_parentView", header.transform);
+            var mainMedia = Child(header.transform, "_profileMainMediaView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(firstView, "_profileMainMediaView", mainMedia);
+            Media<UI.AlbomImage>(mainMedia.transform, "Image");
+            Media<UI.AlbomVideo>(mainMedia.transform, "Video").gameObject.SetActive(false);
+            var karma = View<Karma>(header, "_karma", true);
+            SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
+            SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
+            SceneBuilder.Set(firstView, "_karma", karma);
+            foreach (var field in new[] { "_name", "_bio" })
+            {
+                var changer = View<Utility.UI.TextFieldAutoImageChanger>(header, field, true);
+                var text = Child(changer.transform, "Text", new[] { typeof(Utility.UI.TextAutomover) });
+                SceneBuilder.Set(changer, "_text", text.GetComponent<TextMeshProUGUI>());
+                SceneBuilder.Set(firstView, field, changer);
+                SceneBuilder.Set(firstView, field + "Automover", text.GetComponent<Utility.UI.TextAutomover>());
+            }
+            SceneBuilder.Set(firstView, "_topViewButton", Button(firstView.transform, "_topViewButton", "Albums"));
+            var medias = Child(firstView.transform, "_mediasView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(firstView, "_mediasView", medias.transform);
+            var albums = Child(medias.transform, "_albomsView", new[] { typeof(RectTransform), typeof(UI.OtherProfilePersonalAlbomsView), typeof(GridLayoutGroup) }).GetComponent<UI.OtherProfilePersonalAlbomsView>();
+            ((RectTransform)albums.transform).sizeDelta = new Vector2(1080, 1920);
+            var albumsContent = Child(albums.transform, "_content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(albums, "_content", albumsContent.transform);
+            SceneBuilder.Set(albums, "_grid", albums.GetComponent<GridLayoutGroup>());
+            SceneBuilder.Set(firstView, "_albomsView", albums);
+            SceneBuilder.Set(firstView, "_albomsViewContent", albumsContent.transform);
+            SceneBuilder.Set(albums, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var card = Card<UI.OtherPersonalAlbomPreviewer>("AlbumCard", out var description);
+                SceneBuilder.Set(card, "_title", Text(card.transform, "_title"));
+                SceneBuilder.Set(card, "_description", description);
+                card.GetComponent<Button>().onClick.AddPersistentListener(card.ButtonClickHandler);
+                return card.gameObject;
+            }).GetComponent<UI.OtherPersonalAlbomPreviewer>());
+
+            var ads = Child(firstView.transform, "_adsViewsController", new[] { typeof(RectTransform), typeof(UI.OtherProfileAdsViewsController), typeof(UI.AdAlbomsView) });
+            ((RectTransform)ads.transform).sizeDelta = new Vector2(1080, 1920);
+            var adsContent = Child(ads.transform, "_content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_content", adsContent.transform);
+            SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(AdCard).GetComponent<UI.AdAlbomPreviewer>());
+            SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_hisAdsViewContent", adsContent.transform);
+            SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_adsScrollViewCloseButton", Button(ads.transform, "_adsScrollViewCloseButton", "Up"));
+            SceneBuilder.Set(manager, "_adsViewsController", ads.GetComponent<UI.OtherProfileAdsViewsController>());
+
+            // The viewers open over the page while the first view hides.
+            var albumViewer = Viewer<OtherPersonalAlbomViewer>(root.transform, "_albomViewer", false);
+            SceneBuilder.Set(albumViewer, "_title", Text(albumViewer.transform, "_title"));
+            SceneBuilder.Set(firstView, "_albomViewer", albumViewer);
+            var adViewer = Viewer<OtherAdAlbomViewer>(root.transform, "_otherAdAlbomViewer", false);
+            AdTexts(adViewer, adViewer.transform, typeof(Utility.UI.TextAutomover));
+            SceneBuilder.Set(firstView, "_otherAdAlbomViewer", adViewer);
+            foreach (var viewer in new AlbomViewer[] { albumViewer, adViewer })
+            {
+                SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+                foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
+                    SceneBuilder.Set(viewer, field, Button(viewer.transform, field, label));
+            }
+            SceneBuilder.Set(adViewer, "_menu", AdMenu(adViewer.transform));
+            // The page's moving labels are plain texts, not input fields.
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
+            return prefab.Finish();
+        }
 
         /// <summary>
-        /// A document view over the login view, closed by its button.
+        /// The feed viewer an ad in the world opens: the ad's album with its texts, the owner's
+        /// card and the ad's menu; Back closes it.
+        /// </summary>
+        private static GameObject BuildAdsFeedViewer()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("AdsFeedViewer", typeof(RectTransform), typeof(WorldAdFeedsViewer), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
+            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.Feed);
+            var feed = View<UI.AdFeedViewer>(root, "_adFeedViewer", false);
+            SceneBuilder.Set(root.GetComponent<WorldAdFeedsViewer>(), "_adFeedViewer", feed);
+
+            var viewer = Viewer<OtherAdAlbomViewer>(feed.transform, "_otherAdAlbomViewer", true);
+            SceneBuilder.Set(feed, "_otherAdAlbomViewer", viewer);
+            SceneBuilder.Set(viewer, "_description", viewer.transform.Find("_descriptionView/_description").GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(viewer, "_shereButton", Button(viewer.transform, "_shereButton", "Share"));
+            var back = Button(viewer.transform, "_backButton", "Back");
+            back.onClick.AddPersistentListener(root.GetComponent<WorldAdFeedsViewer>().Close);
+            SceneBuilder.Set(viewer, "_backButton", back);
+            AdTexts(viewer, viewer.transform, typeof(Utility.UI.TextAutomover));
+            // Its videos play and pause with the feed page.
+            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var video = Media<UI.AlbomVideoNonFillable>(null, "Video");
+                SceneBuilder.Set(video.gameObject.AddComponent<FeedVideoCacher>(), "_videoPlayer", video.GetComponentInChildren<VideoPlayer>(true));
+                return video.gameObject;
+            }).GetComponent<UI.AlbomVideoNonFillable>());
+
+            var owner = View<UI.ProfileShortDataViewer>(feed.gameObject, "_profileShortDataViewer", true);
+            var photo = View<UI.ProfileMainMediaViewer>(owner.gameObject, "_profileMainMediaViewer", true);
+            SceneBuilder.Set(photo, "_albomImage", Media<UI.AlbomImage>(photo.transform, "Image"));
+            SceneBuilder.Set(photo, "_albomVideo", Media<UI.AlbomVideo>(photo.transform, "Video"));
+            SceneBuilder.Set(owner, "_name", Child(owner.transform, "_name", new[] { typeof(Utility.UI.TextAutomover) }).GetComponent<Utility.UI.TextAutomover>());
+            SceneBuilder.Set(owner, "_button", Button(owner.transform, "_button", "Profile"));
+
+            var menu = View<AdAlbomMenu>(feed.gameObject, "_menu", true);
+            SceneBuilder.Set(feed, "_menu", menu);
+            SceneBuilder.Set(viewer, "_menu", menu);
+            SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
+            var menuView = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(menu, "_menuView", menuView);
+            foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
+                SceneBuilder.Set(menu, field, Button(menuView.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// An album card: a button over the album's first media, with the badge for videos or
+        /// several media and the description.
+        /// </summary>
+        private static T Card<T>(string name, out TextMeshProUGUI description) where T : UI.AlbomPreviewer
+        {
+            var card = new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button), typeof(T)).GetComponent<T>();
+            ((RectTransform)card.transform).sizeDelta = new Vector2(600, 900);
+            SceneBuilder.Set(card, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImage>(null, "Image").gameObject).GetComponent<UI.AlbomImage>());
+            SceneBuilder.Set(card, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideo>(null, "Video").gameObject).GetComponent<UI.AlbomVideo>());
+            SceneBuilder.Set(card, "_albomModeImage", Child(card.transform, "_albomModeImage", new[] { typeof(Image) }, false).GetComponent<Image>());
+            SceneBuilder.Set(card, "_descriptionElipseController", Description(card.transform, out description));
+            return card;
+        }
+
+        /// <summary>
+        /// My profile page: the first view (profile fields, main media, the albums and settings
+        /// panels), the personal album maker and the album viewer. The ad lists and viewers are
+        /// left to the default filling (AddMyAds adds them).
+        /// </summary>
+        private static GameObject BuildMyProfile()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("MyProfile", typeof(RectTransform), typeof(MyProfileManager), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
+            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.MyProfile);
+            var manager = root.GetComponent<MyProfileManager>();
+            SceneBuilder.Set(manager, "_loader", Child(root.transform, "_loader", active: false));
+
+            var first = View<MyProfileFirstViewController>(root, "_firstView", false);
+            SceneBuilder.Set(manager, "_firstView", first);
+            Button(first.transform, "_backButton", "Back").onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
+            foreach (var field in new[] { "_name", "_bio", "_email", "_phoneNumber" })
+                SceneBuilder.Set(first, field, Child(first.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(first, "_viewsShower", Shower(first.transform, "_viewsShower"));
+            var karma = Child(first.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
+            SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
+            SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
+
+            // The main media, held to preview it in the uploader, where it is changed or deleted.
+            var mainMediaView = Child(first.transform, "_mainMediaView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_mainMediaView", mainMediaView.transform);
+            var mainMedia = Child(mainMediaView.transform, "_profileMainMediaView", new[] { typeof(RectTransform), typeof(Image), typeof(Utility.UI.PressAndHoldHandler) });
+            var hold = new UnityEngine.Events.UnityEvent();
+            hold.AddPersistentListener(first.OnMainMediaHolded);
+            SceneBuilder.Set(mainMedia.GetComponent<Utility.UI.PressAndHoldHandler>(), "_onHoldPerformed", hold);
+            SceneBuilder.Set(first, "_profileMainMediaView", mainMedia);
+            Media<UI.AlbomImage>(mainMedia.transform, "Image");
+            Media<UI.AlbomVideo>(mainMedia.transform, "Video");
+            var mainUploader = Uploader(first.transform, "_mediaUploader", MediaUsage.ProfileMain);
+            SceneBuilder.Set(first, "_mediaUploader", mainUploader);
+            SceneBuilder.Set(first, "_viewResizer", mainUploader.GetComponentInChildren<UI.ViewResizer>(true));
+            SceneBuilder.Set(first, "_profileMainMediaSaveButton", Button(mainUploader.GetComponentInChildren<UI.ViewResizer>(true).transform, "_profileMainMediaSaveButton", "Save"));
+
+            // The two panels the arrows fold out: the albums (top) and the settings (bottom).
+            var parentView = Child(first.transform, "_parentView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_parentView", parentView.transform);
+            var topView = Child(parentView.transform, "_topView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_topView", topView.transform);
+            SceneBuilder.Set(first, "_topViewButton", Button(topView.transform, "_topViewButton", "Albums"));
+            var mediasView = Child(topView.transform, "_mediasView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(first, "_mediasView", mediasView.transform);
+            Button(mediasView.transform, "_createAlbomButton", "Create album").onClick.AddPersistentListener(manager.CreateAlbomButtonClickHandler);
+            var alboms = Child(mediasView.transform, "_albomsView", new[] { typeof(RectTransform), typeof(UI.ProfilePersonalAlbomsView), typeof(GridLayoutGroup) }).GetComponent<UI.ProfilePersonalAlbomsView>();
+            ((RectTransform)alboms.transform).sizeDelta = new Vector2(1000, 1500);
+            var content = Child(alboms.transform, "_content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(alboms, "_content", content.transform);
+            SceneBuilder.Set(alboms, "_grid", alboms.GetComponent<GridLayoutGroup>());
+            SceneBuilder.Set(alboms, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(AlbomPreviewer).GetComponent<UI.PersonalAlbomPreviewer>());
+            SceneBuilder.Set(alboms, "_uploadingPrefab", PlayerLoopRunner.BuildPrefab(() => Text(null, "Uploading", "Uploading...").gameObject));
+            SceneBuilder.Set(first, "_albomsView", alboms);
+            SceneBuilder.Set(manager, "_albomsView", alboms);
+            SceneBuilder.Set(first, "_albomsViewContent", content.transform);
+            var bottomView = Child(parentView.transform, "_bottomView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_bottomView", bottomView.transform);
+            SceneBuilder.Set(first, "_bottomViewButton", Button(bottomView.transform, "_bottomViewButton", "Settings"));
+            var settingsView = Child(bottomView.transform, "_settingsView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(first, "_settingsView", settingsView.transform);
+            var settingsContent = Child(settingsView.transform, "_settingsContentView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_settingsContentView", settingsContent.transform);
+            AddSettings(root, settingsContent.transform);
+            foreach (var (field, value) in new[] { ("_topViewCloseY", -1200f), ("_topViewButtonCloseY", -1200f), ("_mediasViewOpenedHeight", 1500f),
+                ("_bottomViewCloseY", 1200f), ("_bottmViewButtonCloseY", 1200f), ("_settingsViewOpenedHeight", 1500f) })
+                SceneBuilder.Set(first, field, value);
+
+            // The personal album maker and the album viewer, each over the first view.
+            var maker = View<PersonalPostMaker>(root, "_albomMaker", false);
+            SceneBuilder.Set(manager, "_albomMaker", maker);
+            SceneBuilder.Set(maker, "_createdAlbomUsage", Utility.Tools.AlbomUsage.PersonalAlbom);
+            SceneBuilder.Set(maker, "_profilePersonalAlbomsView", alboms);
+            SceneBuilder.Set(maker, "_firstVoew", first.gameObject);
+            // The maker prepares itself when it opens an album, after its crop frame has woken.
+            SceneBuilder.Set(maker, "_prepareOnEnable", false);
+            SceneBuilder.Set(maker, "_mediaUploader", Uploader(maker.transform, "_mediaUploader", MediaUsage.Personal, true));
+            SceneBuilder.Set(maker, "_albomPoolingView", Pool(maker.transform));
+            SceneBuilder.Set(maker, "_albomViewer", Viewer<AlbomViewer>(maker.transform, "_albomViewer", true));
+            foreach (var field in new[] { "_title", "_description" })
+                SceneBuilder.Set(maker, field, Child(maker.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(maker, "_uploadedMediasCount", Child(maker.transform, "_uploadedMediasCount", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(maker, "_okButton", Button(maker.transform, "_okButton", "Ok"));
+            SceneBuilder.Set(maker, "_backButton", Button(maker.transform, "_backButton", "Back"));
+
+            var viewer = Viewer<MyPersonalAlbomViewer>(root.transform, "_albomViewer", false);
+            SceneBuilder.Set(first, "_albomViewer", viewer);
+            SceneBuilder.Set(viewer, "_albomMaker", maker);
+            SceneBuilder.Set(viewer, "_viewsShower", Shower(viewer.transform, "_viewsShower"));
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back"), ("_editButton", "Edit"), ("_statsButton", "Stats"), ("_deleteButton", "Delete") })
+                SceneBuilder.Set(viewer, field, Button(viewer.transform, field, label));
+            SceneBuilder.Set(viewer, "_title", Text(viewer.transform, "_title"));
+            SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+            AddMyAds(root, first, manager);
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The settings panel: my location (country, region, city), the account's buttons, and
+        /// the views they open over the page.
+        /// </summary>
+        private static void AddSettings(GameObject root, Transform content)
+        {
+            var settings = Child(content, "_settings", new[] { typeof(RectTransform), typeof(MyProfileSettingsManager) }).GetComponent<MyProfileSettingsManager>();
+            var countries = UnityEngine.AddressableAssets.Addressables.LoadAssetAsync<Scriptables.Countries>("Assets/ScriptableObjects/Countries.asset").WaitForCompletion();
+            SceneBuilder.Set(settings, "_countries", countries);
+            foreach (var (level, label) in new[] { ("country", "Country"), ("region", "Region"), ("city", "City") })
+            {
+                var button = Button(settings.transform, $"_{level}Button", label);
+                var field = button.gameObject.AddComponent<Utility.UI.ActivityChangerColorTextOriented>();
+                var text = button.GetComponentInChildren<TextMeshProUGUI>();
+                SceneBuilder.Set(field, "_textItems", new[] { new Utility.UI.ActivityChangerColorTextOriented.ItemTextData { textField = text, textInactive = label } });
+                SceneBuilder.Set(settings, $"_{level}Field", field);
+                SceneBuilder.Set(settings, $"_{level}Button", button);
+                if (level == "country")
+                {
+                    SceneBuilder.Set(settings, "_countryTextField", text.transform);
+                    SceneBuilder.Set(settings, "_countryFlagImage", Child(button.transform, "_countryFlagImage", new[] { typeof(Image) }, false).GetComponent<Image>());
+                }
+            }
+            foreach (var (field, label) in new[] { ("_changePasswordButton", "Change password"), ("_deleteAccountButton", "Delete account"), ("_logOutButton", "Log out"),
+                ("_helpButton", "Help"), ("_privacyPolicy", "Privacy policy"), ("_blockedUsers", "Blocked users") })
+                SceneBuilder.Set(settings, field, Button(settings.transform, field, label));
+
+            var changer = View<PasswordChanger>(root, "_changePasswordView", false);
+            SceneBuilder.Set(settings, "_changePasswordView", changer.gameObject);
+            foreach (var field in new[] { "_oldPassword", "_newPassword", "_repeatPassword" })
+            {
+                Password(changer, field);
+                SceneBuilder.Set(changer, field + "Validation", Text(changer.transform, field + "Validation"));
+            }
+            SceneBuilder.Set(changer, "_okButton", Button(changer.transform, "_okButton", "Change"));
+            SceneBuilder.Set(changer, "_cancellButton", Button(changer.transform, "_cancellButton", "Cancel"));
+
+            var deleter = View<AccountDeleter>(root, "_accountDeleter", false);
+            SceneBuilder.Set(settings, "_accountDeleter", deleter);
+            Password(deleter, "_passwordInput");
+            SceneBuilder.Set(deleter, "_validation", Text(deleter.transform, "_validation"));
+            SceneBuilder.Set(deleter, "_okBtn", Button(deleter.transform, "_okBtn", "Delete"));
+            SceneBuilder.Set(deleter, "_cancelBtn", Button(deleter.transform, "_cancelBtn", "Cancel"));
+
+            var help = View<UI.HelperPopUp>(root, "_helpView", false);
+            SceneBuilder.Set(settings, "_reportView", help.gameObject);
+            SceneBuilder.Set(help, "_input", Child(help.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(help, "_okButton", Button(help.transform, "_okButton", "Send"));
+            SceneBuilder.Set(help, "_cancelButton", Button(help.transform, "_cancelButton", "Cancel"));
+
+            SceneBuilder.Set(settings, "_privacyPolicyView", Document(root, "_privacyPolicyView", "Privacy policy"));
+
+            var blocked = Document(root, "_blockedUsersView", "Blocked users").AddComponent<BlockedUsersView>();
+            SceneBuilder.Set(settings, "_blockedUsersView", blocked.gameObject);
+            SceneBuilder.Set(blocked, "_searchInput", Child(blocked.transform, "_searchInput", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(blocked, "_parent", Child(blocked.transform, "_parent", new[] { typeof(RectTransform) }).transform);
+            SceneBuilder.Set(blocked, "_profileViewPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var row = new GameObject("BlockedProfileViewer", typeof(RectTransform), typeof(UI.BlockedProfileViewer));
+                var viewer = row.GetComponent<UI.BlockedProfileViewer>();
+                var avatar = Child(row.transform, "_profileMainMediaViewer", new[] { typeof(RectTransform), typeof(UI.ProfileMainMediaViewer) }).GetComponent<UI.ProfileMainMediaViewer>();
+                var image = Media<UI.AlbomImage>(avatar.transform, "Image");
+                SceneBuilder.Set(avatar, "_albomImage", image);
+                SceneBuilder.Set(avatar, "_albomVideo", Media<UI.AlbomVideo>(avatar.transform, "Video"));
+                SceneBuilder.Set(avatar, "_rawImage", image.GetComponentInChildren<RawImage>());
+                SceneBuilder.Set(viewer, "_profileMainMediaViewer", avatar);
+                var open = Button(row.transform, "_openProfileButton", "");
+                SceneBuilder.Set(viewer, "_name", open.GetComponentInChildren<TextMeshProUGUI>());
+                SceneBuilder.Set(viewer, "_openProfileButton", open);
+                var unblock = Child(row.transform, "_unblockButton", new[] { typeof(Image), typeof(LoadingableButton) }).GetComponent<LoadingableButton>();
+                Text(unblock.transform, "Text", "Unblock");
+                SceneBuilder.Set(viewer, "_unblockButton", unblock);
+                return row;
+            }).GetComponent<UI.BlockedProfileViewer>());
+
+            // The pick lists: the countries from the Countries asset, the regions and cities from
+            // whatever fills them.
+            var countriesView = View<CountriesSearchingView>(root, "_countriesSearchView", false);
+            SceneBuilder.Set(settings, "_countriesSearchView", countriesView);
+            SceneBuilder.Set(countriesView, "_countries", countries);
+            SceneBuilder.Set(countriesView, "_itemPrefab", PlayerLoopRunner.BuildPrefab(() => Item<UI.CountryItem>("CountryItem")).GetComponent<UI.CountryItem>());
+            Search(countriesView);
+            foreach (var field in new[] { "_regionsSearchView", "_citiesSearchView" })
+            {
+                var list = View<TextFieldsSearchingView>(root, field, false);
+                SceneBuilder.Set(settings, field, list);
+                SceneBuilder.Set(list, "_itemPrefab", PlayerLoopRunner.BuildPrefab(() => Item<Utility.UI.TextHandler>("Item")).GetComponent<Utility.UI.TextHandler>());
+                Search(list);
+            }
+        }
+
+        /// <summary>
+        /// A pick list's search field, close button and list.
+        /// </summary>
+        private static void Search(LocalSearchingView view)
+        {
+            SceneBuilder.Set(view, "_input", Child(view.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(view, "_closeButton", Button(view.transform, "_closeButton", "Close"));
+            SceneBuilder.Set(view, "_content", Child(view.transform, "_content", new[] { typeof(RectTransform) }).transform);
+        }
+
+        /// <summary>
+        /// A pick list's item: its text (and a flag for a country), tapped to choose it.
+        /// </summary>
+        private static GameObject Item<T>(string name) where T : Utility.UI.TextHandler
+        {
+            var button = Button(null, name, "");
+            var item = button.gameObject.AddComponent<T>();
+            SceneBuilder.Set(item, "_textField", button.GetComponentInChildren<TextMeshProUGUI>());
+            if (item is Utility.UI.TextImageHandler)
+                SceneBuilder.Set(item, "_image", Child(button.transform, "_image", new[] { typeof(Image) }).GetComponent<Image>());
+            button.onClick.AddPersistentListener(item.ClickHandler);
+            return button.gameObject;
+        }
+
+        /// <summary>
+        /// My ads and saved ads: the viewers wait in their own hidden views (they close by hiding
+        /// their parent), as does the readvertise view; the rest is the default filling.
+        /// </summary>
+        private static void AddMyAds(GameObject root, MyProfileFirstViewController first, MyProfileManager manager)
+        {
+            SceneBuilder.Set(first, "_myAdAlbomViewer", View<MyAdAlbomViewer>(Child(root.transform, "_myAdAlbomViewerView", active: false), "_myAdAlbomViewer", true));
+            SceneBuilder.Set(first, "_savedAdAlbomViewer", View<SavedAdAlbomViewer>(Child(root.transform, "_savedAdAlbomViewerView", active: false), "_savedAdAlbomViewer", true));
+            var readvertise = Child(root.transform, "_readvertiseView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(first, "_readvertiseView", readvertise);
+            SceneBuilder.Set(manager, "_readvertiseView", readvertise);
+        }
+
+        /// <summary>
+        /// An album card: its first media, title, description and views, a button to open it.
+        /// </summary>
+        private static GameObject AlbomPreviewer()
+        {
+            var card = new SceneBuilder();
+            var previewer = card.Root<UI.PersonalAlbomPreviewer>("PersonalAlbomPreviewer");
+            previewer.gameObject.AddComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
+            SceneBuilder.Set(previewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImage>(null, "Image").gameObject).GetComponent<UI.AlbomImage>());
+            SceneBuilder.Set(previewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideo>(null, "Video").gameObject).GetComponent<UI.AlbomVideo>());
+            SceneBuilder.Set(previewer, "_viewsShower", Shower(previewer.transform, "_viewsShower"));
+            SceneBuilder.Set(previewer, "_title", Text(previewer.transform, "_title"));
+            SceneBuilder.Set(previewer, "_descriptionElipseController", Description(previewer.transform, out var description));
+            SceneBuilder.Set(previewer, "_description", description);
+            return card.Finish();
+        }
+
+        /// <summary>
+        /// A views count: the number beside its icon.
+        /// </summary>
+        private static ViewsShower Shower(Transform parent, string name)
+        {
+            var shower = Child(parent, name, new[] { typeof(RectTransform), typeof(ViewsShower) }).GetComponent<ViewsShower>();
+            SceneBuilder.Set(shower, "_text", Text(shower.transform, "_text"));
+            return shower;
+        }
+
+        /// <summary>
+        /// An album media: its view holds the picture (and the video player for a video).
+        /// </summary>
+        private static T Media<T>(Transform parent, string name) where T : UI.AlbomMedia
+        {
+            var media = Child(parent, name, new[] { typeof(RectTransform), typeof(T) }).GetComponent<T>();
+            var view = Child(media.transform, "_view", typeof(UI.AlbomVideo).IsAssignableFrom(typeof(T)) ? new[] { typeof(RawImage), typeof(VideoPlayer) } : new[] { typeof(RawImage) });
+            SceneBuilder.Set(media, "_view", view.transform);
+            SceneBuilder.Set(media, "_rawImage", view.GetComponent<RawImage>());
+            if (media is UI.AlbomVideo)
+                SceneBuilder.Set(media, "_videoPlayer", view.GetComponent<VideoPlayer>());
+            return media;
+        }
+
+        /// <summary>
+        /// An ad card: the media, then the ad mark, title, link and price rows over it.
+        /// </summary>
+        private static GameObject AdCard()
+        {
+            var card = Card<UI.AdAlbomPreviewer>("AdCard", out var description);
+            SceneBuilder.Set(card, "_description", description);
+            card.GetComponent<Button>().onClick.AddPersistentListener(card.ButtonClickHandler);
+            var media = Child(card.transform, "_mediaParent", new[] { typeof(RectTransform) });
+            media.transform.SetSiblingIndex(0);
+            SceneBuilder.Set(card, "_mediaParent", media.transform);
+            var items = Child(card.transform, "_uiItemsView", new[] { typeof(RectTransform) });
+            ((RectTransform)items.transform).sizeDelta = new Vector2(600, 900);
+            SceneBuilder.Set(card, "_uiItemsView", items.transform);
+            AdTexts(card, items.transform, typeof(TextMeshProUGUI));
+            return card.gameObject;
+        }
+
+        /// <summary>
+        /// The ad mark, title, link and price of an ad card or viewer; the link and price sit in
+        /// rows that hide when the ad has none.
+        /// </summary>
+        private static void AdTexts(Component owner, Transform parent, Type text)
+        {
+            SceneBuilder.Set(owner, "_adText", Text(parent, "_adText", "Ad").gameObject);
+            SceneBuilder.Set(owner, "_title", Child(parent, "_title", new[] { text }).GetComponent(text));
+            foreach (var row in new[] { "_link", "_price" })
+            {
+                var rowObject = Child(parent, row + "Object", new[] { typeof(RectTransform) });
+                SceneBuilder.Set(owner, row + "Object", rowObject);
+                SceneBuilder.Set(owner, row, Child(rowObject.transform, row, new[] { text }).GetComponent(text));
+            }
+        }
+
+        /// <summary>
+        /// An ad's menu: its button, and the view it opens with Save or Unsave, Report and Block
+        /// user.
+        /// </summary>
+        private static AdAlbomMenu AdMenu(Transform parent)
+        {
+            var menu = Child(parent, "_menu", new[] { typeof(RectTransform), typeof(AdAlbomMenu) }).GetComponent<AdAlbomMenu>();
+            SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
+            var view = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(menu, "_menuView", view);
+            foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
+                SceneBuilder.Set(menu, field, Button(view.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
+            return menu;
+        }
+
+        /// <summary>
+        /// A report view: hidden until an ad menu opens it, its reason toggles shown once the
+        /// options arrive, a field for a typed reason, Submit and Cancel.
+        /// </summary>
+        private static ReportView ReportView(Transform parent, string name, ReportType type)
+        {
+            var report = Child(parent, name, new[] { typeof(RectTransform), typeof(ReportView) }).GetComponent<ReportView>();
+            SceneBuilder.Set(report, "_reportType", type);
+            var view = Child(report.transform, "_view", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(report, "_view", view);
+            var toggles = new Toggle[4];
+            for (var i = 0; i < toggles.Length; i++)
+            {
+                toggles[i] = Child(view.transform, "Option" + (i + 1), new[] { typeof(Toggle) }, false).GetComponent<Toggle>();
+                Text(toggles[i].transform, "Label");
+            }
+            SceneBuilder.Set(report, "_toggless", toggles);
+            SceneBuilder.Set(report, "_input", Child(view.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(report, "_submitBtn", Button(view.transform, "_submitBtn", "Submit"));
+            SceneBuilder.Set(report, "_cancelBtn", Button(view.transform, "_cancelBtn", "Cancel"));
+            return report;
+        }
+
+        /// <summary>
+        /// A media uploader: its buttons, and the crop frame (ViewResizer) the picked media shows in.
+        /// </summary>
+        private static UI.MediaUploader Uploader(Transform parent, string name, MediaUsage usage, bool frameShown = false)
+        {
+            var uploader = Child(parent, name, new[] { typeof(RectTransform), typeof(UI.MediaUploader) }).GetComponent<UI.MediaUploader>();
+            SceneBuilder.Set(uploader, "_mediaUsage", usage);
+            SceneBuilder.Set(uploader, "_imageSupport", true);
+            SceneBuilder.Set(uploader, "_videoSupport", true);
+            var resizer = Child(uploader.transform, "_viewResizer", new[] { typeof(RectTransform), typeof(UI.ViewResizer) }, frameShown).GetComponent<UI.ViewResizer>();
+            ((RectTransform)resizer.transform).sizeDelta = new Vector2(1000, 1000);
+            SceneBuilder.Set(uploader, "_viewResizer", resizer);
+            var area = Child(resizer.transform, "_areaView", new[] { typeof(RectTransform) });
+            ((RectTransform)area.transform).sizeDelta = new Vector2(1000, 1000);
+            SceneBuilder.Set(resizer, "_areaView", area.transform);
+            // The crop frame, with the media filling it.
+            var frame = Child(area.transform, "_resizeView", new[] { typeof(RectTransform) });
+            ((RectTransform)frame.transform).sizeDelta = new Vector2(1000, 1000);
+            SceneBuilder.Set(resizer, "_resizeView", frame.transform);
+            var image = Child(frame.transform, "_imageView", new[] { typeof(RectTransform), typeof(UI.DragHandler) });
+            SceneBuilder.Set(resizer, "_imageView", image.transform);
+            SceneBuilder.Set(resizer, "_imageDrag", image.GetComponent<UI.DragHandler>());
+            SceneBuilder.Set(uploader, "_rawImage", Child(image.transform, "_rawImage", new[] { typeof(RawImage) }).GetComponent<RawImage>());
+            SceneBuilder.Set(uploader, "_videoPlayer", Child(image.transform, "_videoPlayer", new[] { typeof(Image), typeof(VideoPlayer) }, false).GetComponent<VideoPlayer>());
+            foreach (var side in new[] { "_leftTopDrag", "_leftBottomDrag", "_rightTopDrag", "_rightBottomDrag", "_leftDrag", "_rightDrag", "_topDrag", "_bottomDrag" })
+                SceneBuilder.Set(resizer, side, Child(frame.transform, side, new[] { typeof(RectTransform), typeof(UI.DragHandler) }).GetComponent<UI.DragHandler>());
+            SceneBuilder.Set(uploader, "_deleteButton", Button(resizer.transform, "_deleteButton", "Delete"));
+            var buttons = Child(resizer.transform, "_uploadingButtons", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(uploader, "_uploadingButton", Button(buttons.transform, "_uploadingButton", "Change"));
+            SceneBuilder.Set(uploader, "_uploadingButtonInsideView", Button(uploader.transform, "_uploadingButtonInsideView", "Choose media"));
+            return uploader;
+        }
+
+        /// <summary>
+        /// The strip of the album maker's media, a few media views reused as it scrolls.
+        /// </summary>
+        private static Utility.UI.AlbomPoolingScrollView Pool(Transform parent)
+        {
+            var pool = Child(parent, "_albomPoolingView", new[] { typeof(RectTransform), typeof(Utility.UI.AlbomPoolingScrollView) }).GetComponent<Utility.UI.AlbomPoolingScrollView>();
+            var mask = Child(pool.transform, "_mask", new[] { typeof(RectTransform) });
+            ((RectTransform)mask.transform).sizeDelta = new Vector2(1000, 200);
+            SceneBuilder.Set(pool, "_mask", mask.transform);
+            var content = Child(mask.transform, "_content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(pool, "_content", content.transform);
+            SceneBuilder.Set(pool, "_layoutDirection", Utility.UI.Direction.Horizontal);
+            SceneBuilder.Set(pool, "_selectionObject", Child(pool.transform, "_selectionObject", new[] { typeof(RectTransform) }, false).transform);
+            var reserve = Child(pool.transform, "_reservedMediasParent", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(pool, "_reservedMediasParent", reserve.transform);
+            SceneBuilder.Set(pool, "_albomImages", Enumerable.Range(0, 6).Select(i => Media<UI.AlbomImage>(reserve.transform, "Image")).ToArray());
+            SceneBuilder.Set(pool, "_albomVideos", Enumerable.Range(0, 6).Select(i => Media<UI.AlbomVideo>(reserve.transform, "Video")).ToArray());
+            foreach (Transform media in reserve.transform)
+                media.gameObject.SetActive(false);
+            SceneBuilder.Set(pool, "_emptyMediaPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var item = new GameObject("Media", typeof(RectTransform), typeof(UI.AlbomMediaSeter), typeof(Button));
+                ((RectTransform)item.transform).sizeDelta = new Vector2(200, 200);
+                item.GetComponent<Button>().onClick.AddPersistentListener(item.GetComponent<UI.AlbomMediaSeter>().OnSelected);
+                return item;
+            }).GetComponent<UI.AlbomMediaSeter>());
+            return pool;
+        }
+
+        /// <summary>
+        /// An album viewer in its own view (the viewer closes by hiding its parent): the media
+        /// strip, the page dots, the video slider and the description.
+        /// </summary>
+        private static T Viewer<T>(Transform parent, string name, bool active) where T : AlbomViewer
+        {
+            var view = Child(parent, name + "View", new[] { typeof(RectTransform) }, active);
+            var viewer = Child(view.transform, name, new[] { typeof(RectTransform), typeof(T) }).GetComponent<T>();
+            ((RectTransform)viewer.transform).sizeDelta = new Vector2(1080, 1920);
+            SceneBuilder.Set(viewer, "_sizeEtalon", viewer.transform);
+            SceneBuilder.Set(viewer, "_mediasParent", Child(viewer.transform, "_mediasParent", new[] { typeof(RectTransform) }).transform);
+            var dots = Child(viewer.transform, "Dots", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(viewer, "_selectedPoint", Text(dots.transform, "_selectedPoint", "(o)").transform);
+            SceneBuilder.Set(viewer, "_pointPrefab", PlayerLoopRunner.BuildPrefab(() => Text(null, "Point", "o").gameObject));
+            SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImageNonFillable>(null, "Image").gameObject).GetComponent<UI.AlbomImageNonFillable>());
+            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideoNonFillable>(null, "Video").gameObject).GetComponent<UI.AlbomVideoNonFillable>());
+            var slider = Child(viewer.transform, "_videoSlider", new[] { typeof(RectTransform), typeof(VideoSlider) }, false).GetComponent<VideoSlider>();
+            SceneBuilder.Set(slider, "_slider", Child(slider.transform, "_slider", new[] { typeof(Slider) }).GetComponent<Slider>());
+            SceneBuilder.Set(slider, "_remainingTime", Text(slider.transform, "_remainingTime"));
+            SceneBuilder.Set(viewer, "_videoSlider", slider);
+            var elipse = Description(viewer.transform, out _);
+            SceneBuilder.Set(viewer, "_descriptionView", elipse.transform);
+            SceneBuilder.Set(viewer, "_descriptionElipseController", elipse);
+            return viewer;
+        }
+
+        /// <summary>
+        /// A description panel whose text is fitted to it.
+        /// </summary>
+        private static DescriptionElipseController Description(Transform parent, out TextMeshProUGUI text)
+        {
+            var elipse = Child(parent, "_descriptionView", new[] { typeof(RectTransform), typeof(DescriptionElipseController) }).GetComponent<DescriptionElipseController>();
+            SceneBuilder.Set(elipse, "_description", text = Text(elipse.transform, "_description"));
+            return elipse;
+        }
+
+        private static TextMeshProUGUI Text(Transform parent, string name, string text = "")
+        {
+            var label = Child(parent, name, new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+            label.text = text;
+            return label;
+        }
+
+        /// <summary>
+        /// A document view over the login view, closed by its button or the system back.
         /// </summary>
         private static GameObject Document(GameObject root, string name, string title)
         {
-            var view = Child(root.transform, name, new[] { typeof(RectTransform), typeof(Disabler) }, false);
+            var view = Child(root.transform, name, new[] { typeof(RectTransform), typeof(Disabler), typeof(SystemBackHandler) }, false);
             Child(view.transform, "Title", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>().text = title;
             SceneBuilder.Set(view.GetComponent<Disabler>(), "m_ObjectsToDisable", new[] { view });
+            SceneBuilder.Set(view.GetComponent<SystemBackHandler>(), "m_ObjectsToDisable", new[] { view });
             Button(view.transform, "Close", "Close").onClick.AddPersistentListener(view.GetComponent<Disabler>().DisableGameobjects);
             return view;
         }
@@ -398,9 +1101,9 @@ namespace Player
         /// <summary>
         /// A button with its label, a text child as the saved views have it.
         /// </summary>
-        public static Button Button(Transform parent, string name, string label)
+        public static Button Button(Transform parent, string name, string label, Type type = null)
         {
-            var button = Child(parent, name, new[] { typeof(Button) });
+            var button = Child(parent, name, new[] { type ?? typeof(Button) });
             Child(button.transform, "Text", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>().text = label;
             return button.GetComponent<Button>();
         }

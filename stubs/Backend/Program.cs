@@ -379,6 +379,7 @@ app.MapPost("/api/posts/views/update", G((c, me, f) =>
 {
     if (I(f, "adId") is not int id) return Invalid("adId", "The ad id field is required.");
     if (!S.Ads.TryGetValue(id, out var ad)) return NotFound("Advertisement");
+    Console.WriteLine($"[view] ad {id} by {(me is null ? "guest" : "user " + me.Id)}");
     if (me?.Id != ad.OwnerId) ad.Views++;
     return Results.Text(ad.Views.ToString());
 }));
@@ -388,6 +389,7 @@ app.MapPost("/api/posts/report-post", U((c, u, f) =>
     if (I(f, "post_id") is not int id) return Invalid("post_id", "The post id field is required.");
     if (!S.Ads.ContainsKey(id)) return NotFound("Advertisement");
     S.Log.Add((u.Id, "report-post", id, V(f, "reason"), DateTime.UtcNow));
+    Console.WriteLine($"[report] post {id}: {V(f, "reason")}");
     return Results.Text("Reported");
 }));
 

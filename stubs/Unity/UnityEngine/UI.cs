@@ -79,6 +79,32 @@ namespace UnityEngine.EventSystems
         public InputButton button { get; set; }
     }
 
+    /// <summary>Sends an event to the handlers of an object, as the event system does for a pointer over it.</summary>
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T>(T handler, BaseEventData eventData);
+        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown((PointerEventData)d);
+        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp((PointerEventData)d);
+        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag((PointerEventData)d);
+        public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag((PointerEventData)d);
+        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag((PointerEventData)d);
+
+        /// <summary>Calls every enabled handler of T on the first object, from root up through its parents, that has one; returns that object, or null.</summary>
+        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            for (var t = root != null ? root.transform : null; t != null; t = t.parent)
+            {
+                var handlers = t.gameObject.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
+                if (!t.gameObject.activeInHierarchy || handlers.Count == 0)
+                    continue;
+                foreach (var handler in handlers)
+                    functor(handler, eventData);
+                return t.gameObject;
+            }
+            return null;
+        }
+    }
+
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
@@ -181,7 +207,8 @@ namespace UnityEngine.UI
         [SerializeField] protected Material m_Material;
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public virtual Material material { get => m_Material; set => m_Material = value; }
+        /// <summary>The material set on the graphic, else the default UI material.</summary>
+        public virtual Material material { get => materialForRendering; set => m_Material = value; }
         static Material s_DefaultMaterial;
         /// <summary>The material set on the graphic, else the default UI material all graphics share.</summary>
         public virtual Material materialForRendering => m_Material != null ? m_Material : s_DefaultMaterial ??= new Material { name = "Default UI Material" };

@@ -2,9 +2,9 @@
 // scene 0 (the boot scene), the main scene and the prefabs LocalAddressables names, registered
 // with the player loop and the Addressables stand-in.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Baking.AutoAuthoring;
-using System.Collections.Generic;
 using Cinemachine;
 using TMPro;
 using Unity.Entities;
@@ -43,11 +43,11 @@ namespace Player
         public static void Start(params string[] options)
         {
             Register();
-            if (options.Length > 0 && options[0] == SamplesScene)
-                PlayerLoopRunner.RegisterScene(0, SamplesScene, _ => BuildSamples(options.Length > 1 ? options[1] : ""));
             // The project's physics setting: taps and presses go through the planets' and the
             // camera's triggers.
             Physics.queriesHitTriggers = false;
+            if (options.Length > 0 && options[0] == SamplesScene)
+                PlayerLoopRunner.RegisterScene(0, SamplesScene, _ => BuildSamples(options.Length > 1 ? options[1] : ""));
             DefaultWorldInitialization.Initialize("Default World");
             PlayerLoopRunner.Boot(typeof(AppInitializer).Assembly);
         }
@@ -284,25 +284,6 @@ namespace Player
         }
 
         /// <summary>
-        /// A planet: its turning body on the "Earth" layer (a collider the size of the body) and a
-        /// trigger three times as wide round it.
-        /// </summary>
-        private static T Planet<T>(Transform parent, string name, Vector3 position, float size, PlanetData data) where T : PlanetController
-        {
-            var planet = Child(parent, name, new[] { typeof(T) }).GetComponent<T>();
-            planet.transform.localPosition = position;
-            var body = Child(planet.transform, "_planet", new[] { typeof(MeshRenderer), typeof(Collider) });
-            body.layer = LayerMask.NameToLayer("Earth");
-            body.transform.localScale = Vector3.one * size;
-            var trigger = Trigger(Child(planet.transform, "_trigger", new[] { typeof(Collider) }));
-            trigger.transform.localScale = Vector3.one * size * 3;
-            SceneBuilder.Set(planet, "_planet", body);
-            SceneBuilder.Set(planet, "_trigger", trigger.GetComponent<Collider>());
-            SceneBuilder.Set(planet, "_planetData", data);
-            return planet;
-        }
-
-        /// <summary>
         /// The universe under World: the star field's authorings (as a subscene bakes them), the
         /// pooled feed panels the stars turn into, the sponsored ads, the panel's detail canvas and
         /// the managers that run them.
@@ -322,7 +303,9 @@ namespace Player
             var pool = Child(swaper.transform, "Medias", new[] { typeof(WorldMediaObjectsPooler) });
             SceneBuilder.Set(swaper, "_mediasTransform", pool.transform);
             SceneBuilder.Set(swaper, "_mediasDefaultParent", swaper.transform);
-            Child(Child(swaper.transform, "_swipeVFXParent", active: false).transform, "Swipe", new[] { typeof(VisualEffect) });
+            var swipes = Child(swaper.transform, "_swipeVFXParent", active: false);
+            SceneBuilder.Set(swaper, "_swipeVFXParent", swipes.transform);
+            Child(swipes.transform, "Swipe", new[] { typeof(VisualEffect) });
             for (var i = 0; i < 20; i++)
                 Panel<WorldMediaObjectController>(pool.transform, "WorldMedia");
 
@@ -366,6 +349,25 @@ namespace Player
             if (typeof(T) == typeof(WorldSingleMediaObjectController))
                 panel.AddComponent<LookToCamOnBecameVisible>();
             return controller;
+        }
+
+        /// <summary>
+        /// A planet: its turning body on the "Earth" layer (a collider the size of the body) and a
+        /// trigger three times as wide round it.
+        /// </summary>
+        private static T Planet<T>(Transform parent, string name, Vector3 position, float size, PlanetData data) where T : PlanetController
+        {
+            var planet = Child(parent, name, new[] { typeof(T) }).GetComponent<T>();
+            planet.transform.localPosition = position;
+            var body = Child(planet.transform, "_planet", new[] { typeof(MeshRenderer), typeof(Collider) });
+            body.layer = LayerMask.NameToLayer("Earth");
+            body.transform.localScale = Vector3.one * size;
+            var trigger = Trigger(Child(planet.transform, "_trigger", new[] { typeof(Collider) }));
+            trigger.transform.localScale = Vector3.one * size * 3;
+            SceneBuilder.Set(planet, "_planet", body);
+            SceneBuilder.Set(planet, "_trigger", trigger.GetComponent<Collider>());
+            SceneBuilder.Set(planet, "_planetData", data);
+            return planet;
         }
 
         /// <summary>

@@ -24,6 +24,18 @@ public class WorldInputTests
 
     private static Transform Of(string path) => Player.Commands.Find(path).transform;
 
+    /// <summary>
+    /// Signed in with the sticks on: the feed stops swiping across the view and the world takes
+    /// the pointer and keys.
+    /// </summary>
+    private void StartFlying(string name)
+    {
+        App.Start(App.SignedIn(_server, name + "@example.com"));
+        App.RunUntil(() => RuntimeData.MyProfileData.name == name);
+        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
+        App.RunUntil(() => !RuntimeData.IsMediasSwapingAnimationActive && App.Shown("Canvas/LeftStick"));
+    }
+
     private static string At(Vector3 world, string command = "tap")
     {
         var point = UnityEngine.Camera.main.WorldToScreenPoint(world);
@@ -66,7 +78,7 @@ public class WorldInputTests
     [Fact]
     public void TapsDragsAndHoldsReachTheWorldUnlessTheUIIsUnderThePointer()
     {
-        App.Start(firstRunInProcess: true);
+        StartFlying("tapper");
         var earth = Of(Earth);
         int clicks = 0, doubles = 0, holds = 0, holdEnds = 0;
         Action<GameObject> click = _ => clicks++, twice = _ => doubles++;
@@ -77,12 +89,6 @@ public class WorldInputTests
         InputManager.OnHoldCanceled += holdEnd;
         try
         {
-            // The sticks' button is UI: the tap goes to it (a guest is asked to log in), not to the world.
-            App.Do("tap 980 1820", "tapped");
-            PlayerLoopRunner.RunFor(0.5f);
-            Assert.Equal(0, clicks);
-            Assert.Equal("You must be logged in to use joysticks", App.Text(App.PopUp + "_description"));
-            App.Click(App.PopUp + "_cancelButton");
 
             // A press and drag on the Earth spins it on after the release; a tap off the globe stops it.
             App.Do(At(earth.position + Vector3.up * 3, "press"), "pressed");
@@ -113,6 +119,12 @@ public class WorldInputTests
             App.Do("release", "released");
             PlayerLoopRunner.RunFor(0.1f);
             Assert.Equal((1, 1), (holds, holdEnds));
+
+            // The sticks' button is UI: the tap goes to it (the sticks go), not to the world.
+            App.Do("tap 980 1820", "tapped");
+            PlayerLoopRunner.RunFor(1);
+            Assert.False(App.Shown("Canvas/LeftStick"));
+            Assert.Equal((1, 1), (clicks, doubles));
         }
         finally
         {
@@ -126,8 +138,14 @@ public class WorldInputTests
     [Fact]
     public void KeysAndSticksFlyTheCameraOnceSignedIn()
     {
-        App.Start(App.SignedIn(_server, "pilot@example.com"));
-        App.RunUntil(() => RuntimeData.MyProfileData.name == "pilot");
+        // A guest is asked to log in first.
+        App.Start(firstRunInProcess: true);
+        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
+        PlayerLoopRunner.RunFor(1);
+        Assert.Equal("You must be logged in to use joysticks", App.Text(App.PopUp + "_description"));
+        Assert.False(App.Shown("Canvas/LeftStick"));
+
+        StartFlying("pilot");
         var viewport = Of("Viewport");
 
         // The first key ends the idle ride; then each start ramps the speed up from zero, and shift
@@ -141,9 +159,7 @@ public class WorldInputTests
         App.Do("key shift+w 1", "released shift+w");
         Assert.InRange(Vector3.Distance(start, viewport.position), 4 * ramped, 6 * ramped);
 
-        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
-        PlayerLoopRunner.RunFor(1.5f);
-        Assert.True(App.Shown("Canvas/LeftStick") && App.Shown("Canvas/RightStick") && App.Shown("Canvas/MiddleStick"));
+        Assert.True(App.Shown("Canvas/RightStick") && App.Shown("Canvas/MiddleStick"));
         start = viewport.position;
         App.Do("press 270 300", "pressed");
         PlayerLoopRunner.RunFor(0.1f);
@@ -171,8 +187,8 @@ public class WorldInputTests
     [Fact]
     public void APanelTappedIsPivotedOnAndPinchAndWheelZoomTillItIsLeft()
     {
-        App.Start(firstRunInProcess: true);
-        var panel = Panel(new Vector3(0, 2, -30)).gameObject;
+        StartFlying("zoomer");
+        var panel = Panel(Of(Camera).position + Of(Camera).forward * 10 + Vector3.up * 3).gameObject;
         var camera = Of(Camera);
 
         App.Do(At(panel.transform.position), "tapped");
@@ -209,7 +225,7 @@ public class WorldInputTests
     [Fact]
     public void TheCameraRidesThenFollowsGoesInsideFliesToAndLeavesAPanel()
     {
-        App.Start(firstRunInProcess: true);
+        StartFlying("rider");
         var viewport = Of("Viewport");
         var camera = Of(Camera);
         var earth = Of(Earth);
@@ -264,7 +280,7 @@ public class WorldInputTests
     [Fact]
     public void ThePlanetsTurnAndTheEarthsOutlineChangesWhileTheCameraIsInItsTrigger()
     {
-        App.Start(firstRunInProcess: true);
+        StartFlying("visitor");
         var outline = (Material)typeof(EarthController).GetField("_outlineMaterial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
             .GetValue(UniverseManager.Instance.Earth);
         Assert.InRange(Turn(Of(Earth), 1), 1.9f, 2.1f);
@@ -282,7 +298,7 @@ public class WorldInputTests
     [Fact]
     public void GyroTouchLookSpeedParticlesAndFeedersFollowTheCamera()
     {
-        App.Start(firstRunInProcess: true);
+        StartFlying("looker");
         var camera = Of(Camera);
         var particles = Player.Commands.Find(Camera + "/SpeedParticles").GetComponent<ParticleSystem>();
 

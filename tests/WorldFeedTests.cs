@@ -131,4 +131,24 @@ public class WorldFeedTests
         PlayerLoopRunner.RunFor(1);
         Assert.Empty(_server.Logged($"[view] ad {video} by user"));
     }
+
+    [Fact]
+    public void AfterLogoutFarPanelsStillGoBackToThePoolAsStars()
+    {
+        MakeAds(_server, "logout-seller@example.com");
+        App.Start(App.SignedIn(_server, "leaving@example.com"));
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0);
+        AppManager.Instance.LogOut();
+        App.RunUntil(() => Object.FindObjectOfType<MediaManager>() != null && Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
+
+        var panel = PanelInPlaceOfAStar(100);
+        var star = panel.transform.position;
+        Camera.main.transform.position = Vector3.zero;
+        App.RunUntil(() => !panel.gameObject.activeSelf);
+        PlayerLoopRunner.RunFor(0.1f);
+        Assert.Equal(30, HiddenStars());
+        Assert.Contains(Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp),
+            e => Vector3.Distance(V(Entities.GetComponentData<LocalTransform>(e).Position), star) < 0.01f);
+        Assert.Equal(WorldMediaObjectsPooler.Instance.AllInstances.Count, Enumerable.Range(0, 40).Count(_ => WorldMediaObjectsPooler.Instance.Get() != null));
+    }
 }

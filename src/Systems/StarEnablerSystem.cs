@@ -24,17 +24,23 @@ namespace Systems
 
             MediaManager.OnMediaToStarTransformationNeed += EnableStar;
         }
-        private void EnableStar(float3 pos)
+        /// <summary>
+        /// Static, so the handler added in OnCreate is the one OnDestroy removes (an instance
+        /// method group would box a new copy of this struct each time), and it queries the default
+        /// world, the one in use after a logout replaces it.
+        /// </summary>
+        private static void EnableStar(float3 pos)
         {
+            var entityManager = World.DefaultGameObjectInjectionWorld.EntityManager;
+            var query = entityManager.CreateEntityQuery(
+                ComponentType.ReadOnly<Star>(),
+                ComponentType.ReadOnly<Disabled>(),
+                ComponentType.ReadWrite<LocalTransform>());
             // Only one star is re-enabled per call: the first disabled star the query returns,
             // wherever it was.
-            if(_query.CalculateEntityCount() > 0)
+            if(query.CalculateEntityCount() > 0)
             {
-                // This uses the default world's EntityManager, not the world that owns this
-                // system.
-                var entityManager = World.DefaultGameObjectInjectionWorld.EntityManager;
-
-                using (var entities = _query.ToEntityArray(Allocator.Temp))
+                using (var entities = query.ToEntityArray(Allocator.Temp))
                 {
                     if (entities.Length > 0)
                     {

@@ -151,4 +151,17 @@ public class WorldFeedTests
             e => Vector3.Distance(V(Entities.GetComponentData<LocalTransform>(e).Position), star) < 0.01f);
         Assert.Equal(WorldMediaObjectsPooler.Instance.AllInstances.Count, Enumerable.Range(0, 40).Count(_ => WorldMediaObjectsPooler.Instance.Get() != null));
     }
+
+    [Fact]
+    public void SponsoredAdsFloatAroundTheCentre()
+    {
+        var (picture, video) = MakeAds(_server, "sponsor@example.com");
+        App.Start(firstRunInProcess: true);
+        var ads = Object.FindObjectOfType<WorldSingleAdsManager>();
+        WorldSingleMediaObjectController[] Shown() => ads.GetComponentsInChildren<WorldSingleMediaObjectController>();
+        App.RunUntil(() => Shown().Length >= 2 && Shown().All(p => p.transform.localScale == new Vector3(10, 10, 10)));
+        Assert.All(Shown(), p => Assert.InRange(p.transform.position.magnitude, 60, 120));
+        Assert.Equal(new[] { video, picture }, Shown().Select(p => p.AdAndOwnerData.adAlbomData.id).OrderByDescending(id => id).Take(2));
+        App.RunUntil(() => Player.Commands.Show("World/SingleAds").Contains("[picture 400x600]"));
+    }
 }

@@ -342,12 +342,14 @@ namespace Player
         }
 
         /// <summary>
-        /// A media panel, saved inactive: its renderer (whose visibility it follows), the video
+        /// A media panel, saved inactive: its renderer (whose visibility it follows), its collider, the video
         /// player its cacher registers, and a hidden trail effect.
         /// </summary>
         private static T Panel<T>(Transform parent, string name) where T : WorldMediaObjectController
         {
-            var panel = Child(parent, name, new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(T), typeof(WorldVideoCacher), typeof(WorldMediaInertialRotator) }, false);
+            var panel = Child(parent, name, new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(Collider), typeof(T), typeof(WorldVideoCacher), typeof(WorldMediaInertialRotator) }, false);
+            // Taps reach it by its layer.
+            panel.layer = LayerMask.NameToLayer("WorldMedia");
             var controller = panel.GetComponent<T>();
             var video = Child(panel.transform, "_videoPlayer", new[] { typeof(VideoPlayer), typeof(AudioSource) }).GetComponent<VideoPlayer>();
             SceneBuilder.Set(controller, "_videoPlayer", video);

@@ -84,28 +84,54 @@ public class WorldFeedTests
 
     private static int HiddenStars() => Entities.CreateEntityQuery(typeof(Star), typeof(Disabled)).CalculateEntityCount();
 
+    /// <summary>
+    /// Signed in, with the sticks on: the stars in view turn into panels (swiping is off).
+    /// </summary>
+    private void StartWithTheSticksOn(string login)
+    {
+        App.Start(App.SignedIn(_server, login));
+        SticksOn();
+    }
+
+    private static void SticksOn()
+    {
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0 && Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
+        Assert.True(RuntimeData.IsMediasSwapingAnimationActive);
+        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
+        App.RunUntil(() => !RuntimeData.IsMediasSwapingAnimationActive);
+    }
+
+    /// <summary>
+    /// The panel shows its ad's first media: the picture downloaded, or the video set.
+    /// </summary>
+    private static void AssertShowsItsAd(WorldMediaObjectController panel)
+    {
+        App.RunUntil(() => panel.AdAndOwnerData != null);
+        var media = panel.AdAndOwnerData.adAlbomData.medias[0];
+        App.RunUntil(() => Player.Commands.Show("World/MediasSwaper/Medias").Contains(media is IImage ? "[picture " : "[video " + media.path));
+    }
+
     [Fact]
     public void StarsInViewBecomePanelsWithTheFeedAdsAndFarPanelsBecomeStarsAgain()
     {
-        var (picture, video) = MakeAds(_server, "stars@example.com");
-        App.Start(firstRunInProcess: true);
-        App.RunUntil(() => HiddenStars() == 30 && Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
-        Assert.Contains("[entities] stars: 2000 (30 hidden", Player.Commands.Show());
+        MakeAds(_server, "stars@example.com");
+        StartWithTheSticksOn("astronomer@example.com");
+        Assert.Contains("[entities] stars: 2000 (", Player.Commands.Show());
+        var hidden = HiddenStars();
+        // Cards left from the swiping become stars where they are once far.
+        var cards = Panels().Count;
 
-        // The newest ad comes first in the feed: the video.
         var first = PanelInPlaceOfAStar(100);
         var firstStar = first.transform.position;
-        App.RunUntil(() => Player.Commands.Show("World/MediasSwaper/Medias").Contains(".mp4, playing]"));
-        Assert.Equal(video, first.AdAndOwnerData.adAlbomData.id);
-        App.RunUntil(() => HiddenStars() == 31);
+        AssertShowsItsAd(first);
+        App.RunUntil(() => HiddenStars() == hidden - cards + 1);
 
         // Looking at another star far from the first, the first panel goes back to the pool and
-        // its star comes back; the new panel shows the picture.
+        // its star comes back; another panel takes the new star's place.
         var second = PanelInPlaceOfAStar(100, 500);
-        App.RunUntil(() => Player.Commands.Show("World/MediasSwaper/Medias").Contains("[picture 400x600]"));
-        Assert.Equal(picture, second.AdAndOwnerData.adAlbomData.id);
+        AssertShowsItsAd(second);
         Assert.False(first.gameObject.activeSelf);
-        App.RunUntil(() => HiddenStars() == 31);
+        App.RunUntil(() => HiddenStars() == hidden - cards + 1);
         Assert.Contains(Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp),
             e => Vector3.Distance(V(Entities.GetComponentData<LocalTransform>(e).Position), firstStar) < 0.01f);
     }
@@ -115,19 +141,15 @@ public class WorldFeedTests
     {
         var seller = App.SignedIn(_server, "viewed@example.com");
         var (_, video) = MakeAds(_server, seller.AuthData);
+        // The swiping cards are panels too: the newest ad drifts into view first.
         App.Start(firstRunInProcess: true);
-        App.RunUntil(() => Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
-        var seen = PanelInPlaceOfAStar(100);
-        App.RunUntil(() => seen.AdAndOwnerData != null);
-        Assert.Equal(video, seen.AdAndOwnerData.adAlbomData.id);
+        App.RunUntil(() => Panels().Any(p => p.AdAndOwnerData?.adAlbomData.id == video && p.GetComponent<Renderer>().isVisible));
         App.RunUntil(() => _server.Logged($"[view] ad {video} by guest").Count == 1);
 
         // Signed in as its owner, the same ad in view sends no view.
         App.Start(seller);
-        App.RunUntil(() => RuntimeData.MyProfileData.id > 0 && Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
-        var panel = PanelInPlaceOfAStar(100);
-        App.RunUntil(() => panel.AdAndOwnerData != null && panel.GetComponent<Renderer>().isVisible);
-        Assert.Equal(video, panel.AdAndOwnerData.adAlbomData.id);
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0);
+        App.RunUntil(() => Panels().Any(p => p.AdAndOwnerData?.adAlbomData.id == video && p.GetComponent<Renderer>().isVisible));
         PlayerLoopRunner.RunFor(1);
         Assert.Empty(_server.Logged($"[view] ad {video} by user"));
     }
@@ -139,14 +161,20 @@ public class WorldFeedTests
         App.Start(App.SignedIn(_server, "leaving@example.com"));
         App.RunUntil(() => RuntimeData.MyProfileData.id > 0);
         AppManager.Instance.LogOut();
-        App.RunUntil(() => Object.FindObjectOfType<MediaManager>() != null && Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
+        App.RunUntil(() => App.Shown(App.Auth + "_loginer"));
+        App.Type(App.Auth + "_loginer/_usernameInput", "leaving@example.com");
+        App.Type(App.Auth + "_loginer/_passwordInput", "password1");
+        App.Click(App.Auth + "_loginer/_loginButton");
+        SticksOn();
+        var hidden = HiddenStars();
+        var cards = Panels().Count;
 
         var panel = PanelInPlaceOfAStar(100);
         var star = panel.transform.position;
         Camera.main.transform.position = Vector3.zero;
         App.RunUntil(() => !panel.gameObject.activeSelf);
         PlayerLoopRunner.RunFor(0.1f);
-        Assert.Equal(30, HiddenStars());
+        Assert.Equal(hidden - cards, HiddenStars());
         Assert.Contains(Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp),
             e => Vector3.Distance(V(Entities.GetComponentData<LocalTransform>(e).Position), star) < 0.01f);
         Assert.Equal(WorldMediaObjectsPooler.Instance.AllInstances.Count, Enumerable.Range(0, 40).Count(_ => WorldMediaObjectsPooler.Instance.Get() != null));

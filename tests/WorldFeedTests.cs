@@ -192,4 +192,39 @@ public class WorldFeedTests
         Assert.Equal(new[] { video, picture }, Shown().Select(p => p.AdAndOwnerData.adAlbomData.id).OrderByDescending(id => id).Take(2));
         App.RunUntil(() => Player.Commands.Show("World/SingleAds").Contains("[picture 400x600]"));
     }
+
+    /// <summary>
+    /// A tap on the middle of the panel on the screen.
+    /// </summary>
+    private static void Tap(Component panel)
+    {
+        var point = Camera.main.WorldToScreenPoint(panel.transform.position);
+        App.Do($"tap {Mathf.RoundToInt(point.x)} {Mathf.RoundToInt(point.y)}", "tapped");
+    }
+
+    private const string Viewer = "Canvas/AdsFeedViewer(Clone)/_adFeedViewer/";
+
+    [Fact]
+    public void ATappedCardOpensTheFeedViewerWithItsAdAndBackClosesIt()
+    {
+        var (_, video) = MakeAds(_server, "tapped@example.com");
+        App.Start(firstRunInProcess: true);
+        App.RunUntil(() => Panels().Any(p => p.AdAndOwnerData?.adAlbomData.id == video && p.GetComponent<Renderer>().isVisible));
+        var card = Panels().First(p => p.AdAndOwnerData?.adAlbomData.id == video);
+
+        Tap(card);
+        App.RunUntil(() => App.Shown(Viewer));
+        Assert.False(App.Shown(App.Menu));
+        var ad = Viewer + "_otherAdAlbomViewerView/_otherAdAlbomViewer/";
+        Assert.Equal("Lessons", App.Text(ad + "_title"));
+        Assert.Equal("About Lessons", App.Text(ad + "_descriptionView/_description"));
+        Assert.Equal("$ 35", App.Text(ad + "_priceObject/_price"));
+        Assert.Equal("https://example.com/Lessons", App.Text(ad + "_linkObject/_link"));
+        Assert.Equal("tapped", App.Text(Viewer + "_profileShortDataViewer/_name"));
+        App.RunUntil(() => Player.Commands.Show(ad + "_mediasParent").Contains("[video "));
+
+        App.Click(ad + "_backButton");
+        App.RunUntil(() => Player.Commands.Find("Canvas/AdsFeedViewer(Clone)") == null);
+        Assert.True(App.Shown(App.Menu));
+    }
 }

@@ -1,5 +1,6 @@
 // The typed commands that stand in for the screen and touch: show, click, type, pick, hold, drag,
-// wait, quit.
+// wait, quit; and for the world's pointer and keys: tap, press, move, release (a finger at a
+// screen point), wheel, key.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,6 +37,11 @@ namespace Player
                     }
                     if (parts.Length > 2 && Find(parts[1])?.GetComponent<TMP_Text>() is { } linked)
                         return ClickLink(linked, parts[2]);
+                    if (Find(string.Join(" ", parts.Skip(1)))?.GetComponent<TMP_InputField>() is { } field && field.gameObject.activeInHierarchy)
+                    {
+                        field.OnSelect(null);
+                        return field.isFocused ? "selected" : "input not interactable";
+                    }
                     var button = Find(string.Join(" ", parts.Skip(1)))?.GetComponent<Button>();
                     if (button == null || !button.gameObject.activeInHierarchy)
                         return "no active button at " + string.Join(" ", parts.Skip(1));
@@ -49,9 +55,13 @@ namespace Player
                         return "no active input field at " + (parts.Length > 1 ? parts[1] : "");
                     if (!input.interactable)
                         return "input not interactable";
-                    input.onSelect.Invoke(input.text);
+                    if (!input.isFocused)
+                        input.onSelect.Invoke(input.text);
                     input.text = parts.Length > 2 ? parts[2] : "";
-                    input.onEndEdit.Invoke(input.text);
+                    if (input.isFocused)
+                        input.DeactivateInputField();
+                    else
+                        input.onEndEdit.Invoke(input.text);
                     return "typed";
                 case "pick":
                     SFB.StandaloneFileBrowser.PathsToPick = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
@@ -59,12 +69,29 @@ namespace Player
                 case "hold":
                     return Hold(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 2f, wait);
                 case "drag":
-                    return Drag(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f);
+                    return Drag(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f, wait);
                 case "wait":
                     wait(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
                     return "";
+                case "tap":
+                case "press":
+                case "move":
+                case "release":
+                    return Pointer(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), wait);
+                case "wheel":
+                    var mouse = Mouse.current ?? InputSystem.AddDevice<Mouse>();
+                    InputSystem.QueueValue(mouse.scroll, new Vector2(0, parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 120f));
+                    return "scrolled";
+                case "key":
+                    var keys = parts.Length > 1 ? parts[1].Split('+').Select(k => InputSystem.FindControl("<Keyboard>/" + k) as ButtonControl).ToList() : null;
+                    if (keys == null || keys.Contains(null))
+                        return "key KEY[+KEY] SECONDS, e.g. key shift+w 2";
+                    keys.ForEach(k => InputSystem.QueueValue(k, 1f));
+                    wait(parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 1f);
+                    keys.ForEach(k => InputSystem.QueueValue(k, 0f));
+                    return "released " + parts[1];
                 default:
-                    return "commands: show [PATH], click PATH, type PATH TEXT, pick FILE..., hold PATH [SECONDS], drag PATH DX, wait SECONDS, quit";
+                    return "commands: show [PATH], click PATH, type PATH TEXT, pick FILE..., hold PATH [SECONDS], drag PATH DX, wait SECONDS, quit, tap X Y, press X Y [2], move X Y [2], release [2], wheel DELTA, key KEY[+KEY] SECONDS";
             }
         }
 
@@ -108,16 +135,20 @@ namespace Player
 
         /// <summary>
         /// A horizontal drag from the middle of the object by DX screen pixels (negative to the
-        /// left), in ten steps.
+        /// left), in ten steps a frame each. As the event system does, the press goes to the
+        /// first object up the hierarchy that takes presses, the drag to the first that takes
+        /// drags, and the release to both.
         /// </summary>
-        private static string Drag(string path, float dx)
+        private static string Drag(string path, float dx, Action<float> wait)
         {
             var target = Find(path);
             if (target == null || !target.activeInHierarchy)
                 return "no active object at " + path;
             var start = Center(target);
             var data = new PointerEventData(EventSystem.current) { position = start };
-            var dragged = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+            var pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            var dragged = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler)
+                ?? target.GetComponentsInParent<IDragHandler>().OfType<Component>().FirstOrDefault()?.gameObject;
             if (dragged == null)
                 return "nothing to drag at " + path;
             for (var i = 1; i <= 10; i++)
@@ -126,7 +157,10 @@ namespace Player
                 data.delta = position - data.position;
                 data.position = position;
                 ExecuteEvents.ExecuteHierarchy(dragged, data, ExecuteEvents.dragHandler);
+                wait(0.02f);
             }
+            if (pressed != null)
+                ExecuteEvents.ExecuteHierarchy(pressed, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(dragged, data, ExecuteEvents.endDragHandler);
             return "dragged";
         }
@@ -138,6 +172,31 @@ namespace Player
             var corners = new Vector3[4];
             rect.GetWorldCorners(corners);
             return (corners[0] + corners[2]) / 2;
+        }
+
+        /// <summary>
+        /// A finger at a screen point in pixels (the first one, or the second with a last argument 2):
+        /// tap X Y, press X Y, move X Y, release. The next frame reads it.
+        /// </summary>
+        private static string Pointer(string[] parts, Action<float> wait)
+        {
+            var numbers = parts.Skip(1).Select(p => float.Parse(p, CultureInfo.InvariantCulture)).ToList();
+            var second = numbers.Count == (parts[0] == "release" ? 1 : 3) && numbers.Last() == 2;
+            var touch = Touchscreen.current.touches[second ? 1 : 0];
+            if (parts[0] != "release")
+            {
+                if (numbers.Count < 2)
+                    return parts[0] + " X Y";
+                InputSystem.QueueValue(touch.position, new Vector2(numbers[0], numbers[1]));
+            }
+            if (parts[0] == "tap" || parts[0] == "press")
+                InputSystem.QueueValue(touch.press, 1f);
+            // A tap lifts the finger a frame after it touched.
+            if (parts[0] == "tap")
+                wait(0.02f);
+            if (parts[0] == "tap" || parts[0] == "release")
+                InputSystem.QueueValue(touch.press, 0f);
+            return parts[0] == "tap" ? "tapped" : parts[0] == "press" ? "pressed" : parts[0] == "move" ? "moved" : "released";
         }
 
         public static IEnumerable<GameObject> Roots() =>
@@ -168,25 +227,56 @@ namespace Player
             var text = new StringBuilder();
             var start = path == null ? Roots() : new[] { Find(path) }.Where(g => g != null);
             foreach (var root in start)
-                Describe(root, 0, text);
+                Describe(root, 0, text, path != null);
+            if (path == null)
+                text.Append(Entities());
             return text.ToString();
         }
 
-        private static void Describe(GameObject gameObject, int depth, StringBuilder text)
+        /// <summary>
+        /// The star field as the default world holds it: the stars, those hidden (turned into
+        /// panels or kept in reserve) and those that drift, and the media entities.
+        /// </summary>
+        private static string Entities()
+        {
+            var world = Unity.Entities.World.DefaultGameObjectInjectionWorld;
+            if (world == null || !world.IsCreated)
+                return "";
+            int Count(params Unity.Entities.ComponentType[] types) => world.EntityManager.CreateEntityQuery(types).CalculateEntityCount();
+            var (star, disabled) = (typeof(Components.Star), typeof(Unity.Entities.Disabled));
+            return $"[entities] stars: {Count(star) + Count(star, disabled)} ({Count(star, disabled)} hidden, " +
+                   $"{Count(star, typeof(Components.Movable)) + Count(star, typeof(Components.Movable), disabled)} movable), " +
+                   $"media: {Count(typeof(Components.Tags.Media), disabled)}\n";
+        }
+
+        private static void Describe(GameObject gameObject, int depth, StringBuilder text, bool pose = false)
         {
             if (!gameObject.activeInHierarchy)
                 return;
             text.Append(' ', depth * 2).Append(gameObject.name);
+            // A 3D object's world pose, where it is not at the origin unturned (always for the one asked for).
+            var transform = gameObject.transform;
+            if (!(transform is RectTransform) && gameObject.GetComponentInParent<Canvas>(true) == null && gameObject.GetComponent<UnityEngine.EventSystems.UIBehaviour>() == null && (pose || transform.position != Vector3.zero || transform.rotation != Quaternion.identity))
+                text.Append(" at ").Append(transform.position).Append(" turned ").Append(transform.rotation.eulerAngles);
             if (gameObject.GetComponent<TMP_InputField>() is { } input)
                 text.Append(input.interactable ? " [input: \"" : " [input, off: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
             else if (gameObject.GetComponent<TMP_Text>() is { } label)
                 text.Append(" \"").Append(label.text).Append('"');
+            else if (gameObject.GetComponent<Text>() is { } legacyLabel)
+                text.Append(" \"").Append(legacyLabel.text).Append('"');
             if (gameObject.GetComponent<RawImage>() is { } picture && picture.texture != null)
                 text.Append(" [picture ").Append(picture.texture.width).Append('x').Append(picture.texture.height).Append(']');
+            if (gameObject.GetComponent<AudioSource>() is { isPlaying: true })
+                text.Append(" [playing]");
             if (gameObject.GetComponent<Button>() is { } button)
                 text.Append(button.interactable ? " [button]" : " [button, off]");
             if (gameObject.GetComponent<Toggle>() is { } toggle)
                 text.Append(toggle.isOn ? " [toggle: on]" : " [toggle: off]");
+            // What a 3D object shows: the picture on its material, or its video.
+            if (gameObject.GetComponent<Renderer>()?.materials.Select(m => m?.GetTexture("_BaseMap")).FirstOrDefault(t => t != null) is { } mapped)
+                text.Append($" [picture {mapped.width}x{mapped.height}]");
+            if (gameObject.GetComponent<UnityEngine.Video.VideoPlayer>() is { enabled: true } video && video.url.Length > 0)
+                text.Append($" [video {video.url}{(video.isPlaying ? ", playing" : video.isPaused ? ", paused" : "")}]");
             text.AppendLine();
             if (gameObject.GetComponent<TMP_InputField>() != null)
                 return;

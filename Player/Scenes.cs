@@ -602,8 +602,8 @@ namespace Player
 
         /// <summary>
         /// My profile page: the first view (profile fields, main media, the albums and settings
-        /// panels), the personal album maker and the album viewer. The ad lists and viewers are
-        /// left to the default filling (AddMyAds adds them).
+        /// panels), the personal album maker and the album viewer; AddMyAds adds my ads and
+        /// saved ads.
         /// </summary>
         private static GameObject BuildMyProfile()
         {

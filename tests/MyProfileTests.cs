@@ -98,7 +98,7 @@ public class MyProfileTests
         Toast("Name successfully updated");
         Assert.Equal("Hank", (string)Me(_server, token)["name"]);
 
-        PlayerLoopRunner.RunFor(3);
+        App.RunUntil(() => !Player.Commands.Show("PopUps").Contains("successfully updated"));
         App.Type(First + "_bio", "Bikes and boards");
         PlayerLoopRunner.RunFor(1);
         Assert.DoesNotContain("successfully updated", Player.Commands.Show("PopUps"));
@@ -141,11 +141,12 @@ public class MyProfileTests
         Assert.False(App.Shown(Alboms) || App.Shown(First + "_parentView/_bottomView/_settingsView"));
 
         App.Click(First + "_parentView/_topView/_topViewButton");
-        App.RunUntil(() => App.Shown(Alboms));
         PlayerLoopRunner.RunFor(1);
+        Assert.True(App.Shown(Alboms));
         App.Click(First + "_parentView/_bottomView/_bottomViewButton");
-        App.RunUntil(() => App.Shown(First + "_parentView/_bottomView/_settingsView") && !App.Shown(Alboms));
-        PlayerLoopRunner.RunFor(1);
+        PlayerLoopRunner.RunFor(1.5f);
+        Assert.True(App.Shown(First + "_parentView/_bottomView/_settingsView"));
+        Assert.False(App.Shown(Alboms));
         Assert.False(App.Shown("PopUps/_uiInputDisabler"));
     }
 

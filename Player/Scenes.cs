@@ -98,7 +98,7 @@ namespace Player
             var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
             // The world's page: shown again, it plays the world's videos.
-            var items = Child(menu.transform, "_menuItems", new[] { typeof(Utility.CurrentPageSeter) });
+            var items = Child(menu.transform, "_menuItems", new[] { typeof(RectTransform), typeof(Utility.CurrentPageSeter) });
             SceneBuilder.Set(menu, "_menuItems", items);
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));

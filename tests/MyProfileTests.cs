@@ -83,7 +83,7 @@ public class MyProfileTests
         Assert.Equal("input not interactable", Player.Commands.Run("type " + First + "_email x@myprofile.example.com", _ => { }));
 
         App.Click(First + "_backButton");
-        App.RunUntil(() => !App.Shown(Page));
+        App.RunUntil(() => Player.Commands.Find(Page) == null && App.Shown(App.Menu + "_myProfileButton"));
     }
 
     [Fact]

@@ -98,7 +98,7 @@ namespace Player
             var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
             // The world's page: shown again, it plays the world's videos.
-            var items = Child(menu.transform, "_menuItems", new[] { typeof(Utility.CurrentPageSeter) });
+            var items = Child(menu.transform, "_menuItems", new[] { typeof(RectTransform), typeof(Utility.CurrentPageSeter) });
             SceneBuilder.Set(menu, "_menuItems", items);
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
@@ -606,8 +606,8 @@ namespace Player
 
         /// <summary>
         /// My profile page: the first view (profile fields, main media, the albums and settings
-        /// panels), the personal album maker and the album viewer. The ad lists and viewers are
-        /// left to the default filling (AddMyAds adds them).
+        /// panels), the personal album maker and the album viewer; AddMyAds adds my ads and
+        /// saved ads.
         /// </summary>
         private static GameObject BuildMyProfile()
         {

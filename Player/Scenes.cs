@@ -3,10 +3,15 @@
 // with the player loop and the Addressables stand-in.
 using System;
 using System.Linq;
+using Baking.AutoAuthoring;
+using System.Collections.Generic;
+using Cinemachine;
 using TMPro;
 using Unity.Entities;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityEngine.VFX;
 using UnityEngine.Video;
 using Zenject;
 
@@ -24,6 +29,10 @@ namespace Player
             PlayerLoopRunner.RegisterPrefab("Prefabs/Authenticator", BuildAuthenticator);
             PlayerLoopRunner.RegisterPrefab("Prefabs/MyProfile", BuildMyProfile);
             PlayerLoopRunner.RegisterPrefab("Prefabs/OtherProfile", BuildOtherProfile);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdsFeedViewer", BuildAdsFeedViewer);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementMaker", BuildAdvertisementMaker);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessView", BuildAdUploadingSuccessView);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessButterfly", BuildAdUploadingSuccessButterfly);
         }
 
         /// <summary>
@@ -36,6 +45,9 @@ namespace Player
             Register();
             if (options.Length > 0 && options[0] == SamplesScene)
                 PlayerLoopRunner.RegisterScene(0, SamplesScene, _ => BuildSamples(options.Length > 1 ? options[1] : ""));
+            // The project's physics setting: taps and presses go through the planets' and the
+            // camera's triggers.
+            Physics.queriesHitTriggers = false;
             DefaultWorldInitialization.Initialize("Default World");
             PlayerLoopRunner.Boot(typeof(AppInitializer).Assembly);
         }
@@ -85,26 +97,275 @@ namespace Player
             var canvas = scene.Root("Canvas", typeof(Canvas));
             var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
-            var items = Child(menu.transform, "_menuItems");
+            // The world's page: shown again, it plays the world's videos.
+            var items = Child(menu.transform, "_menuItems", new[] { typeof(Utility.CurrentPageSeter) });
             SceneBuilder.Set(menu, "_menuItems", items);
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
             SceneBuilder.Set(menu, "_otherProfileButton", Button(items.transform, "_otherProfileButton", "Profile"));
-            SceneBuilder.Set(menu, "_adMakerButton", Button(items.transform, "_adMakerButton", "Post an ad"));
-            // The report and block views the ad menus open; they wait hidden on the canvas.
+            var adMaker = Button(items.transform, "_adMakerButton", "Post an ad");
+            SceneBuilder.Set(menu, "_adMakerButton", adMaker);
             var installer = context.GetComponent<GameInstaller>();
+            // The ad maker shrinks onto this button while an ad uploads, with the spinner on it.
+            SceneBuilder.Set(installer, "_uploaderButton", adMaker.transform);
+            SceneBuilder.Set(installer, "_uploaderButtonLoading", Child(adMaker.transform, "Loading", new[] { typeof(Image) }, false));
+            // The report and block views the ad menus open; they wait hidden on the canvas.
             SceneBuilder.Set(installer, "_postReportView", ReportView(canvas.transform, "_postReportView", ReportType.post));
             SceneBuilder.Set(installer, "_userReportView", ReportView(canvas.transform, "_userReportView", ReportType.user));
             var ui = scene.Root<UI.UIManager>("UI");
             SceneBuilder.Set(ui, "_autheCanvas", scene.Root("AuthCanvas", typeof(Canvas)).GetComponent<Canvas>());
 
+            // One butterfly an ad in review, under the parent PrefabsInstaller gives the butterflies.
+            var butterflies = scene.Root<ButterflysManager>("Butterflies");
+            SceneBuilder.Set(butterflies, "_butterflayDistanceFromView", 5f);
+            SceneBuilder.Set(context.GetComponent<PrefabsInstaller>(), "_butterflaysParent", butterflies.transform);
+            BuildWorldInputAndCamera(scene, canvas, camera);
             // The star systems read the camera and the stars' alignment through WorldManager.
-            scene.Root<WorldManager>("World");
+            BuildWorld(scene, scene.Root<WorldManager>("World"));
             // Holding a media vibrates through it.
             scene.Root<AudioManager>();
             // Last, so the managers it calls in its Awake are there.
             scene.Root<AppManager>();
             scene.Finish();
+        }
+
+        /// <summary>
+        /// The world's input and camera: the event system, InputManager with the zoom and navigation
+        /// relays, the sticks on the canvas, the camera rig (viewport, camera with its trigger
+        /// colliders and effects, follow camera, tunnel path and cart), the planets on the "Earth"
+        /// layer and the sky spheres. The camera starts 40 units in front of the Earth at the origin.
+        /// </summary>
+        private static void BuildWorldInputAndCamera(SceneBuilder scene, GameObject canvas, GameObject camera)
+        {
+            scene.Root<EventSystem>("EventSystem");
+            // The sticks are direct children of the full-screen canvas: their touch maths takes its
+            // centre as origin. Movement on the left, look on the right, the mixed one above them.
+            var left = Stick<StickController>(canvas, "LeftStick", new Vector2(0, 0), new Vector2(0.5f, 0.35f));
+            var right = Stick<StickController>(canvas, "RightStick", new Vector2(0.5f, 0), new Vector2(1, 0.35f));
+            var middle = Stick<MixedStickController>(canvas, "MiddleStick", new Vector2(0.25f, 0.35f), new Vector2(0.75f, 0.45f));
+            var sticks = Child(canvas.transform, "Sticks", new[] { typeof(RectTransform), typeof(SticksManager) }).GetComponent<SticksManager>();
+            FullScreen(sticks.transform);
+            var head = Child(sticks.transform, "_head", new[] { typeof(RectTransform) });
+            var headRect = (RectTransform)head.transform;
+            (headRect.anchorMin, headRect.anchorMax, headRect.anchoredPosition) = (Vector2.one, Vector2.one, new Vector2(-100, -100));
+            SceneBuilder.Set(sticks, "_head", headRect);
+            SceneBuilder.Set(sticks, "_sticksEnablerButton", Child(head.transform, "_sticksEnablerButton", new[] { typeof(Image), typeof(Button) }).GetComponent<Button>());
+            SceneBuilder.Set(sticks, "_pointMaterial", Blank("StickPoint"));
+            foreach (var (field, stick) in new[] { ("_leftStick", left), ("_middleStick", middle), ("_rightStick", right) })
+                SceneBuilder.Set(sticks, field, stick);
+
+            var input = scene.Root("InputManager", typeof(InputManager), typeof(ZoomInputHandler));
+            foreach (var (field, stick) in new[] { ("_movementStick", left), ("_lookStick", right), ("_mixedStick", middle) })
+                SceneBuilder.Set(input.GetComponent<InputManager>(), field, stick);
+            scene.Root<NavigationManager>("Navigation");
+
+            // The camera rig: the states move the viewport (the dolly cart moves it along the tunnel
+            // path), the camera is its child.
+            var viewport = scene.Root("Viewport", typeof(CinemachineDollyCart));
+            viewport.transform.position = new Vector3(0, 0, -40);
+            camera.transform.SetParent(viewport.transform, false);
+            var controller = camera.AddComponent<CameraController>();
+            camera.AddComponent<CamGyroLook>();
+            var cart = viewport.GetComponent<CinemachineDollyCart>();
+            cart.enabled = false;
+            cart.m_Speed = 40;
+            cart.m_Path = scene.Root("TunnelPath", typeof(CinemachineSmoothPath)).GetComponent<CinemachineSmoothPath>();
+            cart.m_Path.enabled = false;
+            controller.cinemachineDollyCart = cart;
+            controller.cinemachineSmoothPath = cart.m_Path;
+            controller.followObjectCamera = Child(scene.Root("FollowCamera").transform, "followObjectCamera", new[] { typeof(CinemachineVirtualCamera) }, false).GetComponent<CinemachineVirtualCamera>();
+            controller.windEffect = Child(camera.transform, "windEffect", new[] { typeof(ParticleSystem) });
+            // The planets see the camera by its "Camera" collider, the sky video by its "CameraTrigger" one.
+            foreach (var tag in new[] { "Camera", "CameraTrigger" })
+                Trigger(Child(camera.transform, tag, new[] { typeof(Collider) })).tag = tag;
+            var speed = Child(camera.transform, "SpeedParticles", new[] { typeof(ParticleSystem), typeof(CameraMovementVisualEffectsController) });
+            speed.transform.localPosition = new Vector3(0, 0, 4);
+            SceneBuilder.Set(speed.GetComponent<CameraMovementVisualEffectsController>(), "m_ParticleSystem", speed.GetComponent<ParticleSystem>());
+            var inside = Child(camera.transform, "ToInsideVFX", new[] { typeof(ParticleSystem), typeof(CamToInsideVFXController) }, false).GetComponent<CamToInsideVFXController>();
+            SceneBuilder.Set(inside, "_particle", inside.GetComponent<ParticleSystem>());
+            SceneBuilder.Set(inside, "_duration", 1f);
+            SceneBuilder.Set(inside, "_trialsTargetWidth", new Vector2(0.1f, 0.3f));
+            controller.insideEffect = inside;
+            foreach (var (name, feeder, id) in new[] { ("PositionVFX", typeof(VFXObjectPositionSeter), "Position"), ("DirectionVFX", typeof(VFXObjectDirectionSeter), "Direction"),
+                ("AngleVFX", typeof(VFXCameraUpAndObjectDirectionAngleSeter), "Angle") })
+                SceneBuilder.Set(Child(camera.transform, name, new[] { typeof(VisualEffect), feeder }).GetComponent(feeder), "_id", id);
+            var freeLook = scene.Root("FreeLook", typeof(CinemachineFreeLook), typeof(FreeLookCameraControl));
+            SceneBuilder.Set(freeLook.GetComponent<FreeLookCameraControl>(), "_cinemachineFreeLook", freeLook.GetComponent<CinemachineFreeLook>());
+
+            // The Earth at the origin and the Moon on its orbit; each planet's body is on the "Earth"
+            // layer, its trigger round it notices the camera.
+            var universe = scene.Root<UniverseManager>("Universe");
+            var earth = Planet<EarthController>(universe.transform, "Earth", Vector3.zero, 10, ScriptableObject.CreateInstance<PlanetData>());
+            SceneBuilder.Set(earth, "_outlineMaterial", Blank("EarthOutline"));
+            SceneBuilder.Set(earth, "_outsideLookColor", new Color(0.2f, 0.6f, 2f, 1f));
+            SceneBuilder.Set(earth, "_insideLookColor", new Color(2f, 0.8f, 0.2f, 1f));
+            var rotator = earth.Planet.AddComponent<EarthInertialRotator>();
+            SceneBuilder.Set(rotator, "_speed", 5f);
+            SceneBuilder.Set(rotator, "_acceleration", 0.5f);
+            SceneBuilder.Set(rotator, "_soundStepAngle", 15f);
+            var ticks = new Pooler<AudioSource>();
+            SceneBuilder.Set(ticks, "_instances", new List<AudioSource> { Child(earth.transform, "Tick", new[] { typeof(AudioSource) }).GetComponent<AudioSource>() });
+            ((ISerializationCallbackReceiver)ticks).OnAfterDeserialize();
+            SceneBuilder.Set(rotator, "_soundPooler", ticks);
+            var orbit = Child(universe.transform, "MoonOrbit");
+            var moon = Planet<MoonController>(orbit.transform, "Moon", new Vector3(25, 0, 0), 3, ScriptableObject.CreateInstance<OrbitalPlanetData>());
+            SceneBuilder.Set(moon, "_orbit", orbit);
+            SceneBuilder.Set(universe, "_earth", earth);
+            SceneBuilder.Set(universe, "_moon", moon);
+            var pointer = Child(canvas.transform, "EarthPointer", new[] { typeof(RectTransform), typeof(ObjectDirectionShower) }).GetComponent<ObjectDirectionShower>();
+            var arrowRotator = Child(pointer.transform, "_rotator", new[] { typeof(RectTransform) });
+            Child(arrowRotator.transform, "Arrow", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(pointer, "_rotator", arrowRotator.transform);
+            SceneBuilder.Set(pointer, "_rectTransform", (RectTransform)canvas.transform);
+            SceneBuilder.Set(pointer, "_worldObject", earth.transform);
+            SceneBuilder.Set(pointer, "_renderer", earth.Planet.GetComponent<MeshRenderer>());
+
+            // The sky: a sphere that fades out with distance, and a video sphere that fades while the
+            // camera is inside its trigger.
+            var sky = scene.Root("SkyboxSphere", typeof(MeshRenderer), typeof(SkyboxSphereOpacityHandler));
+            sky.transform.localScale = Vector3.one * 2000;
+            sky.GetComponent<MeshRenderer>().material = Blank("Skybox");
+            SceneBuilder.Set(sky.GetComponent<SkyboxSphereOpacityHandler>(), "_alphaDistsnceMin", 100f);
+            SceneBuilder.Set(sky.GetComponent<SkyboxSphereOpacityHandler>(), "_alphaDistanceMax", 1000f);
+            var sphereVideo = scene.Root("SphereVideo", typeof(MeshRenderer), typeof(SphereVideoController));
+            sphereVideo.GetComponent<MeshRenderer>().material = Blank("SphereVideo");
+            var videoTrigger = Trigger(Child(sphereVideo.transform, "_alphaModifyTrigger", new[] { typeof(Collider) }));
+            videoTrigger.transform.localScale = Vector3.one * 200;
+            var sphere = sphereVideo.GetComponent<SphereVideoController>();
+            SceneBuilder.Set(sphere, "_renderer", sphereVideo.GetComponent<MeshRenderer>());
+            SceneBuilder.Set(sphere, "_alphaModifyTrigger", videoTrigger.GetComponent<Collider>());
+            SceneBuilder.Set(sphere, "_curve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
+            SceneBuilder.Set(sphere, "_alphaDistance", new MinMax(20, 100));
+        }
+
+        /// <summary>
+        /// A material asset of the scene, a blank placeholder for the missing art.
+        /// </summary>
+        public static Material Blank(string name)
+        {
+            var material = (Material)Activator.CreateInstance(typeof(Material), true);
+            material.name = name;
+            return material;
+        }
+
+        private static GameObject Trigger(GameObject collider)
+        {
+            collider.GetComponent<Collider>().isTrigger = true;
+            return collider;
+        }
+
+        private static void FullScreen(Transform transform)
+        {
+            var rect = (RectTransform)transform;
+            (rect.anchorMin, rect.anchorMax, rect.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
+        }
+
+        /// <summary>
+        /// A stick over its part of the screen, with its stick and pivot images hidden until pressed.
+        /// </summary>
+        private static T Stick<T>(GameObject canvas, string name, Vector2 anchorMin, Vector2 anchorMax) where T : StickController
+        {
+            var stick = Child(canvas.transform, name, new[] { typeof(RectTransform), typeof(Image), typeof(T) });
+            var rect = (RectTransform)stick.transform;
+            (rect.anchorMin, rect.anchorMax, rect.sizeDelta) = (anchorMin, anchorMax, Vector2.zero);
+            var controller = stick.GetComponent<T>();
+            SceneBuilder.Set(controller, "m_Canvas", (RectTransform)canvas.transform);
+            SceneBuilder.Set(controller, "m_MaxDistance", 100f);
+            foreach (var part in new[] { "m_Stick", "m_Pivot" })
+            {
+                var image = Child(stick.transform, part, new[] { typeof(Image) }, false);
+                ((RectTransform)image.transform).anchorMin = ((RectTransform)image.transform).anchorMax = Vector2.zero;
+                SceneBuilder.Set(controller, part, image.transform);
+                SceneBuilder.Set(controller, part + "Image", image.GetComponent<Image>());
+            }
+            SceneBuilder.Set(controller, "m_StickAlpha", new MinMaxNormalized { min = 0.3f, max = 1f });
+            SceneBuilder.Set(controller, "m_PivotAlpha", new MinMaxNormalized { min = 0.2f, max = 0.8f });
+            return controller;
+        }
+
+        /// <summary>
+        /// A planet: its turning body on the "Earth" layer (a collider the size of the body) and a
+        /// trigger three times as wide round it.
+        /// </summary>
+        private static T Planet<T>(Transform parent, string name, Vector3 position, float size, PlanetData data) where T : PlanetController
+        {
+            var planet = Child(parent, name, new[] { typeof(T) }).GetComponent<T>();
+            planet.transform.localPosition = position;
+            var body = Child(planet.transform, "_planet", new[] { typeof(MeshRenderer), typeof(Collider) });
+            body.layer = LayerMask.NameToLayer("Earth");
+            body.transform.localScale = Vector3.one * size;
+            var trigger = Trigger(Child(planet.transform, "_trigger", new[] { typeof(Collider) }));
+            trigger.transform.localScale = Vector3.one * size * 3;
+            SceneBuilder.Set(planet, "_planet", body);
+            SceneBuilder.Set(planet, "_trigger", trigger.GetComponent<Collider>());
+            SceneBuilder.Set(planet, "_planetData", data);
+            return planet;
+        }
+
+        /// <summary>
+        /// The universe under World: the star field's authorings (as a subscene bakes them), the
+        /// pooled feed panels the stars turn into, the sponsored ads, the panel's detail canvas and
+        /// the managers that run them.
+        /// </summary>
+        private static void BuildWorld(SceneBuilder scene, WorldManager world)
+        {
+            var ecs = Child(world.transform, "Stars", new[] { typeof(StarsSpawnerAuthoring), typeof(MediaSpawnerAuthoring), typeof(StarsMediasSwaperAuthoring) });
+            var stars = ecs.GetComponent<StarsSpawnerAuthoring>();
+            stars.ComponentData = new Components.StarsSpawner { count = 2000, envairementRadius = 1500 };
+            stars.SetEntityReference("prefab", PlayerLoopRunner.BuildPrefab(() => new GameObject("Star", typeof(MeshFilter), typeof(MeshRenderer))));
+            var medias = ecs.GetComponent<MediaSpawnerAuthoring>();
+            medias.ComponentData = new Components.MediaSpawner { count = 20 };
+            medias.SetEntityReference("prefab", PlayerLoopRunner.BuildPrefab(() => new GameObject("Media", typeof(MeshFilter), typeof(MeshRenderer))));
+
+            // The feed panels: the pool's children, which the swiping mode also moves.
+            var swaper = Child(world.transform, "MediasSwaper", new[] { typeof(WorldMediasSwaper) }).GetComponent<WorldMediasSwaper>();
+            var pool = Child(swaper.transform, "Medias", new[] { typeof(WorldMediaObjectsPooler) });
+            SceneBuilder.Set(swaper, "_mediasTransform", pool.transform);
+            SceneBuilder.Set(swaper, "_mediasDefaultParent", swaper.transform);
+            Child(Child(swaper.transform, "_swipeVFXParent", active: false).transform, "Swipe", new[] { typeof(VisualEffect) });
+            for (var i = 0; i < 20; i++)
+                Panel<WorldMediaObjectController>(pool.transform, "WorldMedia");
+
+            var ads = Child(world.transform, "SingleAds", new[] { typeof(WorldSingleAdsManager) }).GetComponent<WorldSingleAdsManager>();
+            var adsPool = new MonoPooler<WorldSingleMediaObjectController>();
+            SceneBuilder.Set(adsPool, "_instances", Enumerable.Range(0, 3).Select(_ => Panel<WorldSingleMediaObjectController>(ads.transform, "SingleAd")).ToList());
+            ((ISerializationCallbackReceiver)adsPool).OnAfterDeserialize();
+            SceneBuilder.Set(ads, "_medasPooler", adsPool);
+            SceneBuilder.Set(ads, "_startDistanceFromGalaxyCentre", new MinMax(60, 120));
+            SceneBuilder.Set(ads, "_scale", new Vector3(10, 10, 10));
+            SceneBuilder.Set(ads, "_scaleAnimDuration", 1f);
+
+            var details = Child(world.transform, "WorldMediaCanvas", new[] { typeof(RectTransform), typeof(Canvas), typeof(WorldMediaCanvasController) }, false);
+            SceneBuilder.Set(details.GetComponent<WorldMediaCanvasController>(), "_defaultPrent", world.transform);
+            scene.Root<MediaManager>();
+            scene.Root<VideoManager>();
+        }
+
+        /// <summary>
+        /// A media panel, saved inactive: its renderer (whose visibility it follows), the video
+        /// player its cacher registers, and a hidden trail effect.
+        /// </summary>
+        private static T Panel<T>(Transform parent, string name) where T : WorldMediaObjectController
+        {
+            var panel = Child(parent, name, new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(T), typeof(WorldVideoCacher), typeof(WorldMediaInertialRotator) }, false);
+            var controller = panel.GetComponent<T>();
+            var video = Child(panel.transform, "_videoPlayer", new[] { typeof(VideoPlayer), typeof(AudioSource) }).GetComponent<VideoPlayer>();
+            SceneBuilder.Set(controller, "_videoPlayer", video);
+            SceneBuilder.Set(controller, "_audioSource", video.GetComponent<AudioSource>());
+            SceneBuilder.Set(controller, "_meshRenderer", panel.GetComponent<MeshRenderer>());
+            SceneBuilder.Set(controller, "_meshFilter", panel.GetComponent<MeshFilter>());
+            SceneBuilder.Set(panel.GetComponent<WorldVideoCacher>(), "_videoPlayer", video);
+            var rotator = panel.GetComponent<WorldMediaInertialRotator>();
+            SceneBuilder.Set(rotator, "_worldMediaObjectController", controller);
+            SceneBuilder.Set(rotator, "_speed", 1f);
+            SceneBuilder.Set(rotator, "_acceleration", 1f);
+            var adText = Child(panel.transform, "_adText", new[] { typeof(TextMeshPro) }, false);
+            adText.GetComponent<TextMeshPro>().text = "AD";
+            SceneBuilder.Set(controller, "_adText", adText.transform);
+            Child(panel.transform, "Trail", new[] { typeof(VisualEffect) }, false);
+            if (typeof(T) == typeof(WorldSingleMediaObjectController))
+                panel.AddComponent<LookToCamOnBecameVisible>();
+            return controller;
         }
 
         /// <summary>
@@ -189,6 +450,155 @@ namespace Player
             SceneBuilder.Set(manager, "_skipAuthenticationButton2", Button(register.transform, "_skipAuthenticationButton2", "Skip"));
             return prefab.Finish();
         }
+        /// <summary>
+        /// Another user's profile: the header, their personal albums behind the top-view button,
+        /// their ads below it, and the album and ad viewers that open over the page.
+        /// </summary>
+        private static GameObject BuildOtherProfile()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("OtherProfile", typeof(RectTransform), typeof(OtherProfileManager), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
+            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.OtherProfile);
+            var manager = root.GetComponent<OtherProfileManager>();
+            SceneBuilder.Set(manager, "_loader", Child(root.transform, "_loader", active: false));
+            // The own-profile album grid the manager names is not used on this page.
+            SceneBuilder.Set(manager, "_albomsView", View<UI.ProfilePersonalAlbomsView>(root, "_albomsView", false));
+
+            var firstView = View<OtherProfileFirstViewController>(root, "_firstView", true);
+            SceneBuilder.Set(manager, "_firstView", firstView);
+            var back = Button(firstView.transform, "_backButton", "Back");
+            back.gameObject.AddComponent<Canvas>();
+            back.gameObject.AddComponent<GraphicRaycaster>();
+            back.onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
+            SceneBuilder.Set(firstView, "_backButton", back.gameObject);
+            var header = Child(firstView.transform, "_parentView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(firstView, "_parentView", header.transform);
+            var mainMedia = Child(header.transform, "_profileMainMediaView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(firstView, "_profileMainMediaView", mainMedia);
+            Media<UI.AlbomImage>(mainMedia.transform, "Image");
+            Media<UI.AlbomVideo>(mainMedia.transform, "Video").gameObject.SetActive(false);
+            var karma = View<Karma>(header, "_karma", true);
+            SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
+            SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
+            SceneBuilder.Set(firstView, "_karma", karma);
+            foreach (var field in new[] { "_name", "_bio" })
+            {
+                var changer = View<Utility.UI.TextFieldAutoImageChanger>(header, field, true);
+                var text = Child(changer.transform, "Text", new[] { typeof(Utility.UI.TextAutomover) });
+                SceneBuilder.Set(changer, "_text", text.GetComponent<TextMeshProUGUI>());
+                SceneBuilder.Set(firstView, field, changer);
+                SceneBuilder.Set(firstView, field + "Automover", text.GetComponent<Utility.UI.TextAutomover>());
+            }
+            SceneBuilder.Set(firstView, "_topViewButton", Button(firstView.transform, "_topViewButton", "Albums"));
+            var medias = Child(firstView.transform, "_mediasView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(firstView, "_mediasView", medias.transform);
+            var albums = Child(medias.transform, "_albomsView", new[] { typeof(RectTransform), typeof(UI.OtherProfilePersonalAlbomsView), typeof(GridLayoutGroup) }).GetComponent<UI.OtherProfilePersonalAlbomsView>();
+            ((RectTransform)albums.transform).sizeDelta = new Vector2(1080, 1920);
+            var albumsContent = Child(albums.transform, "_content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(albums, "_content", albumsContent.transform);
+            SceneBuilder.Set(albums, "_grid", albums.GetComponent<GridLayoutGroup>());
+            SceneBuilder.Set(firstView, "_albomsView", albums);
+            SceneBuilder.Set(firstView, "_albomsViewContent", albumsContent.transform);
+            SceneBuilder.Set(albums, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var card = Card<UI.OtherPersonalAlbomPreviewer>("AlbumCard", out var description);
+                SceneBuilder.Set(card, "_title", Text(card.transform, "_title"));
+                SceneBuilder.Set(card, "_description", description);
+                card.GetComponent<Button>().onClick.AddPersistentListener(card.ButtonClickHandler);
+                return card.gameObject;
+            }).GetComponent<UI.OtherPersonalAlbomPreviewer>());
+
+            var ads = Child(firstView.transform, "_adsViewsController", new[] { typeof(RectTransform), typeof(UI.OtherProfileAdsViewsController), typeof(UI.AdAlbomsView) });
+            ((RectTransform)ads.transform).sizeDelta = new Vector2(1080, 1920);
+            var adsContent = Child(ads.transform, "_content", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_content", adsContent.transform);
+            SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(AdCard).GetComponent<UI.AdAlbomPreviewer>());
+            SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_hisAdsViewContent", adsContent.transform);
+            SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_adsScrollViewCloseButton", Button(ads.transform, "_adsScrollViewCloseButton", "Up"));
+            SceneBuilder.Set(manager, "_adsViewsController", ads.GetComponent<UI.OtherProfileAdsViewsController>());
+
+            // The viewers open over the page while the first view hides.
+            var albumViewer = Viewer<OtherPersonalAlbomViewer>(root.transform, "_albomViewer", false);
+            SceneBuilder.Set(albumViewer, "_title", Text(albumViewer.transform, "_title"));
+            SceneBuilder.Set(firstView, "_albomViewer", albumViewer);
+            var adViewer = Viewer<OtherAdAlbomViewer>(root.transform, "_otherAdAlbomViewer", false);
+            AdTexts(adViewer, adViewer.transform, typeof(Utility.UI.TextAutomover));
+            SceneBuilder.Set(firstView, "_otherAdAlbomViewer", adViewer);
+            foreach (var viewer in new AlbomViewer[] { albumViewer, adViewer })
+            {
+                SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+                foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
+                    SceneBuilder.Set(viewer, field, Button(viewer.transform, field, label));
+            }
+            SceneBuilder.Set(adViewer, "_menu", AdMenu(adViewer.transform));
+            // The page's moving labels are plain texts, not input fields.
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The feed viewer an ad in the world opens: the ad's album with its texts, the owner's
+        /// card and the ad's menu; Back closes it.
+        /// </summary>
+        private static GameObject BuildAdsFeedViewer()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("AdsFeedViewer", typeof(RectTransform), typeof(WorldAdFeedsViewer), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
+            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.Feed);
+            var feed = View<UI.AdFeedViewer>(root, "_adFeedViewer", false);
+            SceneBuilder.Set(root.GetComponent<WorldAdFeedsViewer>(), "_adFeedViewer", feed);
+
+            var viewer = Viewer<OtherAdAlbomViewer>(feed.transform, "_otherAdAlbomViewer", true);
+            SceneBuilder.Set(feed, "_otherAdAlbomViewer", viewer);
+            SceneBuilder.Set(viewer, "_description", viewer.transform.Find("_descriptionView/_description").GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(viewer, "_shereButton", Button(viewer.transform, "_shereButton", "Share"));
+            var back = Button(viewer.transform, "_backButton", "Back");
+            back.onClick.AddPersistentListener(root.GetComponent<WorldAdFeedsViewer>().Close);
+            SceneBuilder.Set(viewer, "_backButton", back);
+            AdTexts(viewer, viewer.transform, typeof(Utility.UI.TextAutomover));
+            // Its videos play and pause with the feed page.
+            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var video = Media<UI.AlbomVideoNonFillable>(null, "Video");
+                SceneBuilder.Set(video.gameObject.AddComponent<FeedVideoCacher>(), "_videoPlayer", video.GetComponentInChildren<VideoPlayer>(true));
+                return video.gameObject;
+            }).GetComponent<UI.AlbomVideoNonFillable>());
+
+            var owner = View<UI.ProfileShortDataViewer>(feed.gameObject, "_profileShortDataViewer", true);
+            var photo = View<UI.ProfileMainMediaViewer>(owner.gameObject, "_profileMainMediaViewer", true);
+            SceneBuilder.Set(photo, "_albomImage", Media<UI.AlbomImage>(photo.transform, "Image"));
+            SceneBuilder.Set(photo, "_albomVideo", Media<UI.AlbomVideo>(photo.transform, "Video"));
+            SceneBuilder.Set(owner, "_name", Child(owner.transform, "_name", new[] { typeof(Utility.UI.TextAutomover) }).GetComponent<Utility.UI.TextAutomover>());
+            SceneBuilder.Set(owner, "_button", Button(owner.transform, "_button", "Profile"));
+
+            var menu = View<AdAlbomMenu>(feed.gameObject, "_menu", true);
+            SceneBuilder.Set(feed, "_menu", menu);
+            SceneBuilder.Set(viewer, "_menu", menu);
+            SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
+            var menuView = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(menu, "_menuView", menuView);
+            foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
+                SceneBuilder.Set(menu, field, Button(menuView.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// An album card: a button over the album's first media, with the badge for videos or
+        /// several media and the description.
+        /// </summary>
+        private static T Card<T>(string name, out TextMeshProUGUI description) where T : UI.AlbomPreviewer
+        {
+            var card = new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button), typeof(T)).GetComponent<T>();
+            ((RectTransform)card.transform).sizeDelta = new Vector2(600, 900);
+            SceneBuilder.Set(card, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImage>(null, "Image").gameObject).GetComponent<UI.AlbomImage>());
+            SceneBuilder.Set(card, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideo>(null, "Video").gameObject).GetComponent<UI.AlbomVideo>());
+            SceneBuilder.Set(card, "_albomModeImage", Child(card.transform, "_albomModeImage", new[] { typeof(Image) }, false).GetComponent<Image>());
+            SceneBuilder.Set(card, "_descriptionElipseController", Description(card.transform, out description));
+            return card;
+        }
 
         /// <summary>
         /// My profile page: the first view (profile fields, main media, the albums and settings
@@ -252,7 +662,9 @@ namespace Player
             SceneBuilder.Set(first, "_bottomViewButton", Button(bottomView.transform, "_bottomViewButton", "Settings"));
             var settingsView = Child(bottomView.transform, "_settingsView", new[] { typeof(RectTransform) }, false);
             SceneBuilder.Set(first, "_settingsView", settingsView.transform);
-            SceneBuilder.Set(first, "_settingsContentView", Child(settingsView.transform, "_settingsContentView", new[] { typeof(RectTransform) }).transform);
+            var settingsContent = Child(settingsView.transform, "_settingsContentView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_settingsContentView", settingsContent.transform);
+            AddSettings(root, settingsContent.transform);
             foreach (var (field, value) in new[] { ("_topViewCloseY", -1200f), ("_topViewButtonCloseY", -1200f), ("_mediasViewOpenedHeight", 1500f),
                 ("_bottomViewCloseY", 1200f), ("_bottmViewButtonCloseY", 1200f), ("_settingsViewOpenedHeight", 1500f) })
                 SceneBuilder.Set(first, field, value);
@@ -283,20 +695,287 @@ namespace Player
             SceneBuilder.Set(viewer, "_title", Text(viewer.transform, "_title"));
             SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
             AddMyAds(root, first, manager);
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
             return prefab.Finish();
         }
 
         /// <summary>
-        /// My ads and saved ads: the viewers wait in their own hidden views (they close by hiding
-        /// their parent), as does the readvertise view; the rest is the default filling.
+        /// The settings panel: my location (country, region, city), the account's buttons, and
+        /// the views they open over the page.
+        /// </summary>
+        private static void AddSettings(GameObject root, Transform content)
+        {
+            var settings = Child(content, "_settings", new[] { typeof(RectTransform), typeof(MyProfileSettingsManager) }).GetComponent<MyProfileSettingsManager>();
+            var countries = UnityEngine.AddressableAssets.Addressables.LoadAssetAsync<Scriptables.Countries>("Assets/ScriptableObjects/Countries.asset").WaitForCompletion();
+            SceneBuilder.Set(settings, "_countries", countries);
+            foreach (var (level, label) in new[] { ("country", "Country"), ("region", "Region"), ("city", "City") })
+            {
+                var button = Button(settings.transform, $"_{level}Button", label);
+                var field = button.gameObject.AddComponent<Utility.UI.ActivityChangerColorTextOriented>();
+                var text = button.GetComponentInChildren<TextMeshProUGUI>();
+                SceneBuilder.Set(field, "_textItems", new[] { new Utility.UI.ActivityChangerColorTextOriented.ItemTextData { textField = text, textInactive = label } });
+                SceneBuilder.Set(settings, $"_{level}Field", field);
+                SceneBuilder.Set(settings, $"_{level}Button", button);
+                if (level == "country")
+                {
+                    SceneBuilder.Set(settings, "_countryTextField", text.transform);
+                    SceneBuilder.Set(settings, "_countryFlagImage", Child(button.transform, "_countryFlagImage", new[] { typeof(Image) }, false).GetComponent<Image>());
+                }
+            }
+            foreach (var (field, label) in new[] { ("_changePasswordButton", "Change password"), ("_deleteAccountButton", "Delete account"), ("_logOutButton", "Log out"),
+                ("_helpButton", "Help"), ("_privacyPolicy", "Privacy policy"), ("_blockedUsers", "Blocked users") })
+                SceneBuilder.Set(settings, field, Button(settings.transform, field, label));
+
+            var changer = View<PasswordChanger>(root, "_changePasswordView", false);
+            SceneBuilder.Set(settings, "_changePasswordView", changer.gameObject);
+            foreach (var field in new[] { "_oldPassword", "_newPassword", "_repeatPassword" })
+            {
+                Password(changer, field);
+                SceneBuilder.Set(changer, field + "Validation", Text(changer.transform, field + "Validation"));
+            }
+            SceneBuilder.Set(changer, "_okButton", Button(changer.transform, "_okButton", "Change"));
+            SceneBuilder.Set(changer, "_cancellButton", Button(changer.transform, "_cancellButton", "Cancel"));
+
+            var deleter = View<AccountDeleter>(root, "_accountDeleter", false);
+            SceneBuilder.Set(settings, "_accountDeleter", deleter);
+            Password(deleter, "_passwordInput");
+            SceneBuilder.Set(deleter, "_validation", Text(deleter.transform, "_validation"));
+            SceneBuilder.Set(deleter, "_okBtn", Button(deleter.transform, "_okBtn", "Delete"));
+            SceneBuilder.Set(deleter, "_cancelBtn", Button(deleter.transform, "_cancelBtn", "Cancel"));
+
+            var help = View<UI.HelperPopUp>(root, "_helpView", false);
+            SceneBuilder.Set(settings, "_reportView", help.gameObject);
+            SceneBuilder.Set(help, "_input", Child(help.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(help, "_okButton", Button(help.transform, "_okButton", "Send"));
+            SceneBuilder.Set(help, "_cancelButton", Button(help.transform, "_cancelButton", "Cancel"));
+
+            SceneBuilder.Set(settings, "_privacyPolicyView", Document(root, "_privacyPolicyView", "Privacy policy"));
+
+            var blocked = Document(root, "_blockedUsersView", "Blocked users").AddComponent<BlockedUsersView>();
+            SceneBuilder.Set(settings, "_blockedUsersView", blocked.gameObject);
+            SceneBuilder.Set(blocked, "_searchInput", Child(blocked.transform, "_searchInput", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(blocked, "_parent", Child(blocked.transform, "_parent", new[] { typeof(RectTransform) }).transform);
+            SceneBuilder.Set(blocked, "_profileViewPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var row = new GameObject("BlockedProfileViewer", typeof(RectTransform), typeof(UI.BlockedProfileViewer));
+                var viewer = row.GetComponent<UI.BlockedProfileViewer>();
+                var avatar = Child(row.transform, "_profileMainMediaViewer", new[] { typeof(RectTransform), typeof(UI.ProfileMainMediaViewer) }).GetComponent<UI.ProfileMainMediaViewer>();
+                var image = Media<UI.AlbomImage>(avatar.transform, "Image");
+                SceneBuilder.Set(avatar, "_albomImage", image);
+                SceneBuilder.Set(avatar, "_albomVideo", Media<UI.AlbomVideo>(avatar.transform, "Video"));
+                SceneBuilder.Set(avatar, "_rawImage", image.GetComponentInChildren<RawImage>());
+                SceneBuilder.Set(viewer, "_profileMainMediaViewer", avatar);
+                var open = Button(row.transform, "_openProfileButton", "");
+                SceneBuilder.Set(viewer, "_name", open.GetComponentInChildren<TextMeshProUGUI>());
+                SceneBuilder.Set(viewer, "_openProfileButton", open);
+                var unblock = Child(row.transform, "_unblockButton", new[] { typeof(Image), typeof(LoadingableButton) }).GetComponent<LoadingableButton>();
+                Text(unblock.transform, "Text", "Unblock");
+                SceneBuilder.Set(viewer, "_unblockButton", unblock);
+                return row;
+            }).GetComponent<UI.BlockedProfileViewer>());
+
+            // The pick lists: the countries from the Countries asset, the regions and cities from
+            // whatever fills them.
+            var countriesView = View<CountriesSearchingView>(root, "_countriesSearchView", false);
+            SceneBuilder.Set(settings, "_countriesSearchView", countriesView);
+            SceneBuilder.Set(countriesView, "_countries", countries);
+            SceneBuilder.Set(countriesView, "_itemPrefab", PlayerLoopRunner.BuildPrefab(() => Item<UI.CountryItem>("CountryItem")).GetComponent<UI.CountryItem>());
+            Search(countriesView);
+            foreach (var field in new[] { "_regionsSearchView", "_citiesSearchView" })
+            {
+                var list = View<TextFieldsSearchingView>(root, field, false);
+                SceneBuilder.Set(settings, field, list);
+                SceneBuilder.Set(list, "_itemPrefab", PlayerLoopRunner.BuildPrefab(() => Item<Utility.UI.TextHandler>("Item")).GetComponent<Utility.UI.TextHandler>());
+                Search(list);
+            }
+        }
+
+        /// <summary>
+        /// A pick list's search field, close button and list.
+        /// </summary>
+        private static void Search(LocalSearchingView view)
+        {
+            SceneBuilder.Set(view, "_input", Child(view.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(view, "_closeButton", Button(view.transform, "_closeButton", "Close"));
+            SceneBuilder.Set(view, "_content", Child(view.transform, "_content", new[] { typeof(RectTransform) }).transform);
+        }
+
+        /// <summary>
+        /// A pick list's item: its text (and a flag for a country), tapped to choose it.
+        /// </summary>
+        private static GameObject Item<T>(string name) where T : Utility.UI.TextHandler
+        {
+            var button = Button(null, name, "");
+            var item = button.gameObject.AddComponent<T>();
+            SceneBuilder.Set(item, "_textField", button.GetComponentInChildren<TextMeshProUGUI>());
+            if (item is Utility.UI.TextImageHandler)
+                SceneBuilder.Set(item, "_image", Child(button.transform, "_image", new[] { typeof(Image) }).GetComponent<Image>());
+            button.onClick.AddPersistentListener(item.ClickHandler);
+            return button.gameObject;
+        }
+
+        /// <summary>
+        /// My ads and saved ads, in two tabs under the albums panel: each a grid of cards that a
+        /// long press puts in select mode (its tool bar deletes the selected). The viewers wait in
+        /// their own hidden views (they close by hiding their parent), the ad maker my ads are
+        /// edited in beside them, and the readvertise view with its dial.
         /// </summary>
         private static void AddMyAds(GameObject root, MyProfileFirstViewController first, MyProfileManager manager)
         {
-            SceneBuilder.Set(first, "_myAdAlbomViewer", View<MyAdAlbomViewer>(Child(root.transform, "_myAdAlbomViewerView", active: false), "_myAdAlbomViewer", true));
-            SceneBuilder.Set(first, "_savedAdAlbomViewer", View<SavedAdAlbomViewer>(Child(root.transform, "_savedAdAlbomViewerView", active: false), "_savedAdAlbomViewer", true));
+            var ads = Child(first.transform, "_adsView", new[] { typeof(RectTransform), typeof(UI.MyProfileAdsViewsController) }).GetComponent<UI.MyProfileAdsViewsController>();
+            var myAds = AdGrid<UI.AdAlbomsView, Utility.UI.MyAdsSelectionManager>(ads, "_myAdsView", MyAdCard, true);
+            var savedAds = AdGrid<UI.SavedAdAlbomsView, Utility.UI.AdsSelectionManager>(ads, "_savedAdsView", SavedAdCard, false);
+            SceneBuilder.Set(first, "_myAdAlbomsView", myAds);
+            SceneBuilder.Set(first, "_savedAdAlbomsView", savedAds);
+            foreach (var (tab, label, on) in new[] { ("_myAdsView", "My ads", true), ("_savedAdsView", "Saved ads", false) })
+            {
+                SceneBuilder.Set(ads, tab + "Button", Button(ads.transform, tab + "Button", label));
+                SceneBuilder.Set(ads, tab + "SelectinImage", Child(ads.transform, tab + "SelectinImage", new[] { typeof(Image) }, on));
+                SceneBuilder.Set(ads, tab + "Header", Text(ads.transform, tab + "Header", label));
+                SceneBuilder.Set(ads, tab + "Content", ads.transform.Find(tab + "/_content"));
+            }
+            SceneBuilder.Set(ads, "_adsScrollViewCloseButton", Button(ads.transform, "_adsScrollViewCloseButton", "Up"));
+
+            var myAdViewer = Viewer<MyAdAlbomViewer>(root.transform, "_myAdAlbomViewer", false);
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back"), ("_editButton", "Edit"), ("_statsButton", "Stats"), ("_deleteButton", "Delete") })
+                SceneBuilder.Set(myAdViewer, field, Button(myAdViewer.transform, field, label));
+            AdViewerTexts(myAdViewer);
+            SceneBuilder.Set(myAdViewer, "_viewsShower", Shower(myAdViewer.transform, "_viewsShower"));
+            SceneBuilder.Set(myAdViewer, "_adStatus", Status(myAdViewer.transform));
+            var adMaker = Child(root.transform, "_adMaker", new[] { typeof(RectTransform), typeof(AdMaker) }, false).GetComponent<AdMaker>();
+            AdMakerViews(adMaker);
+            SceneBuilder.Set(myAdViewer, "_adMaker", adMaker);
+            SceneBuilder.Set(first, "_myAdAlbomViewer", myAdViewer);
+
+            var savedViewer = Viewer<SavedAdAlbomViewer>(root.transform, "_savedAdAlbomViewer", false);
+            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back"), ("_romoveFromSavedAdsButton", "Remove") })
+                SceneBuilder.Set(savedViewer, field, Button(savedViewer.transform, field, label));
+            AdViewerTexts(savedViewer);
+            SceneBuilder.Set(savedViewer, "_profileShortDataViewer", ShortData(savedViewer.transform));
+            SceneBuilder.Set(savedViewer, "_menu", AdMenu(savedViewer.transform));
+            SceneBuilder.Set(first, "_savedAdAlbomViewer", savedViewer);
+
             var readvertise = Child(root.transform, "_readvertiseView", new[] { typeof(RectTransform) }, false);
             SceneBuilder.Set(first, "_readvertiseView", readvertise);
             SceneBuilder.Set(manager, "_readvertiseView", readvertise);
+            SceneBuilder.Set(first, "_timer", Dial(readvertise.transform, "_timer", true));
+        }
+
+        /// <summary>
+        /// A grid of ad cards with its select mode: the selection manager over the cards and its
+        /// tool bar, hidden until a long press.
+        /// </summary>
+        private static TGrid AdGrid<TGrid, TSelection>(Component parent, string name, Func<GameObject> card, bool active)
+            where TGrid : UI.GridAlbomsView where TSelection : Utility.UI.SelectionManagerBase
+        {
+            var grid = Child(parent.transform, name, new[] { typeof(RectTransform), typeof(TGrid), typeof(TSelection) }, active).GetComponent<TGrid>();
+            ((RectTransform)grid.transform).sizeDelta = new Vector2(1080, 1920);
+            SceneBuilder.Set(grid, "_content", Child(grid.transform, "_content", new[] { typeof(RectTransform) }).transform);
+            SceneBuilder.Set(grid, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(card).GetComponent<UI.AlbomPreviewer>());
+            var selection = grid.GetComponent<TSelection>();
+            SceneBuilder.Set(grid, "_selectionManagerBase", selection);
+            var toolBar = Child(grid.transform, "_selectModeToolBar", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(selection, "_selectModeToolBar", toolBar);
+            foreach (var (field, label) in new[] { ("_selectAllButton", "Select all"), ("_unselectAllButton", "Unselect all"), ("_cancelSelectionButton", "Cancel"), ("_deleteSelectedsButton", "Delete") })
+                SceneBuilder.Set(selection, field, Button(toolBar.transform, field, label));
+            toolBar.transform.Find("_unselectAllButton").gameObject.SetActive(false);
+            return grid;
+        }
+
+        /// <summary>
+        /// A card of my ad: the ad card with its views and status, selectable by a long press.
+        /// </summary>
+        private static GameObject MyAdCard()
+        {
+            var card = AdCard<UI.MyAdAlbomPreviewer>();
+            var previewer = card.GetComponent<UI.MyAdAlbomPreviewer>();
+            var shower = Shower(card.transform, "_viewsShower");
+            new SceneBuilder().Fill(shower);
+            SceneBuilder.Set(previewer, "_viewsShower", shower);
+            SceneBuilder.Set(previewer, "_adStatus", Status(card.transform));
+            SceneBuilder.Set(HoldSelector<Utility.UI.MyAdAlbomPreviewerHoldSelector>(card), "_myAdAlbomPreviewer", previewer);
+            return card;
+        }
+
+        /// <summary>
+        /// A card of a saved ad: the ad card with its owner, selectable by a long press.
+        /// </summary>
+        private static GameObject SavedAdCard()
+        {
+            var card = AdCard();
+            ShortData(card.transform);
+            SceneBuilder.Set(HoldSelector<Utility.UI.AdAlbomPreviewerHoldSelector>(card), "_adAlbomPreviewer", card.GetComponent<UI.AdAlbomPreviewer>());
+            return card;
+        }
+
+        /// <summary>
+        /// The long-press selector of a card, with the check box it shows in select mode.
+        /// </summary>
+        private static T HoldSelector<T>(GameObject card) where T : Utility.UI.HoldSelector
+        {
+            var selector = card.AddComponent<T>();
+            var view = Child(card.transform, "_checkBoxView", new[] { typeof(RectTransform) }, false);
+            var box = Child(view.transform, "_checkBox", new[] { typeof(Button), typeof(Utility.UI.CheckBox) });
+            box.GetComponent<Button>().onClick.AddPersistentListener(box.GetComponent<Utility.UI.CheckBox>().OnClicked);
+            SceneBuilder.Set(box.GetComponent<Utility.UI.CheckBox>(), "_check", Text(box.transform, "_check", "[x]").gameObject.AddComponent<Image>());
+            box.GetComponent<Utility.UI.CheckBox>().ForceSetValue(false);
+            SceneBuilder.Set(selector, "_checkBoxView", view);
+            SceneBuilder.Set(selector, "_checkBox", box.GetComponent<Utility.UI.CheckBox>());
+            return selector;
+        }
+
+        /// <summary>
+        /// An ad's review status: its text, the points, the end date, and the buttons its states
+        /// show (the reject-reason button is wired by its state).
+        /// </summary>
+        private static UI.AdStatus Status(Transform parent)
+        {
+            var status = Child(parent, "_adStatus", new[] { typeof(RectTransform), typeof(UI.AdStatus) }).GetComponent<UI.AdStatus>();
+            status.statusText = Text(status.transform, "statusText");
+            status.pointsParent = Child(status.transform, "pointsParent", new[] { typeof(RectTransform) });
+            for (var i = 0; i < 3; i++)
+                Child(status.pointsParent.transform, "Point", new[] { typeof(Image) });
+            status.expendDateText = Text(status.transform, "expendDateText");
+            status.reactivateButton = Button(status.transform, "reactivateButton", "Readvertise");
+            status.reactivateButton.onClick.AddPersistentListener(status.ReadvertizeButtonClickHandler);
+            status.activateButton = Button(status.transform, "activateButton", "Activate");
+            status.activateButton.onClick.AddPersistentListener(status.ActivateButtonClickHandler);
+            status.stopButton = Button(status.transform, "stopButton", "Stop");
+            status.stopButton.onClick.AddPersistentListener(status.StopButtonClickHandler);
+            status.showRejectMessageButton = Button(status.transform, "showRejectMessageButton", "Why?");
+            status.showRejectMessageButton.gameObject.SetActive(false);
+            return status;
+        }
+
+        /// <summary>
+        /// The texts of an ad viewer (moving labels for the title, link and price) and its
+        /// description.
+        /// </summary>
+        private static void AdViewerTexts(AdAlbomViewer viewer)
+        {
+            AdTexts(viewer, viewer.transform, typeof(Utility.UI.TextAutomover));
+            SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+        }
+
+        /// <summary>
+        /// A short profile card: the main media, name, karma, and a button that opens the profile.
+        /// </summary>
+        private static UI.ProfileShortDataViewer ShortData(Transform parent)
+        {
+            var card = Child(parent, "_profileShortDataViewer", new[] { typeof(RectTransform), typeof(UI.ProfileShortDataViewer) }).GetComponent<UI.ProfileShortDataViewer>();
+            var media = Child(card.transform, "_profileMainMediaViewer", new[] { typeof(RawImage), typeof(UI.ProfileMainMediaViewer) }).GetComponent<UI.ProfileMainMediaViewer>();
+            SceneBuilder.Set(media, "_rawImage", media.GetComponent<RawImage>());
+            SceneBuilder.Set(media, "_albomImage", Media<UI.AlbomImage>(media.transform, "Image"));
+            SceneBuilder.Set(media, "_albomVideo", Media<UI.AlbomVideo>(media.transform, "Video"));
+            SceneBuilder.Set(card, "_profileMainMediaViewer", media);
+            SceneBuilder.Set(card, "_name", Child(card.transform, "_name", new[] { typeof(Utility.UI.TextAutomover) }).GetComponent<Utility.UI.TextAutomover>());
+            var karma = Child(card.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
+            SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
+            SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
+            SceneBuilder.Set(card, "_karma", karma);
+            SceneBuilder.Set(card, "_button", Button(card.transform, "_button", "Profile"));
+            return card;
         }
 
         /// <summary>
@@ -338,6 +1017,80 @@ namespace Player
             if (media is UI.AlbomVideo)
                 SceneBuilder.Set(media, "_videoPlayer", view.GetComponent<VideoPlayer>());
             return media;
+        }
+
+        /// <summary>
+        /// An ad card: the media, then the ad mark, title, link and price rows over it.
+        /// </summary>
+        private static GameObject AdCard() => AdCard<UI.AdAlbomPreviewer>();
+
+        private static GameObject AdCard<T>() where T : UI.AdAlbomPreviewer
+        {
+            var card = Card<T>("AdCard", out var description);
+            SceneBuilder.Set(card, "_description", description);
+            card.GetComponent<Button>().onClick.AddPersistentListener(card.ButtonClickHandler);
+            var media = Child(card.transform, "_mediaParent", new[] { typeof(RectTransform) });
+            media.transform.SetSiblingIndex(0);
+            SceneBuilder.Set(card, "_mediaParent", media.transform);
+            var items = Child(card.transform, "_uiItemsView", new[] { typeof(RectTransform) });
+            ((RectTransform)items.transform).sizeDelta = new Vector2(600, 900);
+            SceneBuilder.Set(card, "_uiItemsView", items.transform);
+            AdTexts(card, items.transform, typeof(TextMeshProUGUI));
+            return card.gameObject;
+        }
+
+        /// <summary>
+        /// The ad mark, title, link and price of an ad card or viewer; the link and price sit in
+        /// rows that hide when the ad has none.
+        /// </summary>
+        private static void AdTexts(Component owner, Transform parent, Type text)
+        {
+            SceneBuilder.Set(owner, "_adText", Text(parent, "_adText", "Ad").gameObject);
+            SceneBuilder.Set(owner, "_title", Child(parent, "_title", new[] { text }).GetComponent(text));
+            foreach (var row in new[] { "_link", "_price" })
+            {
+                var rowObject = Child(parent, row + "Object", new[] { typeof(RectTransform) });
+                SceneBuilder.Set(owner, row + "Object", rowObject);
+                SceneBuilder.Set(owner, row, Child(rowObject.transform, row, new[] { text }).GetComponent(text));
+            }
+        }
+
+        /// <summary>
+        /// An ad's menu: its button, and the view it opens with Save or Unsave, Report and Block
+        /// user.
+        /// </summary>
+        private static AdAlbomMenu AdMenu(Transform parent)
+        {
+            var menu = Child(parent, "_menu", new[] { typeof(RectTransform), typeof(AdAlbomMenu) }).GetComponent<AdAlbomMenu>();
+            SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
+            var view = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(menu, "_menuView", view);
+            foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
+                SceneBuilder.Set(menu, field, Button(view.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
+            return menu;
+        }
+
+        /// <summary>
+        /// A report view: hidden until an ad menu opens it, its reason toggles shown once the
+        /// options arrive, a field for a typed reason, Submit and Cancel.
+        /// </summary>
+        private static ReportView ReportView(Transform parent, string name, ReportType type)
+        {
+            var report = Child(parent, name, new[] { typeof(RectTransform), typeof(ReportView) }).GetComponent<ReportView>();
+            SceneBuilder.Set(report, "_reportType", type);
+            var view = Child(report.transform, "_view", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(report, "_view", view);
+            var toggles = new Toggle[4];
+            for (var i = 0; i < toggles.Length; i++)
+            {
+                toggles[i] = Child(view.transform, "Option" + (i + 1), new[] { typeof(Toggle) }, false).GetComponent<Toggle>();
+                Text(toggles[i].transform, "Label");
+            }
+            SceneBuilder.Set(report, "_toggless", toggles);
+            SceneBuilder.Set(report, "_input", Child(view.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(report, "_submitBtn", Button(view.transform, "_submitBtn", "Submit"));
+            SceneBuilder.Set(report, "_cancelBtn", Button(view.transform, "_cancelBtn", "Cancel"));
+            return report;
         }
 
         /// <summary>
@@ -445,177 +1198,141 @@ namespace Player
             return label;
         }
         /// <summary>
-        /// Another user's profile: the header, their personal albums behind the top-view button,
-        /// their ads below it, and the album and ad viewers that open over the page.
+        /// The ad maker: the uploader with the media strip and the fields of the selected media,
+        /// the duration dial, and the final view with the preview and the Advertise button. It
+        /// shrinks onto the uploader button (GameInstaller's) while the ad uploads.
         /// </summary>
-        private static GameObject BuildOtherProfile()
+        private static GameObject BuildAdvertisementMaker()
         {
             var prefab = new SceneBuilder();
-            var root = prefab.Root("OtherProfile", typeof(RectTransform), typeof(OtherProfileManager), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
-            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.OtherProfile);
-            var manager = root.GetComponent<OtherProfileManager>();
-            SceneBuilder.Set(manager, "_loader", Child(root.transform, "_loader", active: false));
-            // The own-profile album grid the manager names is not used on this page.
-            SceneBuilder.Set(manager, "_albomsView", View<UI.ProfilePersonalAlbomsView>(root, "_albomsView", false));
-
-            var firstView = View<OtherProfileFirstViewController>(root, "_firstView", true);
-            SceneBuilder.Set(manager, "_firstView", firstView);
-            var back = Button(firstView.transform, "_backButton", "Back");
-            back.gameObject.AddComponent<Canvas>();
-            back.gameObject.AddComponent<GraphicRaycaster>();
-            back.onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
-            SceneBuilder.Set(firstView, "_backButton", back.gameObject);
-            var header = Child(firstView.transform, "_parentView", new[] { typeof(RectTransform) });
-            SceneBuilder.Set(firstView, "_parentView", header.transform);
-            var mainMedia = Child(header.transform, "_profileMainMediaView", new[] { typeof(RectTransform) });
-            SceneBuilder.Set(firstView, "_profileMainMediaView", mainMedia);
-            Media<UI.AlbomImage>(mainMedia.transform, "Image");
-            Media<UI.AlbomVideo>(mainMedia.transform, "Video").gameObject.SetActive(false);
-            var karma = View<Karma>(header, "_karma", true);
-            SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
-            SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
-            SceneBuilder.Set(firstView, "_karma", karma);
-            foreach (var field in new[] { "_name", "_bio" })
-            {
-                var changer = View<Utility.UI.TextFieldAutoImageChanger>(header, field, true);
-                var text = Child(changer.transform, "Text", new[] { typeof(Utility.UI.TextAutomover) });
-                SceneBuilder.Set(changer, "_text", text.GetComponent<TextMeshProUGUI>());
-                SceneBuilder.Set(firstView, field, changer);
-                SceneBuilder.Set(firstView, field + "Automover", text.GetComponent<Utility.UI.TextAutomover>());
-            }
-            SceneBuilder.Set(firstView, "_topViewButton", Button(firstView.transform, "_topViewButton", "Albums"));
-            var medias = Child(firstView.transform, "_mediasView", new[] { typeof(RectTransform) }, false);
-            SceneBuilder.Set(firstView, "_mediasView", medias.transform);
-            var albums = Child(medias.transform, "_albomsView", new[] { typeof(RectTransform), typeof(UI.OtherProfilePersonalAlbomsView), typeof(GridLayoutGroup) }).GetComponent<UI.OtherProfilePersonalAlbomsView>();
-            ((RectTransform)albums.transform).sizeDelta = new Vector2(1080, 1920);
-            var albumsContent = Child(albums.transform, "_content", new[] { typeof(RectTransform) });
-            SceneBuilder.Set(albums, "_content", albumsContent.transform);
-            SceneBuilder.Set(albums, "_grid", albums.GetComponent<GridLayoutGroup>());
-            SceneBuilder.Set(firstView, "_albomsView", albums);
-            SceneBuilder.Set(firstView, "_albomsViewContent", albumsContent.transform);
-            SceneBuilder.Set(albums, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(() =>
-            {
-                var card = Card<UI.OtherPersonalAlbomPreviewer>("AlbumCard", out var description);
-                SceneBuilder.Set(card, "_title", Text(card.transform, "_title"));
-                SceneBuilder.Set(card, "_description", description);
-                card.GetComponent<Button>().onClick.AddPersistentListener(card.ButtonClickHandler);
-                return card.gameObject;
-            }).GetComponent<UI.OtherPersonalAlbomPreviewer>());
-
-            var ads = Child(firstView.transform, "_adsViewsController", new[] { typeof(RectTransform), typeof(UI.OtherProfileAdsViewsController), typeof(UI.AdAlbomsView) });
-            ((RectTransform)ads.transform).sizeDelta = new Vector2(1080, 1920);
-            var adsContent = Child(ads.transform, "_content", new[] { typeof(RectTransform) });
-            SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_content", adsContent.transform);
-            SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(AdCard).GetComponent<UI.AdAlbomPreviewer>());
-            SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_hisAdsViewContent", adsContent.transform);
-            SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_adsScrollViewCloseButton", Button(ads.transform, "_adsScrollViewCloseButton", "Up"));
-            SceneBuilder.Set(manager, "_adsViewsController", ads.GetComponent<UI.OtherProfileAdsViewsController>());
-
-            // The viewers open over the page while the first view hides.
-            var albumViewer = Viewer<OtherPersonalAlbomViewer>(root.transform, "_albomViewer", false);
-            SceneBuilder.Set(albumViewer, "_title", Text(albumViewer.transform, "_title"));
-            SceneBuilder.Set(firstView, "_albomViewer", albumViewer);
-            var adViewer = Viewer<OtherAdAlbomViewer>(root.transform, "_otherAdAlbomViewer", false);
-            AdTexts(adViewer, adViewer.transform, typeof(Utility.UI.TextAutomover));
-            SceneBuilder.Set(firstView, "_otherAdAlbomViewer", adViewer);
-            foreach (var viewer in new AlbomViewer[] { albumViewer, adViewer })
-            {
-                SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
-                foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
-                    SceneBuilder.Set(viewer, field, Button(viewer.transform, field, label));
-            }
-            SceneBuilder.Set(adViewer, "_menu", AdMenu(adViewer.transform));
-            // The page's moving labels are plain texts, not input fields.
-            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
-                prefab.Leave(mover, "_inputField");
+            var root = prefab.Root("AdvertisementMaker", typeof(RectTransform), typeof(AdMaker), typeof(Utility.AddressableReleaser),
+                typeof(AdUploaderViewMinimizer), typeof(Utility.UI.InputDisabler), typeof(Utility.CurrentPageSeter));
+            ((RectTransform)root.transform).sizeDelta = new Vector2(1080, 1920);
+            AdMakerViews(root.GetComponent<AdMaker>());
+            SceneBuilder.Set(root.GetComponent<AdUploaderViewMinimizer>(), "_inputDisabler", root.GetComponent<Utility.UI.InputDisabler>());
             return prefab.Finish();
         }
 
         /// <summary>
-        /// An album card: a button over the album's first media, with the badge for videos or
-        /// several media and the description.
+        /// The views of an ad maker, the one the menu opens or the one my ads are edited in.
         /// </summary>
-        private static T Card<T>(string name, out TextMeshProUGUI description) where T : UI.AlbomPreviewer
+        private static void AdMakerViews(AdMaker maker)
         {
-            var card = new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button), typeof(T)).GetComponent<T>();
-            ((RectTransform)card.transform).sizeDelta = new Vector2(600, 900);
-            SceneBuilder.Set(card, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImage>(null, "Image").gameObject).GetComponent<UI.AlbomImage>());
-            SceneBuilder.Set(card, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideo>(null, "Video").gameObject).GetComponent<UI.AlbomVideo>());
-            SceneBuilder.Set(card, "_albomModeImage", Child(card.transform, "_albomModeImage", new[] { typeof(Image) }, false).GetComponent<Image>());
-            SceneBuilder.Set(card, "_descriptionElipseController", Description(card.transform, out description));
-            return card;
-        }
+            SceneBuilder.Set(maker, "_createdAlbomUsage", Utility.Tools.AlbomUsage.Advertisement);
+            var uploader = Uploader(maker.transform, "_mediaUploader", MediaUsage.Advertisement);
+            SceneBuilder.Set(maker, "_mediaUploader", uploader);
+            SceneBuilder.Set(maker, "_albomPoolingView", Pool(uploader.transform));
+            // Saved with the count of an empty ad: the maker's first Prepare runs in its OnEnable,
+            // before its children wake, and stops (swallowed) before it writes the counter.
+            SceneBuilder.Set(maker, "_uploadedMediasCount", Text(uploader.transform, "_uploadedMediasCount", $"0/{Scriptables.Settings.Instance.AdvertisementMediasMaxCount}"));
+            foreach (var field in new[] { "_title", "_description", "_price", "_link" })
+                SceneBuilder.Set(maker, field, Child(uploader.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            Button(uploader.transform, "Next", "Next").onClick.AddPersistentListener(maker.GoToTimeSeterView);
 
-        /// <summary>
-        /// An ad card: the media, then the ad mark, title, link and price rows over it.
-        /// </summary>
-        private static GameObject AdCard()
-        {
-            var card = Card<UI.AdAlbomPreviewer>("AdCard", out var description);
-            SceneBuilder.Set(card, "_description", description);
-            card.GetComponent<Button>().onClick.AddPersistentListener(card.ButtonClickHandler);
-            var media = Child(card.transform, "_mediaParent", new[] { typeof(RectTransform) });
-            media.transform.SetSiblingIndex(0);
-            SceneBuilder.Set(card, "_mediaParent", media.transform);
-            var items = Child(card.transform, "_uiItemsView", new[] { typeof(RectTransform) });
-            ((RectTransform)items.transform).sizeDelta = new Vector2(600, 900);
-            SceneBuilder.Set(card, "_uiItemsView", items.transform);
-            AdTexts(card, items.transform, typeof(TextMeshProUGUI));
-            return card.gameObject;
-        }
+            var timeSeter = Child(maker.transform, "_timeSeterView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(maker, "_timeSeterView", timeSeter);
+            SceneBuilder.Set(maker, "_timer", Dial(timeSeter.transform, "_timer", false));
+            Button(timeSeter.transform, "Back", "Back").onClick.AddPersistentListener(maker.BackToMediaUploaderView);
+            Button(timeSeter.transform, "Next", "Next").onClick.AddPersistentListener(maker.GoToAlbomViewerView);
+            SceneBuilder.Set(maker, "_albomViewerPosInTimeSeterView", new Vector2(0, 400));
+            SceneBuilder.Set(maker, "_albomViewerScaleInTimeSeterView", 0.5f);
 
-        /// <summary>
-        /// The ad mark, title, link and price of an ad card or viewer; the link and price sit in
-        /// rows that hide when the ad has none.
-        /// </summary>
-        private static void AdTexts(Component owner, Transform parent, Type text)
-        {
-            SceneBuilder.Set(owner, "_adText", Text(parent, "_adText", "Ad").gameObject);
-            SceneBuilder.Set(owner, "_title", Child(parent, "_title", new[] { text }).GetComponent(text));
+            // The preview waits in the final view, whose Back and Advertise buttons it shares.
+            var viewer = Viewer<CreatedAdViewer>(maker.transform, "_albomViewer", false);
+            var final = viewer.transform.parent.gameObject;
+            SceneBuilder.Set(maker, "_albomViewerView", final);
+            SceneBuilder.Set(maker, "_albomViewer", viewer);
+            SceneBuilder.Set(maker, "_albomViewerRectTf", viewer.transform);
+            SceneBuilder.Set(viewer, "_title", Text(viewer.transform, "_title"));
+            SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
             foreach (var row in new[] { "_link", "_price" })
             {
-                var rowObject = Child(parent, row + "Object", new[] { typeof(RectTransform) });
-                SceneBuilder.Set(owner, row + "Object", rowObject);
-                SceneBuilder.Set(owner, row, Child(rowObject.transform, row, new[] { text }).GetComponent(text));
+                var rowObject = Child(viewer.transform, row + "Object", new[] { typeof(RectTransform) });
+                SceneBuilder.Set(viewer, row + "Object", rowObject);
+                SceneBuilder.Set(viewer, row, Text(rowObject.transform, row));
             }
+            var back = Button(final.transform, "_finalViewBackButton", "Back");
+            back.onClick.AddPersistentListener(maker.BackToTimeSeterView);
+            SceneBuilder.Set(maker, "_finalViewBackButton", back);
+            var advertise = Button(final.transform, "_advertiseButton", "Advertise");
+            advertise.gameObject.AddComponent<Image>();
+            advertise.onClick.AddPersistentListener(maker.Advertise);
+            SceneBuilder.Set(maker, "_advertiseButton", advertise);
+            SceneBuilder.Set(maker, "_successView", Child(maker.transform, "_successView", active: false));
         }
 
         /// <summary>
-        /// An ad's menu: its button, and the view it opens with Save or Unsave, Report and Block
-        /// user.
+        /// The duration dial (1 to 30 days, 7 at the start): number items around a turning object,
+        /// one every step angle; the window of items is recycled as the dial turns.
+        /// The ad maker's dial is read by its Next button; a dial with its own Done and Cancel
+        /// buttons hands the number to CircularTimer.OnTimeSeted and closes.
         /// </summary>
-        private static AdAlbomMenu AdMenu(Transform parent)
+        public static UI.CircularTimer Dial(Transform parent, string name, bool withButtons)
         {
-            var menu = Child(parent, "_menu", new[] { typeof(RectTransform), typeof(AdAlbomMenu) }).GetComponent<AdAlbomMenu>();
-            SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
-            var view = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
-            SceneBuilder.Set(menu, "_menuView", view);
-            foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
-                SceneBuilder.Set(menu, field, Button(view.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
-            return menu;
-        }
-
-        /// <summary>
-        /// A report view: hidden until an ad menu opens it, its reason toggles shown once the
-        /// options arrive, a field for a typed reason, Submit and Cancel.
-        /// </summary>
-        private static ReportView ReportView(Transform parent, string name, ReportType type)
-        {
-            var report = Child(parent, name, new[] { typeof(RectTransform), typeof(ReportView) }).GetComponent<ReportView>();
-            SceneBuilder.Set(report, "_reportType", type);
-            var view = Child(report.transform, "_view", new[] { typeof(RectTransform) }, false);
-            SceneBuilder.Set(report, "_view", view);
-            var toggles = new Toggle[4];
-            for (var i = 0; i < toggles.Length; i++)
+            const int start = 7;
+            var timer = Sized(parent, name, new Vector2(600, 600), typeof(UI.CircularTimer)).GetComponent<UI.CircularTimer>();
+            foreach (var (field, value) in new[] { ("_minNumber", 1), ("_maxNumber", 30), ("_defaultNumber", start) })
+                SceneBuilder.Set(timer, field, value);
+            foreach (var (field, value) in new[] { ("_angle", 12f), ("_angleSpeed", 10f), ("_slowdown", 5f) })
+                SceneBuilder.Set(timer, field, value);
+            SceneBuilder.Set(timer, "_view", parent.gameObject);
+            SceneBuilder.Set(timer, "_acceptBtn", Button(timer.transform, "_acceptBtn", "Done"));
+            SceneBuilder.Set(timer, "_cancelBtn", Button(timer.transform, "_cancelBtn", "Cancel"));
+            timer.transform.Find("_acceptBtn").gameObject.SetActive(withButtons);
+            timer.transform.Find("_cancelBtn").gameObject.SetActive(withButtons);
+            var turning = Child(timer.transform, "_rotatingObject", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(timer, "_rotatingObject", turning.transform);
+            SceneBuilder.Set(timer, "_selectedNumberText", Child(timer.transform, "_selectedNumberText", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            var numbers = new System.Collections.Generic.List<CircularTimerNumber>();
+            for (var i = -5; i <= 5; i++)
             {
-                toggles[i] = Child(view.transform, "Option" + (i + 1), new[] { typeof(Toggle) }, false).GetComponent<Toggle>();
-                Text(toggles[i].transform, "Label");
+                var number = Child(turning.transform, "Number", new[] { typeof(RectTransform), typeof(CircularTimerNumber) }).GetComponent<CircularTimerNumber>();
+                number.transform.localEulerAngles = new Vector3(0, 0, i * 12f);
+                number._text = Child(number.transform, "_text", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+                number._text.text = (start + i).ToString();
+                SceneBuilder.Set(number, "_point", Child(number.transform, "_point", new[] { typeof(Image) }).GetComponent<Image>());
+                numbers.Add(number);
             }
-            SceneBuilder.Set(report, "_toggless", toggles);
-            SceneBuilder.Set(report, "_input", Child(view.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
-            SceneBuilder.Set(report, "_submitBtn", Button(view.transform, "_submitBtn", "Submit"));
-            SceneBuilder.Set(report, "_cancelBtn", Button(view.transform, "_cancelBtn", "Cancel"));
-            return report;
+            SceneBuilder.Set(timer, "_numbers", numbers);
+            SceneBuilder.Set(timer, "_audioSourcePrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var tick = new GameObject("Tick", typeof(AudioSource));
+                tick.GetComponent<AudioSource>().clip = new AudioClip { length = 0.1f };
+                return tick;
+            }).GetComponent<AudioSource>());
+            return timer;
+        }
+
+        /// <summary>
+        /// The view that celebrates an upload: it grows, then lets a butterfly out before the
+        /// camera and releases itself.
+        /// </summary>
+        private static GameObject BuildAdUploadingSuccessView()
+        {
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("AdvertisementUploadingSuccessView", typeof(RectTransform), typeof(AdUploadingSuccesViewController), typeof(Utility.AddressableReleaser));
+            var view = root.GetComponent<AdUploadingSuccesViewController>();
+            SceneBuilder.Set(view, "_scalingDuration", 1f);
+            SceneBuilder.Set(view, "_scale", 1f);
+            SceneBuilder.Set(view, "_butterflayDistanceFromView", 5f);
+            SceneBuilder.Set(view, "_mediaObjectParent", Sized(root.transform, "_mediaObjectParent", new Vector2(600, 600)).transform);
+            return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The butterfly of an ad in review (its model and flight are art, left blank).
+        /// </summary>
+        private static GameObject BuildAdUploadingSuccessButterfly() =>
+            new SceneBuilder().Root("Butterfly", typeof(AdUploadingSuccessButterflyController)).gameObject;
+
+        /// <summary>
+        /// An object with a rect of the given size.
+        /// </summary>
+        private static GameObject Sized(Transform parent, string name, Vector2 size, params Type[] components)
+        {
+            var child = Child(parent, name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
+            ((RectTransform)child.transform).sizeDelta = size;
+            return child;
         }
 
         /// <summary>

@@ -113,6 +113,7 @@ public class OtherProfileTests
         PlayerLoopRunner.RunFor(1);
         Assert.Null(Player.Commands.Find("Canvas/OtherProfile(Clone)"));
         Assert.Equal(0, RuntimeData.CurrentUserId);
+        Assert.True(App.Shown(App.Menu));
     }
 
     [Fact]
@@ -126,6 +127,7 @@ public class OtherProfileTests
         App.Click(App.PopUp + "_cancelButton");
         PlayerLoopRunner.RunFor(1);
         Assert.Null(Player.Commands.Find("Canvas/OtherProfile(Clone)"));
+        Assert.True(App.Shown(App.Menu));
     }
 
     [Fact]

@@ -416,6 +416,8 @@ namespace Player
             SceneBuilder.Set(viewer, "_title", Text(viewer.transform, "_title"));
             SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
             AddMyAds(root, first, manager);
+            // The ad maker my ads are edited in doesn't shrink away: its ads don't upload anew.
+            prefab.Leave(root.GetComponentInChildren<AdMaker>(true), "_minimizer");
             foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
                 prefab.Leave(mover, "_inputField");
             return prefab.Finish();
@@ -450,7 +452,7 @@ namespace Player
             SceneBuilder.Set(myAdViewer, "_viewsShower", Shower(myAdViewer.transform, "_viewsShower"));
             SceneBuilder.Set(myAdViewer, "_adStatus", Status(myAdViewer.transform));
             var adMaker = Child(root.transform, "_adMaker", new[] { typeof(RectTransform), typeof(AdMaker) }, false).GetComponent<AdMaker>();
-            AdMakerViews(adMaker);
+            AdMakerViews(adMaker, true);
             SceneBuilder.Set(myAdViewer, "_adMaker", adMaker);
             SceneBuilder.Set(first, "_myAdAlbomViewer", myAdViewer);
 
@@ -834,18 +836,19 @@ namespace Player
             var root = prefab.Root("AdvertisementMaker", typeof(RectTransform), typeof(AdMaker), typeof(Utility.AddressableReleaser),
                 typeof(AdUploaderViewMinimizer), typeof(Utility.UI.InputDisabler), typeof(Utility.CurrentPageSeter));
             ((RectTransform)root.transform).sizeDelta = new Vector2(1080, 1920);
-            AdMakerViews(root.GetComponent<AdMaker>());
+            AdMakerViews(root.GetComponent<AdMaker>(), false);
             SceneBuilder.Set(root.GetComponent<AdUploaderViewMinimizer>(), "_inputDisabler", root.GetComponent<Utility.UI.InputDisabler>());
             return prefab.Finish();
         }
 
         /// <summary>
-        /// The views of an ad maker, the one the menu opens or the one my ads are edited in.
+        /// The views of an ad maker, the one the menu opens or the one my ads are edited in (whose
+        /// crop frame is shown, awake for the ad's media to be loaded into it).
         /// </summary>
-        private static void AdMakerViews(AdMaker maker)
+        private static void AdMakerViews(AdMaker maker, bool frameShown)
         {
             SceneBuilder.Set(maker, "_createdAlbomUsage", Utility.Tools.AlbomUsage.Advertisement);
-            var uploader = Uploader(maker.transform, "_mediaUploader", MediaUsage.Advertisement);
+            var uploader = Uploader(maker.transform, "_mediaUploader", MediaUsage.Advertisement, frameShown);
             SceneBuilder.Set(maker, "_mediaUploader", uploader);
             SceneBuilder.Set(maker, "_albomPoolingView", Pool(uploader.transform));
             // Saved with the count of an empty ad: the maker's first Prepare runs in its OnEnable,
@@ -908,7 +911,7 @@ namespace Player
             timer.transform.Find("_cancelBtn").gameObject.SetActive(withButtons);
             var turning = Child(timer.transform, "_rotatingObject", new[] { typeof(RectTransform) });
             SceneBuilder.Set(timer, "_rotatingObject", turning.transform);
-            SceneBuilder.Set(timer, "_selectedNumberText", Child(timer.transform, "_selectedNumberText", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(timer, "_selectedNumberText", Text(timer.transform, "_selectedNumberText", start.ToString()));
             var numbers = new System.Collections.Generic.List<CircularTimerNumber>();
             for (var i = -5; i <= 5; i++)
             {

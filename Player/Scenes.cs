@@ -3,10 +3,12 @@
 // with the player loop and the Addressables stand-in.
 using System;
 using System.Linq;
+using Baking.AutoAuthoring;
 using TMPro;
 using Unity.Entities;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.VFX;
 using UnityEngine.Video;
 using Zenject;
 
@@ -27,6 +29,7 @@ namespace Player
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementMaker", BuildAdvertisementMaker);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessView", BuildAdUploadingSuccessView);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessButterfly", BuildAdUploadingSuccessButterfly);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdsFeedViewer", BuildAdsFeedViewer);
         }
 
         /// <summary>
@@ -88,7 +91,8 @@ namespace Player
             var canvas = scene.Root("Canvas", typeof(Canvas));
             var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
-            var items = Child(menu.transform, "_menuItems");
+            // The world's page: shown again, it plays the world's videos.
+            var items = Child(menu.transform, "_menuItems", new[] { typeof(Utility.CurrentPageSeter) });
             SceneBuilder.Set(menu, "_menuItems", items);
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
@@ -110,12 +114,78 @@ namespace Player
             SceneBuilder.Set(butterflies, "_butterflayDistanceFromView", 5f);
             SceneBuilder.Set(context.GetComponent<PrefabsInstaller>(), "_butterflaysParent", butterflies.transform);
             // The star systems read the camera and the stars' alignment through WorldManager.
-            scene.Root<WorldManager>("World");
+            BuildWorld(scene, scene.Root<WorldManager>("World"));
             // Holding a media vibrates through it.
             scene.Root<AudioManager>();
             // Last, so the managers it calls in its Awake are there.
             scene.Root<AppManager>();
             scene.Finish();
+        }
+
+        /// <summary>
+        /// The universe under World: the star field's authorings (as a subscene bakes them), the
+        /// pooled feed panels the stars turn into, the sponsored ads, the panel's detail canvas and
+        /// the managers that run them.
+        /// </summary>
+        private static void BuildWorld(SceneBuilder scene, WorldManager world)
+        {
+            var ecs = Child(world.transform, "Stars", new[] { typeof(StarsSpawnerAuthoring), typeof(MediaSpawnerAuthoring), typeof(StarsMediasSwaperAuthoring) });
+            var stars = ecs.GetComponent<StarsSpawnerAuthoring>();
+            stars.ComponentData = new Components.StarsSpawner { count = 2000, envairementRadius = 1500 };
+            stars.SetEntityReference("prefab", PlayerLoopRunner.BuildPrefab(() => new GameObject("Star", typeof(MeshFilter), typeof(MeshRenderer))));
+            var medias = ecs.GetComponent<MediaSpawnerAuthoring>();
+            medias.ComponentData = new Components.MediaSpawner { count = 20 };
+            medias.SetEntityReference("prefab", PlayerLoopRunner.BuildPrefab(() => new GameObject("Media", typeof(MeshFilter), typeof(MeshRenderer))));
+
+            // The feed panels: the pool's children, which the swiping mode also moves.
+            var swaper = Child(world.transform, "MediasSwaper", new[] { typeof(WorldMediasSwaper) }).GetComponent<WorldMediasSwaper>();
+            var pool = Child(swaper.transform, "Medias", new[] { typeof(WorldMediaObjectsPooler) });
+            SceneBuilder.Set(swaper, "_mediasTransform", pool.transform);
+            SceneBuilder.Set(swaper, "_mediasDefaultParent", swaper.transform);
+            Child(Child(swaper.transform, "_swipeVFXParent", active: false).transform, "Swipe", new[] { typeof(VisualEffect) });
+            for (var i = 0; i < 20; i++)
+                Panel<WorldMediaObjectController>(pool.transform, "WorldMedia");
+
+            var ads = Child(world.transform, "SingleAds", new[] { typeof(WorldSingleAdsManager) }).GetComponent<WorldSingleAdsManager>();
+            var adsPool = new MonoPooler<WorldSingleMediaObjectController>();
+            SceneBuilder.Set(adsPool, "_instances", Enumerable.Range(0, 3).Select(_ => Panel<WorldSingleMediaObjectController>(ads.transform, "SingleAd")).ToList());
+            ((ISerializationCallbackReceiver)adsPool).OnAfterDeserialize();
+            SceneBuilder.Set(ads, "_medasPooler", adsPool);
+            SceneBuilder.Set(ads, "_startDistanceFromGalaxyCentre", new MinMax(60, 120));
+            SceneBuilder.Set(ads, "_scale", new Vector3(10, 10, 10));
+            SceneBuilder.Set(ads, "_scaleAnimDuration", 1f);
+
+            var details = Child(world.transform, "WorldMediaCanvas", new[] { typeof(RectTransform), typeof(Canvas), typeof(WorldMediaCanvasController) }, false);
+            SceneBuilder.Set(details.GetComponent<WorldMediaCanvasController>(), "_defaultPrent", world.transform);
+            scene.Root<MediaManager>();
+            scene.Root<VideoManager>();
+        }
+
+        /// <summary>
+        /// A media panel, saved inactive: its renderer (whose visibility it follows), the video
+        /// player its cacher registers, and a hidden trail effect.
+        /// </summary>
+        private static T Panel<T>(Transform parent, string name) where T : WorldMediaObjectController
+        {
+            var panel = Child(parent, name, new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(T), typeof(WorldVideoCacher), typeof(WorldMediaInertialRotator) }, false);
+            var controller = panel.GetComponent<T>();
+            var video = Child(panel.transform, "_videoPlayer", new[] { typeof(VideoPlayer), typeof(AudioSource) }).GetComponent<VideoPlayer>();
+            SceneBuilder.Set(controller, "_videoPlayer", video);
+            SceneBuilder.Set(controller, "_audioSource", video.GetComponent<AudioSource>());
+            SceneBuilder.Set(controller, "_meshRenderer", panel.GetComponent<MeshRenderer>());
+            SceneBuilder.Set(controller, "_meshFilter", panel.GetComponent<MeshFilter>());
+            SceneBuilder.Set(panel.GetComponent<WorldVideoCacher>(), "_videoPlayer", video);
+            var rotator = panel.GetComponent<WorldMediaInertialRotator>();
+            SceneBuilder.Set(rotator, "_worldMediaObjectController", controller);
+            SceneBuilder.Set(rotator, "_speed", 1f);
+            SceneBuilder.Set(rotator, "_acceleration", 1f);
+            var adText = Child(panel.transform, "_adText", new[] { typeof(TextMeshPro) }, false);
+            adText.GetComponent<TextMeshPro>().text = "AD";
+            SceneBuilder.Set(controller, "_adText", adText.transform);
+            Child(panel.transform, "Trail", new[] { typeof(VisualEffect) }, false);
+            if (typeof(T) == typeof(WorldSingleMediaObjectController))
+                panel.AddComponent<LookToCamOnBecameVisible>();
+            return controller;
         }
 
         /// <summary>
@@ -200,7 +270,6 @@ namespace Player
             SceneBuilder.Set(manager, "_skipAuthenticationButton2", Button(register.transform, "_skipAuthenticationButton2", "Skip"));
             return prefab.Finish();
         }
-
         /// <summary>
         /// Another user's profile: the header, their personal albums behind the top-view button,
         /// their ads below it, and the album and ad viewers that open over the page.
@@ -216,6 +285,7 @@ namespace Player
             SceneBuilder.Set(manager, "_albomsView", View<UI.ProfilePersonalAlbomsView>(root, "_albomsView", false));
 
             var firstView = View<OtherProfileFirstViewController>(root, "_firstView", true);
+            SceneBuilder.Set(manager, "_firstView", firstView);
             var back = Button(firstView.transform, "_backButton", "Back");
             back.gameObject.AddComponent<Canvas>();
             back.gameObject.AddComponent<GraphicRaycaster>();
@@ -225,9 +295,10 @@ namespace Player
             SceneBuilder.Set(firstView, "_parentView", header.transform);
             var mainMedia = Child(header.transform, "_profileMainMediaView", new[] { typeof(RectTransform) });
             SceneBuilder.Set(firstView, "_profileMainMediaView", mainMedia);
-            Media(typeof(UI.AlbomImage), mainMedia.transform);
-            Media(typeof(UI.AlbomVideo), mainMedia.transform).SetActive(false);
+            Media<UI.AlbomImage>(mainMedia.transform, "Image");
+            Media<UI.AlbomVideo>(mainMedia.transform, "Video").gameObject.SetActive(false);
             var karma = View<Karma>(header, "_karma", true);
+            SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
             SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
             SceneBuilder.Set(firstView, "_karma", karma);
             foreach (var field in new[] { "_name", "_bio" })
@@ -243,41 +314,43 @@ namespace Player
             SceneBuilder.Set(firstView, "_mediasView", medias.transform);
             var albums = Child(medias.transform, "_albomsView", new[] { typeof(RectTransform), typeof(UI.OtherProfilePersonalAlbomsView), typeof(GridLayoutGroup) }).GetComponent<UI.OtherProfilePersonalAlbomsView>();
             ((RectTransform)albums.transform).sizeDelta = new Vector2(1080, 1920);
-            var albumsContent = Child(albums.transform, "Content", new[] { typeof(RectTransform) });
+            var albumsContent = Child(albums.transform, "_content", new[] { typeof(RectTransform) });
             SceneBuilder.Set(albums, "_content", albumsContent.transform);
             SceneBuilder.Set(albums, "_grid", albums.GetComponent<GridLayoutGroup>());
             SceneBuilder.Set(firstView, "_albomsView", albums);
             SceneBuilder.Set(firstView, "_albomsViewContent", albumsContent.transform);
             SceneBuilder.Set(albums, "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(() =>
             {
-                var card = AlbumCard(typeof(UI.OtherPersonalAlbomPreviewer), "AlbumCard");
-                var previewer = card.GetComponent<UI.OtherPersonalAlbomPreviewer>();
-                card.GetComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
-                SceneBuilder.Set(previewer, "_title", Child(card.transform, "_title", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
-                return card;
+                var card = Card<UI.OtherPersonalAlbomPreviewer>("AlbumCard", out var description);
+                SceneBuilder.Set(card, "_title", Text(card.transform, "_title"));
+                SceneBuilder.Set(card, "_description", description);
+                card.GetComponent<Button>().onClick.AddPersistentListener(card.ButtonClickHandler);
+                return card.gameObject;
             }).GetComponent<UI.OtherPersonalAlbomPreviewer>());
 
             var ads = Child(firstView.transform, "_adsViewsController", new[] { typeof(RectTransform), typeof(UI.OtherProfileAdsViewsController), typeof(UI.AdAlbomsView) });
             ((RectTransform)ads.transform).sizeDelta = new Vector2(1080, 1920);
-            var adsContent = Child(ads.transform, "Content", new[] { typeof(RectTransform) });
+            var adsContent = Child(ads.transform, "_content", new[] { typeof(RectTransform) });
             SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_content", adsContent.transform);
             SceneBuilder.Set(ads.GetComponent<UI.AdAlbomsView>(), "_albomPreviewerPrefab", PlayerLoopRunner.BuildPrefab(AdCard).GetComponent<UI.AdAlbomPreviewer>());
             SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_hisAdsViewContent", adsContent.transform);
             SceneBuilder.Set(ads.GetComponent<UI.OtherProfileAdsViewsController>(), "_adsScrollViewCloseButton", Button(ads.transform, "_adsScrollViewCloseButton", "Up"));
             SceneBuilder.Set(manager, "_adsViewsController", ads.GetComponent<UI.OtherProfileAdsViewsController>());
-            SceneBuilder.Set(manager, "_firstView", firstView);
 
             // The viewers open over the page while the first view hides.
-            var albumViewer = AlbumViewer<OtherPersonalAlbomViewer>(root, "_albomViewer");
-            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
-                SceneBuilder.Set(albumViewer, field, Button(albumViewer.transform, field, label));
+            var albumViewer = Viewer<OtherPersonalAlbomViewer>(root.transform, "_albomViewer", false);
+            SceneBuilder.Set(albumViewer, "_title", Text(albumViewer.transform, "_title"));
             SceneBuilder.Set(firstView, "_albomViewer", albumViewer);
-            var adViewer = AlbumViewer<OtherAdAlbomViewer>(root, "_otherAdAlbomViewer");
-            foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
-                SceneBuilder.Set(adViewer, field, Button(adViewer.transform, field, label));
+            var adViewer = Viewer<OtherAdAlbomViewer>(root.transform, "_otherAdAlbomViewer", false);
             AdTexts(adViewer, adViewer.transform, typeof(Utility.UI.TextAutomover));
             SceneBuilder.Set(firstView, "_otherAdAlbomViewer", adViewer);
-            AdMenu(adViewer.gameObject);
+            foreach (var viewer in new AlbomViewer[] { albumViewer, adViewer })
+            {
+                SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
+                foreach (var (field, label) in new[] { ("_shereButton", "Share"), ("_backButton", "Back") })
+                    SceneBuilder.Set(viewer, field, Button(viewer.transform, field, label));
+            }
+            SceneBuilder.Set(adViewer, "_menu", AdMenu(adViewer.transform));
             // The page's moving labels are plain texts, not input fields.
             foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
                 prefab.Leave(mover, "_inputField");
@@ -285,42 +358,66 @@ namespace Player
         }
 
         /// <summary>
-        /// The menu of an ad: save, unsave, report, block its owner.
+        /// The feed viewer an ad in the world opens: the ad's album with its texts, the owner's
+        /// card and the ad's menu; Back closes it.
         /// </summary>
-        private static AdAlbomMenu AdMenu(GameObject owner)
+        private static GameObject BuildAdsFeedViewer()
         {
-            var menu = View<AdAlbomMenu>(owner, "_menu", true);
+            var prefab = new SceneBuilder();
+            var root = prefab.Root("AdsFeedViewer", typeof(RectTransform), typeof(WorldAdFeedsViewer), typeof(Utility.AddressableReleaser), typeof(Utility.CurrentPageSeter));
+            SceneBuilder.Set(root.GetComponent<Utility.CurrentPageSeter>(), "_page", Page.Feed);
+            var feed = View<UI.AdFeedViewer>(root, "_adFeedViewer", false);
+            SceneBuilder.Set(root.GetComponent<WorldAdFeedsViewer>(), "_adFeedViewer", feed);
+
+            var viewer = Viewer<OtherAdAlbomViewer>(feed.transform, "_otherAdAlbomViewer", true);
+            SceneBuilder.Set(feed, "_otherAdAlbomViewer", viewer);
+            SceneBuilder.Set(viewer, "_description", viewer.transform.Find("_descriptionView/_description").GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(viewer, "_shereButton", Button(viewer.transform, "_shereButton", "Share"));
+            var back = Button(viewer.transform, "_backButton", "Back");
+            back.onClick.AddPersistentListener(root.GetComponent<WorldAdFeedsViewer>().Close);
+            SceneBuilder.Set(viewer, "_backButton", back);
+            AdTexts(viewer, viewer.transform, typeof(Utility.UI.TextAutomover));
+            // Its videos play and pause with the feed page.
+            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var video = Media<UI.AlbomVideoNonFillable>(null, "Video");
+                SceneBuilder.Set(video.gameObject.AddComponent<FeedVideoCacher>(), "_videoPlayer", video.GetComponentInChildren<VideoPlayer>(true));
+                return video.gameObject;
+            }).GetComponent<UI.AlbomVideoNonFillable>());
+
+            var owner = View<UI.ProfileShortDataViewer>(feed.gameObject, "_profileShortDataViewer", true);
+            var photo = View<UI.ProfileMainMediaViewer>(owner.gameObject, "_profileMainMediaViewer", true);
+            SceneBuilder.Set(photo, "_albomImage", Media<UI.AlbomImage>(photo.transform, "Image"));
+            SceneBuilder.Set(photo, "_albomVideo", Media<UI.AlbomVideo>(photo.transform, "Video"));
+            SceneBuilder.Set(owner, "_name", Child(owner.transform, "_name", new[] { typeof(Utility.UI.TextAutomover) }).GetComponent<Utility.UI.TextAutomover>());
+            SceneBuilder.Set(owner, "_button", Button(owner.transform, "_button", "Profile"));
+
+            var menu = View<AdAlbomMenu>(feed.gameObject, "_menu", true);
+            SceneBuilder.Set(feed, "_menu", menu);
+            SceneBuilder.Set(viewer, "_menu", menu);
             SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
             var menuView = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
             SceneBuilder.Set(menu, "_menuView", menuView);
             foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
                 SceneBuilder.Set(menu, field, Button(menuView.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
-            return menu;
+            foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
+                prefab.Leave(mover, "_inputField");
+            return prefab.Finish();
         }
 
         /// <summary>
-        /// An album viewer in its own hidden container (the viewer shows and hides its parent),
-        /// with its page dots together under one parent.
+        /// An album card: a button over the album's first media, with the badge for videos or
+        /// several media and the description.
         /// </summary>
-        private static T AlbumViewer<T>(GameObject root, string name) where T : AlbomViewer
+        private static T Card<T>(string name, out TextMeshProUGUI description) where T : UI.AlbomPreviewer
         {
-            var container = Child(root.transform, name + "View", new[] { typeof(RectTransform) }, false);
-            var viewer = View<T>(container, name, true);
-            var etalon = Child(viewer.transform, "_sizeEtalon", new[] { typeof(RectTransform) });
-            ((RectTransform)etalon.transform).sizeDelta = new Vector2(1080, 1620);
-            SceneBuilder.Set(viewer, "_sizeEtalon", etalon.transform);
-            SceneBuilder.Set(viewer, "_mediasParent", Child(etalon.transform, "_mediasParent", new[] { typeof(RectTransform) }).transform);
-            var points = Child(viewer.transform, "Points", new[] { typeof(RectTransform) });
-            SceneBuilder.Set(viewer, "_selectedPoint", Child(points.transform, "_selectedPoint", new[] { typeof(Image) }).transform);
-            SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomImageNonFillable))).GetComponent<UI.AlbomImageNonFillable>());
-            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomVideoNonFillable))).GetComponent<UI.AlbomVideoNonFillable>());
-            var description = Child(viewer.transform, "_descriptionView", new[] { typeof(RectTransform), typeof(DescriptionElipseController) });
-            var text = Child(description.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
-            SceneBuilder.Set(description.GetComponent<DescriptionElipseController>(), "_description", text);
-            SceneBuilder.Set(viewer, "_descriptionView", description.transform);
-            SceneBuilder.Set(viewer, "_descriptionElipseController", description.GetComponent<DescriptionElipseController>());
-            SceneBuilder.Set(viewer, "_description", text);
-            return viewer;
+            var card = new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button), typeof(T)).GetComponent<T>();
+            ((RectTransform)card.transform).sizeDelta = new Vector2(600, 900);
+            SceneBuilder.Set(card, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImage>(null, "Image").gameObject).GetComponent<UI.AlbomImage>());
+            SceneBuilder.Set(card, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideo>(null, "Video").gameObject).GetComponent<UI.AlbomVideo>());
+            SceneBuilder.Set(card, "_albomModeImage", Child(card.transform, "_albomModeImage", new[] { typeof(Image) }, false).GetComponent<Image>());
+            SceneBuilder.Set(card, "_descriptionElipseController", Description(card.transform, out description));
+            return card;
         }
 
         /// <summary>
@@ -385,7 +482,9 @@ namespace Player
             SceneBuilder.Set(first, "_bottomViewButton", Button(bottomView.transform, "_bottomViewButton", "Settings"));
             var settingsView = Child(bottomView.transform, "_settingsView", new[] { typeof(RectTransform) }, false);
             SceneBuilder.Set(first, "_settingsView", settingsView.transform);
-            SceneBuilder.Set(first, "_settingsContentView", Child(settingsView.transform, "_settingsContentView", new[] { typeof(RectTransform) }).transform);
+            var settingsContent = Child(settingsView.transform, "_settingsContentView", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(first, "_settingsContentView", settingsContent.transform);
+            AddSettings(root, settingsContent.transform);
             foreach (var (field, value) in new[] { ("_topViewCloseY", -1200f), ("_topViewButtonCloseY", -1200f), ("_mediasViewOpenedHeight", 1500f),
                 ("_bottomViewCloseY", 1200f), ("_bottmViewButtonCloseY", 1200f), ("_settingsViewOpenedHeight", 1500f) })
                 SceneBuilder.Set(first, field, value);
@@ -421,6 +520,121 @@ namespace Player
             foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
                 prefab.Leave(mover, "_inputField");
             return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The settings panel: my location (country, region, city), the account's buttons, and
+        /// the views they open over the page.
+        /// </summary>
+        private static void AddSettings(GameObject root, Transform content)
+        {
+            var settings = Child(content, "_settings", new[] { typeof(RectTransform), typeof(MyProfileSettingsManager) }).GetComponent<MyProfileSettingsManager>();
+            var countries = UnityEngine.AddressableAssets.Addressables.LoadAssetAsync<Scriptables.Countries>("Assets/ScriptableObjects/Countries.asset").WaitForCompletion();
+            SceneBuilder.Set(settings, "_countries", countries);
+            foreach (var (level, label) in new[] { ("country", "Country"), ("region", "Region"), ("city", "City") })
+            {
+                var button = Button(settings.transform, $"_{level}Button", label);
+                var field = button.gameObject.AddComponent<Utility.UI.ActivityChangerColorTextOriented>();
+                var text = button.GetComponentInChildren<TextMeshProUGUI>();
+                SceneBuilder.Set(field, "_textItems", new[] { new Utility.UI.ActivityChangerColorTextOriented.ItemTextData { textField = text, textInactive = label } });
+                SceneBuilder.Set(settings, $"_{level}Field", field);
+                SceneBuilder.Set(settings, $"_{level}Button", button);
+                if (level == "country")
+                {
+                    SceneBuilder.Set(settings, "_countryTextField", text.transform);
+                    SceneBuilder.Set(settings, "_countryFlagImage", Child(button.transform, "_countryFlagImage", new[] { typeof(Image) }, false).GetComponent<Image>());
+                }
+            }
+            foreach (var (field, label) in new[] { ("_changePasswordButton", "Change password"), ("_deleteAccountButton", "Delete account"), ("_logOutButton", "Log out"),
+                ("_helpButton", "Help"), ("_privacyPolicy", "Privacy policy"), ("_blockedUsers", "Blocked users") })
+                SceneBuilder.Set(settings, field, Button(settings.transform, field, label));
+
+            var changer = View<PasswordChanger>(root, "_changePasswordView", false);
+            SceneBuilder.Set(settings, "_changePasswordView", changer.gameObject);
+            foreach (var field in new[] { "_oldPassword", "_newPassword", "_repeatPassword" })
+            {
+                Password(changer, field);
+                SceneBuilder.Set(changer, field + "Validation", Text(changer.transform, field + "Validation"));
+            }
+            SceneBuilder.Set(changer, "_okButton", Button(changer.transform, "_okButton", "Change"));
+            SceneBuilder.Set(changer, "_cancellButton", Button(changer.transform, "_cancellButton", "Cancel"));
+
+            var deleter = View<AccountDeleter>(root, "_accountDeleter", false);
+            SceneBuilder.Set(settings, "_accountDeleter", deleter);
+            Password(deleter, "_passwordInput");
+            SceneBuilder.Set(deleter, "_validation", Text(deleter.transform, "_validation"));
+            SceneBuilder.Set(deleter, "_okBtn", Button(deleter.transform, "_okBtn", "Delete"));
+            SceneBuilder.Set(deleter, "_cancelBtn", Button(deleter.transform, "_cancelBtn", "Cancel"));
+
+            var help = View<UI.HelperPopUp>(root, "_helpView", false);
+            SceneBuilder.Set(settings, "_reportView", help.gameObject);
+            SceneBuilder.Set(help, "_input", Child(help.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(help, "_okButton", Button(help.transform, "_okButton", "Send"));
+            SceneBuilder.Set(help, "_cancelButton", Button(help.transform, "_cancelButton", "Cancel"));
+
+            SceneBuilder.Set(settings, "_privacyPolicyView", Document(root, "_privacyPolicyView", "Privacy policy"));
+
+            var blocked = Document(root, "_blockedUsersView", "Blocked users").AddComponent<BlockedUsersView>();
+            SceneBuilder.Set(settings, "_blockedUsersView", blocked.gameObject);
+            SceneBuilder.Set(blocked, "_searchInput", Child(blocked.transform, "_searchInput", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(blocked, "_parent", Child(blocked.transform, "_parent", new[] { typeof(RectTransform) }).transform);
+            SceneBuilder.Set(blocked, "_profileViewPrefab", PlayerLoopRunner.BuildPrefab(() =>
+            {
+                var row = new GameObject("BlockedProfileViewer", typeof(RectTransform), typeof(UI.BlockedProfileViewer));
+                var viewer = row.GetComponent<UI.BlockedProfileViewer>();
+                var avatar = Child(row.transform, "_profileMainMediaViewer", new[] { typeof(RectTransform), typeof(UI.ProfileMainMediaViewer) }).GetComponent<UI.ProfileMainMediaViewer>();
+                var image = Media<UI.AlbomImage>(avatar.transform, "Image");
+                SceneBuilder.Set(avatar, "_albomImage", image);
+                SceneBuilder.Set(avatar, "_albomVideo", Media<UI.AlbomVideo>(avatar.transform, "Video"));
+                SceneBuilder.Set(avatar, "_rawImage", image.GetComponentInChildren<RawImage>());
+                SceneBuilder.Set(viewer, "_profileMainMediaViewer", avatar);
+                var open = Button(row.transform, "_openProfileButton", "");
+                SceneBuilder.Set(viewer, "_name", open.GetComponentInChildren<TextMeshProUGUI>());
+                SceneBuilder.Set(viewer, "_openProfileButton", open);
+                var unblock = Child(row.transform, "_unblockButton", new[] { typeof(Image), typeof(LoadingableButton) }).GetComponent<LoadingableButton>();
+                Text(unblock.transform, "Text", "Unblock");
+                SceneBuilder.Set(viewer, "_unblockButton", unblock);
+                return row;
+            }).GetComponent<UI.BlockedProfileViewer>());
+
+            // The pick lists: the countries from the Countries asset, the regions and cities from
+            // whatever fills them.
+            var countriesView = View<CountriesSearchingView>(root, "_countriesSearchView", false);
+            SceneBuilder.Set(settings, "_countriesSearchView", countriesView);
+            SceneBuilder.Set(countriesView, "_countries", countries);
+            SceneBuilder.Set(countriesView, "_itemPrefab", PlayerLoopRunner.BuildPrefab(() => Item<UI.CountryItem>("CountryItem")).GetComponent<UI.CountryItem>());
+            Search(countriesView);
+            foreach (var field in new[] { "_regionsSearchView", "_citiesSearchView" })
+            {
+                var list = View<TextFieldsSearchingView>(root, field, false);
+                SceneBuilder.Set(settings, field, list);
+                SceneBuilder.Set(list, "_itemPrefab", PlayerLoopRunner.BuildPrefab(() => Item<Utility.UI.TextHandler>("Item")).GetComponent<Utility.UI.TextHandler>());
+                Search(list);
+            }
+        }
+
+        /// <summary>
+        /// A pick list's search field, close button and list.
+        /// </summary>
+        private static void Search(LocalSearchingView view)
+        {
+            SceneBuilder.Set(view, "_input", Child(view.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            SceneBuilder.Set(view, "_closeButton", Button(view.transform, "_closeButton", "Close"));
+            SceneBuilder.Set(view, "_content", Child(view.transform, "_content", new[] { typeof(RectTransform) }).transform);
+        }
+
+        /// <summary>
+        /// A pick list's item: its text (and a flag for a country), tapped to choose it.
+        /// </summary>
+        private static GameObject Item<T>(string name) where T : Utility.UI.TextHandler
+        {
+            var button = Button(null, name, "");
+            var item = button.gameObject.AddComponent<T>();
+            SceneBuilder.Set(item, "_textField", button.GetComponentInChildren<TextMeshProUGUI>());
+            if (item is Utility.UI.TextImageHandler)
+                SceneBuilder.Set(item, "_image", Child(button.transform, "_image", new[] { typeof(Image) }).GetComponent<Image>());
+            button.onClick.AddPersistentListener(item.ClickHandler);
+            return button.gameObject;
         }
 
         /// <summary>
@@ -461,7 +675,7 @@ namespace Player
                 SceneBuilder.Set(savedViewer, field, Button(savedViewer.transform, field, label));
             AdViewerTexts(savedViewer);
             SceneBuilder.Set(savedViewer, "_profileShortDataViewer", ShortData(savedViewer.transform));
-            SceneBuilder.Set(savedViewer, "_menu", AdMenu(savedViewer.gameObject));
+            SceneBuilder.Set(savedViewer, "_menu", AdMenu(savedViewer.transform));
             SceneBuilder.Set(first, "_savedAdAlbomViewer", savedViewer);
 
             var readvertise = Child(root.transform, "_readvertiseView", new[] { typeof(RectTransform) }, false);
@@ -496,7 +710,7 @@ namespace Player
         /// </summary>
         private static GameObject MyAdCard()
         {
-            var card = AdCard(typeof(UI.MyAdAlbomPreviewer));
+            var card = AdCard<UI.MyAdAlbomPreviewer>();
             var previewer = card.GetComponent<UI.MyAdAlbomPreviewer>();
             var shower = Shower(card.transform, "_viewsShower");
             new SceneBuilder().Fill(shower);
@@ -511,7 +725,7 @@ namespace Player
         /// </summary>
         private static GameObject SavedAdCard()
         {
-            var card = AdCard(typeof(UI.AdAlbomPreviewer));
+            var card = AdCard();
             ShortData(card.transform);
             SceneBuilder.Set(HoldSelector<Utility.UI.AdAlbomPreviewerHoldSelector>(card), "_adAlbomPreviewer", card.GetComponent<UI.AdAlbomPreviewer>());
             return card;
@@ -618,66 +832,33 @@ namespace Player
         /// </summary>
         private static T Media<T>(Transform parent, string name) where T : UI.AlbomMedia
         {
-            var media = Media(typeof(T), parent);
-            media.name = name;
-            return media.GetComponent<T>();
-        }
-
-        /// <summary>
-        /// An image or video view that fills its parent: the picture on a child the view sizes.
-        /// </summary>
-        private static GameObject Media(Type type, Transform parent = null)
-        {
-            var video = typeof(UI.AlbomVideo).IsAssignableFrom(type);
-            var media = new GameObject(video ? "Video" : "Image", typeof(RectTransform), type);
-            if (parent != null)
-                media.transform.SetParent(parent, false);
-            var view = Child(media.transform, "_view", video ? new[] { typeof(RawImage), typeof(VideoPlayer) } : new[] { typeof(RawImage) });
-            SceneBuilder.Set(media.GetComponent(type), "_view", view.transform);
-            SceneBuilder.Set(media.GetComponent(type), "_rawImage", view.GetComponent<RawImage>());
-            if (video)
-                SceneBuilder.Set(media.GetComponent(type), "_videoPlayer", view.GetComponent<VideoPlayer>());
+            var media = Child(parent, name, new[] { typeof(RectTransform), typeof(T) }).GetComponent<T>();
+            var view = Child(media.transform, "_view", typeof(UI.AlbomVideo).IsAssignableFrom(typeof(T)) ? new[] { typeof(RawImage), typeof(VideoPlayer) } : new[] { typeof(RawImage) });
+            SceneBuilder.Set(media, "_view", view.transform);
+            SceneBuilder.Set(media, "_rawImage", view.GetComponent<RawImage>());
+            if (media is UI.AlbomVideo)
+                SceneBuilder.Set(media, "_videoPlayer", view.GetComponent<VideoPlayer>());
             return media;
-        }
-
-        /// <summary>
-        /// An album card: a button over the album's first media, with the badge for videos or
-        /// several media and the description under it.
-        /// </summary>
-        private static GameObject AlbumCard(Type previewer, string name)
-        {
-            var card = new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Button), previewer);
-            ((RectTransform)card.transform).sizeDelta = new Vector2(600, 900);
-            var component = card.GetComponent(previewer);
-            SceneBuilder.Set(component, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomImage))).GetComponent<UI.AlbomImage>());
-            SceneBuilder.Set(component, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media(typeof(UI.AlbomVideo))).GetComponent<UI.AlbomVideo>());
-            SceneBuilder.Set(component, "_albomModeImage", Child(card.transform, "_albomModeImage", new[] { typeof(Image) }, false).GetComponent<Image>());
-            var description = Child(card.transform, "_descriptionView", new[] { typeof(RectTransform), typeof(DescriptionElipseController) });
-            var text = Child(description.transform, "_description", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
-            SceneBuilder.Set(description.GetComponent<DescriptionElipseController>(), "_description", text);
-            SceneBuilder.Set(component, "_descriptionElipseController", description.GetComponent<DescriptionElipseController>());
-            SceneBuilder.Set(component, "_description", text);
-            return card;
         }
 
         /// <summary>
         /// An ad card: the media, then the ad mark, title, link and price rows over it.
         /// </summary>
-        private static GameObject AdCard() => AdCard(typeof(UI.AdAlbomPreviewer));
+        private static GameObject AdCard() => AdCard<UI.AdAlbomPreviewer>();
 
-        private static GameObject AdCard(Type type)
+        private static GameObject AdCard<T>() where T : UI.AdAlbomPreviewer
         {
-            var card = AlbumCard(type, "AdCard");
-            var previewer = (UI.AdAlbomPreviewer)card.GetComponent(type);
-            card.GetComponent<Button>().onClick.AddPersistentListener(previewer.ButtonClickHandler);
+            var card = Card<T>("AdCard", out var description);
+            SceneBuilder.Set(card, "_description", description);
+            card.GetComponent<Button>().onClick.AddPersistentListener(card.ButtonClickHandler);
             var media = Child(card.transform, "_mediaParent", new[] { typeof(RectTransform) });
             media.transform.SetSiblingIndex(0);
-            SceneBuilder.Set(previewer, "_mediaParent", media.transform);
+            SceneBuilder.Set(card, "_mediaParent", media.transform);
             var items = Child(card.transform, "_uiItemsView", new[] { typeof(RectTransform) });
             ((RectTransform)items.transform).sizeDelta = new Vector2(600, 900);
-            SceneBuilder.Set(previewer, "_uiItemsView", items.transform);
-            AdTexts(previewer, items.transform, typeof(TextMeshProUGUI));
-            return card;
+            SceneBuilder.Set(card, "_uiItemsView", items.transform);
+            AdTexts(card, items.transform, typeof(TextMeshProUGUI));
+            return card.gameObject;
         }
 
         /// <summary>
@@ -686,9 +867,7 @@ namespace Player
         /// </summary>
         private static void AdTexts(Component owner, Transform parent, Type text)
         {
-            var adText = Child(parent, "_adText", new[] { typeof(TextMeshProUGUI) });
-            adText.GetComponent<TextMeshProUGUI>().text = "Ad";
-            SceneBuilder.Set(owner, "_adText", adText);
+            SceneBuilder.Set(owner, "_adText", Text(parent, "_adText", "Ad").gameObject);
             SceneBuilder.Set(owner, "_title", Child(parent, "_title", new[] { text }).GetComponent(text));
             foreach (var row in new[] { "_link", "_price" })
             {
@@ -696,6 +875,21 @@ namespace Player
                 SceneBuilder.Set(owner, row + "Object", rowObject);
                 SceneBuilder.Set(owner, row, Child(rowObject.transform, row, new[] { text }).GetComponent(text));
             }
+        }
+
+        /// <summary>
+        /// An ad's menu: its button, and the view it opens with Save or Unsave, Report and Block
+        /// user.
+        /// </summary>
+        private static AdAlbomMenu AdMenu(Transform parent)
+        {
+            var menu = Child(parent, "_menu", new[] { typeof(RectTransform), typeof(AdAlbomMenu) }).GetComponent<AdAlbomMenu>();
+            SceneBuilder.Set(menu, "_menuBtn", Button(menu.transform, "_menuBtn", "Menu"));
+            var view = Child(menu.transform, "_menuView", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(menu, "_menuView", view);
+            foreach (var (field, label) in new[] { ("_saveBtn", "Save"), ("_unsaveBtn", "Unsave"), ("_reportBtn", "Report"), ("_blockUserBtn", "Block user") })
+                SceneBuilder.Set(menu, field, Button(view.transform, field, label, field == "_reportBtn" ? typeof(Button) : typeof(LoadingableButton)));
+            return menu;
         }
 
         /// <summary>
@@ -712,7 +906,7 @@ namespace Player
             for (var i = 0; i < toggles.Length; i++)
             {
                 toggles[i] = Child(view.transform, "Option" + (i + 1), new[] { typeof(Toggle) }, false).GetComponent<Toggle>();
-                Child(toggles[i].transform, "Label", new[] { typeof(TextMeshProUGUI) });
+                Text(toggles[i].transform, "Label");
             }
             SceneBuilder.Set(report, "_toggless", toggles);
             SceneBuilder.Set(report, "_input", Child(view.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
@@ -825,6 +1019,7 @@ namespace Player
             label.text = text;
             return label;
         }
+
         /// <summary>
         /// The ad maker: the uploader with the media strip and the fields of the selected media,
         /// the duration dial, and the final view with the preview and the Advertise button. It

@@ -214,7 +214,11 @@ namespace Player
                 if (current == null)
                     return null;
                 var children = Enumerable.Range(0, current.transform.childCount).Select(i => current.transform.GetChild(i).gameObject).ToList();
-                current = children.FirstOrDefault(c => c.name == name && c.activeInHierarchy) ?? children.FirstOrDefault(c => c.name == name);
+                // NAME#N: the N-th active child of that name (the cards of a list share one name).
+                var nth = System.Text.RegularExpressions.Regex.Match(name, @"^(.+)#(\d+)$");
+                current = nth.Success && !children.Any(c => c.name == name)
+                    ? children.Where(c => c.name == nth.Groups[1].Value && c.activeInHierarchy).ElementAtOrDefault(int.Parse(nth.Groups[2].Value) - 1)
+                    : children.FirstOrDefault(c => c.name == name && c.activeInHierarchy) ?? children.FirstOrDefault(c => c.name == name);
             }
             return current;
         }

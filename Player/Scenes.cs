@@ -726,7 +726,8 @@ namespace Player
         private static GameObject SavedAdCard()
         {
             var card = AdCard();
-            ShortData(card.transform);
+            // The card keeps its owner while the list hides behind a viewer.
+            SceneBuilder.Set(ShortData(card.transform), "_cleanOnDisable", false);
             SceneBuilder.Set(HoldSelector<Utility.UI.AdAlbomPreviewerHoldSelector>(card), "_adAlbomPreviewer", card.GetComponent<UI.AdAlbomPreviewer>());
             return card;
         }
@@ -794,6 +795,7 @@ namespace Player
             SceneBuilder.Set(card, "_name", Child(card.transform, "_name", new[] { typeof(Utility.UI.TextAutomover) }).GetComponent<Utility.UI.TextAutomover>());
             var karma = Child(card.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
             SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
+            SceneBuilder.Set(karma, "_line", Child(karma.transform, "_line", new[] { typeof(Image) }).GetComponent<Image>());
             SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
             SceneBuilder.Set(card, "_karma", karma);
             SceneBuilder.Set(card, "_button", Button(card.transform, "_button", "Profile"));

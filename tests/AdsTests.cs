@@ -163,33 +163,43 @@ public class AdsTests
     }
 
     [Fact(Skip = "MenuManager.TryShowMenuItems needs SticksManager in the main scene (the input issue)")]
-    public void TooManyFilesOrAFailedUploadAreTold()
+    public void TooManyOrTooLargeFilesOrAFailedUploadAreTold()
     {
-        App.Start(App.SignedIn(_server, "ads2@example.com"));
+        var token = App.SignedIn(_server, "ads2@example.com");
+        App.Start(token);
         App.RunUntil(() => RuntimeData.MyProfileData.name == "ads2");
         App.Click(App.Menu + "_adMakerButton");
         App.RunUntil(() => App.Shown(Uploader));
-        var files = Media();
-        App.Do("pick " + string.Join(" ", Enumerable.Repeat(files[0], 15)), "picked 15");
+        var big = Path.Combine(Path.GetTempPath(), "ads-tests", "big.png");
+        using (var file = File.Create(big))
+            file.SetLength((Scriptables.Settings.Instance.AdvertisementMediaMaxSize + 1) * 1024L * 1024);
+        App.Do("pick " + big, "picked 1");
+        App.Click(Uploader + "_uploadingButtonInsideView");
+        Assert.Equal("Files should not be larger than 100MB", App.Text(App.PopUp + "_description"));
+        App.Click(App.PopUp + "_okButton");
+
+        App.Do("pick " + string.Join(" ", Enumerable.Repeat(Media()[0], 15)), "picked 15");
         App.Click(Uploader + "_uploadingButtonInsideView");
         App.RunUntil(() => App.Text(Uploader + "_uploadedMediasCount") == "15/15");
         App.Click(Uploader + "_viewResizer/_uploadingButtons/_uploadingButton");
         Assert.Equal("Files should not be more than 15", App.Text(App.PopUp + "_description"));
         App.Click(App.PopUp + "_okButton");
 
-        // The server refuses an ad of no days: the view comes back with the error and Try again.
+        // The account is gone meanwhile: the server refuses the ad, the view comes back with the
+        // error and Try again.
         App.Click(Uploader + "Next");
-        PlayerLoopRunner.RunFor(0.5f);
-        App.Do("drag " + Maker + "_timeSeterView/_timer 600", "dragged");
-        PlayerLoopRunner.RunFor(2);
-        Player.Commands.Find(Maker + "_timeSeterView/_timer/_selectedNumberText").GetComponent<TMPro.TMP_Text>().text = "0";
         App.Click(Maker + "_timeSeterView/Next");
+        using (var client = new HttpClient())
+        {
+            client.DefaultRequestHeaders.Add("Authorization", "Bearer " + token.AuthData.Token);
+            client.PostAsync(_server.Url + "/api/users/delete", new FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("password", "password1") })).Wait();
+        }
         App.Click(Maker + "_albomViewerView/_advertiseButton");
-        App.RunUntil(() => App.Shown(App.PopUp + "_description") && App.Text(App.PopUp + "_description").StartsWith("Error 422"));
+        App.RunUntil(() => App.Shown(App.PopUp + "_description") && App.Text(App.PopUp + "_description").StartsWith("Error 401"));
         Assert.Equal("Try again", App.Text(App.PopUp + "_okButton/Text"));
         Assert.True(App.Shown(Maker + "_albomViewerView/_advertiseButton"));
         Assert.Equal("Advertise", App.Text(Maker + "_albomViewerView/_advertiseButton/Text"));
-        Assert.Empty(Me(RuntimeData.MyProfileData.AuthData.Token)["advertisements"]);
+        Assert.False(App.Shown(App.Menu + "_adMakerButton/Loading"));
     }
 
     [Fact]

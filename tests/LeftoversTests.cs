@@ -40,11 +40,11 @@ public class LeftoversTests
         // The panel closed with nothing picked leaves the image empty.
         App.Click("Canvas/OpenFileImage");
         PlayerLoopRunner.RunFor(0.2f);
-        Assert.DoesNotContain("[image", Player.Commands.Show("Canvas/Image"));
+        Assert.DoesNotContain("[picture", Player.Commands.Show("Canvas/Image"));
 
         App.Do("pick " + png, "picked 1");
         App.Click("Canvas/OpenFileImage");
-        App.RunUntil(() => Player.Commands.Show("Canvas").Contains("Image [image 40x30]"));
+        App.RunUntil(() => Player.Commands.Show("Canvas").Contains("Image [picture 40x30]"));
 
         App.Do("pick " + txt, "picked 1");
         App.Click("Canvas/OpenFileText");
@@ -83,13 +83,13 @@ public class LeftoversTests
 
         StartSamples(url);
         App.RunUntil(() => Player.Commands.Show("Canvas/Video/_audioSource").Contains("[playing]"));
-        Assert.Contains("_rawImage [image 64x48]", Player.Commands.Show("Canvas/Video"));
+        Assert.Contains("_rawImage [picture 64x48]", Player.Commands.Show("Canvas/Video"));
 
         // A clip the server doesn't have shows nothing.
         StartSamples(_server.Url + "/media/missing.mp4");
         PlayerLoopRunner.RunFor(1f);
         var shown = Player.Commands.Show("Canvas/Video");
-        Assert.DoesNotContain("[image", shown);
+        Assert.DoesNotContain("[picture", shown);
         Assert.DoesNotContain("[playing]", shown);
     }
 

@@ -218,6 +218,8 @@ namespace Player
             var start = path == null ? Roots() : new[] { Find(path) }.Where(g => g != null);
             foreach (var root in start)
                 Describe(root, 0, text, path != null);
+            if (TouchScreenKeyboard.visible)
+                text.Append("[on-screen keyboard over the bottom ").Append(TouchScreenKeyboard.area.height).AppendLine(" px]");
             return text.ToString();
         }
 
@@ -230,6 +232,13 @@ namespace Player
             var transform = gameObject.transform;
             if (!(transform is RectTransform) && (pose || transform.position != Vector3.zero || transform.rotation != Quaternion.identity))
                 text.Append(" at ").Append(transform.position).Append(" turned ").Append(transform.rotation.eulerAngles);
+            // A UI object's place on the screen (pixels from the bottom left), for the one asked for.
+            if (pose && transform is RectTransform rect)
+            {
+                var corners = new Vector3[4];
+                rect.GetWorldCorners(corners);
+                text.Append(" on screen from ").Append((Vector2)corners[0]).Append(" to ").Append((Vector2)corners[2]);
+            }
             if (gameObject.GetComponent<TMP_InputField>() is { } input)
                 text.Append(input.interactable ? " [input: \"" : " [input, off: \"").Append(input.inputType == TMP_InputField.InputType.Password ? new string('*', input.text.Length) : input.text).Append("\"]");
             else if (gameObject.GetComponent<TMP_Text>() is { } label)

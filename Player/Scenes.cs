@@ -84,7 +84,8 @@ namespace Player
             var canvas = scene.Root("Canvas", typeof(Canvas));
             var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
-            var items = Child(menu.transform, "_menuItems");
+            // The menu is the world's page: shown again when a page closes, it makes Desktop the current page.
+            var items = Child(menu.transform, "_menuItems", new[] { typeof(Utility.CurrentPageSeter) });
             SceneBuilder.Set(menu, "_menuItems", items);
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
@@ -203,6 +204,20 @@ namespace Player
             Button(first.transform, "_backButton", "Back").onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
             foreach (var field in new[] { "_name", "_bio", "_email", "_phoneNumber" })
                 SceneBuilder.Set(first, field, Child(first.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            // The page fills the screen; the name and bio rise onto the on-screen keyboard, spanning the
+            // screen's width, while it is open.
+            foreach (var page in new[] { (RectTransform)root.transform, (RectTransform)first.transform })
+                (page.anchorMin, page.anchorMax, page.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
+            foreach (var field in new[] { "_name", "_bio" })
+            {
+                var input = first.transform.Find(field);
+                ((RectTransform)input).pivot = new Vector2(0.5f, 0);
+                var keyboard = input.gameObject.AddComponent<KeyboardBasedInput>();
+                SceneBuilder.Set(keyboard, "__canvas", root.transform);
+                SceneBuilder.Set(keyboard, "_view", input.GetComponent<RectTransform>());
+                SceneBuilder.Set(keyboard, "_input", input.GetComponent<TMP_InputField>());
+                SceneBuilder.Set(keyboard, "_targetAnchorMax", new Vector2(1, 0));
+            }
             SceneBuilder.Set(first, "_viewsShower", Shower(first.transform, "_viewsShower"));
             var karma = Child(first.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
             SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));

@@ -110,4 +110,34 @@ public class LeftoversTests
         App.Do("key escape 0.1", "released escape");
         Assert.True(App.Shown(login));
     }
+
+    private const string FirstView = "Canvas/MyProfile(Clone)/_firstView/";
+
+    private static void OpenMyProfile()
+    {
+        App.Start();
+        App.RunUntil(() => App.Shown(App.Auth + "_loginer"));
+        App.Click(App.Auth + "_loginer/_skipAuthenticationButton1");
+        App.RunUntil(() => App.Shown(App.Menu + "_myProfileButton"));
+        App.Click(App.Menu + "_myProfileButton");
+        App.RunUntil(() => App.Shown(FirstView + "_bio"));
+    }
+
+    [Fact]
+    public void ASelectedInputRisesOntoTheKeyboardAndGoesBackWhenItCloses()
+    {
+        OpenMyProfile();
+        var resting = Player.Commands.Show(FirstView + "_bio");
+
+        App.Do("click " + FirstView + "_bio", "selected");
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.StartsWith("_bio on screen from (0.00, 768.00) to (1080.00, 868.00)", Player.Commands.Show(FirstView + "_bio"));
+        Assert.Contains("[on-screen keyboard over the bottom 768 px]", Player.Commands.Show(FirstView + "_bio"));
+        // Only the selected input rises.
+        Assert.Equal(resting.Replace("_bio", "_name"), Player.Commands.Show(FirstView + "_name").Replace("[on-screen keyboard over the bottom 768 px]\n", "").Replace("\r", ""));
+
+        App.Type(FirstView + "_bio", "I sell bikes");
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.Equal(resting.Replace("\"\"", "\"I sell bikes\""), Player.Commands.Show(FirstView + "_bio"));
+    }
 }

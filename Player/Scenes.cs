@@ -121,7 +121,9 @@ namespace Player
             SceneBuilder.Set(context.GetComponent<PrefabsInstaller>(), "_butterflaysParent", butterflies.transform);
             BuildWorldInputAndCamera(scene, canvas, camera);
             // The star systems read the camera and the stars' alignment through WorldManager.
-            BuildWorld(scene, scene.Root<WorldManager>("World"));
+            var world = scene.Root<WorldManager>("World");
+            BuildWorld(scene, world);
+            BuildGameMode(canvas, installer, world.transform.Find("SingleAds").GetChild(0));
             // Holding a media vibrates through it.
             scene.Root<AudioManager>();
             // Last, so the managers it calls in its Awake are there.
@@ -210,6 +212,7 @@ namespace Player
             var orbit = Child(universe.transform, "MoonOrbit");
             var moon = Planet<MoonController>(orbit.transform, "Moon", new Vector3(25, 0, 0), 3, ScriptableObject.CreateInstance<OrbitalPlanetData>());
             SceneBuilder.Set(moon, "_orbit", orbit);
+            Satellite(orbit.transform);
             SceneBuilder.Set(universe, "_earth", earth);
             SceneBuilder.Set(universe, "_moon", moon);
             var pointer = Child(canvas.transform, "EarthPointer", new[] { typeof(RectTransform), typeof(ObjectDirectionShower) }).GetComponent<ObjectDirectionShower>();
@@ -236,6 +239,90 @@ namespace Player
             SceneBuilder.Set(sphere, "_alphaModifyTrigger", videoTrigger.GetComponent<Collider>());
             SceneBuilder.Set(sphere, "_curve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
             SceneBuilder.Set(sphere, "_alphaDistance", new MinMax(20, 100));
+        }
+
+        /// <summary>
+        /// The game mode: on the canvas the follow and ride exit buttons and the ride's readouts
+        /// (GameInstaller's); on the first sponsored ad a bicycle, tapped by its collider on the
+        /// "Clickable" layer. It stands on the ad's front, which faces up once the ads are lined up
+        /// as platforms, and waits switched off and kinematic; riding, it shows the readouts and
+        /// turns game mode on, and it leaves when it falls 500 below where it started.
+        /// </summary>
+        private static void BuildGameMode(GameObject canvas, GameInstaller installer, Transform ad)
+        {
+            var followExit = Button(canvas.transform, "CamFollowExit", "Exit");
+            followExit.gameObject.SetActive(false);
+            var rideExit = Button(canvas.transform, "CamRideExit", "Fly");
+            rideExit.gameObject.SetActive(false);
+            var panel = Child(canvas.transform, "GameModePanel", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(installer, "_camFollowExiteButton", followExit);
+            SceneBuilder.Set(installer, "_camRideExiteButton", rideExit);
+            SceneBuilder.Set(installer, "_ground", Text(panel.transform, "Ground"));
+            SceneBuilder.Set(installer, "_torque", Text(panel.transform, "Torque"));
+            SceneBuilder.Set(installer, "_brake", Text(panel.transform, "Brake"));
+
+            var bicycle = Child(ad, "Bicycle", new[] { typeof(Rigidbody), typeof(Collider), typeof(Bicycle), typeof(GameModeActivityChecker), typeof(MediaTransportActivator) });
+            bicycle.layer = LayerMask.NameToLayer("Clickable");
+            bicycle.transform.localPosition = new Vector3(0, 0, 0.1f);
+            bicycle.transform.localRotation = Quaternion.Euler(-90, 0, 180);
+            bicycle.transform.localScale = Vector3.one * 0.2f;
+            bicycle.GetComponent<Rigidbody>().isKinematic = true;
+            var bike = bicycle.GetComponent<Bicycle>();
+            bike.enabled = false;
+            SceneBuilder.Set(bike, "_tData", ScriptableObject.CreateInstance<BicycleData>());
+            var engine = Child(bicycle.transform, "_driveAudioSource", new[] { typeof(AudioSource) }).GetComponent<AudioSource>();
+            engine.enabled = false;
+            SceneBuilder.Set(bike, "_driveAudioSource", engine);
+            var (front, back) = (Wheel(bicycle.transform, "FrontWheel", 0.4f), Wheel(bicycle.transform, "BackWheel", -0.4f));
+            foreach (var (field, wheel) in new[] { ("_driveWheels", back), ("_turnWheels", front), ("_frontWheels", front), ("_backWheels", back) })
+                SceneBuilder.Set(bike, field, new[] { wheel });
+            SceneBuilder.Set(bike, "_steer", Child(bicycle.transform, "Steer", new[] { typeof(Steer) }).GetComponent<Steer>());
+            SceneBuilder.Set(bike, "_pedals", Child(bicycle.transform, "Pedals").transform);
+            var checker = bicycle.GetComponent<GameModeActivityChecker>();
+            checker.enabled = false;
+            var activator = bicycle.GetComponent<MediaTransportActivator>();
+            ReturnOnExit(activator);
+            SceneBuilder.Set(activator, "_unparentWhenActive", false);
+            SceneBuilder.Set(activator, "_autoExit", true);
+            SceneBuilder.Set(activator, "_yDeltaToDeactivate", 500f);
+            SceneBuilder.Set(activator, "_additionalComponents", new MonoBehaviour[] { checker });
+            SceneBuilder.Set(activator, "_additionalGameObjects", new[] { panel });
+        }
+
+        /// <summary>
+        /// A wheel, its collider off and its slip particles hidden until the bicycle is ridden.
+        /// </summary>
+        private static Wheel Wheel(Transform bicycle, string name, float z)
+        {
+            var wheel = Child(bicycle, name, new[] { typeof(Wheel) }).GetComponent<Wheel>();
+            wheel.transform.localPosition = new Vector3(0, -0.3f, z);
+            var collider = Child(wheel.transform, "_wheelCollider", new[] { typeof(WheelCollider) }).GetComponent<WheelCollider>();
+            collider.enabled = false;
+            SceneBuilder.Set(wheel, "_wheelCollider", collider);
+            SceneBuilder.Set(wheel, "_slipParticle", Child(wheel.transform, "_slipParticle", new[] { typeof(ParticleSystem) }, false).GetComponent<ParticleSystem>());
+            return wheel;
+        }
+
+        /// <summary>
+        /// A satellite on the Moon's orbit that the camera follows when it is tapped (its collider is
+        /// on the "Clickable" layer); on exit it goes back to its place on the orbit.
+        /// </summary>
+        private static void Satellite(Transform orbit)
+        {
+            var satellite = Child(orbit, "Satellite", new[] { typeof(MeshRenderer), typeof(Collider), typeof(Activable), typeof(CamFollowClickable) });
+            satellite.layer = LayerMask.NameToLayer("Clickable");
+            satellite.transform.localPosition = new Vector3(-15, 5, 0);
+            satellite.transform.localScale = Vector3.one * 2;
+            ReturnOnExit(satellite.GetComponent<CamFollowClickable>());
+        }
+
+        /// <summary>
+        /// The followed object goes back to its place after the exit button.
+        /// </summary>
+        private static void ReturnOnExit(CamFollowClickable clickable)
+        {
+            var field = typeof(CamFollowClickable).GetField("_moveToDefaultTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            field.SetValue(clickable, Enum.Parse(field.FieldType, "OnExit"));
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using Cinemachine;
 using UnityEngine;
+using UnityEngine.UI;
 using Universe.States;
 using Zenject;
 
@@ -34,6 +35,10 @@ public class CameraController : MonoBehaviour
     [Inject(Id = "Movement")] public IValueInput<Vector2> movementInput;
     [Inject(Id = "Look")] public IValueInput<Vector2> lookInput;
     [Inject(Id = "Zoom")] public IValueInput<float> zoomInput;
+    /// <summary>
+    /// Shown while the camera rides; it ends the ride as a movement or look does.
+    /// </summary>
+    [Inject(Id = "CamRideExit")] private readonly Button _rideExitButton;
 
     public Camera camera { get; private set; }
     public Transform viewport { get; private set; }
@@ -69,6 +74,8 @@ public class CameraController : MonoBehaviour
     private void Start()
     {
         _stateMachine.Initialize(new CameraRide(this));
+        _rideExitButton.onClick.AddListener(OnRideEnd);
+        _rideExitButton.gameObject.SetActive(true);
         OnRideActiveChanged?.Invoke(true);
     }
 
@@ -160,7 +167,10 @@ public class CameraController : MonoBehaviour
         _stateMachine.ChangeState(state);
 
         if (wasRiding)
+        {
+            _rideExitButton.gameObject.SetActive(false);
             OnRideActiveChanged?.Invoke(false);
+        }
         if (unpivoted != null)
             OnUnpivoted?.Invoke(unpivoted);
     }

@@ -1,6 +1,8 @@
 using UnityEngine;
 using Utility;
 using System.Collections;
+using TMPro;
+using Zenject;
 
 /// <summary>
 /// Base for rigidbody vehicles driven through wheel colliders: adds grounding state, torque assists
@@ -30,6 +32,11 @@ public class WheelnedTransportGeneric<TData> : TransportRB<TData> where TData : 
     [SerializeField] protected bool _keepStrongOnBrake;
     [SerializeField] protected float _keepStrongOnBrakeAngleStep = 1.25f;
 
+    // The ride's readouts on the game-mode panel.
+    [Inject(Id = "Ground")] protected readonly TextMeshProUGUI _groundText;
+    [Inject(Id = "Torque")] protected readonly TextMeshProUGUI _torqueText;
+    [Inject(Id = "Brake")] protected readonly TextMeshProUGUI _brakeText;
+
     protected bool _isGrounded;
     protected State _state;
 
@@ -58,6 +65,17 @@ public class WheelnedTransportGeneric<TData> : TransportRB<TData> where TData : 
         }
         ControllFlaying();
         SideUpStabilze();
+        ShowState();
+    }
+
+    /// <summary>
+    /// Whether a wheel touches ground, and the first drive wheel's motor and brake torques.
+    /// </summary>
+    private void ShowState()
+    {
+        _groundText.text = "Ground: " + _isGrounded;
+        _torqueText.text = "Torque: " + _driveWheels[0].WheelCollider.motorTorque.ToString("0");
+        _brakeText.text = "Brake: " + _driveWheels[0].WheelCollider.brakeTorque.ToString("0");
     }
 
     /// <summary>

@@ -93,12 +93,13 @@ namespace Player
             scene.Root<SplashScreenController>("SplashScreen");
             BuildPopUps(scene.Root<UI.PopUpManager>("PopUps"));
 
-            // The menu and the views the managers open go on one canvas; the login view gets its own.
-            var canvas = scene.Root("Canvas", typeof(Canvas));
+            // The menu and the views the managers open go on one canvas (its scaler marks the root
+            // the pages' collapse positions are measured in); the login view gets its own.
+            var canvas = scene.Root("Canvas", typeof(Canvas), typeof(CanvasScaler));
             var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
             // The world's page: shown again, it plays the world's videos.
-            var items = Child(menu.transform, "_menuItems", new[] { typeof(Utility.CurrentPageSeter) });
+            var items = Child(menu.transform, "_menuItems", new[] { typeof(RectTransform), typeof(Utility.CurrentPageSeter) });
             SceneBuilder.Set(menu, "_menuItems", items);
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));

@@ -93,8 +93,9 @@ namespace Player
             scene.Root<SplashScreenController>("SplashScreen");
             BuildPopUps(scene.Root<UI.PopUpManager>("PopUps"));
 
-            // The menu and the views the managers open go on one canvas; the login view gets its own.
-            var canvas = scene.Root("Canvas", typeof(Canvas));
+            // The menu and the views the managers open go on one canvas (its scaler marks the root
+            // the pages' collapse positions are measured in); the login view gets its own.
+            var canvas = scene.Root("Canvas", typeof(Canvas), typeof(CanvasScaler));
             var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
             // The menu is the world's page: shown again when a page closes, it makes Desktop the

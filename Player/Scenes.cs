@@ -322,7 +322,9 @@ namespace Player
             var pool = Child(swaper.transform, "Medias", new[] { typeof(WorldMediaObjectsPooler) });
             SceneBuilder.Set(swaper, "_mediasTransform", pool.transform);
             SceneBuilder.Set(swaper, "_mediasDefaultParent", swaper.transform);
-            Child(Child(swaper.transform, "_swipeVFXParent", active: false).transform, "Swipe", new[] { typeof(VisualEffect) });
+            var swipes = Child(swaper.transform, "_swipeVFXParent", active: false);
+            Child(swipes.transform, "Swipe", new[] { typeof(VisualEffect) });
+            SceneBuilder.Set(swaper, "_swipeVFXParent", swipes.transform);
             for (var i = 0; i < 20; i++)
                 Panel<WorldMediaObjectController>(pool.transform, "WorldMedia");
 

@@ -66,7 +66,9 @@ public class WorldFeedTests
             .Where(e => !Entities.HasComponent<Movable>(e)).Select(e => V(Entities.GetComponentData<LocalToWorld>(e).Position)).Skip(skip).First();
         var camera = Camera.main.transform;
         camera.position = star - star.normalized * distance;
+        // The star a little above the middle of the screen, where the menu's buttons are not.
         camera.LookAt(star);
+        camera.LookAt(star - camera.up * distance / 4);
         return star;
     }
 
@@ -99,6 +101,8 @@ public class WorldFeedTests
         Assert.True(RuntimeData.IsMediasSwapingAnimationActive);
         App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
         App.RunUntil(() => !RuntimeData.IsMediasSwapingAnimationActive);
+        // A key ends the camera's idle spin round the centre.
+        App.Do("key w 0.1", "released w");
     }
 
     /// <summary>
@@ -226,5 +230,28 @@ public class WorldFeedTests
         App.Click(ad + "_backButton");
         App.RunUntil(() => Player.Commands.Find("Canvas/AdsFeedViewer(Clone)") == null);
         Assert.True(App.Shown(App.Menu));
+    }
+
+    [Fact]
+    public void APivotedPanelShowsItsDetailsAndASecondTapOpensIt()
+    {
+        MakeAds(_server, "pivoted@example.com");
+        StartWithTheSticksOn("visitor@example.com");
+        var panel = PanelInPlaceOfAStar(20);
+        App.RunUntil(() => panel.AdAndOwnerData != null);
+        var media = (Data.AdMediaData)panel.AdAndOwnerData.adAlbomData.medias[0];
+
+        Tap(panel);
+        var canvas = Object.FindObjectOfType<WorldMediaCanvasController>(true);
+        App.RunUntil(() => canvas.gameObject.activeInHierarchy && canvas.transform.parent == panel.transform);
+        var details = string.Join("\n", canvas.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.name + " \"" + t.text + "\""));
+        Assert.Contains($"_frontTitle \"{media.title}\"", details);
+        Assert.Contains($"_backDescription \"{media.description}\"", details);
+        Assert.Contains($"_frontPrice \"{media.price}\"", details);
+        Assert.Contains($"_frontLink \"{panel.AdAndOwnerData.adAlbomData.link}\"", details);
+
+        Tap(panel);
+        App.RunUntil(() => App.Shown(Viewer));
+        Assert.Equal(media.title, App.Text(Viewer + "_otherAdAlbomViewerView/_otherAdAlbomViewer/_title"));
     }
 }

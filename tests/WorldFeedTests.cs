@@ -254,4 +254,40 @@ public class WorldFeedTests
         App.RunUntil(() => App.Shown(Viewer));
         Assert.Equal(media.title, App.Text(Viewer + "_otherAdAlbomViewerView/_otherAdAlbomViewer/_title"));
     }
+
+    [Fact]
+    public void SwipingCardsDriftAHoldFreezesThemAndADragSteersThem()
+    {
+        MakeAds(_server, "swiped@example.com");
+        App.Start(firstRunInProcess: true);
+        Assert.True(RuntimeData.IsMediasSwapingAnimationActive);
+        var hidden = HiddenStars();
+        App.RunUntil(() => Panels().Count(p => p.GetComponent<Renderer>().isVisible) >= 2);
+        var card = Panels().First(p => p.GetComponent<Renderer>().isVisible);
+        Vector3 OnScreen() => Camera.main.WorldToScreenPoint(card.transform.position);
+
+        // They drift right and down by default; the stars in view stay stars meanwhile.
+        var start = OnScreen();
+        PlayerLoopRunner.RunFor(0.5f);
+        Assert.True(OnScreen().x > start.x && OnScreen().y < start.y);
+        Assert.Equal(hidden, HiddenStars());
+
+        // Held, they stop.
+        App.Do("press 200 1700", "pressed");
+        PlayerLoopRunner.RunFor(1.2f);
+        // (The cards ride along with the camera's idle spin.)
+        Vector3 Seen() => Camera.main.transform.InverseTransformPoint(card.transform.position);
+        var held = Seen();
+        PlayerLoopRunner.RunFor(0.5f);
+        Assert.InRange(Vector3.Distance(held, Seen()), 0, 0.01f);
+
+        // A drag to the left sends them left.
+        App.Do("move 100 1700", "moved");
+        PlayerLoopRunner.RunFor(0.1f);
+        App.Do("release", "released");
+        start = OnScreen();
+        PlayerLoopRunner.RunFor(0.3f);
+        Assert.True(OnScreen().x < start.x - 1);
+        Assert.InRange(OnScreen().y, start.y - 1, start.y + 1);
+    }
 }

@@ -63,10 +63,23 @@ public class WorldInputTests
         public void OnObjectClicked() => clicks++;
     }
 
+    /// <summary>
+    /// The world flies, pivots and turns out of the swiping feed (a guest's world): signed in,
+    /// with the sticks on.
+    /// </summary>
+    private void StartOutOfTheSwipingFeed(string login = null)
+    {
+        App.Start(App.SignedIn(_server, login ?? System.Guid.NewGuid().ToString("N") + "@example.com"));
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0);
+        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
+        App.RunUntil(() => !RuntimeData.IsMediasSwapingAnimationActive);
+        PlayerLoopRunner.RunFor(0.5f);
+    }
+
     [Fact]
     public void TapsDragsAndHoldsReachTheWorldUnlessTheUIIsUnderThePointer()
     {
-        App.Start(firstRunInProcess: true);
+        StartOutOfTheSwipingFeed();
         var earth = Of(Earth);
         int clicks = 0, doubles = 0, holds = 0, holdEnds = 0;
         Action<GameObject> click = _ => clicks++, twice = _ => doubles++;
@@ -77,12 +90,13 @@ public class WorldInputTests
         InputManager.OnHoldCanceled += holdEnd;
         try
         {
-            // The sticks' button is UI: the tap goes to it (a guest is asked to log in), not to the world.
+            // The sticks' button is UI: the tap goes to it (the sticks go off, and back on), not to the world.
             App.Do("tap 980 1820", "tapped");
-            PlayerLoopRunner.RunFor(0.5f);
+            PlayerLoopRunner.RunFor(1.5f);
             Assert.Equal(0, clicks);
-            Assert.Equal("You must be logged in to use joysticks", App.Text(App.PopUp + "_description"));
-            App.Click(App.PopUp + "_cancelButton");
+            Assert.True(RuntimeData.IsMediasSwapingAnimationActive);
+            App.Do("tap 980 1820", "tapped");
+            App.RunUntil(() => !RuntimeData.IsMediasSwapingAnimationActive);
 
             // A press and drag on the Earth spins it on after the release; a tap off the globe stops it.
             App.Do(At(earth.position + Vector3.up * 3, "press"), "pressed");
@@ -126,8 +140,7 @@ public class WorldInputTests
     [Fact]
     public void KeysAndSticksFlyTheCameraOnceSignedIn()
     {
-        App.Start(App.SignedIn(_server, "pilot@example.com"));
-        App.RunUntil(() => RuntimeData.MyProfileData.name == "pilot");
+        StartOutOfTheSwipingFeed("pilot@example.com");
         var viewport = Of("Viewport");
 
         // The first key ends the idle ride; then each start ramps the speed up from zero, and shift
@@ -141,8 +154,6 @@ public class WorldInputTests
         App.Do("key shift+w 1", "released shift+w");
         Assert.InRange(Vector3.Distance(start, viewport.position), 4 * ramped, 6 * ramped);
 
-        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
-        PlayerLoopRunner.RunFor(1.5f);
         Assert.True(App.Shown("Canvas/LeftStick") && App.Shown("Canvas/RightStick") && App.Shown("Canvas/MiddleStick"));
         start = viewport.position;
         App.Do("press 270 300", "pressed");
@@ -171,7 +182,7 @@ public class WorldInputTests
     [Fact]
     public void APanelTappedIsPivotedOnAndPinchAndWheelZoomTillItIsLeft()
     {
-        App.Start(firstRunInProcess: true);
+        StartOutOfTheSwipingFeed();
         var panel = Panel(new Vector3(0, 2, -30)).gameObject;
         var camera = Of(Camera);
 
@@ -209,7 +220,7 @@ public class WorldInputTests
     [Fact]
     public void TheCameraRidesThenFollowsGoesInsideFliesToAndLeavesAPanel()
     {
-        App.Start(firstRunInProcess: true);
+        StartOutOfTheSwipingFeed();
         var viewport = Of("Viewport");
         var camera = Of(Camera);
         var earth = Of(Earth);
@@ -264,7 +275,7 @@ public class WorldInputTests
     [Fact]
     public void ThePlanetsTurnAndTheEarthsOutlineChangesWhileTheCameraIsInItsTrigger()
     {
-        App.Start(firstRunInProcess: true);
+        StartOutOfTheSwipingFeed();
         var outline = (Material)typeof(EarthController).GetField("_outlineMaterial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
             .GetValue(UniverseManager.Instance.Earth);
         Assert.InRange(Turn(Of(Earth), 1), 1.9f, 2.1f);
@@ -282,7 +293,7 @@ public class WorldInputTests
     [Fact]
     public void GyroTouchLookSpeedParticlesAndFeedersFollowTheCamera()
     {
-        App.Start(firstRunInProcess: true);
+        StartOutOfTheSwipingFeed();
         var camera = Of(Camera);
         var particles = Player.Commands.Find(Camera + "/SpeedParticles").GetComponent<ParticleSystem>();
 

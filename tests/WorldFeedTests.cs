@@ -66,7 +66,9 @@ public class WorldFeedTests
             .Where(e => !Entities.HasComponent<Movable>(e)).Select(e => V(Entities.GetComponentData<LocalToWorld>(e).Position)).Skip(skip).First();
         var camera = Camera.main.transform;
         camera.position = star - star.normalized * distance;
+        // The star a little above the middle of the screen, where the menu's buttons are not.
         camera.LookAt(star);
+        camera.LookAt(star - camera.up * distance / 4);
         return star;
     }
 
@@ -99,6 +101,8 @@ public class WorldFeedTests
         Assert.True(RuntimeData.IsMediasSwapingAnimationActive);
         App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
         App.RunUntil(() => !RuntimeData.IsMediasSwapingAnimationActive);
+        // A key ends the camera's idle spin round the centre.
+        App.Do("key w 0.1", "released w");
     }
 
     /// <summary>
@@ -226,5 +230,64 @@ public class WorldFeedTests
         App.Click(ad + "_backButton");
         App.RunUntil(() => Player.Commands.Find("Canvas/AdsFeedViewer(Clone)") == null);
         Assert.True(App.Shown(App.Menu));
+    }
+
+    [Fact]
+    public void APivotedPanelShowsItsDetailsAndASecondTapOpensIt()
+    {
+        MakeAds(_server, "pivoted@example.com");
+        StartWithTheSticksOn("visitor@example.com");
+        var panel = PanelInPlaceOfAStar(20);
+        App.RunUntil(() => panel.AdAndOwnerData != null);
+        var media = (Data.AdMediaData)panel.AdAndOwnerData.adAlbomData.medias[0];
+
+        Tap(panel);
+        var canvas = Object.FindObjectOfType<WorldMediaCanvasController>(true);
+        App.RunUntil(() => canvas.gameObject.activeInHierarchy && canvas.transform.parent == panel.transform);
+        var details = string.Join("\n", canvas.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.name + " \"" + t.text + "\""));
+        Assert.Contains($"_frontTitle \"{media.title}\"", details);
+        Assert.Contains($"_backDescription \"{media.description}\"", details);
+        Assert.Contains($"_frontPrice \"{media.price}\"", details);
+        Assert.Contains($"_frontLink \"{panel.AdAndOwnerData.adAlbomData.link}\"", details);
+
+        Tap(panel);
+        App.RunUntil(() => App.Shown(Viewer));
+        Assert.Equal(media.title, App.Text(Viewer + "_otherAdAlbomViewerView/_otherAdAlbomViewer/_title"));
+    }
+
+    [Fact]
+    public void SwipingCardsDriftAHoldFreezesThemAndADragSteersThem()
+    {
+        MakeAds(_server, "swiped@example.com");
+        App.Start(firstRunInProcess: true);
+        Assert.True(RuntimeData.IsMediasSwapingAnimationActive);
+        var hidden = HiddenStars();
+        App.RunUntil(() => Panels().Count(p => p.GetComponent<Renderer>().isVisible) >= 2);
+        var card = Panels().First(p => p.GetComponent<Renderer>().isVisible);
+        Vector3 OnScreen() => Camera.main.WorldToScreenPoint(card.transform.position);
+
+        // They drift right and down by default; the stars in view stay stars meanwhile.
+        var start = OnScreen();
+        PlayerLoopRunner.RunFor(0.5f);
+        Assert.True(OnScreen().x > start.x && OnScreen().y < start.y);
+        Assert.Equal(hidden, HiddenStars());
+
+        // Held, they stop.
+        App.Do("press 200 1700", "pressed");
+        PlayerLoopRunner.RunFor(1.2f);
+        // (The cards ride along with the camera's idle spin.)
+        Vector3 Seen() => Camera.main.transform.InverseTransformPoint(card.transform.position);
+        var held = Seen();
+        PlayerLoopRunner.RunFor(0.5f);
+        Assert.InRange(Vector3.Distance(held, Seen()), 0, 0.01f);
+
+        // A drag to the left sends them left.
+        App.Do("move 100 1700", "moved");
+        PlayerLoopRunner.RunFor(0.1f);
+        App.Do("release", "released");
+        start = OnScreen();
+        PlayerLoopRunner.RunFor(0.3f);
+        Assert.True(OnScreen().x < start.x - 1);
+        Assert.InRange(OnScreen().y, start.y - 1, start.y + 1);
     }
 }

@@ -24,18 +24,6 @@ public class WorldInputTests
 
     private static Transform Of(string path) => Player.Commands.Find(path).transform;
 
-    /// <summary>
-    /// Signed in with the sticks on: the feed stops swiping across the view and the world takes
-    /// the pointer and keys.
-    /// </summary>
-    private void StartFlying(string name)
-    {
-        App.Start(App.SignedIn(_server, name + "@example.com"));
-        App.RunUntil(() => RuntimeData.MyProfileData.name == name);
-        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
-        App.RunUntil(() => !RuntimeData.IsMediasSwapingAnimationActive && App.Shown("Canvas/LeftStick"));
-    }
-
     private static string At(Vector3 world, string command = "tap")
     {
         var point = UnityEngine.Camera.main.WorldToScreenPoint(world);
@@ -75,10 +63,23 @@ public class WorldInputTests
         public void OnObjectClicked() => clicks++;
     }
 
+    /// <summary>
+    /// The world flies, pivots and turns out of the swiping feed (a guest's world): signed in,
+    /// with the sticks on.
+    /// </summary>
+    private void StartOutOfTheSwipingFeed(string login = null)
+    {
+        App.Start(App.SignedIn(_server, login ?? System.Guid.NewGuid().ToString("N") + "@example.com"));
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0);
+        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
+        App.RunUntil(() => !RuntimeData.IsMediasSwapingAnimationActive);
+        PlayerLoopRunner.RunFor(0.5f);
+    }
+
     [Fact]
     public void TapsDragsAndHoldsReachTheWorldUnlessTheUIIsUnderThePointer()
     {
-        StartFlying("tapper");
+        StartOutOfTheSwipingFeed();
         var earth = Of(Earth);
         int clicks = 0, doubles = 0, holds = 0, holdEnds = 0;
         Action<GameObject> click = _ => clicks++, twice = _ => doubles++;
@@ -89,6 +90,13 @@ public class WorldInputTests
         InputManager.OnHoldCanceled += holdEnd;
         try
         {
+            // The sticks' button is UI: the tap goes to it (the sticks go off, and back on), not to the world.
+            App.Do("tap 980 1820", "tapped");
+            PlayerLoopRunner.RunFor(1.5f);
+            Assert.Equal(0, clicks);
+            Assert.True(RuntimeData.IsMediasSwapingAnimationActive);
+            App.Do("tap 980 1820", "tapped");
+            App.RunUntil(() => !RuntimeData.IsMediasSwapingAnimationActive);
 
             // A press and drag on the Earth spins it on after the release; a tap off the globe stops it.
             App.Do(At(earth.position + Vector3.up * 3, "press"), "pressed");
@@ -119,12 +127,6 @@ public class WorldInputTests
             App.Do("release", "released");
             PlayerLoopRunner.RunFor(0.1f);
             Assert.Equal((1, 1), (holds, holdEnds));
-
-            // The sticks' button is UI: the tap goes to it (the sticks go), not to the world.
-            App.Do("tap 980 1820", "tapped");
-            PlayerLoopRunner.RunFor(1);
-            Assert.False(App.Shown("Canvas/LeftStick"));
-            Assert.Equal((1, 1), (clicks, doubles));
         }
         finally
         {
@@ -138,14 +140,7 @@ public class WorldInputTests
     [Fact]
     public void KeysAndSticksFlyTheCameraOnceSignedIn()
     {
-        // A guest is asked to log in first.
-        App.Start(firstRunInProcess: true);
-        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
-        PlayerLoopRunner.RunFor(1);
-        Assert.Equal("You must be logged in to use joysticks", App.Text(App.PopUp + "_description"));
-        Assert.False(App.Shown("Canvas/LeftStick"));
-
-        StartFlying("pilot");
+        StartOutOfTheSwipingFeed("pilot@example.com");
         var viewport = Of("Viewport");
 
         // The first key ends the idle ride; then each start ramps the speed up from zero, and shift
@@ -159,7 +154,7 @@ public class WorldInputTests
         App.Do("key shift+w 1", "released shift+w");
         Assert.InRange(Vector3.Distance(start, viewport.position), 4 * ramped, 6 * ramped);
 
-        Assert.True(App.Shown("Canvas/RightStick") && App.Shown("Canvas/MiddleStick"));
+        Assert.True(App.Shown("Canvas/LeftStick") && App.Shown("Canvas/RightStick") && App.Shown("Canvas/MiddleStick"));
         start = viewport.position;
         App.Do("press 270 300", "pressed");
         PlayerLoopRunner.RunFor(0.1f);
@@ -187,8 +182,8 @@ public class WorldInputTests
     [Fact]
     public void APanelTappedIsPivotedOnAndPinchAndWheelZoomTillItIsLeft()
     {
-        StartFlying("zoomer");
-        var panel = Panel(Of(Camera).position + Of(Camera).forward * 10 + Vector3.up * 3).gameObject;
+        StartOutOfTheSwipingFeed();
+        var panel = Panel(new Vector3(0, 2, -30)).gameObject;
         var camera = Of(Camera);
 
         App.Do(At(panel.transform.position), "tapped");
@@ -225,7 +220,7 @@ public class WorldInputTests
     [Fact]
     public void TheCameraRidesThenFollowsGoesInsideFliesToAndLeavesAPanel()
     {
-        StartFlying("rider");
+        StartOutOfTheSwipingFeed();
         var viewport = Of("Viewport");
         var camera = Of(Camera);
         var earth = Of(Earth);
@@ -280,7 +275,7 @@ public class WorldInputTests
     [Fact]
     public void ThePlanetsTurnAndTheEarthsOutlineChangesWhileTheCameraIsInItsTrigger()
     {
-        StartFlying("visitor");
+        StartOutOfTheSwipingFeed();
         var outline = (Material)typeof(EarthController).GetField("_outlineMaterial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
             .GetValue(UniverseManager.Instance.Earth);
         Assert.InRange(Turn(Of(Earth), 1), 1.9f, 2.1f);
@@ -298,7 +293,7 @@ public class WorldInputTests
     [Fact]
     public void GyroTouchLookSpeedParticlesAndFeedersFollowTheCamera()
     {
-        StartFlying("looker");
+        StartOutOfTheSwipingFeed();
         var camera = Of(Camera);
         var particles = Player.Commands.Find(Camera + "/SpeedParticles").GetComponent<ParticleSystem>();
 

@@ -94,7 +94,8 @@ namespace Player
             BuildPopUps(scene.Root<UI.PopUpManager>("PopUps"));
 
             // The menu and the views the managers open go on one canvas; the login view gets its own.
-            var canvas = scene.Root("Canvas", typeof(Canvas));
+            // Its scaler marks the root canvas the pages' collapse points are measured in.
+            var canvas = scene.Root("Canvas", typeof(Canvas), typeof(CanvasScaler));
             var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
             // The world's page: shown again, it plays the world's videos.

@@ -188,6 +188,7 @@ public class ProfileSettingsTests
 
         App.Click(Blocked + "_parent/BlockedProfileViewer(Clone)/_openProfileButton");
         Assert.Contains(RuntimeData.CurrentUserId, ids);
+        App.RunUntil(() => App.Shown("Canvas/OtherProfile(Clone)"));
         App.Click(Blocked + "Close");
         Assert.False(App.Shown(Blocked));
     }

@@ -509,7 +509,8 @@ namespace UnityEngine
             AddressableAssets.Addressables.s_Loaded.Clear();
             if (clearRegistries) { s_BuildScenes.Clear(); s_AddressScenes.Clear(); s_Assets.Clear(); }
             Time.time = Time.realtimeSinceStartup = Time.deltaTime = Time.unscaledDeltaTime = 0f;
-            Time.frameCount = 0; Time.timeScale = 1f; s_FixedAccumulator = 0f;
+            // The frame count goes on, so a press stamped with an earlier run's frame is never "this frame".
+            Time.timeScale = 1f; s_FixedAccumulator = 0f;
             QuitRequested = false; ExitCode = 0;
             Application.openedURLs.Clear();
         }

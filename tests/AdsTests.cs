@@ -116,7 +116,7 @@ public class AdsTests
     private static string[] Titles(string grid) =>
         Player.Commands.Find(grid + "_content").GetComponentsInChildren<UI.AdAlbomPreviewer>().Select(p => p.AlbomData.medias.OfType<IAdMedia>().First().GetTitle()).ToArray();
 
-    [Fact(Skip = "MenuManager.TryShowMenuItems needs SticksManager in the main scene (the input issue)")]
+    [Fact]
     public void AnAdIsMadeFromPickedMediaAndPublishedForReview()
     {
         App.Start(App.SignedIn(_server, "ads1@example.com"));
@@ -149,7 +149,8 @@ public class AdsTests
         App.Click(Maker + "_albomViewerView/_advertiseButton");
         Assert.True(App.Shown(App.Menu + "_adMakerButton/Loading"));
         App.RunUntil(() => Player.Commands.Show("PopUps").Contains(Scriptables.Messages.Instance.PostUploaded));
-        Assert.Null(Player.Commands.Find("Canvas/AdvertisementMaker(Clone)"));
+        PlayerLoopRunner.RunFor(0.1f);
+        Assert.False(App.Shown("Canvas/AdvertisementMaker(Clone)"));
         Assert.False(App.Shown(App.Menu + "_adMakerButton/Loading"));
         var ad = (JObject)Me(RuntimeData.MyProfileData.AuthData.Token)["advertisements"].Single();
         Assert.Equal("InReview", ad["status"].Value<string>());
@@ -162,7 +163,7 @@ public class AdsTests
         Assert.Equal("In review", App.Text(Card(MyAds, "Bike") + "_adStatus/statusText"));
     }
 
-    [Fact(Skip = "MenuManager.TryShowMenuItems needs SticksManager in the main scene (the input issue)")]
+    [Fact]
     public void TooManyOrTooLargeFilesOrAFailedUploadAreTold()
     {
         var token = App.SignedIn(_server, "ads2@example.com");

@@ -250,11 +250,16 @@ namespace Player
         /// </summary>
         private static void BuildGameMode(GameObject canvas, GameInstaller installer, Transform ad)
         {
+            // In the top left corner, clear of the world's taps.
             var followExit = Button(canvas.transform, "CamFollowExit", "Exit");
-            followExit.gameObject.SetActive(false);
             var rideExit = Button(canvas.transform, "CamRideExit", "Fly");
-            rideExit.gameObject.SetActive(false);
             var panel = Child(canvas.transform, "GameModePanel", new[] { typeof(RectTransform) }, false);
+            foreach (var (corner, y) in new[] { (followExit.gameObject, -100), (rideExit.gameObject, -100), (panel, -250) })
+            {
+                var rect = (RectTransform)corner.transform;
+                (rect.anchorMin, rect.anchorMax, rect.anchoredPosition) = (Vector2.up, Vector2.up, new Vector2(150, y));
+                corner.SetActive(false);
+            }
             SceneBuilder.Set(installer, "_camFollowExiteButton", followExit);
             SceneBuilder.Set(installer, "_camRideExiteButton", rideExit);
             SceneBuilder.Set(installer, "_ground", Text(panel.transform, "Ground"));

@@ -2,9 +2,9 @@
 // scene 0 (the boot scene), the main scene and the prefabs LocalAddressables names, registered
 // with the player loop and the Addressables stand-in.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Baking.AutoAuthoring;
-using System.Collections.Generic;
 using Cinemachine;
 using TMPro;
 using Unity.Entities;
@@ -29,10 +29,10 @@ namespace Player
             PlayerLoopRunner.RegisterPrefab("Prefabs/Authenticator", BuildAuthenticator);
             PlayerLoopRunner.RegisterPrefab("Prefabs/MyProfile", BuildMyProfile);
             PlayerLoopRunner.RegisterPrefab("Prefabs/OtherProfile", BuildOtherProfile);
-            PlayerLoopRunner.RegisterPrefab("Prefabs/AdsFeedViewer", BuildAdsFeedViewer);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementMaker", BuildAdvertisementMaker);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessView", BuildAdUploadingSuccessView);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessButterfly", BuildAdUploadingSuccessButterfly);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdsFeedViewer", BuildAdsFeedViewer);
         }
 
         /// <summary>
@@ -43,11 +43,11 @@ namespace Player
         public static void Start(params string[] options)
         {
             Register();
-            if (options.Length > 0 && options[0] == SamplesScene)
-                PlayerLoopRunner.RegisterScene(0, SamplesScene, _ => BuildSamples(options.Length > 1 ? options[1] : ""));
             // The project's physics setting: taps and presses go through the planets' and the
             // camera's triggers.
             Physics.queriesHitTriggers = false;
+            if (options.Length > 0 && options[0] == SamplesScene)
+                PlayerLoopRunner.RegisterScene(0, SamplesScene, _ => BuildSamples(options.Length > 1 ? options[1] : ""));
             DefaultWorldInitialization.Initialize("Default World");
             PlayerLoopRunner.Boot(typeof(AppInitializer).Assembly);
         }
@@ -93,12 +93,14 @@ namespace Player
             scene.Root<SplashScreenController>("SplashScreen");
             BuildPopUps(scene.Root<UI.PopUpManager>("PopUps"));
 
-            // The menu and the views the managers open go on one canvas; the login view gets its own.
-            var canvas = scene.Root("Canvas", typeof(Canvas));
+            // The menu and the views the managers open go on one canvas (its scaler marks the root
+            // the pages' collapse positions are measured in); the login view gets its own.
+            var canvas = scene.Root("Canvas", typeof(Canvas), typeof(CanvasScaler));
             var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
-            // The world's page: shown again, it plays the world's videos.
-            var items = Child(menu.transform, "_menuItems", new[] { typeof(Utility.CurrentPageSeter) });
+            // The menu is the world's page: shown again when a page closes, it makes Desktop the
+            // current page and plays the world's videos.
+            var items = Child(menu.transform, "_menuItems", new[] { typeof(RectTransform), typeof(Utility.CurrentPageSeter) });
             SceneBuilder.Set(menu, "_menuItems", items);
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
             SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
@@ -376,25 +378,6 @@ namespace Player
         }
 
         /// <summary>
-        /// A planet: its turning body on the "Earth" layer (a collider the size of the body) and a
-        /// trigger three times as wide round it.
-        /// </summary>
-        private static T Planet<T>(Transform parent, string name, Vector3 position, float size, PlanetData data) where T : PlanetController
-        {
-            var planet = Child(parent, name, new[] { typeof(T) }).GetComponent<T>();
-            planet.transform.localPosition = position;
-            var body = Child(planet.transform, "_planet", new[] { typeof(MeshRenderer), typeof(Collider) });
-            body.layer = LayerMask.NameToLayer("Earth");
-            body.transform.localScale = Vector3.one * size;
-            var trigger = Trigger(Child(planet.transform, "_trigger", new[] { typeof(Collider) }));
-            trigger.transform.localScale = Vector3.one * size * 3;
-            SceneBuilder.Set(planet, "_planet", body);
-            SceneBuilder.Set(planet, "_trigger", trigger.GetComponent<Collider>());
-            SceneBuilder.Set(planet, "_planetData", data);
-            return planet;
-        }
-
-        /// <summary>
         /// The universe under World: the star field's authorings (as a subscene bakes them), the
         /// pooled feed panels the stars turn into, the sponsored ads, the panel's detail canvas and
         /// the managers that run them.
@@ -414,7 +397,9 @@ namespace Player
             var pool = Child(swaper.transform, "Medias", new[] { typeof(WorldMediaObjectsPooler) });
             SceneBuilder.Set(swaper, "_mediasTransform", pool.transform);
             SceneBuilder.Set(swaper, "_mediasDefaultParent", swaper.transform);
-            Child(Child(swaper.transform, "_swipeVFXParent", active: false).transform, "Swipe", new[] { typeof(VisualEffect) });
+            var swipes = Child(swaper.transform, "_swipeVFXParent", active: false);
+            SceneBuilder.Set(swaper, "_swipeVFXParent", swipes.transform);
+            Child(swipes.transform, "Swipe", new[] { typeof(VisualEffect) });
             for (var i = 0; i < 20; i++)
                 Panel<WorldMediaObjectController>(pool.transform, "WorldMedia");
 
@@ -434,12 +419,14 @@ namespace Player
         }
 
         /// <summary>
-        /// A media panel, saved inactive: its renderer (whose visibility it follows), the video
+        /// A media panel, saved inactive: its renderer (whose visibility it follows), its collider, the video
         /// player its cacher registers, and a hidden trail effect.
         /// </summary>
         private static T Panel<T>(Transform parent, string name) where T : WorldMediaObjectController
         {
-            var panel = Child(parent, name, new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(T), typeof(WorldVideoCacher), typeof(WorldMediaInertialRotator) }, false);
+            var panel = Child(parent, name, new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(Collider), typeof(T), typeof(WorldVideoCacher), typeof(WorldMediaInertialRotator) }, false);
+            // Taps reach it by its layer.
+            panel.layer = LayerMask.NameToLayer("WorldMedia");
             var controller = panel.GetComponent<T>();
             var video = Child(panel.transform, "_videoPlayer", new[] { typeof(VideoPlayer), typeof(AudioSource) }).GetComponent<VideoPlayer>();
             SceneBuilder.Set(controller, "_videoPlayer", video);
@@ -458,6 +445,25 @@ namespace Player
             if (typeof(T) == typeof(WorldSingleMediaObjectController))
                 panel.AddComponent<LookToCamOnBecameVisible>();
             return controller;
+        }
+
+        /// <summary>
+        /// A planet: its turning body on the "Earth" layer (a collider the size of the body) and a
+        /// trigger three times as wide round it.
+        /// </summary>
+        private static T Planet<T>(Transform parent, string name, Vector3 position, float size, PlanetData data) where T : PlanetController
+        {
+            var planet = Child(parent, name, new[] { typeof(T) }).GetComponent<T>();
+            planet.transform.localPosition = position;
+            var body = Child(planet.transform, "_planet", new[] { typeof(MeshRenderer), typeof(Collider) });
+            body.layer = LayerMask.NameToLayer("Earth");
+            body.transform.localScale = Vector3.one * size;
+            var trigger = Trigger(Child(planet.transform, "_trigger", new[] { typeof(Collider) }));
+            trigger.transform.localScale = Vector3.one * size * 3;
+            SceneBuilder.Set(planet, "_planet", body);
+            SceneBuilder.Set(planet, "_trigger", trigger.GetComponent<Collider>());
+            SceneBuilder.Set(planet, "_planetData", data);
+            return planet;
         }
 
         /// <summary>
@@ -694,8 +700,8 @@ namespace Player
 
         /// <summary>
         /// My profile page: the first view (profile fields, main media, the albums and settings
-        /// panels), the personal album maker and the album viewer. The ad lists and viewers are
-        /// left to the default filling (AddMyAds adds them).
+        /// panels), the personal album maker and the album viewer; AddMyAds adds my ads and
+        /// saved ads.
         /// </summary>
         private static GameObject BuildMyProfile()
         {
@@ -710,6 +716,20 @@ namespace Player
             Button(first.transform, "_backButton", "Back").onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
             foreach (var field in new[] { "_name", "_bio", "_email", "_phoneNumber" })
                 SceneBuilder.Set(first, field, Child(first.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            // The page fills the screen; the name and bio rise onto the on-screen keyboard, spanning the
+            // screen's width, while it is open.
+            foreach (var page in new[] { (RectTransform)root.transform, (RectTransform)first.transform })
+                (page.anchorMin, page.anchorMax, page.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
+            foreach (var field in new[] { "_name", "_bio" })
+            {
+                var input = first.transform.Find(field);
+                ((RectTransform)input).pivot = new Vector2(0.5f, 0);
+                var keyboard = input.gameObject.AddComponent<KeyboardBasedInput>();
+                SceneBuilder.Set(keyboard, "__canvas", root.transform);
+                SceneBuilder.Set(keyboard, "_view", input.GetComponent<RectTransform>());
+                SceneBuilder.Set(keyboard, "_input", input.GetComponent<TMP_InputField>());
+                SceneBuilder.Set(keyboard, "_targetAnchorMax", new Vector2(1, 0));
+            }
             SceneBuilder.Set(first, "_viewsShower", Shower(first.transform, "_viewsShower"));
             var karma = Child(first.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
             SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
@@ -787,6 +807,8 @@ namespace Player
             SceneBuilder.Set(viewer, "_title", Text(viewer.transform, "_title"));
             SceneBuilder.Set(viewer, "_description", viewer.GetComponentInChildren<DescriptionElipseController>().GetComponentInChildren<TextMeshProUGUI>());
             AddMyAds(root, first, manager);
+            // The ad maker my ads are edited in doesn't shrink away: its ads don't upload anew.
+            prefab.Leave(root.GetComponentInChildren<AdMaker>(true), "_minimizer");
             foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
                 prefab.Leave(mover, "_inputField");
             return prefab.Finish();
@@ -936,7 +958,7 @@ namespace Player
             SceneBuilder.Set(myAdViewer, "_viewsShower", Shower(myAdViewer.transform, "_viewsShower"));
             SceneBuilder.Set(myAdViewer, "_adStatus", Status(myAdViewer.transform));
             var adMaker = Child(root.transform, "_adMaker", new[] { typeof(RectTransform), typeof(AdMaker) }, false).GetComponent<AdMaker>();
-            AdMakerViews(adMaker);
+            AdMakerViews(adMaker, true);
             SceneBuilder.Set(myAdViewer, "_adMaker", adMaker);
             SceneBuilder.Set(first, "_myAdAlbomViewer", myAdViewer);
 
@@ -996,7 +1018,8 @@ namespace Player
         private static GameObject SavedAdCard()
         {
             var card = AdCard();
-            ShortData(card.transform);
+            // The card keeps its owner while the list hides behind a viewer.
+            SceneBuilder.Set(ShortData(card.transform), "_cleanOnDisable", false);
             SceneBuilder.Set(HoldSelector<Utility.UI.AdAlbomPreviewerHoldSelector>(card), "_adAlbomPreviewer", card.GetComponent<UI.AdAlbomPreviewer>());
             return card;
         }
@@ -1064,6 +1087,7 @@ namespace Player
             SceneBuilder.Set(card, "_name", Child(card.transform, "_name", new[] { typeof(Utility.UI.TextAutomover) }).GetComponent<Utility.UI.TextAutomover>());
             var karma = Child(card.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
             SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
+            SceneBuilder.Set(karma, "_line", Child(karma.transform, "_line", new[] { typeof(Image) }).GetComponent<Image>());
             SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
             SceneBuilder.Set(card, "_karma", karma);
             SceneBuilder.Set(card, "_button", Button(card.transform, "_button", "Profile"));
@@ -1300,18 +1324,19 @@ namespace Player
             var root = prefab.Root("AdvertisementMaker", typeof(RectTransform), typeof(AdMaker), typeof(Utility.AddressableReleaser),
                 typeof(AdUploaderViewMinimizer), typeof(Utility.UI.InputDisabler), typeof(Utility.CurrentPageSeter));
             ((RectTransform)root.transform).sizeDelta = new Vector2(1080, 1920);
-            AdMakerViews(root.GetComponent<AdMaker>());
+            AdMakerViews(root.GetComponent<AdMaker>(), false);
             SceneBuilder.Set(root.GetComponent<AdUploaderViewMinimizer>(), "_inputDisabler", root.GetComponent<Utility.UI.InputDisabler>());
             return prefab.Finish();
         }
 
         /// <summary>
-        /// The views of an ad maker, the one the menu opens or the one my ads are edited in.
+        /// The views of an ad maker, the one the menu opens or the one my ads are edited in (whose
+        /// crop frame is shown, awake for the ad's media to be loaded into it).
         /// </summary>
-        private static void AdMakerViews(AdMaker maker)
+        private static void AdMakerViews(AdMaker maker, bool frameShown)
         {
             SceneBuilder.Set(maker, "_createdAlbomUsage", Utility.Tools.AlbomUsage.Advertisement);
-            var uploader = Uploader(maker.transform, "_mediaUploader", MediaUsage.Advertisement);
+            var uploader = Uploader(maker.transform, "_mediaUploader", MediaUsage.Advertisement, frameShown);
             SceneBuilder.Set(maker, "_mediaUploader", uploader);
             SceneBuilder.Set(maker, "_albomPoolingView", Pool(uploader.transform));
             // Saved with the count of an empty ad: the maker's first Prepare runs in its OnEnable,
@@ -1374,7 +1399,7 @@ namespace Player
             timer.transform.Find("_cancelBtn").gameObject.SetActive(withButtons);
             var turning = Child(timer.transform, "_rotatingObject", new[] { typeof(RectTransform) });
             SceneBuilder.Set(timer, "_rotatingObject", turning.transform);
-            SceneBuilder.Set(timer, "_selectedNumberText", Child(timer.transform, "_selectedNumberText", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
+            SceneBuilder.Set(timer, "_selectedNumberText", Text(timer.transform, "_selectedNumberText", start.ToString()));
             var numbers = new System.Collections.Generic.List<CircularTimerNumber>();
             for (var i = -5; i <= 5; i++)
             {

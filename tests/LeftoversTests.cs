@@ -140,4 +140,15 @@ public class LeftoversTests
         PlayerLoopRunner.RunFor(0.2f);
         Assert.Equal(resting.Replace("\"\"", "\"I sell bikes\""), Player.Commands.Show(FirstView + "_bio"));
     }
+
+    [Fact]
+    public void OpeningAndClosingAPageSetsTheCurrentPage()
+    {
+        OpenMyProfile();
+        Assert.Equal(Page.MyProfile, RuntimeData.CurrentPage);
+
+        App.Click(FirstView + "_backButton");
+        App.RunUntil(() => !App.Shown("Canvas/MyProfile(Clone)"));
+        Assert.Equal(Page.Desktop, RuntimeData.CurrentPage);
+    }
 }

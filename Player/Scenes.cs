@@ -270,7 +270,8 @@ namespace Player
 
             var bicycle = Child(ad, "Bicycle", new[] { typeof(Rigidbody), typeof(Collider), typeof(Bicycle), typeof(GameModeActivityChecker), typeof(MediaTransportActivator) });
             bicycle.layer = LayerMask.NameToLayer("Clickable");
-            bicycle.transform.localPosition = new Vector3(0, 0, 0.1f);
+            // Clear of the ad's collider, which is as deep as it is wide.
+            bicycle.transform.localPosition = new Vector3(0, 0, 0.6f);
             bicycle.transform.localRotation = Quaternion.Euler(-90, 0, 180);
             bicycle.transform.localScale = Vector3.one * 0.2f;
             bicycle.GetComponent<Rigidbody>().isKinematic = true;

@@ -97,7 +97,8 @@ public class GameModeTests
         Assert.False(bike.enabled);
         App.Do(on, "tapped");
         PlayerLoopRunner.RunFor(0.2f);
-        Assert.True(App.Shown(FollowExit) && App.Shown("Canvas/GameModePanel"));
+        Assert.True(App.Shown(FollowExit));
+        Assert.True(App.Shown("Canvas/GameModePanel"));
         Assert.True(RuntimeData.GameMode && bike.enabled && front.enabled && back.enabled);
         Assert.False(bicycle.GetComponent<Rigidbody>().isKinematic);
         Assert.True(App.Shown("World/SingleAds/SingleAd/Bicycle/BackWheel/_slipParticle"));
@@ -148,14 +149,15 @@ public class GameModeTests
 
         // With no solver, the fall gravity would give is a velocity set on the body: 500 below the
         // start it leaves game mode, stops, and goes back onto its ad over 5 s.
+        var top = bicycle.position.y;
         bicycle.GetComponent<Rigidbody>().linearVelocity = Vector3.down * 400;
         App.RunUntil(() => !RuntimeData.GameMode);
-        Assert.True(bicycle.position.y < 87 + 170 * steps - 500);
+        Assert.True(bicycle.position.y < top - 500);
         Assert.False(App.Shown(FollowExit) || App.Shown("Canvas/GameModePanel") || panel.gameObject.activeSelf);
         Assert.False(bike.enabled || front.enabled);
         Assert.True(bicycle.GetComponent<Rigidbody>().isKinematic);
         PlayerLoopRunner.RunFor(5.5f);
-        Assert.True(Vector3.Distance(new Vector3(0, 0, 0.1f), bicycle.localPosition) < 0.001f);
+        Assert.True(Vector3.Distance(new Vector3(0, 0, 0.6f), bicycle.localPosition) < 0.001f);
         Assert.False(FollowCamera.gameObject.activeSelf);
 
         // A minute later the ads go back to their places and turn to the camera again.

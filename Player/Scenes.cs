@@ -2,9 +2,9 @@
 // scene 0 (the boot scene), the main scene and the prefabs LocalAddressables names, registered
 // with the player loop and the Addressables stand-in.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Baking.AutoAuthoring;
-using System.Collections.Generic;
 using Cinemachine;
 using TMPro;
 using Unity.Entities;
@@ -29,10 +29,10 @@ namespace Player
             PlayerLoopRunner.RegisterPrefab("Prefabs/Authenticator", BuildAuthenticator);
             PlayerLoopRunner.RegisterPrefab("Prefabs/MyProfile", BuildMyProfile);
             PlayerLoopRunner.RegisterPrefab("Prefabs/OtherProfile", BuildOtherProfile);
-            PlayerLoopRunner.RegisterPrefab("Prefabs/AdsFeedViewer", BuildAdsFeedViewer);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementMaker", BuildAdvertisementMaker);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessView", BuildAdUploadingSuccessView);
             PlayerLoopRunner.RegisterPrefab("Prefabs/AdvertisementUploadingSuccessButterfly", BuildAdUploadingSuccessButterfly);
+            PlayerLoopRunner.RegisterPrefab("Prefabs/AdsFeedViewer", BuildAdsFeedViewer);
         }
 
         /// <summary>
@@ -43,11 +43,11 @@ namespace Player
         public static void Start(params string[] options)
         {
             Register();
-            if (options.Length > 0 && options[0] == SamplesScene)
-                PlayerLoopRunner.RegisterScene(0, SamplesScene, _ => BuildSamples(options.Length > 1 ? options[1] : ""));
             // The project's physics setting: taps and presses go through the planets' and the
             // camera's triggers.
             Physics.queriesHitTriggers = false;
+            if (options.Length > 0 && options[0] == SamplesScene)
+                PlayerLoopRunner.RegisterScene(0, SamplesScene, _ => BuildSamples(options.Length > 1 ? options[1] : ""));
             DefaultWorldInitialization.Initialize("Default World");
             PlayerLoopRunner.Boot(typeof(AppInitializer).Assembly);
         }
@@ -93,12 +93,13 @@ namespace Player
             scene.Root<SplashScreenController>("SplashScreen");
             BuildPopUps(scene.Root<UI.PopUpManager>("PopUps"));
 
-            // The menu and the views the managers open go on one canvas; the login view gets its own.
-            // The pages collapse back onto their opener buttons, placed in the scaler's space.
+            // The menu and the views the managers open go on one canvas (its scaler marks the root
+            // the pages' collapse positions are measured in); the login view gets its own.
             var canvas = scene.Root("Canvas", typeof(Canvas), typeof(CanvasScaler));
             var menu = Child(canvas.transform, "Menu", new[] { typeof(RectTransform), typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
-            // The world's page: shown again, it plays the world's videos.
+            // The menu is the world's page: shown again when a page closes, it makes Desktop the
+            // current page and plays the world's videos.
             var items = Child(menu.transform, "_menuItems", new[] { typeof(RectTransform), typeof(Utility.CurrentPageSeter) });
             SceneBuilder.Set(menu, "_menuItems", items);
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
@@ -122,7 +123,9 @@ namespace Player
             SceneBuilder.Set(context.GetComponent<PrefabsInstaller>(), "_butterflaysParent", butterflies.transform);
             BuildWorldInputAndCamera(scene, canvas, camera);
             // The star systems read the camera and the stars' alignment through WorldManager.
-            BuildWorld(scene, scene.Root<WorldManager>("World"));
+            var world = scene.Root<WorldManager>("World");
+            BuildWorld(scene, world);
+            BuildGameMode(canvas, installer, world.transform.Find("SingleAds").GetChild(0));
             // Holding a media vibrates through it.
             scene.Root<AudioManager>();
             // Last, so the managers it calls in its Awake are there.
@@ -211,6 +214,7 @@ namespace Player
             var orbit = Child(universe.transform, "MoonOrbit");
             var moon = Planet<MoonController>(orbit.transform, "Moon", new Vector3(25, 0, 0), 3, ScriptableObject.CreateInstance<OrbitalPlanetData>());
             SceneBuilder.Set(moon, "_orbit", orbit);
+            Satellite(orbit.transform);
             SceneBuilder.Set(universe, "_earth", earth);
             SceneBuilder.Set(universe, "_moon", moon);
             var pointer = Child(canvas.transform, "EarthPointer", new[] { typeof(RectTransform), typeof(ObjectDirectionShower) }).GetComponent<ObjectDirectionShower>();
@@ -237,6 +241,90 @@ namespace Player
             SceneBuilder.Set(sphere, "_alphaModifyTrigger", videoTrigger.GetComponent<Collider>());
             SceneBuilder.Set(sphere, "_curve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
             SceneBuilder.Set(sphere, "_alphaDistance", new MinMax(20, 100));
+        }
+
+        /// <summary>
+        /// The game mode: on the canvas the follow and ride exit buttons and the ride's readouts
+        /// (GameInstaller's); on the first sponsored ad a bicycle, tapped by its collider on the
+        /// "Clickable" layer. It stands on the ad's front, which faces up once the ads are lined up
+        /// as platforms, and waits switched off and kinematic; riding, it shows the readouts and
+        /// turns game mode on, and it leaves when it falls 500 below where it started.
+        /// </summary>
+        private static void BuildGameMode(GameObject canvas, GameInstaller installer, Transform ad)
+        {
+            var followExit = Button(canvas.transform, "CamFollowExit", "Exit");
+            followExit.gameObject.SetActive(false);
+            var rideExit = Button(canvas.transform, "CamRideExit", "Fly");
+            rideExit.gameObject.SetActive(false);
+            var panel = Child(canvas.transform, "GameModePanel", new[] { typeof(RectTransform) }, false);
+            SceneBuilder.Set(installer, "_camFollowExiteButton", followExit);
+            SceneBuilder.Set(installer, "_camRideExiteButton", rideExit);
+            SceneBuilder.Set(installer, "_ground", Text(panel.transform, "Ground"));
+            SceneBuilder.Set(installer, "_torque", Text(panel.transform, "Torque"));
+            SceneBuilder.Set(installer, "_brake", Text(panel.transform, "Brake"));
+
+            var bicycle = Child(ad, "Bicycle", new[] { typeof(Rigidbody), typeof(Collider), typeof(Bicycle), typeof(GameModeActivityChecker), typeof(MediaTransportActivator) });
+            bicycle.layer = LayerMask.NameToLayer("Clickable");
+            bicycle.transform.localPosition = new Vector3(0, 0, 0.1f);
+            bicycle.transform.localRotation = Quaternion.Euler(-90, 0, 180);
+            bicycle.transform.localScale = Vector3.one * 0.2f;
+            bicycle.GetComponent<Rigidbody>().isKinematic = true;
+            var bike = bicycle.GetComponent<Bicycle>();
+            bike.enabled = false;
+            SceneBuilder.Set(bike, "_tData", ScriptableObject.CreateInstance<BicycleData>());
+            var engine = Child(bicycle.transform, "_driveAudioSource", new[] { typeof(AudioSource) }).GetComponent<AudioSource>();
+            engine.enabled = false;
+            SceneBuilder.Set(bike, "_driveAudioSource", engine);
+            var (front, back) = (Wheel(bicycle.transform, "FrontWheel", 0.4f), Wheel(bicycle.transform, "BackWheel", -0.4f));
+            foreach (var (field, wheel) in new[] { ("_driveWheels", back), ("_turnWheels", front), ("_frontWheels", front), ("_backWheels", back) })
+                SceneBuilder.Set(bike, field, new[] { wheel });
+            SceneBuilder.Set(bike, "_steer", Child(bicycle.transform, "Steer", new[] { typeof(Steer) }).GetComponent<Steer>());
+            SceneBuilder.Set(bike, "_pedals", Child(bicycle.transform, "Pedals").transform);
+            var checker = bicycle.GetComponent<GameModeActivityChecker>();
+            checker.enabled = false;
+            var activator = bicycle.GetComponent<MediaTransportActivator>();
+            ReturnOnExit(activator);
+            SceneBuilder.Set(activator, "_unparentWhenActive", false);
+            SceneBuilder.Set(activator, "_autoExit", true);
+            SceneBuilder.Set(activator, "_yDeltaToDeactivate", 500f);
+            SceneBuilder.Set(activator, "_additionalComponents", new MonoBehaviour[] { checker });
+            SceneBuilder.Set(activator, "_additionalGameObjects", new[] { panel });
+        }
+
+        /// <summary>
+        /// A wheel, its collider off and its slip particles hidden until the bicycle is ridden.
+        /// </summary>
+        private static Wheel Wheel(Transform bicycle, string name, float z)
+        {
+            var wheel = Child(bicycle, name, new[] { typeof(Wheel) }).GetComponent<Wheel>();
+            wheel.transform.localPosition = new Vector3(0, -0.3f, z);
+            var collider = Child(wheel.transform, "_wheelCollider", new[] { typeof(WheelCollider) }).GetComponent<WheelCollider>();
+            collider.enabled = false;
+            SceneBuilder.Set(wheel, "_wheelCollider", collider);
+            SceneBuilder.Set(wheel, "_slipParticle", Child(wheel.transform, "_slipParticle", new[] { typeof(ParticleSystem) }, false).GetComponent<ParticleSystem>());
+            return wheel;
+        }
+
+        /// <summary>
+        /// A satellite on the Moon's orbit that the camera follows when it is tapped (its collider is
+        /// on the "Clickable" layer); on exit it goes back to its place on the orbit.
+        /// </summary>
+        private static void Satellite(Transform orbit)
+        {
+            var satellite = Child(orbit, "Satellite", new[] { typeof(MeshRenderer), typeof(Collider), typeof(Activable), typeof(CamFollowClickable) });
+            satellite.layer = LayerMask.NameToLayer("Clickable");
+            satellite.transform.localPosition = new Vector3(-15, 5, 0);
+            satellite.transform.localScale = Vector3.one * 2;
+            ReturnOnExit(satellite.GetComponent<CamFollowClickable>());
+        }
+
+        /// <summary>
+        /// The followed object goes back to its place after the exit button.
+        /// </summary>
+        private static void ReturnOnExit(CamFollowClickable clickable)
+        {
+            var field = typeof(CamFollowClickable).GetField("_moveToDefaultTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            field.SetValue(clickable, Enum.Parse(field.FieldType, "OnExit"));
         }
 
         /// <summary>
@@ -285,25 +373,6 @@ namespace Player
         }
 
         /// <summary>
-        /// A planet: its turning body on the "Earth" layer (a collider the size of the body) and a
-        /// trigger three times as wide round it.
-        /// </summary>
-        private static T Planet<T>(Transform parent, string name, Vector3 position, float size, PlanetData data) where T : PlanetController
-        {
-            var planet = Child(parent, name, new[] { typeof(T) }).GetComponent<T>();
-            planet.transform.localPosition = position;
-            var body = Child(planet.transform, "_planet", new[] { typeof(MeshRenderer), typeof(Collider) });
-            body.layer = LayerMask.NameToLayer("Earth");
-            body.transform.localScale = Vector3.one * size;
-            var trigger = Trigger(Child(planet.transform, "_trigger", new[] { typeof(Collider) }));
-            trigger.transform.localScale = Vector3.one * size * 3;
-            SceneBuilder.Set(planet, "_planet", body);
-            SceneBuilder.Set(planet, "_trigger", trigger.GetComponent<Collider>());
-            SceneBuilder.Set(planet, "_planetData", data);
-            return planet;
-        }
-
-        /// <summary>
         /// The universe under World: the star field's authorings (as a subscene bakes them), the
         /// pooled feed panels the stars turn into, the sponsored ads, the panel's detail canvas and
         /// the managers that run them.
@@ -323,7 +392,9 @@ namespace Player
             var pool = Child(swaper.transform, "Medias", new[] { typeof(WorldMediaObjectsPooler) });
             SceneBuilder.Set(swaper, "_mediasTransform", pool.transform);
             SceneBuilder.Set(swaper, "_mediasDefaultParent", swaper.transform);
-            Child(Child(swaper.transform, "_swipeVFXParent", active: false).transform, "Swipe", new[] { typeof(VisualEffect) });
+            var swipes = Child(swaper.transform, "_swipeVFXParent", active: false);
+            SceneBuilder.Set(swaper, "_swipeVFXParent", swipes.transform);
+            Child(swipes.transform, "Swipe", new[] { typeof(VisualEffect) });
             for (var i = 0; i < 20; i++)
                 Panel<WorldMediaObjectController>(pool.transform, "WorldMedia");
 
@@ -343,12 +414,14 @@ namespace Player
         }
 
         /// <summary>
-        /// A media panel, saved inactive: its renderer (whose visibility it follows), the video
+        /// A media panel, saved inactive: its renderer (whose visibility it follows), its collider, the video
         /// player its cacher registers, and a hidden trail effect.
         /// </summary>
         private static T Panel<T>(Transform parent, string name) where T : WorldMediaObjectController
         {
-            var panel = Child(parent, name, new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(T), typeof(WorldVideoCacher), typeof(WorldMediaInertialRotator) }, false);
+            var panel = Child(parent, name, new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(Collider), typeof(T), typeof(WorldVideoCacher), typeof(WorldMediaInertialRotator) }, false);
+            // Taps reach it by its layer.
+            panel.layer = LayerMask.NameToLayer("WorldMedia");
             var controller = panel.GetComponent<T>();
             var video = Child(panel.transform, "_videoPlayer", new[] { typeof(VideoPlayer), typeof(AudioSource) }).GetComponent<VideoPlayer>();
             SceneBuilder.Set(controller, "_videoPlayer", video);
@@ -367,6 +440,25 @@ namespace Player
             if (typeof(T) == typeof(WorldSingleMediaObjectController))
                 panel.AddComponent<LookToCamOnBecameVisible>();
             return controller;
+        }
+
+        /// <summary>
+        /// A planet: its turning body on the "Earth" layer (a collider the size of the body) and a
+        /// trigger three times as wide round it.
+        /// </summary>
+        private static T Planet<T>(Transform parent, string name, Vector3 position, float size, PlanetData data) where T : PlanetController
+        {
+            var planet = Child(parent, name, new[] { typeof(T) }).GetComponent<T>();
+            planet.transform.localPosition = position;
+            var body = Child(planet.transform, "_planet", new[] { typeof(MeshRenderer), typeof(Collider) });
+            body.layer = LayerMask.NameToLayer("Earth");
+            body.transform.localScale = Vector3.one * size;
+            var trigger = Trigger(Child(planet.transform, "_trigger", new[] { typeof(Collider) }));
+            trigger.transform.localScale = Vector3.one * size * 3;
+            SceneBuilder.Set(planet, "_planet", body);
+            SceneBuilder.Set(planet, "_trigger", trigger.GetComponent<Collider>());
+            SceneBuilder.Set(planet, "_planetData", data);
+            return planet;
         }
 
         /// <summary>
@@ -603,8 +695,8 @@ namespace Player
 
         /// <summary>
         /// My profile page: the first view (profile fields, main media, the albums and settings
-        /// panels), the personal album maker and the album viewer. The ad lists and viewers are
-        /// left to the default filling (AddMyAds adds them).
+        /// panels), the personal album maker and the album viewer; AddMyAds adds my ads and
+        /// saved ads.
         /// </summary>
         private static GameObject BuildMyProfile()
         {
@@ -619,6 +711,20 @@ namespace Player
             Button(first.transform, "_backButton", "Back").onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
             foreach (var field in new[] { "_name", "_bio", "_email", "_phoneNumber" })
                 SceneBuilder.Set(first, field, Child(first.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            // The page fills the screen; the name and bio rise onto the on-screen keyboard, spanning the
+            // screen's width, while it is open.
+            foreach (var page in new[] { (RectTransform)root.transform, (RectTransform)first.transform })
+                (page.anchorMin, page.anchorMax, page.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
+            foreach (var field in new[] { "_name", "_bio" })
+            {
+                var input = first.transform.Find(field);
+                ((RectTransform)input).pivot = new Vector2(0.5f, 0);
+                var keyboard = input.gameObject.AddComponent<KeyboardBasedInput>();
+                SceneBuilder.Set(keyboard, "__canvas", root.transform);
+                SceneBuilder.Set(keyboard, "_view", input.GetComponent<RectTransform>());
+                SceneBuilder.Set(keyboard, "_input", input.GetComponent<TMP_InputField>());
+                SceneBuilder.Set(keyboard, "_targetAnchorMax", new Vector2(1, 0));
+            }
             SceneBuilder.Set(first, "_viewsShower", Shower(first.transform, "_viewsShower"));
             var karma = Child(first.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
             SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));

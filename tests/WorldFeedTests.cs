@@ -66,7 +66,9 @@ public class WorldFeedTests
             .Where(e => !Entities.HasComponent<Movable>(e)).Select(e => V(Entities.GetComponentData<LocalToWorld>(e).Position)).Skip(skip).First();
         var camera = Camera.main.transform;
         camera.position = star - star.normalized * distance;
+        // The star a little above the middle of the screen, where the menu's buttons are not.
         camera.LookAt(star);
+        camera.LookAt(star - camera.up * distance / 4);
         return star;
     }
 
@@ -84,28 +86,56 @@ public class WorldFeedTests
 
     private static int HiddenStars() => Entities.CreateEntityQuery(typeof(Star), typeof(Disabled)).CalculateEntityCount();
 
+    /// <summary>
+    /// Signed in, with the sticks on: the stars in view turn into panels (swiping is off).
+    /// </summary>
+    private void StartWithTheSticksOn(string login)
+    {
+        App.Start(App.SignedIn(_server, login));
+        SticksOn();
+    }
+
+    private static void SticksOn()
+    {
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0 && Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
+        Assert.True(RuntimeData.IsMediasSwapingAnimationActive);
+        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
+        App.RunUntil(() => !RuntimeData.IsMediasSwapingAnimationActive);
+        // A key ends the camera's idle spin round the centre.
+        App.Do("key w 0.1", "released w");
+    }
+
+    /// <summary>
+    /// The panel shows its ad's first media: the picture downloaded, or the video set.
+    /// </summary>
+    private static void AssertShowsItsAd(WorldMediaObjectController panel)
+    {
+        App.RunUntil(() => panel.AdAndOwnerData != null);
+        var media = panel.AdAndOwnerData.adAlbomData.medias[0];
+        App.RunUntil(() => Player.Commands.Show("World/MediasSwaper/Medias").Contains(media is IImage ? "[picture " : "[video " + media.path));
+    }
+
     [Fact]
     public void StarsInViewBecomePanelsWithTheFeedAdsAndFarPanelsBecomeStarsAgain()
     {
-        var (picture, video) = MakeAds(_server, "stars@example.com");
-        App.Start(firstRunInProcess: true);
-        App.RunUntil(() => HiddenStars() == 30 && Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
-        Assert.Contains("[entities] stars: 2000 (30 hidden", Player.Commands.Show());
+        MakeAds(_server, "stars@example.com");
+        StartWithTheSticksOn("astronomer@example.com");
+        Assert.Contains("[entities] stars: 2000 (", Player.Commands.Show());
+        var hidden = HiddenStars();
+        // Cards left from the swiping become stars where they are once far.
+        var cards = Panels().Count;
 
-        // The newest ad comes first in the feed: the video.
         var first = PanelInPlaceOfAStar(100);
         var firstStar = first.transform.position;
-        App.RunUntil(() => Player.Commands.Show("World/MediasSwaper/Medias").Contains(".mp4, playing]"));
-        Assert.Equal(video, first.AdAndOwnerData.adAlbomData.id);
-        App.RunUntil(() => HiddenStars() == 31);
+        AssertShowsItsAd(first);
+        App.RunUntil(() => HiddenStars() == hidden - cards + 1);
 
         // Looking at another star far from the first, the first panel goes back to the pool and
-        // its star comes back; the new panel shows the picture.
+        // its star comes back; another panel takes the new star's place.
         var second = PanelInPlaceOfAStar(100, 500);
-        App.RunUntil(() => Player.Commands.Show("World/MediasSwaper/Medias").Contains("[picture 400x600]"));
-        Assert.Equal(picture, second.AdAndOwnerData.adAlbomData.id);
+        AssertShowsItsAd(second);
         Assert.False(first.gameObject.activeSelf);
-        App.RunUntil(() => HiddenStars() == 31);
+        App.RunUntil(() => HiddenStars() == hidden - cards + 1);
         Assert.Contains(Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp),
             e => Vector3.Distance(V(Entities.GetComponentData<LocalTransform>(e).Position), firstStar) < 0.01f);
     }
@@ -115,20 +145,149 @@ public class WorldFeedTests
     {
         var seller = App.SignedIn(_server, "viewed@example.com");
         var (_, video) = MakeAds(_server, seller.AuthData);
+        // The swiping cards are panels too: the newest ad drifts into view first.
         App.Start(firstRunInProcess: true);
-        App.RunUntil(() => Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
-        var seen = PanelInPlaceOfAStar(100);
-        App.RunUntil(() => seen.AdAndOwnerData != null);
-        Assert.Equal(video, seen.AdAndOwnerData.adAlbomData.id);
+        App.RunUntil(() => Panels().Any(p => p.AdAndOwnerData?.adAlbomData.id == video && p.GetComponent<Renderer>().isVisible));
         App.RunUntil(() => _server.Logged($"[view] ad {video} by guest").Count == 1);
 
         // Signed in as its owner, the same ad in view sends no view.
         App.Start(seller);
-        App.RunUntil(() => RuntimeData.MyProfileData.id > 0 && Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
-        var panel = PanelInPlaceOfAStar(100);
-        App.RunUntil(() => panel.AdAndOwnerData != null && panel.GetComponent<Renderer>().isVisible);
-        Assert.Equal(video, panel.AdAndOwnerData.adAlbomData.id);
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0);
+        App.RunUntil(() => Panels().Any(p => p.AdAndOwnerData?.adAlbomData.id == video && p.GetComponent<Renderer>().isVisible));
         PlayerLoopRunner.RunFor(1);
         Assert.Empty(_server.Logged($"[view] ad {video} by user"));
+    }
+
+    [Fact]
+    public void AfterLogoutFarPanelsStillGoBackToThePoolAsStars()
+    {
+        MakeAds(_server, "logout-seller@example.com");
+        App.Start(App.SignedIn(_server, "leaving@example.com"));
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0);
+        AppManager.Instance.LogOut();
+        App.RunUntil(() => App.Shown(App.Auth + "_loginer"));
+        App.Type(App.Auth + "_loginer/_usernameInput", "leaving@example.com");
+        App.Type(App.Auth + "_loginer/_passwordInput", "password1");
+        App.Click(App.Auth + "_loginer/_loginButton");
+        SticksOn();
+        var hidden = HiddenStars();
+        var cards = Panels().Count;
+
+        var panel = PanelInPlaceOfAStar(100);
+        var star = panel.transform.position;
+        Camera.main.transform.position = Vector3.zero;
+        App.RunUntil(() => !panel.gameObject.activeSelf);
+        PlayerLoopRunner.RunFor(0.1f);
+        Assert.Equal(hidden - cards, HiddenStars());
+        Assert.Contains(Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp),
+            e => Vector3.Distance(V(Entities.GetComponentData<LocalTransform>(e).Position), star) < 0.01f);
+        Assert.Equal(WorldMediaObjectsPooler.Instance.AllInstances.Count, Enumerable.Range(0, 40).Count(_ => WorldMediaObjectsPooler.Instance.Get() != null));
+    }
+
+    [Fact]
+    public void SponsoredAdsFloatAroundTheCentre()
+    {
+        var (picture, video) = MakeAds(_server, "sponsor@example.com");
+        App.Start(firstRunInProcess: true);
+        var ads = Object.FindObjectOfType<WorldSingleAdsManager>();
+        WorldSingleMediaObjectController[] Shown() => ads.GetComponentsInChildren<WorldSingleMediaObjectController>();
+        App.RunUntil(() => Shown().Length >= 2 && Shown().All(p => p.transform.localScale == new Vector3(10, 10, 10)));
+        Assert.All(Shown(), p => Assert.InRange(p.transform.position.magnitude, 60, 120));
+        Assert.Equal(new[] { video, picture }, Shown().Select(p => p.AdAndOwnerData.adAlbomData.id).OrderByDescending(id => id).Take(2));
+        App.RunUntil(() => Player.Commands.Show("World/SingleAds").Contains("[picture 400x600]"));
+    }
+
+    /// <summary>
+    /// A tap on the middle of the panel on the screen.
+    /// </summary>
+    private static void Tap(Component panel)
+    {
+        var point = Camera.main.WorldToScreenPoint(panel.transform.position);
+        App.Do($"tap {Mathf.RoundToInt(point.x)} {Mathf.RoundToInt(point.y)}", "tapped");
+    }
+
+    private const string Viewer = "Canvas/AdsFeedViewer(Clone)/_adFeedViewer/";
+
+    [Fact]
+    public void ATappedCardOpensTheFeedViewerWithItsAdAndBackClosesIt()
+    {
+        var (_, video) = MakeAds(_server, "tapped@example.com");
+        App.Start(firstRunInProcess: true);
+        App.RunUntil(() => Panels().Any(p => p.AdAndOwnerData?.adAlbomData.id == video && p.GetComponent<Renderer>().isVisible));
+        var card = Panels().First(p => p.AdAndOwnerData?.adAlbomData.id == video);
+
+        Tap(card);
+        App.RunUntil(() => App.Shown(Viewer));
+        Assert.False(App.Shown(App.Menu));
+        var ad = Viewer + "_otherAdAlbomViewerView/_otherAdAlbomViewer/";
+        Assert.Equal("Lessons", App.Text(ad + "_title"));
+        Assert.Equal("About Lessons", App.Text(ad + "_descriptionView/_description"));
+        Assert.Equal("$ 35", App.Text(ad + "_priceObject/_price"));
+        Assert.Equal("https://example.com/Lessons", App.Text(ad + "_linkObject/_link"));
+        Assert.Equal("tapped", App.Text(Viewer + "_profileShortDataViewer/_name"));
+        App.RunUntil(() => Player.Commands.Show(ad + "_mediasParent").Contains("[video "));
+
+        App.Click(ad + "_backButton");
+        App.RunUntil(() => Player.Commands.Find("Canvas/AdsFeedViewer(Clone)") == null);
+        Assert.True(App.Shown(App.Menu));
+    }
+
+    [Fact]
+    public void APivotedPanelShowsItsDetailsAndASecondTapOpensIt()
+    {
+        MakeAds(_server, "pivoted@example.com");
+        StartWithTheSticksOn("visitor@example.com");
+        var panel = PanelInPlaceOfAStar(20);
+        App.RunUntil(() => panel.AdAndOwnerData != null);
+        var media = (Data.AdMediaData)panel.AdAndOwnerData.adAlbomData.medias[0];
+
+        Tap(panel);
+        var canvas = Object.FindObjectOfType<WorldMediaCanvasController>(true);
+        App.RunUntil(() => canvas.gameObject.activeInHierarchy && canvas.transform.parent == panel.transform);
+        var details = string.Join("\n", canvas.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.name + " \"" + t.text + "\""));
+        Assert.Contains($"_frontTitle \"{media.title}\"", details);
+        Assert.Contains($"_backDescription \"{media.description}\"", details);
+        Assert.Contains($"_frontPrice \"{media.price}\"", details);
+        Assert.Contains($"_frontLink \"{panel.AdAndOwnerData.adAlbomData.link}\"", details);
+
+        Tap(panel);
+        App.RunUntil(() => App.Shown(Viewer));
+        Assert.Equal(media.title, App.Text(Viewer + "_otherAdAlbomViewerView/_otherAdAlbomViewer/_title"));
+    }
+
+    [Fact]
+    public void SwipingCardsDriftAHoldFreezesThemAndADragSteersThem()
+    {
+        MakeAds(_server, "swiped@example.com");
+        App.Start(firstRunInProcess: true);
+        Assert.True(RuntimeData.IsMediasSwapingAnimationActive);
+        var hidden = HiddenStars();
+        App.RunUntil(() => Panels().Count(p => p.GetComponent<Renderer>().isVisible) >= 2);
+        var card = Panels().First(p => p.GetComponent<Renderer>().isVisible);
+        Vector3 OnScreen() => Camera.main.WorldToScreenPoint(card.transform.position);
+
+        // They drift right and down by default; the stars in view stay stars meanwhile.
+        var start = OnScreen();
+        PlayerLoopRunner.RunFor(0.5f);
+        Assert.True(OnScreen().x > start.x && OnScreen().y < start.y);
+        Assert.Equal(hidden, HiddenStars());
+
+        // Held, they stop.
+        App.Do("press 200 1700", "pressed");
+        PlayerLoopRunner.RunFor(1.2f);
+        // (The cards ride along with the camera's idle spin.)
+        Vector3 Seen() => Camera.main.transform.InverseTransformPoint(card.transform.position);
+        var held = Seen();
+        PlayerLoopRunner.RunFor(0.5f);
+        Assert.InRange(Vector3.Distance(held, Seen()), 0, 0.01f);
+
+        // A drag to the left sends them left.
+        App.Do("move 100 1700", "moved");
+        PlayerLoopRunner.RunFor(0.1f);
+        App.Do("release", "released");
+        start = OnScreen();
+        PlayerLoopRunner.RunFor(0.3f);
+        Assert.True(OnScreen().x < start.x - 1);
+        Assert.InRange(OnScreen().y, start.y - 1, start.y + 1);
     }
 }

@@ -300,7 +300,7 @@ public class AdsTests
     [Fact]
     public void SavedAdsOpenInTheirViewerAndAreRemovedOneOrSeveral()
     {
-        var seller = App.SignedIn(_server, "seller@example.com").AuthData.Token;
+        var seller = App.SignedIn(_server, "adseller@example.com").AuthData.Token;
         var saved = new[] { "Lamp", "Desk", "Chair" }.Select(t => PostAd(seller, t)).ToArray();
         foreach (var id in saved)
             _server.Post($"/admin/posts/{id}/status", ("status", "Active"));
@@ -316,12 +316,12 @@ public class AdsTests
         OpenMyProfile();
         App.Click(Profile + "_firstView/_adsView/_savedAdsViewButton");
         App.RunUntil(() => Titles(SavedAds).Length == 3);
-        Assert.Equal("seller", App.Text(Card(SavedAds, "Lamp") + "_profileShortDataViewer/_name"));
+        Assert.Equal("adseller", App.Text(Card(SavedAds, "Lamp") + "_profileShortDataViewer/_name"));
 
         const string viewer = Profile + "_savedAdAlbomViewerView/_savedAdAlbomViewer/";
         App.Click(Card(SavedAds, "Lamp").TrimEnd('/'));
         App.RunUntil(() => App.Shown(viewer + "_romoveFromSavedAdsButton"));
-        Assert.Equal("seller", App.Text(viewer + "_profileShortDataViewer/_name"));
+        Assert.Equal("adseller", App.Text(viewer + "_profileShortDataViewer/_name"));
         App.Click(viewer + "_romoveFromSavedAdsButton");
         Assert.Equal("Are you sure you want to remove this advertisement from saved list?", App.Text(App.PopUp + "_description"));
         App.Click(App.PopUp + "_okButton");

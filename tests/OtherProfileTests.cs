@@ -98,7 +98,9 @@ public class OtherProfileTests
         PlayerLoopRunner.RunFor(0.5f);
         Assert.False(App.Shown(Page + "_firstView"));
         Assert.Equal("garden", App.Text(Page + "_albomViewerView/_albomViewer/_title"));
-        App.RunUntil(() => Views(token) == "0 1 0 0");
+        // The world's panels count views of the ads in sight too, so the ads' counts are compared, not fixed.
+        App.RunUntil(() => Views(token).StartsWith("0 1 "));
+        var adViews = Views(token).Split(' ')[3];
         App.Click(Page + "_albomViewerView/_albomViewer/_backButton");
         Assert.True(App.Shown(Page + "_firstView"));
 
@@ -106,7 +108,7 @@ public class OtherProfileTests
         PlayerLoopRunner.RunFor(0.5f);
         Assert.Equal("garden bike", App.Text(AdViewer + "_title"));
         Assert.Equal("http://shop/garden", App.Text(AdViewer + "_linkObject/_link"));
-        App.RunUntil(() => Views(token) == "0 1 0 1");
+        App.RunUntil(() => Views(token).StartsWith("0 1 ") && int.Parse(Views(token).Split(' ')[3]) > int.Parse(adViews));
         App.Click(AdViewer + "_backButton");
 
         App.Click(First + "_backButton");

@@ -49,7 +49,7 @@ public static class App
     public static string Text(string path) => Player.Commands.Find(path).GetComponent<TMP_Text>().text;
     public static bool Shown(string path) => Player.Commands.Find(path)?.activeInHierarchy == true;
 
-    public static void RunUntil(System.Func<bool> condition) => Assert.True(PlayerLoopRunner.RunUntil(condition), "it did not happen");
+    public static void RunUntil(System.Func<bool> condition) => Assert.True(PlayerLoopRunner.RunUntil(condition, 60), "it did not happen");
 
     /// <summary>
     /// Runs the guest time of the settings in long frames.

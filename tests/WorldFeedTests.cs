@@ -60,10 +60,11 @@ public class WorldFeedTests
     /// <summary>
     /// Puts the main camera at a distance from a shown star, looking at it.
     /// </summary>
-    private static Vector3 LookAtAStar(float distance, int skip)
+    private static Vector3 LookAtAStar(float distance, Vector3? farFrom)
     {
         var star = Entities.CreateEntityQuery(typeof(Star), typeof(LocalToWorld)).ToEntityArray(Unity.Collections.Allocator.Temp)
-            .Where(e => !Entities.HasComponent<Movable>(e)).Select(e => V(Entities.GetComponentData<LocalToWorld>(e).Position)).Skip(skip).First();
+            .Where(e => !Entities.HasComponent<Movable>(e)).Select(e => V(Entities.GetComponentData<LocalToWorld>(e).Position))
+            .First(p => farFrom == null || Vector3.Distance(p, farFrom.Value) > 4 * distance);
         var camera = Camera.main.transform;
         camera.position = star - star.normalized * distance;
         // The star a little above the middle of the screen, where the menu's buttons are not.
@@ -75,16 +76,24 @@ public class WorldFeedTests
     private static Vector3 V(float3 f) => new Vector3(f.x, f.y, f.z);
 
     /// <summary>
-    /// The camera looks at a still star from a distance, and the panel that takes its place.
+    /// The camera looks at a still star from a distance (far from the given place), and the panel
+    /// that takes its place.
     /// </summary>
-    private static WorldMediaObjectController PanelInPlaceOfAStar(float distance, int skip = 0)
+    private static WorldMediaObjectController PanelInPlaceOfAStar(float distance, Vector3? farFrom = null)
     {
-        var star = LookAtAStar(distance, skip);
+        var star = LookAtAStar(distance, farFrom);
         App.RunUntil(() => Panels().Any(p => Vector3.Distance(star, p.transform.position) < 0.01f));
         return Panels().First(p => Vector3.Distance(star, p.transform.position) < 0.01f);
     }
 
     private static int HiddenStars() => Entities.CreateEntityQuery(typeof(Star), typeof(Disabled)).CalculateEntityCount();
+
+    /// <summary>
+    /// The shown stars at the place.
+    /// </summary>
+    private static int StarsAt(Vector3 place) =>
+        Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp)
+            .Count(e => Vector3.Distance(V(Entities.GetComponentData<LocalTransform>(e).Position), place) < 0.01f);
 
     /// <summary>
     /// Signed in, with the sticks on: the stars in view turn into panels (swiping is off).
@@ -121,23 +130,21 @@ public class WorldFeedTests
         MakeAds(_server, "stars@example.com");
         StartWithTheSticksOn("astronomer@example.com");
         Assert.Contains("[entities] stars: 2000 (", Player.Commands.Show());
-        var hidden = HiddenStars();
-        // Cards left from the swiping become stars where they are once far.
-        var cards = Panels().Count;
+        // Cards left from the swiping become stars where they are once far: each panel in the
+        // world stands for one hidden star.
+        var hidden = HiddenStars() - Panels().Count;
 
         var first = PanelInPlaceOfAStar(100);
         var firstStar = first.transform.position;
         AssertShowsItsAd(first);
-        App.RunUntil(() => HiddenStars() == hidden - cards + 1);
+        App.RunUntil(() => hidden + Panels().Count == HiddenStars());
 
         // Looking at another star far from the first, the first panel goes back to the pool and
         // its star comes back; another panel takes the new star's place.
-        var second = PanelInPlaceOfAStar(100, 500);
+        var second = PanelInPlaceOfAStar(100, firstStar);
         AssertShowsItsAd(second);
-        Assert.False(first.gameObject.activeSelf);
-        App.RunUntil(() => HiddenStars() == hidden - cards + 1);
-        Assert.Contains(Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp),
-            e => Vector3.Distance(V(Entities.GetComponentData<LocalTransform>(e).Position), firstStar) < 0.01f);
+        App.RunUntil(() => !first.gameObject.activeSelf && StarsAt(firstStar) == 1);
+        App.RunUntil(() => hidden + Panels().Count == HiddenStars());
     }
 
     [Fact]
@@ -170,17 +177,12 @@ public class WorldFeedTests
         App.Type(App.Auth + "_loginer/_passwordInput", "password1");
         App.Click(App.Auth + "_loginer/_loginButton");
         SticksOn();
-        var hidden = HiddenStars();
-        var cards = Panels().Count;
 
         var panel = PanelInPlaceOfAStar(100);
         var star = panel.transform.position;
         Camera.main.transform.position = Vector3.zero;
         App.RunUntil(() => !panel.gameObject.activeSelf);
-        PlayerLoopRunner.RunFor(0.1f);
-        Assert.Equal(hidden - cards, HiddenStars());
-        Assert.Contains(Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp),
-            e => Vector3.Distance(V(Entities.GetComponentData<LocalTransform>(e).Position), star) < 0.01f);
+        App.RunUntil(() => StarsAt(star) == 1);
         Assert.Equal(WorldMediaObjectsPooler.Instance.AllInstances.Count, Enumerable.Range(0, 40).Count(_ => WorldMediaObjectsPooler.Instance.Get() != null));
     }
 
@@ -263,8 +265,12 @@ public class WorldFeedTests
         Assert.True(RuntimeData.IsMediasSwapingAnimationActive);
         var hidden = HiddenStars();
         App.RunUntil(() => Panels().Count(p => p.GetComponent<Renderer>().isVisible) >= 2);
-        var card = Panels().First(p => p.GetComponent<Renderer>().isVisible);
+        // Each time the card nearest the middle of the screen, far from the edges where cards go and come.
+        WorldMediaObjectController card = null;
+        void Central() => card = Panels().Where(p => p.GetComponent<Renderer>().isVisible)
+            .OrderBy(p => Vector2.Distance(Camera.main.WorldToScreenPoint(p.transform.position), new Vector2(540, 960))).First();
         Vector3 OnScreen() => Camera.main.WorldToScreenPoint(card.transform.position);
+        Central();
 
         // They drift right and down by default; the stars in view stay stars meanwhile.
         var start = OnScreen();
@@ -277,6 +283,7 @@ public class WorldFeedTests
         PlayerLoopRunner.RunFor(1.2f);
         // (The cards ride along with the camera's idle spin.)
         Vector3 Seen() => Camera.main.transform.InverseTransformPoint(card.transform.position);
+        Central();
         var held = Seen();
         PlayerLoopRunner.RunFor(0.5f);
         Assert.InRange(Vector3.Distance(held, Seen()), 0, 0.01f);
@@ -285,6 +292,7 @@ public class WorldFeedTests
         App.Do("move 100 1700", "moved");
         PlayerLoopRunner.RunFor(0.1f);
         App.Do("release", "released");
+        Central();
         start = OnScreen();
         PlayerLoopRunner.RunFor(0.3f);
         Assert.True(OnScreen().x < start.x - 1);

@@ -96,7 +96,7 @@ namespace Player
             // The menu and the views the managers open go on one canvas (its scaler marks the root
             // the pages' collapse positions are measured in); the login view gets its own.
             var canvas = scene.Root("Canvas", typeof(Canvas), typeof(CanvasScaler));
-            var menu = Child(canvas.transform, "Menu", new[] { typeof(MenuManager) }).GetComponent<MenuManager>();
+            var menu = Child(canvas.transform, "Menu", new[] { typeof(RectTransform), typeof(MenuManager) }).GetComponent<MenuManager>();
             SceneBuilder.Set(menu, "_canvas", canvas.GetComponent<Canvas>());
             // The menu is the world's page: shown again when a page closes, it makes Desktop the
             // current page and plays the world's videos.

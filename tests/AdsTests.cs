@@ -116,7 +116,7 @@ public class AdsTests
     private static string[] Titles(string grid) =>
         Player.Commands.Find(grid + "_content").GetComponentsInChildren<UI.AdAlbomPreviewer>().Select(p => p.AlbomData.medias.OfType<IAdMedia>().First().GetTitle()).ToArray();
 
-    [Fact(Skip = "After the upload the maker's release needs MenuManager's collapse position (CentrePos up to the CanvasScaler), which fails while Menu is not a UI object; making it one breaks OtherProfileTests.SavingAnAdNeedsASignIn")]
+    [Fact]
     public void AnAdIsMadeFromPickedMediaAndPublishedForReview()
     {
         App.Start(App.SignedIn(_server, "ads1@example.com"));

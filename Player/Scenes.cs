@@ -656,6 +656,7 @@ namespace Player
             back.onClick.AddPersistentListener(root.GetComponent<WorldAdFeedsViewer>().Close);
             SceneBuilder.Set(viewer, "_backButton", back);
             AdTexts(viewer, viewer.transform, typeof(Utility.UI.TextAutomover));
+            DescriptionOpener((RectTransform)viewer.transform.Find("_descriptionView"));
             // Its videos play and pause with the feed page.
             SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() =>
             {
@@ -682,6 +683,24 @@ namespace Player
             foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
                 prefab.Leave(mover, "_inputField");
             return prefab.Finish();
+        }
+
+        /// <summary>
+        /// A tap on the description view opens it to its text's height, another clamps it back to a
+        /// few lines. The stand-in's texts don't size themselves: the text's box is a long one.
+        /// </summary>
+        private static void DescriptionOpener(RectTransform view)
+        {
+            var text = (RectTransform)view.Find("_description");
+            text.sizeDelta = new Vector2(1000, 600);
+            var clamper = view.gameObject.AddComponent<Utility.UI.HeightClamper>();
+            SceneBuilder.Set(clamper, "_object", view);
+            SceneBuilder.Set(clamper, "_sizeReferenceObject", text);
+            var opener = view.gameObject.AddComponent<UI.AdDescriptionOpener>();
+            SceneBuilder.Set(opener, "_heightClamper", clamper);
+            SceneBuilder.Set(opener, "_button", view.gameObject.AddComponent<Button>());
+            SceneBuilder.Set(opener, "_activeMaxheight", 1200f);
+            SceneBuilder.Set(opener, "_inactiveMaxHeight", 150f);
         }
 
         /// <summary>
@@ -1327,7 +1346,66 @@ namespace Player
             ((RectTransform)root.transform).sizeDelta = new Vector2(1080, 1920);
             AdMakerViews(root.GetComponent<AdMaker>(), false);
             SceneBuilder.Set(root.GetComponent<AdUploaderViewMinimizer>(), "_inputDisabler", root.GetComponent<Utility.UI.InputDisabler>());
+            // The system back closes the maker as its close would, collapsing it onto the menu.
+            var back = new UnityEngine.Events.UnityEvent();
+            back.AddPersistentListener<bool>(root.GetComponent<AdMaker>().DestroyThisGameobject, true);
+            SceneBuilder.Set(root.AddComponent<SystemBackHandler>(), "onSystemBackPressed", back);
+            AdMakerKeyboard(root);
             return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The maker's inputs rise onto the on-screen keyboard while it is open: the title, price and
+        /// link each spanning the screen's width, the description in its own view whose text area
+        /// grows from the keyboard up (its overflow, tapped, selects it again).
+        /// </summary>
+        private static void AdMakerKeyboard(GameObject root)
+        {
+            var uploader = (RectTransform)root.transform.Find("_mediaUploader");
+            (uploader.anchorMin, uploader.anchorMax, uploader.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
+            foreach (var field in new[] { "_title", "_price", "_link" })
+            {
+                var input = (RectTransform)uploader.Find(field);
+                input.pivot = new Vector2(0.5f, 0);
+                var keyboard = input.gameObject.AddComponent<KeyboardBasedInput>();
+                SceneBuilder.Set(keyboard, "__canvas", root.transform);
+                SceneBuilder.Set(keyboard, "_view", input);
+                SceneBuilder.Set(keyboard, "_input", input.GetComponent<TMP_InputField>());
+                SceneBuilder.Set(keyboard, "_text", InputText(input));
+                SceneBuilder.Set(keyboard, "_targetAnchorMax", new Vector2(1, 0));
+            }
+            var view = (RectTransform)uploader.Find("_description");
+            (view.anchorMin, view.anchorMax, view.pivot, view.sizeDelta, view.anchoredPosition) = (Vector2.zero, new Vector2(1, 0), new Vector2(0.5f, 0), new Vector2(0, 300), new Vector2(0, 400));
+            var area = Child(view, "_textArea", new[] { typeof(RectTransform), typeof(Utility.UI.HeightClamper) });
+            var text = InputText(area.transform);
+            view.GetComponent<TMP_InputField>().textComponent = text;
+            var clamper = area.GetComponent<Utility.UI.HeightClamper>();
+            SceneBuilder.Set(clamper, "_object", area.transform);
+            SceneBuilder.Set(clamper, "_sizeReferenceObject", text.transform);
+            clamper._size = new MinMax(100, 300);
+            var description = view.gameObject.AddComponent<DescriptionKeyboardBasedInput>();
+            SceneBuilder.Set(description, "__canvas", root.transform);
+            SceneBuilder.Set(description, "_view", view);
+            SceneBuilder.Set(description, "_inputRectTf", area.transform);
+            SceneBuilder.Set(description, "_input", view.GetComponent<TMP_InputField>());
+            SceneBuilder.Set(description, "_text", text);
+            SceneBuilder.Set(description, "_sizeClamper", clamper);
+            SceneBuilder.Set(description, "_keyboardOffSizeClamperMax", 300f);
+            SceneBuilder.Set(description, "_keyboardOnSizeClamperMax", 600f);
+            var overflow = Child(view, "_overflow", new[] { typeof(Button) });
+            overflow.GetComponent<Button>().onClick.AddPersistentListener(description.OnClickOverflowObject);
+            SceneBuilder.Set(description, "_overflow", overflow);
+        }
+
+        /// <summary>
+        /// The text an input shows its value on.
+        /// </summary>
+        private static TextMeshProUGUI InputText(Transform input)
+        {
+            var text = Child(input, "_text", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>();
+            if (input.GetComponent<TMP_InputField>() is TMP_InputField field)
+                field.textComponent = text;
+            return text;
         }
 
         /// <summary>

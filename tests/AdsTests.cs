@@ -152,6 +152,7 @@ public class AdsTests
         PlayerLoopRunner.RunFor(0.1f);
         Assert.False(App.Shown("Canvas/AdvertisementMaker(Clone)"));
         Assert.False(App.Shown(App.Menu + "_adMakerButton/Loading"));
+        Assert.True(App.Shown(App.Menu));
         var ad = (JObject)Me(RuntimeData.MyProfileData.AuthData.Token)["advertisements"].Single();
         Assert.Equal("InReview", ad["status"].Value<string>());
         Assert.Equal(days, ad["duration"].Value<int>());
@@ -367,5 +368,69 @@ public class AdsTests
         Assert.Equal(ads[0], ad["id"].Value<int>());
         Assert.Equal(3, ad["medias"].Count());
         Assert.Contains(ad["medias"], m => m["title"].Value<string>() == "New" && m["price"].Value<double>() == 7);
+    }
+
+    private static void OpenAdMaker(ServerFixture server, string login)
+    {
+        App.Start(App.SignedIn(server, login));
+        App.RunUntil(() => RuntimeData.MyProfileData.name == login.Split('@')[0]);
+        App.Click(App.Menu + "_adMakerButton");
+        App.RunUntil(() => App.Shown(Uploader));
+    }
+
+    [Fact]
+    public void TheSystemBackClosesTheAdMakerAndTheMenuComesBack()
+    {
+        OpenAdMaker(_server, "ads-back@example.com");
+        Assert.False(App.Shown(App.Menu));
+
+        App.Do("key escape 0.1", "released escape");
+        Assert.True(App.Shown(App.Menu));
+        App.RunUntil(() => Player.Commands.Find("Canvas/AdvertisementMaker(Clone)") == null);
+    }
+
+    [Fact]
+    public void AnAdMakerInputRisesOntoTheKeyboardAndGoesBackWhenItCloses()
+    {
+        OpenAdMaker(_server, "ads-keys@example.com");
+        App.Do("click " + Uploader + "_price", "selected");
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.StartsWith("_price on screen from (0.00, 768.00) to (1080.00, 868.00)", Player.Commands.Show(Uploader + "_price"));
+        Assert.StartsWith("_title on screen from (490.00, 960.00)", Player.Commands.Show(Uploader + "_title"));
+        App.Type(Uploader + "_price", "120");
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.StartsWith("_price on screen from (490.00, 960.00) to (590.00, 1060.00) [input: \"$ 120\"]", Player.Commands.Show(Uploader + "_price"));
+
+        // The description's view rises from where it rests onto the keyboard.
+        App.Do("click " + Uploader + "_description", "selected");
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.StartsWith("_description on screen from (0.00, 768.00) to (1080.00, 1068.00)", Player.Commands.Show(Uploader + "_description"));
+        App.Type(Uploader + "_description", "A red one");
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.StartsWith("_description on screen from (0.00, 400.00) to (1080.00, 700.00)", Player.Commands.Show(Uploader + "_description"));
+    }
+
+    [Fact]
+    public void TheFeedViewersDescriptionOpensOnATapAndClosesOnTheNext()
+    {
+        var (_, video) = WorldFeedTests.MakeAds(_server, "ads-opener@example.com");
+        App.Start(firstRunInProcess: true);
+        WorldMediaObjectController Card() => WorldMediaObjectsPooler.Instance.AllInstances.FirstOrDefault(p =>
+            p.gameObject.activeInHierarchy && p.AdAndOwnerData?.adAlbomData.id == video && p.GetComponent<Renderer>().isVisible);
+        App.RunUntil(() => Card() != null);
+        var point = Camera.main.WorldToScreenPoint(Card().transform.position);
+        App.Do($"tap {Mathf.RoundToInt(point.x)} {Mathf.RoundToInt(point.y)}", "tapped");
+        const string description = "Canvas/AdsFeedViewer(Clone)/_adFeedViewer/_otherAdAlbomViewerView/_otherAdAlbomViewer/_descriptionView";
+        App.RunUntil(() => App.Shown(description));
+        float Height() => ((RectTransform)Player.Commands.Find(description).transform).rect.height;
+        PlayerLoopRunner.RunFor(0.1f);
+        Assert.Equal(150, Height());
+
+        App.Click(description);
+        PlayerLoopRunner.RunFor(0.1f);
+        Assert.Equal(600, Height());
+        App.Click(description);
+        PlayerLoopRunner.RunFor(0.1f);
+        Assert.Equal(150, Height());
     }
 }

@@ -34,9 +34,24 @@ namespace UnityEngine.Events
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
             foreach (var d in m_Persistent)
-                copy.m_Persistent.Add(d.Target is Object o && map.TryGetValue(o, out var n) ? Delegate.CreateDelegate(d.GetType(), n, d.Method) : d);
+                copy.m_Persistent.Add(Retarget(d, map));
             return copy;
         }
+
+        internal static Delegate Retarget(Delegate d, Dictionary<Object, Object> map) =>
+            d.Target is Object o && map.TryGetValue(o, out var n) ? Delegate.CreateDelegate(d.GetType(), n, d.Method)
+            : d.Target is IStaticCall s ? s.Retarget(map) : d;
+    }
+
+    internal interface IStaticCall { Delegate Retarget(Dictionary<Object, Object> map); }
+
+    /// <summary>A persistent call with the argument saved beside it (the inspector's static parameter).</summary>
+    internal sealed class StaticCall<T> : IStaticCall
+    {
+        readonly UnityAction<T> m_Call; readonly T m_Argument;
+        internal StaticCall(UnityAction<T> call, T argument) { m_Call = call; m_Argument = argument; }
+        internal void Invoke() => m_Call(m_Argument);
+        public Delegate Retarget(Dictionary<Object, Object> map) => new UnityAction(new StaticCall<T>((UnityAction<T>)UnityEventBase.Retarget(m_Call, map), m_Argument).Invoke);
     }
 
     [Serializable]
@@ -46,6 +61,8 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) => Remove(call);
         /// <summary>Wires a listener as a saved scene does (Unity does it in the editor); Instantiate copies it onto the copy.</summary>
         public void AddPersistentListener(UnityAction call) => AddPersistent(call);
+        /// <summary>Wires a listener that is called with the argument saved with it.</summary>
+        public void AddPersistentListener<T>(UnityAction<T> call, T argument) => AddPersistent(new UnityAction(new StaticCall<T>(call, argument).Invoke));
         public void Invoke() { foreach (UnityAction c in Calls()) c(); }
     }
 

@@ -283,6 +283,9 @@ namespace Player
                 text.Append(" [playing]");
             if (gameObject.GetComponent<Button>() is { } button)
                 text.Append(button.interactable ? " [button]" : " [button, off]");
+            // A button's colour, where its picture is tinted.
+            if (gameObject.GetComponent<Button>() != null && gameObject.GetComponent<Image>() is { } tint && tint.color != Color.white)
+                text.Append($" [colour #{(int)(tint.color.r * 255):X2}{(int)(tint.color.g * 255):X2}{(int)(tint.color.b * 255):X2}]");
             if (gameObject.GetComponent<Toggle>() is { } toggle)
                 text.Append(toggle.isOn ? " [toggle: on]" : " [toggle: off]");
             // What a 3D object shows: the picture on its material, or its video.

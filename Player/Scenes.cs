@@ -505,10 +505,11 @@ namespace Player
                 SceneBuilder.Set(verification, field, Button(verification.transform, field, label));
 
             var loginer = View<Loginer>(root, "_loginer", true);
-            Password(loginer, "_passwordInput");
+            var loginInputs = new[] { FormInput(loginer, "_usernameInput"), Password(loginer, "_passwordInput") };
             foreach (var (field, label) in new[] { ("_loginButton", "Login"), ("_registerViewOpenerButton", "Register"), ("_forgotPasswordButton", "Forgot password?"),
                 ("_privacyPolicyOpenerButton", "Privacy policy"), ("_termsAndConditionsOpenerButton", "Terms and conditions") })
                 SceneBuilder.Set(loginer, field, Button(loginer.transform, field, label));
+            SubmitButtonColours(loginer.transform.Find("_loginButton"), loginInputs);
             var privacyPolicy = Document(root, "PrivacyPolicy", "Privacy policy");
             var terms = Document(root, "TermsAndConditions", "Terms and conditions");
             SceneBuilder.Set(loginer, "_privacyPolicyView", privacyPolicy);
@@ -521,10 +522,10 @@ namespace Player
 
             var register = View<Register>(root, "_register", false);
             SceneBuilder.Set(register, "_verificator", verification);
-            Password(register, "_passwordInput");
-            Password(register, "_confirmPasswordInput");
+            var registerInputs = new[] { FormInput(register, "_usernameInput"), Password(register, "_passwordInput"), Password(register, "_confirmPasswordInput") };
             foreach (var (field, label) in new[] { ("_registerButton", "Register"), ("_loginViewOpenerButton", "Login"), ("_termsAndConditionsOpenerButton", "Terms and conditions") })
                 SceneBuilder.Set(register, field, Button(register.transform, field, label));
+            SubmitButtonColours(register.transform.Find("_registerButton"), registerInputs);
             SceneBuilder.Set(register, "_termsAndConditionsView", terms);
 
             var changePassword = View<ChangePasswordViewController>(root, "_changePasswordView", false);
@@ -549,6 +550,63 @@ namespace Player
             SceneBuilder.Set(manager, "_skipAuthenticationButton2", Button(register.transform, "_skipAuthenticationButton2", "Skip"));
             return prefab.Finish();
         }
+
+        /// <summary>
+        /// An input field of a form.
+        /// </summary>
+        private static TMP_InputField FormInput(Component form, string field)
+        {
+            var input = Child(form.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>();
+            SceneBuilder.Set(form, field, input);
+            return input;
+        }
+
+        /// <summary>
+        /// A form's submit button, coloured as active once each of the form's fields holds text,
+        /// grey as it is saved until then.
+        /// </summary>
+        private static void SubmitButtonColours(Transform button, TMP_InputField[] inputs)
+        {
+            var changer = button.gameObject.AddComponent<AuthButtonGUIChanger>();
+            var image = button.gameObject.AddComponent<Image>();
+            var label = button.GetComponentInChildren<TextMeshProUGUI>();
+            var grey = new Color(0.5f, 0.5f, 0.5f);
+            (image.color, label.color) = (grey, grey);
+            SceneBuilder.Set(changer, "_image", image);
+            SceneBuilder.Set(changer, "_text", label);
+            foreach (var (field, colour) in new[] { ("_imageActiveColor", new Color(0.2f, 0.6f, 1f)), ("_imageInactiveColor", grey), ("_textActiveColor", Color.white), ("_textInactiveColor", grey) })
+                SceneBuilder.Set(changer, field, colour);
+            SceneBuilder.Set(changer, "_inputFields", inputs);
+        }
+
+        /// <summary>
+        /// Escape, the system back, does what the view's Back button does.
+        /// </summary>
+        private static void SystemBack(GameObject view, UnityEngine.Events.UnityAction back)
+        {
+            var pressed = new UnityEngine.Events.UnityEvent();
+            pressed.AddPersistentListener(back);
+            SceneBuilder.Set(view.AddComponent<SystemBackHandler>(), "onSystemBackPressed", pressed);
+        }
+
+        /// <summary>
+        /// The menu of another user's profile: its button opens the view beside it, with Block
+        /// user, Report and Share, each of which closes it, as Close and a tap beside it do.
+        /// </summary>
+        private static void OtherProfileMenu(Transform parent)
+        {
+            var menu = Child(parent, "_menu", new[] { typeof(RectTransform), typeof(UI.OtherProfileMenuController) }).GetComponent<UI.OtherProfileMenuController>();
+            var opener = Button(menu.transform, "_openerButton", "Menu");
+            SceneBuilder.Set(menu, "_openerButton", opener);
+            var view = Child(menu.transform, "_menuView", new[] { typeof(RectTransform), typeof(Utility.UI.PositionFolower) }, false);
+            SceneBuilder.Set(menu, "_menuView", view);
+            SceneBuilder.Set(view.GetComponent<Utility.UI.PositionFolower>(), "_target", opener.transform);
+            var background = Button(view.transform, "_background", "");
+            SceneBuilder.Set(background.gameObject.AddComponent<UI.DisablerButton>(), "_objectsToDisable", new List<GameObject> { view });
+            foreach (var (field, label) in new[] { ("_closerButton", "Close"), ("_blockUserButton", "Block user"), ("_reportButton", "Report"), ("_shareButton", "Share") })
+                SceneBuilder.Set(menu, field, Button(view.transform, field, label));
+        }
+
         /// <summary>
         /// Another user's profile: the header, their personal albums behind the top-view button,
         /// their ads below it, and the album and ad viewers that open over the page.
@@ -570,12 +628,22 @@ namespace Player
             back.gameObject.AddComponent<GraphicRaycaster>();
             back.onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
             SceneBuilder.Set(firstView, "_backButton", back.gameObject);
+            SystemBack(firstView.gameObject, manager.FirstPageBackButtonClickHandler);
             var header = Child(firstView.transform, "_parentView", new[] { typeof(RectTransform) });
             SceneBuilder.Set(firstView, "_parentView", header.transform);
             var mainMedia = Child(header.transform, "_profileMainMediaView", new[] { typeof(RectTransform) });
             SceneBuilder.Set(firstView, "_profileMainMediaView", mainMedia);
             Media<UI.AlbomImage>(mainMedia.transform, "Image");
-            Media<UI.AlbomVideo>(mainMedia.transform, "Video").gameObject.SetActive(false);
+            var mainVideo = Media<UI.AlbomVideo>(mainMedia.transform, "Video");
+            // The video plays and pauses with the page.
+            SceneBuilder.Set(mainVideo.gameObject.AddComponent<OtherProfileVideoCacher>(), "_videoPlayer", mainVideo.GetComponentInChildren<VideoPlayer>(true));
+            mainVideo.gameObject.SetActive(false);
+            // The square media is as wide as the screen less its margins (the canvas is found at its start).
+            ((RectTransform)mainMedia.transform).sizeDelta = new Vector2(500, 500);
+            var mediaWidth = mainMedia.AddComponent<Utility.UI.WidthDependentHeightSeter>();
+            SceneBuilder.Set(mediaWidth, "_width", new MinMax(300, 1000));
+            SceneBuilder.Set(mediaWidth, "_leftRightPadding", 40f);
+            prefab.Leave(mediaWidth, "_canvas");
             var karma = View<Karma>(header, "_karma", true);
             SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
             SceneBuilder.Set(karma, "_karmaIncreaseSpeed", 50f);
@@ -588,11 +656,21 @@ namespace Player
                 SceneBuilder.Set(firstView, field, changer);
                 SceneBuilder.Set(firstView, field + "Automover", text.GetComponent<Utility.UI.TextAutomover>());
             }
+            // The header is as tall as its rows; the name as wide as the header, at most its saved width.
+            var headerHeight = header.AddComponent<Utility.UI.ContentDependentSizeAdjusterVertical>();
+            SceneBuilder.Set(headerHeight, "_view", header.transform);
+            SceneBuilder.Set(headerHeight, "_childs", new[] { mainMedia, karma.gameObject, header.transform.Find("_name").gameObject, header.transform.Find("_bio").gameObject }.Select(o => (RectTransform)o.transform).ToArray());
+            var nameWidth = header.transform.Find("_name").gameObject.AddComponent<Utility.UI.WidthFollower>();
+            SceneBuilder.Set(nameWidth, "_target", header.transform);
+            SceneBuilder.Set(nameWidth, "_useAutoClamper", true);
+            OtherProfileMenu(firstView.transform);
             SceneBuilder.Set(firstView, "_topViewButton", Button(firstView.transform, "_topViewButton", "Albums"));
             var medias = Child(firstView.transform, "_mediasView", new[] { typeof(RectTransform) }, false);
             SceneBuilder.Set(firstView, "_mediasView", medias.transform);
             var albums = Child(medias.transform, "_albomsView", new[] { typeof(RectTransform), typeof(UI.OtherProfilePersonalAlbomsView), typeof(GridLayoutGroup) }).GetComponent<UI.OtherProfilePersonalAlbomsView>();
             ((RectTransform)albums.transform).sizeDelta = new Vector2(1080, 1920);
+            // The albums panel is as tall as the grid.
+            SceneBuilder.Set(medias.AddComponent<Utility.UI.HeightFollower>(), "_target", new[] { (RectTransform)albums.transform });
             var albumsContent = Child(albums.transform, "_content", new[] { typeof(RectTransform) });
             SceneBuilder.Set(albums, "_content", albumsContent.transform);
             SceneBuilder.Set(albums, "_grid", albums.GetComponent<GridLayoutGroup>());
@@ -620,6 +698,8 @@ namespace Player
             var albumViewer = Viewer<OtherPersonalAlbomViewer>(root.transform, "_albomViewer", false);
             SceneBuilder.Set(albumViewer, "_title", Text(albumViewer.transform, "_title"));
             SceneBuilder.Set(firstView, "_albomViewer", albumViewer);
+            // Saved on the album view, with nothing in it.
+            albumViewer.gameObject.AddComponent<UI.AlbomImageSeter>();
             var adViewer = Viewer<OtherAdAlbomViewer>(root.transform, "_otherAdAlbomViewer", false);
             AdTexts(adViewer, adViewer.transform, typeof(Utility.UI.TextAutomover));
             SceneBuilder.Set(firstView, "_otherAdAlbomViewer", adViewer);
@@ -715,6 +795,7 @@ namespace Player
             var first = View<MyProfileFirstViewController>(root, "_firstView", false);
             SceneBuilder.Set(manager, "_firstView", first);
             Button(first.transform, "_backButton", "Back").onClick.AddPersistentListener(manager.FirstPageBackButtonClickHandler);
+            SystemBack(first.gameObject, manager.FirstPageBackButtonClickHandler);
             foreach (var field in new[] { "_name", "_bio", "_email", "_phoneNumber" })
                 SceneBuilder.Set(first, field, Child(first.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
             // The page fills the screen; the name and bio rise onto the on-screen keyboard, spanning the
@@ -730,7 +811,10 @@ namespace Player
                 SceneBuilder.Set(keyboard, "_view", input.GetComponent<RectTransform>());
                 SceneBuilder.Set(keyboard, "_input", input.GetComponent<TMP_InputField>());
                 SceneBuilder.Set(keyboard, "_targetAnchorMax", new Vector2(1, 0));
+                if (field == "_bio")
+                    BioAlignment(input, keyboard);
             }
+            PhoneKeyboardInput(root, first);
             SceneBuilder.Set(first, "_viewsShower", Shower(first.transform, "_viewsShower"));
             var karma = Child(first.transform, "_karma", new[] { typeof(RectTransform), typeof(Karma) }).GetComponent<Karma>();
             SceneBuilder.Set(karma, "_text", Text(karma.transform, "_text"));
@@ -745,7 +829,9 @@ namespace Player
             SceneBuilder.Set(mainMedia.GetComponent<Utility.UI.PressAndHoldHandler>(), "_onHoldPerformed", hold);
             SceneBuilder.Set(first, "_profileMainMediaView", mainMedia);
             Media<UI.AlbomImage>(mainMedia.transform, "Image");
-            Media<UI.AlbomVideo>(mainMedia.transform, "Video");
+            var mainVideo = Media<UI.AlbomVideo>(mainMedia.transform, "Video");
+            // The video plays and pauses with the page.
+            SceneBuilder.Set(mainVideo.gameObject.AddComponent<MyProfileVideoCacher>(), "_videoPlayer", mainVideo.GetComponentInChildren<VideoPlayer>(true));
             var mainUploader = Uploader(first.transform, "_mediaUploader", MediaUsage.ProfileMain);
             SceneBuilder.Set(first, "_mediaUploader", mainUploader);
             SceneBuilder.Set(first, "_viewResizer", mainUploader.GetComponentInChildren<UI.ViewResizer>(true));
@@ -797,6 +883,7 @@ namespace Player
                 SceneBuilder.Set(maker, field, Child(maker.transform, field, new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
             SceneBuilder.Set(maker, "_uploadedMediasCount", Child(maker.transform, "_uploadedMediasCount", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>());
             SceneBuilder.Set(maker, "_okButton", Button(maker.transform, "_okButton", "Ok"));
+            AlbomMakerLayout(root, maker);
             SceneBuilder.Set(maker, "_backButton", Button(maker.transform, "_backButton", "Back"));
 
             var viewer = Viewer<MyPersonalAlbomViewer>(root.transform, "_albomViewer", false);
@@ -813,6 +900,87 @@ namespace Player
             foreach (var mover in root.GetComponentsInChildren<Utility.UI.TextAutomover>(true))
                 prefab.Leave(mover, "_inputField");
             return prefab.Finish();
+        }
+
+        /// <summary>
+        /// The bio's text lines up on the left while the bio is over the keyboard, centred at rest.
+        /// </summary>
+        private static void BioAlignment(Transform bio, KeyboardBasedInput keyboard)
+        {
+            var text = Text(bio, "_text");
+            text.horizontalAlignment = HorizontalAlignmentOptions.Center;
+            SceneBuilder.Set(keyboard, "_text", text);
+            var alignment = text.gameObject.AddComponent<Utility.UI.TMProAlignmentChanger>();
+            SceneBuilder.Set(alignment, "_tMPro", text);
+            SceneBuilder.Set(alignment, "_onAlignment", HorizontalAlignmentOptions.Left);
+            SceneBuilder.Set(alignment, "_offAlignment", HorizontalAlignmentOptions.Center);
+            var raised = new UnityEngine.Events.UnityEvent<bool>();
+            raised.AddPersistentListener(alignment.ChangeTextAlignment);
+            SceneBuilder.Set(keyboard, "_onKeyboardActiveChanged", raised);
+        }
+
+        /// <summary>
+        /// The phone number is typed in a second field, the number's size, that rises onto the
+        /// on-screen keyboard: it keeps the number's text, saves what is typed in it, and hands it
+        /// back to the number as the keyboard closes.
+        /// </summary>
+        private static void PhoneKeyboardInput(GameObject root, MyProfileFirstViewController first)
+        {
+            var phone = first.transform.Find("_phoneNumber").GetComponent<TMP_InputField>();
+            var proxy = Child(first.transform, "_keyboardInput", new[] { typeof(RectTransform), typeof(TMP_InputField), typeof(Utility.UI.SizeFolower) }, false).GetComponent<TMP_InputField>();
+            var rect = (RectTransform)proxy.transform;
+            (rect.anchorMin, rect.anchorMax, rect.pivot) = (new Vector2(0.5f, 0), new Vector2(0.5f, 0), new Vector2(0.5f, 0));
+            SceneBuilder.Set(proxy.GetComponent<Utility.UI.SizeFolower>(), "_target", phone.transform);
+            proxy.textComponent = Text(proxy.transform, "Text");
+            var handler = phone.gameObject.AddComponent<Utility.UI.KeyboardDoubleInput>();
+            SceneBuilder.Set(handler, "_canvas", root.transform);
+            SceneBuilder.Set(handler, "_mainInput", phone);
+            SceneBuilder.Set(handler, "_keyboardInput", proxy);
+            SceneBuilder.Set(handler, "_keyboardText", proxy.textComponent);
+            phone.onSelect.AddPersistentListener(handler.OnMainInputSelected);
+            phone.onDeselect.AddPersistentListener(handler.OnMainInputDeselected);
+            phone.onValueChanged.AddPersistentListener((UnityEngine.Events.UnityAction<string>)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction<string>), proxy, typeof(TMP_InputField).GetProperty("text").SetMethod));
+            proxy.onDeselect.AddPersistentListener(handler.OnKeyboardInputDeselected);
+            proxy.onEndEdit.AddPersistentListener(first.OnPhoneNumberChanged);
+        }
+
+        /// <summary>
+        /// The album maker fills the page. Its description grows with its text up to a height;
+        /// while the on-screen keyboard is open the maker rises onto it, with the description
+        /// pinned to its bottom and a taller limit, and the overflow that lies over the
+        /// description to take its taps hides. The count of media stays above the media strip and
+        /// the Ok button below the description.
+        /// </summary>
+        private static void AlbomMakerLayout(GameObject root, PersonalPostMaker maker)
+        {
+            var view = (RectTransform)maker.transform;
+            (view.anchorMin, view.anchorMax, view.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
+            var input = maker.transform.Find("_description").GetComponent<TMP_InputField>();
+            var rect = (RectTransform)input.transform;
+            (rect.anchorMin, rect.anchorMax, rect.pivot, rect.sizeDelta) = (new Vector2(0, 1), new Vector2(1, 1), new Vector2(0.5f, 1), new Vector2(0, 100));
+            input.textComponent = Text(input.transform, "Text");
+            var clamper = input.gameObject.AddComponent<Utility.UI.HeightClamper>();
+            SceneBuilder.Set(clamper, "_object", rect);
+            SceneBuilder.Set(clamper, "_sizeReferenceObject", input.textComponent.transform);
+            clamper._size = new MinMax(100, 300);
+            var keyboard = input.gameObject.AddComponent<DescriptionKeyboardBasedInput>();
+            foreach (var (field, value) in new (string, object)[] { ("__canvas", root.transform), ("_view", view), ("_inputRectTf", rect), ("_input", input), ("_text", input.textComponent),
+                ("_sizeClamper", clamper), ("_keyboardOffSizeClamperMax", 300f), ("_keyboardOnSizeClamperMax", 600f) })
+                SceneBuilder.Set(keyboard, field, value);
+            var overflow = Button(maker.transform, "_overflow", "");
+            overflow.onClick.AddPersistentListener(keyboard.OnClickOverflowObject);
+            SceneBuilder.Set(overflow.gameObject.AddComponent<Utility.UI.RectTransformFolower>(), "_target", rect);
+            SceneBuilder.Set(keyboard, "_overflow", overflow.gameObject);
+
+            var count = maker.transform.Find("_uploadedMediasCount").gameObject.AddComponent<Utility.UI.DistanceAdjusterFromBottomObjectYClamp>();
+            foreach (var (field, value) in new (string, object)[] { ("_object", count.transform), ("_pivotObject", maker.transform.Find("_albomPoolingView")), ("_distance", 20f),
+                ("_objectSide", Utility.UI.VerticalSide.Bottom), ("_pivotObjectSide", Utility.UI.VerticalSide.Top), ("_minY", -900f), ("_maxY", 900f) })
+                SceneBuilder.Set(count, field, value);
+            var ok = maker.transform.Find("_okButton").gameObject.AddComponent<Utility.UI.DistanceAdjusterFromTopObject>();
+            (((RectTransform)ok.transform).anchorMin, ((RectTransform)ok.transform).anchorMax) = (new Vector2(0.5f, 1), new Vector2(0.5f, 1));
+            foreach (var (field, value) in new (string, object)[] { ("_object", ok.transform), ("_pivotObject", rect), ("_distance", 20f),
+                ("_objectSide", Utility.UI.VerticalSide.Top), ("_pivotObjectSide", Utility.UI.VerticalSide.Bottom) })
+                SceneBuilder.Set(ok, field, value);
         }
 
         /// <summary>
@@ -861,7 +1029,13 @@ namespace Player
 
             var help = View<UI.HelperPopUp>(root, "_helpView", false);
             SceneBuilder.Set(settings, "_reportView", help.gameObject);
-            SceneBuilder.Set(help, "_input", Child(help.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
+            var message = Child(help.transform, "_input", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>();
+            SceneBuilder.Set(help, "_input", message);
+            // The message's text is as tall as its lines, centred while empty and from the top left once written.
+            message.textComponent = Text(message.transform, "Text");
+            var messageHeight = message.textComponent.gameObject.AddComponent<Utility.UI.ClampingScrollingInputFieldAdjuster>();
+            SceneBuilder.Set(messageHeight, "_alignmentWithText", TextAlignmentOptions.TopLeft);
+            SceneBuilder.Set(messageHeight, "_alignmentWithEmpty", TextAlignmentOptions.Center);
             SceneBuilder.Set(help, "_okButton", Button(help.transform, "_okButton", "Send"));
             SceneBuilder.Set(help, "_cancelButton", Button(help.transform, "_cancelButton", "Cancel"));
 
@@ -869,8 +1043,14 @@ namespace Player
 
             var blocked = Document(root, "_blockedUsersView", "Blocked users").AddComponent<BlockedUsersView>();
             SceneBuilder.Set(settings, "_blockedUsersView", blocked.gameObject);
-            SceneBuilder.Set(blocked, "_searchInput", Child(blocked.transform, "_searchInput", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>());
-            SceneBuilder.Set(blocked, "_parent", Child(blocked.transform, "_parent", new[] { typeof(RectTransform) }).transform);
+            var search = Child(blocked.transform, "_searchInput", new[] { typeof(TMP_InputField) }).GetComponent<TMP_InputField>();
+            SceneBuilder.Set(blocked, "_searchInput", search);
+            BlockedUsersSearch(search);
+            var rows = Child(blocked.transform, "_parent", new[] { typeof(RectTransform) });
+            SceneBuilder.Set(blocked, "_parent", rows.transform);
+            // The list scrolls with a vertical drag over it.
+            SceneBuilder.Set(rows.AddComponent<ManuallyScroller>(), "_scrollRect", blocked.gameObject.AddComponent<ScrollRect>());
+            SceneBuilder.Set(rows.GetComponent<ManuallyScroller>(), "_speed", 0.1f);
             SceneBuilder.Set(blocked, "_profileViewPrefab", PlayerLoopRunner.BuildPrefab(() =>
             {
                 var row = new GameObject("BlockedProfileViewer", typeof(RectTransform), typeof(UI.BlockedProfileViewer));
@@ -904,6 +1084,30 @@ namespace Player
                 SceneBuilder.Set(list, "_itemPrefab", PlayerLoopRunner.BuildPrefab(() => Item<Utility.UI.TextHandler>("Item")).GetComponent<Utility.UI.TextHandler>());
                 Search(list);
             }
+        }
+
+        /// <summary>
+        /// The blocked users' search: a membrane over the field takes the tap that starts editing
+        /// and comes back when it ends; the field's icon shows whether it holds text (blank art).
+        /// </summary>
+        private static void BlockedUsersSearch(TMP_InputField search)
+        {
+            var selecter = search.gameObject.AddComponent<Utility.UI.InputFieldSelecter>();
+            SceneBuilder.Set(selecter, "_input", search);
+            var membrane = Button(search.transform.parent, "_searchMembrane", "");
+            membrane.onClick.AddPersistentListener(selecter.ActivateInput);
+            SceneBuilder.Set(selecter, "_membrane", membrane.gameObject);
+            search.onEndEdit.AddPersistentListener(selecter.DeactivateInput);
+            var icon = Child(search.transform.parent, "_searchIcon", new[] { typeof(Image), typeof(Utility.UI.InputFieldOnValueChangeSpriteChanger) });
+            var changer = icon.GetComponent<Utility.UI.InputFieldOnValueChangeSpriteChanger>();
+            SceneBuilder.Set(changer, "_image", icon.GetComponent<Image>());
+            foreach (var field in new[] { "_spriteEmpty", "_spriteFull" })
+            {
+                var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+                sprite.name = field;
+                SceneBuilder.Set(changer, field, sprite);
+            }
+            search.onValueChanged.AddPersistentListener(changer.OnvalueChanged);
         }
 
         /// <summary>

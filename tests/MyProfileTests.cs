@@ -205,4 +205,71 @@ public class MyProfileTests
         Assert.Empty(Me(_server, token)["personalAlboms"]);
         App.RunUntil(() => App.Shown(Alboms) && Player.Commands.Find(Alboms + "_albomsView/_content").transform.childCount == 0);
     }
+
+    [Fact]
+    public void TheSystemBackClosesMyProfile()
+    {
+        OpenMyProfile(_server, "lena@myprofile.example.com");
+
+        App.Do("key escape 0.1", "released escape");
+        App.RunUntil(() => Player.Commands.Find(Page) == null && App.Shown(App.Menu + "_myProfileButton"));
+    }
+
+    [Fact]
+    public void TheAlbumDescriptionRisesWithTheMakerOntoTheKeyboardAndGoesBack()
+    {
+        OpenMyProfile(_server, "mia@myprofile.example.com");
+        App.Click(First + "_parentView/_topView/_topViewButton");
+        App.RunUntil(() => App.Shown(Alboms));
+        App.Do($"pick {Image("lake.png", 40, 60)}", "picked 1");
+        App.Click(Alboms + "_createAlbomButton");
+        App.RunUntil(() => App.Text(Maker + "_uploadedMediasCount") == "1/15");
+        var resting = Player.Commands.Show(Maker + "_description");
+        Assert.StartsWith("_description on screen from (0.00, 1820.00) to (1080.00, 1920.00)", resting);
+
+        App.Do("click " + Maker + "_description", "selected");
+        PlayerLoopRunner.RunFor(0.2f);
+        // Pinned to the bottom of the maker, which stands on the keyboard; the overflow over it hides.
+        Assert.StartsWith("_description on screen from (0.00, 768.00) to (1080.00, 868.00)", Player.Commands.Show(Maker + "_description"));
+        Assert.False(App.Shown(Maker + "_overflow"));
+
+        App.Type(Maker + "_description", "At the lake");
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.Equal(resting.Replace("\"\"", "\"At the lake\""), Player.Commands.Show(Maker + "_description"));
+        Assert.True(App.Shown(Maker + "_overflow"));
+    }
+
+    [Fact]
+    public void ThePhoneNumberIsTypedInAFieldOverTheKeyboardAndSaved()
+    {
+        var token = OpenMyProfile(_server, "nora@myprofile.example.com");
+
+        App.Do("click " + First + "_phoneNumber", "selected");
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.StartsWith("_keyboardInput on screen from (490.00, 768.00) to (590.00, 868.00) [input: \"\"]", Player.Commands.Show(First + "_keyboardInput"));
+
+        App.Type(First + "_keyboardInput", "+49 30 1234567");
+        Toast("PhoneNumber successfully updated");
+        Assert.Equal("+49 30 1234567", (string)Me(_server, token)["phoneNumber"]);
+        Assert.False(App.Shown(First + "_keyboardInput"));
+        Assert.Contains("_phoneNumber [input: \"+49 30 1234567\"]", Player.Commands.Show(First));
+    }
+
+    [Fact]
+    public void MyVideoPausesWhenAnotherUsersProfileOpensOverMyPage()
+    {
+        var otto = (int)Me(_server, App.SignedIn(_server, "otto@myprofile.example.com").AuthData.Token)["id"];
+        OpenMyProfile(_server, "pia@myprofile.example.com");
+        App.Do("pick " + Video("clip.mp4", 3), "picked 1");
+        App.Click(Uploader + "_uploadingButtonInsideView");
+        App.RunUntil(() => Player.Commands.Show(Uploader).Contains(", playing]"));
+        App.Click(Uploader + "_viewResizer/_profileMainMediaSaveButton");
+        Toast("Saved");
+        App.RunUntil(() => Player.Commands.Show(First + "_mainMediaView").Contains(", playing]"));
+
+        AppManager.Instance.OpenProfile(new Data.ProfileShortData { id = otto, name = "otto" }, null);
+        App.RunUntil(() => App.Shown("Canvas/OtherProfile(Clone)/_firstView"));
+        Assert.Equal(global::Page.OtherProfile, RuntimeData.CurrentPage);
+        Assert.Contains(", paused]", Player.Commands.Show(First + "_mainMediaView"));
+    }
 }

@@ -202,4 +202,44 @@ public class OtherProfileTests
         Assert.Equal(new[] { ivy.id }, ServerProfile().blockedUsers.Keys);
         Assert.Equal("ivy", RuntimeData.MyProfileData.blockedUsers[ivy.id].name);
     }
+
+    /// <summary>
+    /// Signed in, opens the profile of a user who has posted nothing, and waits for their name.
+    /// </summary>
+    private void OpenNewUser(string login, string me)
+    {
+        RuntimeData.MyProfileData = App.SignedIn(_server, login);
+        var user = RequestManagerTests.Call<MyProfileData>(RequestManager.GetMyProfileData).result;
+        App.Start(App.SignedIn(_server, me));
+        App.RunUntil(() => App.Shown(App.Menu + "_myProfileButton"));
+        AppManager.Instance.OpenProfile(new ProfileShortData { id = user.id, name = user.name }, null);
+        App.RunUntil(() => App.Shown(First + "_parentView/_name/Text") && App.Text(First + "_parentView/_name/Text") == user.name);
+    }
+
+    [Fact]
+    public void TheMenuOpensByItsButtonAndItsItemsOrATapBesideItCloseIt()
+    {
+        OpenNewUser("kim@profile.example", "lou@profile.example");
+        const string menu = First + "_menu/";
+        Assert.False(App.Shown(menu + "_menuView"));
+
+        App.Click(menu + "_openerButton");
+        Assert.True(App.Shown(menu + "_menuView/_reportButton"));
+        App.Click(menu + "_menuView/_reportButton");
+        Assert.False(App.Shown(menu + "_menuView"));
+        App.Click(menu + "_openerButton");
+        App.Click(menu + "_menuView/_background");
+        Assert.False(App.Shown(menu + "_menuView"));
+    }
+
+    [Fact]
+    public void TheSystemBackClosesAnotherUsersProfile()
+    {
+        OpenNewUser("max@profile.example", "ned@profile.example");
+
+        App.Do("key escape 0.1", "released escape");
+        App.RunUntil(() => Player.Commands.Find("Canvas/OtherProfile(Clone)") == null);
+        Assert.Equal(0, RuntimeData.CurrentUserId);
+        Assert.True(App.Shown(App.Menu));
+    }
 }

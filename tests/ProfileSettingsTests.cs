@@ -192,4 +192,28 @@ public class ProfileSettingsTests
         App.Click(Blocked + "Close");
         Assert.False(App.Shown(Blocked));
     }
+
+    [Fact]
+    public void TheLoginAndRegisterButtonsLightUpOnlyWhileEachFieldOfTheirFormHoldsText()
+    {
+        App.Start();
+        const string login = App.Auth + "_loginer/", register = App.Auth + "_register/";
+        App.RunUntil(() => App.Shown(login));
+        string Colour(string button) => Player.Commands.Show(button).Split('\n')[0].Split('[').Last();
+        Assert.Equal("colour #7F7F7F]", Colour(login + "_loginButton"));
+
+        App.Type(login + "_usernameInput", "ann@example.com");
+        Assert.Equal("colour #7F7F7F]", Colour(login + "_loginButton"));
+        App.Type(login + "_passwordInput", "password1");
+        Assert.Equal("colour #3399FF]", Colour(login + "_loginButton"));
+        App.Type(login + "_usernameInput", "");
+        Assert.Equal("colour #7F7F7F]", Colour(login + "_loginButton"));
+
+        App.Click(login + "_registerViewOpenerButton");
+        App.Type(register + "_usernameInput", "ann@example.com");
+        App.Type(register + "_passwordInput", "password1");
+        Assert.Equal("colour #7F7F7F]", Colour(register + "_registerButton"));
+        App.Type(register + "_confirmPasswordInput", "password1");
+        Assert.Equal("colour #3399FF]", Colour(register + "_registerButton"));
+    }
 }

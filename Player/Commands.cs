@@ -39,6 +39,9 @@ namespace Player
                         return ClickLink(linked, parts[2]);
                     if (Find(string.Join(" ", parts.Skip(1)))?.GetComponent<TMP_InputField>() is { } field && field.gameObject.activeInHierarchy)
                     {
+                        // A locked field takes no tap, so it raises no select.
+                        if (!field.interactable)
+                            return "input not interactable";
                         field.OnSelect(null);
                         return field.isFocused ? "selected" : "input not interactable";
                     }

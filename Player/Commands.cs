@@ -39,6 +39,9 @@ namespace Player
                         return ClickLink(linked, parts[2]);
                     if (Find(string.Join(" ", parts.Skip(1)))?.GetComponent<TMP_InputField>() is { } field && field.gameObject.activeInHierarchy)
                     {
+                        // A locked field takes no tap, so it raises no select.
+                        if (!field.interactable)
+                            return "input not interactable";
                         field.OnSelect(null);
                         return field.isFocused ? "selected" : "input not interactable";
                     }
@@ -283,6 +286,9 @@ namespace Player
                 text.Append(" [playing]");
             if (gameObject.GetComponent<Button>() is { } button)
                 text.Append(button.interactable ? " [button]" : " [button, off]");
+            // A button's colour, where its picture is tinted.
+            if (gameObject.GetComponent<Button>() != null && gameObject.GetComponent<Image>() is { } tint && tint.color != Color.white)
+                text.Append($" [colour #{(int)(tint.color.r * 255):X2}{(int)(tint.color.g * 255):X2}{(int)(tint.color.b * 255):X2}]");
             if (gameObject.GetComponent<Toggle>() is { } toggle)
                 text.Append(toggle.isOn ? " [toggle: on]" : " [toggle: off]");
             // What a 3D object shows: the picture on its material, or its video.

@@ -1455,7 +1455,7 @@ namespace Player
             var image = Child(frame.transform, "_imageView", new[] { typeof(RectTransform), typeof(UI.DragHandler) });
             SceneBuilder.Set(resizer, "_imageView", image.transform);
             SceneBuilder.Set(resizer, "_imageDrag", image.GetComponent<UI.DragHandler>());
-            SceneBuilder.Set(uploader, "_rawImage", Child(image.transform, "_rawImage", new[] { typeof(RawImage) }).GetComponent<RawImage>());
+            SceneBuilder.Set(uploader, "_rawImage", Child(image.transform, "_rawImage", new[] { typeof(RawImage), typeof(Utility.UI.ScalerToMatchParent) }).GetComponent<RawImage>());
             SceneBuilder.Set(uploader, "_videoPlayer", Child(image.transform, "_videoPlayer", new[] { typeof(Image), typeof(VideoPlayer) }, false).GetComponent<VideoPlayer>());
             foreach (var side in new[] { "_leftTopDrag", "_leftBottomDrag", "_rightTopDrag", "_rightBottomDrag", "_leftDrag", "_rightDrag", "_topDrag", "_bottomDrag" })
                 SceneBuilder.Set(resizer, side, Child(frame.transform, side, new[] { typeof(RectTransform), typeof(UI.DragHandler) }).GetComponent<UI.DragHandler>());
@@ -1475,8 +1475,12 @@ namespace Player
             var mask = Child(pool.transform, "_mask", new[] { typeof(RectTransform) });
             ((RectTransform)mask.transform).sizeDelta = new Vector2(1000, 200);
             SceneBuilder.Set(pool, "_mask", mask.transform);
-            var content = Child(mask.transform, "_content", new[] { typeof(RectTransform) });
+            // The strip is dragged sideways, masked by its parent.
+            var content = Child(mask.transform, "_content", new[] { typeof(RectTransform), typeof(Utility.UI.HorizontalStepDrager), typeof(MaskResizer) });
             SceneBuilder.Set(pool, "_content", content.transform);
+            SceneBuilder.Set(content.GetComponent<MaskResizer>(), "_this", content.transform);
+            SceneBuilder.Set(content.GetComponent<MaskResizer>(), "_parent", mask.transform);
+            SceneBuilder.Set(content.GetComponent<MaskResizer>(), "_mask", mask.transform);
             SceneBuilder.Set(pool, "_layoutDirection", Utility.UI.Direction.Horizontal);
             SceneBuilder.Set(pool, "_selectionObject", Child(pool.transform, "_selectionObject", new[] { typeof(RectTransform) }, false).transform);
             var reserve = Child(pool.transform, "_reservedMediasParent", new[] { typeof(RectTransform) });
@@ -1505,20 +1509,44 @@ namespace Player
             var viewer = Child(view.transform, name, new[] { typeof(RectTransform), typeof(T) }).GetComponent<T>();
             ((RectTransform)viewer.transform).sizeDelta = new Vector2(1080, 1920);
             SceneBuilder.Set(viewer, "_sizeEtalon", viewer.transform);
-            SceneBuilder.Set(viewer, "_mediasParent", Child(viewer.transform, "_mediasParent", new[] { typeof(RectTransform) }).transform);
+            var medias = Child(viewer.transform, "_mediasParent", new[] { typeof(RectTransform), typeof(Utility.UI.ContentStateChangerRelatedVisiblity) });
+            SceneBuilder.Set(viewer, "_mediasParent", medias.transform);
+            // The medias in the viewer's width get their pictures switched on.
+            var window = medias.GetComponent<Utility.UI.ContentStateChangerRelatedVisiblity>();
+            SceneBuilder.Set(window, "_mask", viewer.transform);
+            SceneBuilder.Set(window, "_content", medias.transform);
+            SceneBuilder.Set(window, "_layoutDirection", Utility.UI.Direction.Horizontal);
             var dots = Child(viewer.transform, "Dots", new[] { typeof(RectTransform) });
             SceneBuilder.Set(viewer, "_selectedPoint", Text(dots.transform, "_selectedPoint", "(o)").transform);
             SceneBuilder.Set(viewer, "_pointPrefab", PlayerLoopRunner.BuildPrefab(() => Text(null, "Point", "o").gameObject));
-            SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomImageNonFillable>(null, "Image").gameObject).GetComponent<UI.AlbomImageNonFillable>());
-            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Media<UI.AlbomVideoNonFillable>(null, "Video").gameObject).GetComponent<UI.AlbomVideoNonFillable>());
+            SceneBuilder.Set(viewer, "_imagePrefab", PlayerLoopRunner.BuildPrefab(() => Switched(Media<UI.AlbomImageNonFillable>(null, "Image"))).GetComponent<UI.AlbomImageNonFillable>());
+            SceneBuilder.Set(viewer, "_videoPrefab", PlayerLoopRunner.BuildPrefab(() => Switched(Media<UI.AlbomVideoNonFillable>(null, "Video"))).GetComponent<UI.AlbomVideoNonFillable>());
             var slider = Child(viewer.transform, "_videoSlider", new[] { typeof(RectTransform), typeof(VideoSlider) }, false).GetComponent<VideoSlider>();
-            SceneBuilder.Set(slider, "_slider", Child(slider.transform, "_slider", new[] { typeof(Slider) }).GetComponent<Slider>());
+            var bar = Sized(slider.transform, "_slider", new Vector2(1000, 40), typeof(Slider), typeof(Utility.UI.DragEvents));
+            SceneBuilder.Set(slider, "_slider", bar.GetComponent<Slider>());
+            // While the slider is dragged, the playing video does not pull it back to its own time.
+            var events = bar.GetComponent<Utility.UI.DragEvents>();
+            foreach (var (field, call) in new (string, UnityEngine.Events.UnityAction)[] { ("onBeginDrag", slider.OnSliderPointDown), ("onEndDrag", slider.OnSliderPointUp) })
+            {
+                var drag = new UnityEngine.Events.UnityEvent<UnityEngine.EventSystems.PointerEventData>();
+                drag.AddPersistentListener(call);
+                SceneBuilder.Set(events, field, drag);
+            }
             SceneBuilder.Set(slider, "_remainingTime", Text(slider.transform, "_remainingTime"));
             SceneBuilder.Set(viewer, "_videoSlider", slider);
             var elipse = Description(viewer.transform, out _);
             SceneBuilder.Set(viewer, "_descriptionView", elipse.transform);
             SceneBuilder.Set(viewer, "_descriptionElipseController", elipse);
             return viewer;
+        }
+
+        /// <summary>
+        /// A media whose picture is switched on while it is in its list's window.
+        /// </summary>
+        private static GameObject Switched(UI.AlbomMedia media)
+        {
+            SceneBuilder.Set(media.gameObject.AddComponent<Utility.ActivityChanger>(), "_components", new Behaviour[] { media.GetComponentInChildren<RawImage>(true) });
+            return media.gameObject;
         }
 
         /// <summary>

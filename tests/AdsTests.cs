@@ -370,6 +370,25 @@ public class AdsTests
         Assert.Contains(ad["medias"], m => m["title"].Value<string>() == "New" && m["price"].Value<double>() == 7);
     }
 
+    [Fact]
+    public void DraggingTheVideoSliderScrubsTheVideo()
+    {
+        SignedInWithAds("ads-slider@example.com", out _, "Clip");
+        OpenMyProfile();
+        App.Click(Card(MyAds, "Clip").TrimEnd('/'));
+        App.RunUntil(() => App.Shown(Viewer + "_deleteButton"));
+        App.Do("drag " + Viewer + "_mediasParent -600", "dragged");
+        App.RunUntil(() => App.Shown(Viewer + "_videoSlider"));
+        var video = Player.Commands.Find(Viewer + "_mediasParent").GetComponentInChildren<UnityEngine.Video.VideoPlayer>();
+        Assert.True(video.time / video.length < 0.5);
+
+        // From the middle of the bar to four fifths of it.
+        App.Do("drag " + Viewer + "_videoSlider/_slider 300", "dragged");
+        Assert.InRange(video.time / video.length, 0.79, 0.85);
+        PlayerLoopRunner.RunFor(0.1f);
+        Assert.InRange(Player.Commands.Find(Viewer + "_videoSlider/_slider").GetComponent<UnityEngine.UI.Slider>().value, 0.79f, 0.86f);
+    }
+
     private static void OpenAdMaker(ServerFixture server, string login)
     {
         App.Start(App.SignedIn(server, login));

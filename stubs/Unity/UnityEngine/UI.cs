@@ -293,7 +293,8 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) { if (eventData == null || eventData.button == PointerEventData.InputButton.Left) InternalToggle(); }
     }
 
-    public class Slider : Selectable
+    /// <summary>A drag sets the value from the pointer's x across the slider's rect, as a horizontal slider does.</summary>
+    public class Slider : Selectable, IDragHandler
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_Value;
@@ -301,6 +302,13 @@ namespace UnityEngine.UI
         /// <summary>Between 0 and 1 (the default range); a change raises onValueChanged.</summary>
         public float value { get => m_Value; set => Set(value, true); }
         public void SetValueWithoutNotify(float input) => Set(input, false);
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            var corners = new Vector3[4];
+            ((RectTransform)transform).GetWorldCorners(corners);
+            value = Mathf.InverseLerp(corners[0].x, corners[2].x, eventData.position.x);
+        }
         void Set(float input, bool notify)
         {
             var v = Mathf.Clamp01(input);

@@ -103,7 +103,7 @@ namespace Player
             var items = Child(menu.transform, "_menuItems", new[] { typeof(RectTransform), typeof(Utility.CurrentPageSeter) });
             SceneBuilder.Set(menu, "_menuItems", items);
             SceneBuilder.Set(menu, "_loginButton", Button(items.transform, "_loginButton", "Login"));
-            SceneBuilder.Set(menu, "_myProfileButton", Button(items.transform, "_myProfileButton", "My profile"));
+            SceneBuilder.Set(menu, "_myProfileButton", MyProfileButton(Button(items.transform, "_myProfileButton", "My profile")));
             SceneBuilder.Set(menu, "_otherProfileButton", Button(items.transform, "_otherProfileButton", "Profile"));
             var adMaker = Button(items.transform, "_adMakerButton", "Post an ad");
             SceneBuilder.Set(menu, "_adMakerButton", adMaker);
@@ -200,7 +200,8 @@ namespace Player
             // layer, its trigger round it notices the camera.
             var universe = scene.Root<UniverseManager>("Universe");
             var earth = Planet<EarthController>(universe.transform, "Earth", Vector3.zero, 10, ScriptableObject.CreateInstance<PlanetData>());
-            SceneBuilder.Set(earth, "_outlineMaterial", Blank("EarthOutline"));
+            var outlineMaterial = Blank("EarthOutline");
+            SceneBuilder.Set(earth, "_outlineMaterial", outlineMaterial);
             SceneBuilder.Set(earth, "_outsideLookColor", new Color(0.2f, 0.6f, 2f, 1f));
             SceneBuilder.Set(earth, "_insideLookColor", new Color(2f, 0.8f, 0.2f, 1f));
             var rotator = earth.Planet.AddComponent<EarthInertialRotator>();
@@ -241,6 +242,68 @@ namespace Player
             SceneBuilder.Set(sphere, "_alphaModifyTrigger", videoTrigger.GetComponent<Collider>());
             SceneBuilder.Set(sphere, "_curve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
             SceneBuilder.Set(sphere, "_alphaDistance", new MinMax(20, 100));
+            // The sky video plays while the sphere is in view.
+            var skyVideo = sphereVideo.AddComponent<VideoPlayer>();
+            var seen = sphereVideo.AddComponent<VisibleHandler>();
+            SceneBuilder.Set(seen, "_onBecameVisible", Listener(skyVideo.Play));
+            SceneBuilder.Set(seen, "_onBecameInvisible", Listener(skyVideo.Pause));
+
+            // A ring media on the Earth; above its north pole a volume where the camera keeps world up.
+            Child(earth.transform, "MediaPart", new[] { typeof(MediaPart) });
+            var upVolume = Trigger(Child(universe.transform, "UpCorrectionVolume", new[] { typeof(Collider), typeof(Utility.CameraCorrectUpSeterTriger) }));
+            upVolume.transform.localPosition = new Vector3(0, 60, 0);
+            upVolume.transform.localScale = Vector3.one * 40;
+            // The planets and the satellite change their look with the camera's distance.
+            ByDistance<Utility.RendererMaterialColorAlphaSeterByDistance>(earth.Planet, "_BaseColor", new MinMax(15 * 15, 60 * 60), new MinMax(0.3f, 1));
+            var outline = ByDistance<Utility.MaterialFloatSeterByDistance>(earth.Planet, "_OutlineWidth", new MinMax(20 * 20, 200 * 200), new MinMax(0.01f, 0.05f));
+            SceneBuilder.Set(outline, "_material", outlineMaterial);
+            ByDistance<Utility.RendererMaterialColorSeterByDistance>(moon.Planet, "_EmissionColor", new MinMax(10 * 10, 100 * 100), new MinMax(0.5f, 2));
+            ByDistance<Utility.RendererMaterialFloatSeterByDistance>(orbit.transform.Find("Satellite").gameObject, "_Smoothness", new MinMax(5 * 5, 50 * 50), new MinMax(1, 0));
+        }
+
+        /// <summary>
+        /// A material value of the object's renderer set by the camera's squared distance to it.
+        /// </summary>
+        private static T ByDistance<T>(GameObject target, string property, MinMax distanceSquare, MinMax value) where T : Utility.MaterialPropertySeterByDistance
+        {
+            var renderer = target.GetComponent<Renderer>();
+            if (renderer.materials.Length == 0)
+                renderer.material = Blank(target.name);
+            var seter = target.AddComponent<T>();
+            SceneBuilder.Set(seter, "_transform", target.transform);
+            SceneBuilder.Set(seter, "_distanceSquare", distanceSquare);
+            SceneBuilder.Set(seter, "_value", value);
+            SceneBuilder.Set(seter, "_propertyName", property);
+            if (!(seter is Utility.MaterialFloatSeterByDistance))
+                SceneBuilder.Set(seter, "_renderer", renderer);
+            return seter;
+        }
+
+        private static UnityEngine.Events.UnityEvent Listener(UnityEngine.Events.UnityAction call)
+        {
+            var unityEvent = new UnityEngine.Events.UnityEvent();
+            unityEvent.AddPersistentListener(call);
+            return unityEvent;
+        }
+
+        /// <summary>
+        /// The menu's My profile button shows one of its two looks: the signed-in one with my
+        /// picture, or the signed-out one.
+        /// </summary>
+        private static Button MyProfileButton(Button button)
+        {
+            var controller = button.gameObject.AddComponent<MyProfileButtonController>();
+            var signedIn = Child(button.transform, "_authentificatedButton", new[] { typeof(RectTransform) }, false);
+            var picture = Child(signedIn.transform, "_profileMainMediaViewer", new[] { typeof(RawImage), typeof(UI.ProfileMainMediaViewer) }).GetComponent<UI.ProfileMainMediaViewer>();
+            var image = Media<UI.AlbomImage>(picture.transform, "Image");
+            SceneBuilder.Set(picture, "_albomImage", image);
+            SceneBuilder.Set(picture, "_albomVideo", Media<UI.AlbomVideo>(picture.transform, "Video"));
+            SceneBuilder.Set(picture, "_rawImage", image.GetComponentInChildren<RawImage>());
+            SceneBuilder.Set(picture, "_defaultProfPic", new Texture2D(64, 64));
+            SceneBuilder.Set(controller, "_authentificatedButton", signedIn);
+            SceneBuilder.Set(controller, "_notAuthentificatedButton", Child(button.transform, "_notAuthentificatedButton", new[] { typeof(Image) }, false));
+            SceneBuilder.Set(controller, "_profileMainMediaViewer", picture);
+            return button;
         }
 
         /// <summary>
@@ -415,8 +478,26 @@ namespace Player
 
             var details = Child(world.transform, "WorldMediaCanvas", new[] { typeof(RectTransform), typeof(Canvas), typeof(WorldMediaCanvasController) }, false);
             SceneBuilder.Set(details.GetComponent<WorldMediaCanvasController>(), "_defaultPrent", world.transform);
-            scene.Root<MediaManager>();
+            scene.Root("MediaManager", typeof(MediaManager), typeof(MediaController));
             scene.Root<VideoManager>();
+            scene.Root<ECSManager>();
+
+            // A label above the Earth that scrolls its text; a tap on it builds a panel there.
+            var label = Child(world.transform, "WorldText", new[] { typeof(MeshRenderer), typeof(Collider), typeof(Utility.UI.WorldText) });
+            label.layer = LayerMask.NameToLayer("Clickable");
+            label.transform.localPosition = new Vector3(0, 12, 0);
+            label.transform.localScale = new Vector3(10, 2, 1);
+            var text = Child(Child(label.transform, "_mask").transform, "_textField", new[] { typeof(RectTransform), typeof(TextMeshPro), typeof(Utility.UI.PreferredWidthSeter) });
+            text.GetComponent<TextMeshPro>().text = "AD";
+            ((RectTransform)text.transform).sizeDelta = new Vector2(2, 1);
+            var worldText = label.GetComponent<Utility.UI.WorldText>();
+            SceneBuilder.Set(worldText, "_mask", text.transform.parent);
+            SceneBuilder.Set(worldText, "_textRectTf", (RectTransform)text.transform);
+            SceneBuilder.Set(worldText, "_textField", text.GetComponent<TextMeshPro>());
+            SceneBuilder.Set(worldText, "_preferredWidthSeter", text.GetComponent<Utility.UI.PreferredWidthSeter>());
+            SceneBuilder.Set(worldText, "_speed", 0.5f);
+            SceneBuilder.Set(worldText, "_animateShortText", true);
+            SceneBuilder.Set(worldText, "_activateOnStart", true);
         }
 
         /// <summary>
@@ -431,6 +512,8 @@ namespace Player
             var controller = panel.GetComponent<T>();
             var video = Child(panel.transform, "_videoPlayer", new[] { typeof(VideoPlayer), typeof(AudioSource) }).GetComponent<VideoPlayer>();
             SceneBuilder.Set(controller, "_videoPlayer", video);
+            // Muted as saved: nothing else mutes it, and MediaManager turns the sound on once a page hides the menu.
+            video.GetComponent<AudioSource>().mute = true;
             SceneBuilder.Set(controller, "_audioSource", video.GetComponent<AudioSource>());
             SceneBuilder.Set(controller, "_meshRenderer", panel.GetComponent<MeshRenderer>());
             SceneBuilder.Set(controller, "_meshFilter", panel.GetComponent<MeshFilter>());
@@ -445,7 +528,26 @@ namespace Player
             Child(panel.transform, "Trail", new[] { typeof(VisualEffect) }, false);
             if (typeof(T) == typeof(WorldSingleMediaObjectController))
                 panel.AddComponent<LookToCamOnBecameVisible>();
+            else
+                Effects(panel, controller, rotator);
             return controller;
+        }
+
+        /// <summary>
+        /// The feed panel's touch effects: its media body slides toward the camera that comes into
+        /// it, and a fast spin grows the drop.
+        /// </summary>
+        private static void Effects(GameObject panel, WorldMediaObjectController controller, WorldMediaInertialRotator rotator)
+        {
+            var effects = panel.AddComponent<WorldMediaEffects>();
+            var body = Child(panel.transform, "_mediaObject");
+            SceneBuilder.Set(controller, "_mediaObject", body.transform);
+            var drop = Child(panel.transform, "_drop", active: false);
+            drop.transform.localScale = Vector3.zero;
+            foreach (var (field, value) in new (string, object)[] { ("_moveBody", true), ("_body", body.transform), ("_bodyTargetPos", Vector3.forward * 0.25f),
+                ("_bodyMoveDuration", 0.3f), ("_showDropEffect", true), ("_drop", drop.transform), ("_dropTargetScale", Vector3.one), ("_dropIncreaseDuration", 0.3f) })
+                SceneBuilder.Set(effects, field, value);
+            SceneBuilder.Set(rotator, "_onFastRotated", Listener(effects.OnRotated));
         }
 
         /// <summary>
@@ -489,6 +591,8 @@ namespace Player
             var text = Button(canvas.transform, "OpenFileText", "Open text").gameObject.AddComponent<CanvasSampleOpenFileText>();
             text.output = Child(canvas.transform, "Text", new[] { typeof(Text) }).GetComponent<Text>();
             SceneBuilder.Set(Child(canvas.transform, "Video", new[] { typeof(RectTransform), typeof(VideoAudioStreamer) }).GetComponent<VideoAudioStreamer>(), "_url", clipUrl);
+            // The empty video experiment.
+            scene.Root<VideoTest>();
             scene.Finish();
         }
 

@@ -151,4 +151,86 @@ public class LeftoversTests
         App.RunUntil(() => !App.Shown("Canvas/MyProfile(Clone)"));
         Assert.Equal(Page.Desktop, RuntimeData.CurrentPage);
     }
+
+    /// <summary>
+    /// Signed in with the sticks on, the camera's idle ride ended by a key.
+    /// </summary>
+    private void StartFlying(string login)
+    {
+        App.Start(App.SignedIn(_server, login));
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0);
+        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
+        App.RunUntil(() => !RuntimeData.IsMediasSwapingAnimationActive);
+        App.Do("key w 0.1", "released w");
+    }
+
+    [Fact]
+    public void TheCameraInTheUpCorrectionVolumeKeepsWorldUpAndIsFreeAfter()
+    {
+        StartFlying("upright@example.com");
+        var viewport = Camera.main.transform.parent;
+        var rolled = Quaternion.Euler(0, 0, 40);
+        viewport.SetPositionAndRotation(new Vector3(0, 60, 0), rolled);
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.InRange(Vector3.Angle(viewport.up, Vector3.up), 0, 0.1f);
+
+        viewport.SetPositionAndRotation(new Vector3(0, 0, -40), rolled);
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.InRange(Vector3.Angle(viewport.up, Vector3.up), 39.9f, 40.1f);
+    }
+
+    [Fact]
+    public void TheEarthFadesAndItsOutlineThinsAsTheCameraComesClose()
+    {
+        StartFlying("near@example.com");
+        var earth = Player.Commands.Find("Universe/Earth/_planet").GetComponent<Renderer>();
+        var camera = Camera.main.transform;
+        float Alpha() => earth.material.GetColor("_BaseColor").a;
+        float Outline() => earth.GetComponent<Utility.MaterialFloatSeterByDistance>() is var s
+            ? ((Material)typeof(Utility.MaterialFloatSeterByDistance).GetField("_material", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(s)).GetFloat("_OutlineWidth") : 0;
+
+        camera.position = new Vector3(0, 0, -20);
+        camera.LookAt(Vector3.zero);
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.InRange(Alpha(), 0.33f, 0.34f);
+        Assert.InRange(Outline(), 0.01f, 0.0101f);
+
+        camera.position = new Vector3(0, 0, -100);
+        camera.LookAt(Vector3.zero);
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.Equal(1, Alpha(), 3);
+        Assert.InRange(Outline(), 0.0196f, 0.0198f);
+    }
+
+    [Fact]
+    public void TheSkyVideoPlaysWhileItsSphereIsInView()
+    {
+        StartFlying("sky@example.com");
+        var video = Player.Commands.Find("SphereVideo").GetComponent<UnityEngine.Video.VideoPlayer>();
+        var camera = Camera.main.transform;
+        camera.position = new Vector3(0, 0, -40);
+        camera.LookAt(Vector3.zero);
+        App.RunUntil(() => video.isPlaying);
+        camera.LookAt(new Vector3(0, 0, -80));
+        App.RunUntil(() => video.isPaused);
+    }
+
+    [Fact]
+    public void TheMyProfileButtonShowsItsSignedInLookOnceSignedIn()
+    {
+        RequestManagerTests.SignUp(_server, "button@example.com", "password1");
+        App.Start(firstRunInProcess: true);
+        const string button = App.Menu + "_myProfileButton/";
+        App.RunUntil(() => App.Shown(button + "_notAuthentificatedButton"));
+        Assert.False(App.Shown(button + "_authentificatedButton"));
+
+        App.Click(App.Menu + "_loginButton");
+        App.RunUntil(() => App.Shown(App.Auth + "_loginer"));
+        App.Type(App.Auth + "_loginer/_usernameInput", "button@example.com");
+        App.Type(App.Auth + "_loginer/_passwordInput", "password1");
+        App.Click(App.Auth + "_loginer/_loginButton");
+        App.RunUntil(() => App.Shown(button + "_authentificatedButton"));
+        Assert.False(App.Shown(button + "_notAuthentificatedButton"));
+        Assert.Contains("[picture 64x64]", Player.Commands.Show(button + "_authentificatedButton"));
+    }
 }

@@ -8,6 +8,7 @@ using Unity.Entities;
 using Unity.Mathematics;
 using Unity.Transforms;
 using UnityEngine;
+using UnityEngine.Video;
 using Xunit;
 
 /// <summary>
@@ -289,5 +290,18 @@ public class WorldFeedTests
         PlayerLoopRunner.RunFor(0.3f);
         Assert.True(OnScreen().x < start.x - 1);
         Assert.InRange(OnScreen().y, start.y - 1, start.y + 1);
+    }
+
+    [Fact]
+    public void TheWorldsSoundComesOnWhenAPageHidesTheMenu()
+    {
+        MakeAds(_server, "loud@example.com");
+        App.Start(App.SignedIn(_server, "listener@example.com"));
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0);
+        var sounds = WorldMediaObjectsPooler.Instance.AllInstances.Select(p => p.GetComponentInChildren<AudioSource>(true)).ToList();
+        Assert.All(sounds, s => Assert.True(s.mute));
+        App.Click(App.Menu + "_myProfileButton");
+        App.RunUntil(() => App.Shown(MyProfileTests.First));
+        Assert.All(sounds, s => Assert.False(s.mute));
     }
 }

@@ -464,7 +464,8 @@ app.MapPost("/admin/posts/{id:int}/status", async (HttpContext c, int id) =>
     if (!S.Ads.TryGetValue(id, out var ad)) return NotFound("Advertisement");
     if (!Enum.TryParse<AdStatus>(V(f, "status"), true, out var st)) return Invalid("status", "The selected status is invalid.");
     ad.Status = st;
-    if (st == AdStatus.Active) ad.ExpendDate = Store.DaysFromNow(ad.Duration);
+    // "minutes" sets a shorter time than the ad's days, e.g. for an ad that is about to expire.
+    if (st == AdStatus.Active) ad.ExpendDate = I(f, "minutes") is int min ? Store.DaysFromNow(0).AddMinutes(min) : Store.DaysFromNow(ad.Duration);
     if (st == AdStatus.Rejected) ad.Reason = V(f, "reason") ?? "";
     return Results.Json(Store.MyAd(ad, B(c)));
 });

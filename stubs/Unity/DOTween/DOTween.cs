@@ -66,9 +66,7 @@ namespace DG.Tweening
         };
 
         public bool IsPlaying() => Active && Playing && !IsComplete;
-        public bool IsActive() => Active;
-
-        public void Kill(bool complete = false)
+        internal void DoKill(bool complete)
         {
             if (!Active)
                 return;
@@ -94,7 +92,7 @@ namespace DG.Tweening
         {
             onComplete?.Invoke();
             if (AutoKill)
-                Kill();
+                DoKill(false);
         }
     }
 
@@ -259,6 +257,9 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
+        /// <summary>As DOTween's extensions: a null tween is not active, and killing it does nothing.</summary>
+        public static bool IsActive(this Tween tween) => tween != null && tween.Active;
+        public static void Kill(this Tween tween, bool complete = false) => tween?.DoKill(complete);
         public static T SetEase<T>(this T tween, Ease ease) where T : Tween { tween.Ease = ease; return tween; }
         public static T SetAutoKill<T>(this T tween, bool autoKill = true) where T : Tween { tween.AutoKill = autoKill; return tween; }
         public static T SetUpdate<T>(this T tween, bool isIndependentUpdate) where T : Tween { tween.IgnoreTimeScale = isIndependentUpdate; return tween; }

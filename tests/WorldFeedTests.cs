@@ -304,4 +304,29 @@ public class WorldFeedTests
         App.RunUntil(() => App.Shown(MyProfileTests.First));
         Assert.All(sounds, s => Assert.False(s.mute));
     }
+
+    [Fact]
+    public void AnExpiredSponsoredAdShrinksBackToThePool()
+    {
+        MakeAds(_server, "lasting@example.com");
+        var (_, expiring) = MakeAds(_server, "expiring@example.com");
+        // Its owner is told it runs a minute more.
+        _server.Post($"/admin/posts/{expiring}/status", ("status", "Active"), ("minutes", "1"));
+        App.Start(firstRunInProcess: true);
+        var ads = Object.FindObjectOfType<WorldSingleAdsManager>();
+        WorldSingleMediaObjectController Expiring() =>
+            ads.GetComponentsInChildren<WorldSingleMediaObjectController>().FirstOrDefault(p => p.AdAndOwnerData?.adAlbomData.id == expiring);
+        App.RunUntil(() => Expiring()?.transform.localScale == new Vector3(10, 10, 10));
+        var panel = Expiring();
+
+        // Once its minute is over on the server, a cycle of the sponsored ads later no panel shows
+        // it: its panel shrank back to the pool and the refill took it for another ad.
+        System.Threading.Thread.Sleep(60000);
+        var (step, sleep) = (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs);
+        (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs) = (Time.maximumDeltaTime, 0);
+        PlayerLoopRunner.RunFor(61);
+        (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs) = (step, sleep);
+        App.RunUntil(() => Expiring() == null && panel.AdAndOwnerData != null);
+        Assert.NotEqual(expiring, panel.AdAndOwnerData.adAlbomData.id);
+    }
 }

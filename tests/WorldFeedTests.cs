@@ -292,6 +292,49 @@ public class WorldFeedTests
         Assert.InRange(OnScreen().y, start.y - 1, start.y + 1);
     }
 
+    /// <summary>
+    /// Signed in with the sticks on, the panel in place of a star that shows a video ad.
+    /// </summary>
+    private static WorldMediaObjectController VideoPanel(float distance)
+    {
+        for (var skip = 0; ; skip += 100)
+        {
+            var panel = PanelInPlaceOfAStar(distance, skip);
+            App.RunUntil(() => panel.AdAndOwnerData != null);
+            if (panel.AdAndOwnerData.adAlbomData.medias[0] is IVideo)
+                return panel;
+        }
+    }
+
+    [Fact]
+    public void WorldAndPageVideosPauseAndPlayByPage()
+    {
+        MakeAds(_server, "playing@example.com");
+        StartWithTheSticksOn("watcher@example.com");
+        var panel = VideoPanel(20);
+        var world = panel.GetComponentInChildren<VideoPlayer>();
+        // Prepared: its cacher has registered it with the world's videos.
+        App.RunUntil(() => world.isPrepared && world.isPlaying);
+
+        // My profile's page pauses the world's video, which stays in view; back on the world, it plays.
+        App.Click(App.Menu + "_myProfileButton");
+        App.RunUntil(() => App.Shown(MyProfileTests.First) && world.isPaused);
+        Assert.True(panel.GetComponent<Renderer>().isVisible);
+        App.Click(MyProfileTests.First + "_backButton");
+        App.RunUntil(() => App.Shown(App.Menu) && world.isPlaying);
+
+        // The feed viewer's page plays its video; back on the world, it pauses while the viewer
+        // collapses.
+        Tap(panel);
+        PlayerLoopRunner.RunFor(0.5f);
+        Tap(panel);
+        App.RunUntil(() => App.Shown(Viewer));
+        var feed = Player.Commands.Find(Viewer + "_otherAdAlbomViewerView/_otherAdAlbomViewer/_mediasParent").GetComponentInChildren<VideoPlayer>();
+        App.RunUntil(() => feed.isPrepared && feed.isPlaying);
+        App.Click(Viewer + "_otherAdAlbomViewerView/_otherAdAlbomViewer/_backButton");
+        Assert.True(feed.isPaused && feed.isActiveAndEnabled);
+    }
+
     [Fact]
     public void TheWorldsSoundComesOnWhenAPageHidesTheMenu()
     {

@@ -372,4 +372,46 @@ public class WorldFeedTests
         App.RunUntil(() => Expiring() == null && panel.AdAndOwnerData != null);
         Assert.NotEqual(expiring, panel.AdAndOwnerData.adAlbomData.id);
     }
+
+    [Fact]
+    public void APanelsBodySlidesTowardTheCameraComingIntoItAndAFastSpinGrowsItsDrop()
+    {
+        MakeAds(_server, "spun@example.com");
+        StartWithTheSticksOn("spinner@example.com");
+        var panel = PanelInPlaceOfAStar(20);
+        var (body, drop) = (panel.transform.Find("_mediaObject"), panel.transform.Find("_drop"));
+        var camera = Camera.main.transform;
+        var away = camera.position;
+
+        camera.position = panel.transform.position - panel.transform.forward * 0.8f;
+        App.RunUntil(() => Mathf.Abs(body.localPosition.z) > 0.249f);
+        camera.position = away;
+
+        // A press on the panel and a quick fling: the body slides back and the drop grows.
+        var point = Camera.main.WorldToScreenPoint(panel.transform.position);
+        var (x, y) = (Mathf.RoundToInt(point.x), Mathf.RoundToInt(point.y));
+        App.Do($"press {x} {y}", "pressed");
+        PlayerLoopRunner.RunFor(0.1f);
+        App.Do($"move {x + 100} {y}", "moved");
+        PlayerLoopRunner.RunFor(0.1f);
+        App.Do($"move {x + 400} {y}", "moved");
+        App.Do("release", "released");
+        App.RunUntil(() => drop.gameObject.activeSelf && drop.localScale == Vector3.one && body.localPosition == Vector3.zero);
+    }
+
+    [Fact]
+    public void ATapOnTheWorldLabelBuildsAPanelWithAFeedAdThereAndTheLabelShrinks()
+    {
+        MakeAds(_server, "labelled@example.com");
+        StartWithTheSticksOn("reader@example.com");
+        var label = Player.Commands.Find("World/WorldText").transform;
+        Camera.main.transform.position = label.position - Vector3.forward * 20;
+        // The label above the menu's buttons in the middle of the screen.
+        Camera.main.transform.LookAt(label.position - Vector3.up * 5);
+        PlayerLoopRunner.RunFor(0.2f);
+
+        Tap(label);
+        App.RunUntil(() => Panels().Any(p => Vector3.Distance(p.transform.position, label.position) < 0.01f && p.AdAndOwnerData != null));
+        App.RunUntil(() => label.localScale == Vector3.zero);
+    }
 }

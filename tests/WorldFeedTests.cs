@@ -8,6 +8,7 @@ using Unity.Entities;
 using Unity.Mathematics;
 using Unity.Transforms;
 using UnityEngine;
+using UnityEngine.Video;
 using Xunit;
 
 /// <summary>
@@ -297,5 +298,128 @@ public class WorldFeedTests
         PlayerLoopRunner.RunFor(0.3f);
         Assert.True(OnScreen().x < start.x - 1);
         Assert.InRange(OnScreen().y, start.y - 1, start.y + 1);
+    }
+
+    /// <summary>
+    /// Signed in with the sticks on, the panel in place of a star that shows a video ad.
+    /// </summary>
+    private static WorldMediaObjectController VideoPanel(float distance)
+    {
+        for (var skip = 0; ; skip += 100)
+        {
+            var panel = PanelInPlaceOfAStar(distance, skip);
+            App.RunUntil(() => panel.AdAndOwnerData != null);
+            if (panel.AdAndOwnerData.adAlbomData.medias[0] is IVideo)
+                return panel;
+        }
+    }
+
+    [Fact]
+    public void WorldAndPageVideosPauseAndPlayByPage()
+    {
+        MakeAds(_server, "playing@example.com");
+        StartWithTheSticksOn("watcher@example.com");
+        var panel = VideoPanel(20);
+        var world = panel.GetComponentInChildren<VideoPlayer>();
+        // Prepared: its cacher has registered it with the world's videos.
+        App.RunUntil(() => world.isPrepared && world.isPlaying);
+
+        // My profile's page pauses the world's video, which stays in view; back on the world, it plays.
+        App.Click(App.Menu + "_myProfileButton");
+        App.RunUntil(() => App.Shown(MyProfileTests.First) && world.isPaused);
+        Assert.True(panel.GetComponent<Renderer>().isVisible);
+        App.Click(MyProfileTests.First + "_backButton");
+        App.RunUntil(() => App.Shown(App.Menu) && world.isPlaying);
+
+        // The feed viewer's page plays its video; back on the world, it pauses while the viewer
+        // collapses.
+        Tap(panel);
+        PlayerLoopRunner.RunFor(0.5f);
+        Tap(panel);
+        App.RunUntil(() => App.Shown(Viewer));
+        var feed = Player.Commands.Find(Viewer + "_otherAdAlbomViewerView/_otherAdAlbomViewer/_mediasParent").GetComponentInChildren<VideoPlayer>();
+        App.RunUntil(() => feed.isPrepared && feed.isPlaying);
+        App.Click(Viewer + "_otherAdAlbomViewerView/_otherAdAlbomViewer/_backButton");
+        Assert.True(feed.isPaused && feed.isActiveAndEnabled);
+    }
+
+    [Fact]
+    public void TheWorldsSoundComesOnWhenAPageHidesTheMenu()
+    {
+        MakeAds(_server, "loud@example.com");
+        App.Start(App.SignedIn(_server, "listener@example.com"));
+        App.RunUntil(() => RuntimeData.MyProfileData.id > 0);
+        var sounds = WorldMediaObjectsPooler.Instance.AllInstances.Select(p => p.GetComponentInChildren<AudioSource>(true)).ToList();
+        Assert.All(sounds, s => Assert.True(s.mute));
+        App.Click(App.Menu + "_myProfileButton");
+        App.RunUntil(() => App.Shown(MyProfileTests.First));
+        Assert.All(sounds, s => Assert.False(s.mute));
+    }
+
+    [Fact]
+    public void AnExpiredSponsoredAdShrinksBackToThePool()
+    {
+        MakeAds(_server, "lasting@example.com");
+        var (_, expiring) = MakeAds(_server, "expiring@example.com");
+        // Its owner is told it runs a minute more.
+        _server.Post($"/admin/posts/{expiring}/status", ("status", "Active"), ("minutes", "1"));
+        App.Start(firstRunInProcess: true);
+        var ads = Object.FindObjectOfType<WorldSingleAdsManager>();
+        WorldSingleMediaObjectController Expiring() =>
+            ads.GetComponentsInChildren<WorldSingleMediaObjectController>().FirstOrDefault(p => p.AdAndOwnerData?.adAlbomData.id == expiring);
+        App.RunUntil(() => Expiring()?.transform.localScale == new Vector3(10, 10, 10));
+        var panel = Expiring();
+
+        // Once its minute is over on the server, a cycle of the sponsored ads later no panel shows
+        // it: its panel shrank back to the pool and the refill took it for another ad.
+        System.Threading.Thread.Sleep(60000);
+        var (step, sleep) = (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs);
+        (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs) = (Time.maximumDeltaTime, 0);
+        PlayerLoopRunner.RunFor(61);
+        (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs) = (step, sleep);
+        App.RunUntil(() => Expiring() == null && panel.AdAndOwnerData != null);
+        Assert.NotEqual(expiring, panel.AdAndOwnerData.adAlbomData.id);
+    }
+
+    [Fact]
+    public void APanelsBodySlidesTowardTheCameraComingIntoItAndAFastSpinGrowsItsDrop()
+    {
+        MakeAds(_server, "spun@example.com");
+        StartWithTheSticksOn("spinner@example.com");
+        var panel = PanelInPlaceOfAStar(20);
+        var (body, drop) = (panel.transform.Find("_mediaObject"), panel.transform.Find("_drop"));
+        var camera = Camera.main.transform;
+        var away = camera.position;
+
+        camera.position = panel.transform.position - panel.transform.forward * 0.8f;
+        App.RunUntil(() => Mathf.Abs(body.localPosition.z) > 0.249f);
+        camera.position = away;
+
+        // A press on the panel and a quick fling: the body slides back and the drop grows.
+        var point = Camera.main.WorldToScreenPoint(panel.transform.position);
+        var (x, y) = (Mathf.RoundToInt(point.x), Mathf.RoundToInt(point.y));
+        App.Do($"press {x} {y}", "pressed");
+        PlayerLoopRunner.RunFor(0.1f);
+        App.Do($"move {x + 100} {y}", "moved");
+        PlayerLoopRunner.RunFor(0.1f);
+        App.Do($"move {x + 400} {y}", "moved");
+        App.Do("release", "released");
+        App.RunUntil(() => drop.gameObject.activeSelf && drop.localScale == Vector3.one && body.localPosition == Vector3.zero);
+    }
+
+    [Fact]
+    public void ATapOnTheWorldLabelBuildsAPanelWithAFeedAdThereAndTheLabelShrinks()
+    {
+        MakeAds(_server, "labelled@example.com");
+        StartWithTheSticksOn("reader@example.com");
+        var label = Player.Commands.Find("World/WorldText").transform;
+        Camera.main.transform.position = label.position - Vector3.forward * 20;
+        // The label above the menu's buttons in the middle of the screen.
+        Camera.main.transform.LookAt(label.position - Vector3.up * 5);
+        PlayerLoopRunner.RunFor(0.2f);
+
+        Tap(label);
+        App.RunUntil(() => Panels().Any(p => Vector3.Distance(p.transform.position, label.position) < 0.01f && p.AdAndOwnerData != null));
+        App.RunUntil(() => label.localScale == Vector3.zero);
     }
 }

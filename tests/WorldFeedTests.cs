@@ -305,12 +305,13 @@ public class WorldFeedTests
     /// </summary>
     private static WorldMediaObjectController VideoPanel(float distance)
     {
-        for (var skip = 0; ; skip += 100)
+        for (Vector3? last = null; ;)
         {
-            var panel = PanelInPlaceOfAStar(distance, skip);
+            var panel = PanelInPlaceOfAStar(distance, last);
             App.RunUntil(() => panel.AdAndOwnerData != null);
             if (panel.AdAndOwnerData.adAlbomData.medias[0] is IVideo)
                 return panel;
+            last = panel.transform.position;
         }
     }
 

@@ -10,6 +10,24 @@ public class WorldAdFeedsViewer : MonoBehaviour
 {
     [SerializeField] private AdFeedViewer _adFeedViewer;
 
+    private void OnEnable()
+    {
+        ProfileShortDataViewer.OnSelected += OpenOwnersProfile;
+    }
+
+    private void OnDisable()
+    {
+        ProfileShortDataViewer.OnSelected -= OpenOwnersProfile;
+    }
+
+    /// <summary>
+    /// The owner's card opens their profile, as MyProfileManager does for the cards on my page.
+    /// </summary>
+    private void OpenOwnersProfile(ProfileShortData owner, RectTransform button)
+    {
+        AppManager.Instance.OpenProfile(owner, button);
+    }
+
     /// <summary>
     /// Shows the ad tapped in the world in the feed's viewer.
     /// </summary>

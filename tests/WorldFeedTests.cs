@@ -236,6 +236,20 @@ public class WorldFeedTests
     }
 
     [Fact]
+    public void TheOwnersCardInTheFeedViewerOpensTheirProfile()
+    {
+        var (_, video) = MakeAds(_server, "owner@example.com");
+        App.Start(App.SignedIn(_server, "curious@example.com"));
+        App.RunUntil(() => Panels().Any(p => p.AdAndOwnerData?.adAlbomData.id == video && p.GetComponent<Renderer>().isVisible));
+        Tap(Panels().First(p => p.AdAndOwnerData?.adAlbomData.id == video));
+        App.RunUntil(() => App.Shown(Viewer));
+
+        App.Click(Viewer + "_profileShortDataViewer/_button");
+        App.RunUntil(() => App.Shown("Canvas/OtherProfile(Clone)/_firstView/_parentView/_name"));
+        App.RunUntil(() => App.Text("Canvas/OtherProfile(Clone)/_firstView/_parentView/_name/Text") == "owner");
+    }
+
+    [Fact]
     public void APivotedPanelShowsItsDetailsAndASecondTapOpensIt()
     {
         MakeAds(_server, "pivoted@example.com");

@@ -153,7 +153,14 @@ namespace Player
             var headRect = (RectTransform)head.transform;
             (headRect.anchorMin, headRect.anchorMax, headRect.anchoredPosition) = (Vector2.one, Vector2.one, new Vector2(-100, -100));
             SceneBuilder.Set(sticks, "_head", headRect);
-            SceneBuilder.Set(sticks, "_sticksEnablerButton", Child(head.transform, "_sticksEnablerButton", new[] { typeof(Image), typeof(Button) }).GetComponent<Button>());
+            var enabler = Child(head.transform, "_sticksEnablerButton", new[] { typeof(Image), typeof(Button), typeof(AudioSource), typeof(OnOfButtonSoundPlayer) });
+            SceneBuilder.Set(sticks, "_sticksEnablerButton", enabler.GetComponent<Button>());
+            // It clicks on and off as it switches the sticks, which start off.
+            var clicks = enabler.GetComponent<OnOfButtonSoundPlayer>();
+            SceneBuilder.Set(clicks, "_button", enabler.GetComponent<Button>());
+            SceneBuilder.Set(clicks, "_audioSource", enabler.GetComponent<AudioSource>());
+            SceneBuilder.Set(clicks, "_activateSound", new AudioClip { name = "On", length = 0.2f });
+            SceneBuilder.Set(clicks, "_inactivateSound", new AudioClip { name = "Off", length = 0.2f });
             SceneBuilder.Set(sticks, "_pointMaterial", Blank("StickPoint"));
             foreach (var (field, stick) in new[] { ("_leftStick", left), ("_middleStick", middle), ("_rightStick", right) })
                 SceneBuilder.Set(sticks, field, stick);
@@ -1872,7 +1879,9 @@ namespace Player
         /// </summary>
         private static GameObject Document(GameObject root, string name, string title)
         {
-            var view = Child(root.transform, name, new[] { typeof(RectTransform), typeof(Disabler), typeof(SystemBackHandler) }, false);
+            // Full screen, narrowed to half its height on a wide screen.
+            var view = Child(root.transform, name, new[] { typeof(RectTransform), typeof(Disabler), typeof(SystemBackHandler), typeof(WideScreeenAdjuster) }, false);
+            FullScreen(view.transform);
             Child(view.transform, "Title", new[] { typeof(TextMeshProUGUI) }).GetComponent<TextMeshProUGUI>().text = title;
             SceneBuilder.Set(view.GetComponent<Disabler>(), "m_ObjectsToDisable", new[] { view });
             SceneBuilder.Set(view.GetComponent<SystemBackHandler>(), "m_ObjectsToDisable", new[] { view });

@@ -177,6 +177,13 @@ public class WorldInputTests
         SticksManager.Instance.OnOtherGUIInvisibled();
         PlayerLoopRunner.RunFor(1.5f);
         Assert.True(App.Shown("Canvas/LeftStick"));
+
+        // Their button clicked on as it switched them on, and clicks off as it switches them off.
+        var clicks = Player.Commands.Find("Canvas/Sticks/_head/_sticksEnablerButton").GetComponent<AudioSource>();
+        Assert.Equal("On", clicks.clip.name);
+        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
+        Assert.True(clicks.isPlaying);
+        Assert.Equal("Off", clicks.clip.name);
     }
 
     [Fact]

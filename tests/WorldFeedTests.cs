@@ -188,6 +188,30 @@ public class WorldFeedTests
     }
 
     [Fact]
+    public void MovableStarsDriftAndStarsGatherOnASphereWhileTheAlignmentIsActive()
+    {
+        App.Start(firstRunInProcess: true);
+        App.RunUntil(() => Entities.CreateEntityQuery(typeof(Star)).CalculateEntityCount() > 1900);
+        var movable = Entities.CreateEntityQuery(typeof(Star), typeof(Movable), typeof(LocalToWorld)).ToEntityArray(Unity.Collections.Allocator.Temp).ToArray();
+        Vector3 At(Entity e) => V(Entities.GetComponentData<LocalToWorld>(e).Position);
+        var before = movable.Select(At).ToArray();
+        PlayerLoopRunner.RunFor(1);
+        Assert.Contains(movable.Select((e, i) => Vector3.Distance(At(e), before[i])), moved => moved > 0.01f);
+
+        int OnTheSphere() => Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp)
+            .Count(e => Mathf.Abs(V(Entities.GetComponentData<LocalTransform>(e).Position).magnitude - 50) < 0.01f);
+        Assert.Equal(0, OnTheSphere());
+
+        // Nothing in the program switches it on: the test does, as WorldManager's holder would.
+        WorldManager.Instance.starsAlignmentData = new StarsAlignmentData { isActive = true, alignmentType = StarsAlignmentData.AlignmentType.Sphere, radius = 50, count = 10 };
+        PlayerLoopRunner.RunFor(0.1f);
+        Assert.Equal(10, OnTheSphere());
+        WorldManager.Instance.starsAlignmentData.isActive = false;
+        PlayerLoopRunner.RunFor(0.1f);
+        Assert.Equal(0, OnTheSphere());
+    }
+
+    [Fact]
     public void SponsoredAdsFloatAroundTheCentre()
     {
         var (picture, video) = MakeAds(_server, "sponsor@example.com");

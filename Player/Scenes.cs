@@ -107,6 +107,16 @@ namespace Player
             SceneBuilder.Set(menu, "_otherProfileButton", Button(items.transform, "_otherProfileButton", "Profile"));
             var adMaker = Button(items.transform, "_adMakerButton", "Post an ad");
             SceneBuilder.Set(menu, "_adMakerButton", adMaker);
+            // Its buttons side by side in a bar along the top, left of the sticks' button and clear
+            // of the middle of the screen, where the world's panels are tapped.
+            FullScreen(menu.transform);
+            var bar = (RectTransform)items.transform;
+            (bar.anchorMin, bar.anchorMax, bar.pivot, bar.sizeDelta) = (new Vector2(0, 1), new Vector2(0.8f, 1), new Vector2(0.5f, 1), new Vector2(0, 150));
+            for (int i = 0; i < bar.childCount; i++)
+            {
+                var button = (RectTransform)bar.GetChild(i);
+                (button.anchorMin, button.anchorMax, button.sizeDelta) = (new Vector2(i / 4f, 0), new Vector2((i + 1) / 4f, 1), Vector2.zero);
+            }
             var installer = context.GetComponent<GameInstaller>();
             // The ad maker shrinks onto this button while an ad uploads, with the spinner on it.
             SceneBuilder.Set(installer, "_uploaderButton", adMaker.transform);

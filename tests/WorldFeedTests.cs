@@ -66,11 +66,14 @@ public class WorldFeedTests
         var star = Entities.CreateEntityQuery(typeof(Star), typeof(LocalToWorld)).ToEntityArray(Unity.Collections.Allocator.Temp)
             .Where(e => !Entities.HasComponent<Movable>(e)).Select(e => V(Entities.GetComponentData<LocalToWorld>(e).Position))
             .First(p => farFrom == null || Vector3.Distance(p, farFrom.Value) > 4 * distance);
+        // The rig the camera states move (the viewport), with the camera at its place in it.
         var camera = Camera.main.transform;
-        camera.position = star - star.normalized * distance;
-        // The star a little above the middle of the screen, where the menu's buttons are not.
-        camera.LookAt(star);
-        camera.LookAt(star - camera.up * distance / 4);
+        (camera.localPosition, camera.localRotation) = (Vector3.zero, Quaternion.identity);
+        var rig = camera.parent;
+        rig.position = star - star.normalized * distance;
+        // The star a little above the middle of the screen.
+        rig.LookAt(star);
+        rig.LookAt(star - rig.up * distance / 4);
         return star;
     }
 

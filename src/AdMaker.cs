@@ -223,9 +223,8 @@ public class AdMaker : PostMaker
     protected override bool SelectedMediaValidationRequestHandler(string mediaPath)
     {
         FileInfo media = new FileInfo(mediaPath);
-        // Integer division truncates to whole megabytes before comparing, so a 5.9 MB file counts
-        // as 5.
-        if ((float)(media.Length / 1024 / 1024) > Settings.Instance.AdvertisementMediaMaxSize)
+        // Compared in fractional megabytes, so with a 5 MB limit a 5.1 MB file is refused.
+        if (media.Length / 1024f / 1024 > Settings.Instance.AdvertisementMediaMaxSize)
         {
             PopUpManager.Instance.ShowWarningPopUp(string.Format("Files should not be larger than {0}MB", Settings.Instance.AdvertisementMediaMaxSize));
             return false;

@@ -31,6 +31,7 @@ public class AdUploaderViewMinimizer : MonoBehaviour
 
     private void OnDestroy()
     {
+        _minimizer.Kill();
     }
 
     private void OnClicked()

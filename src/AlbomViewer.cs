@@ -76,6 +76,9 @@ public class AlbomViewer : MonoBehaviour, IPreparable, IBeginDragHandler, IDragH
     public void Initialize<T>(T albomData) where T : AlbomData
     {
         Prepare();
+        // Destroy waits for the frame's end, so the old media are taken out now to leave the new
+        // ones at the indices of their media.
+        _mediasParent.DetachChildren();
         _albomData = albomData;
         if (_albomData == null)
         {
@@ -270,11 +273,13 @@ public class AlbomViewer : MonoBehaviour, IPreparable, IBeginDragHandler, IDragH
             }
             else
             {
-                // The slider is set up only once the player reports it is prepared; the callback
-                // is assigned, replacing any earlier one.
+                // The slider is set up only once the player reports it is prepared, and only if
+                // this video is still the one shown; the callback is assigned, replacing any
+                // earlier one.
                 albomVideo.OnPrepared = videoPlayer =>
                 {
-                    _videoSlider.InitializeAndActivate(videoPlayer);
+                    if (_mediasParent.GetChild(_currentMediaIndex) == albomVideo.transform)
+                        _videoSlider.InitializeAndActivate(videoPlayer);
                 };
             }
 

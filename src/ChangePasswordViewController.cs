@@ -94,7 +94,7 @@ public class ChangePasswordViewController : MonoBehaviour
         var form = new WWWForm();
         form.AddField("password", RuntimeData.MyProfileData.AuthData.Password);
         form.AddField("password_confirmation", m_ConfirmPasswordField.text);
-        var request = UnityWebRequest.Post(Hosts.Map("https://api.app-backend.example/api/auth/password/update"), form);
+        using var request = UnityWebRequest.Post(Hosts.Map("https://api.app-backend.example/api/auth/password/update"), form);
         request.SetRequestHeader("Authorization", "Bearer " + RuntimeData.MyProfileData.AuthData.Token);
 
         request.SetRequestHeader("Accept", "application/json");

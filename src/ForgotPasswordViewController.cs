@@ -61,7 +61,7 @@ public class ForgotPasswordViewController : MonoBehaviour
         var form = new WWWForm();
         form.AddField("email_or_phone", m_Username.text);
         
-        UnityWebRequest request = UnityWebRequest.Post(Hosts.Map("https://api.app-backend.example/api/auth/password/forgot"), form);
+        using UnityWebRequest request = UnityWebRequest.Post(Hosts.Map("https://api.app-backend.example/api/auth/password/forgot"), form);
 
         m_InputDisabler.SetActive(true);
         yield return request.SendWebRequest();

@@ -27,6 +27,11 @@ public class Karma : MonoBehaviour
         _line.material = material;
     }
 
+    private void OnDestroy()
+    {
+        Destroy(_line.material);
+    }
+
     /// <summary>
     /// Restarts the animation from zero; a running one is stopped first so two never write to the
     /// material at once.

@@ -529,9 +529,9 @@ public class MyProfileFirstViewController : MonoBehaviour
     {
         //need to check size and duration
         var fileSize = new System.IO.FileInfo(mediaPath).Length;
-        // Integer division rounds down to whole megabytes. With a 5 MB limit, a 5.9 MB file
-        // (6,186,598 bytes / 1,048,576 = 5) still passes.
-        var fileSizeMB = fileSize / (1024 * 1024);
+        // In fractional megabytes: with a 5 MB limit, a 5.9 MB file (6,186,598 bytes / 1,048,576
+        // = 5.9) is refused.
+        var fileSizeMB = fileSize / (1024f * 1024);
 
         //we show message for a while about max file length and return
         if (fileSizeMB > Scriptables.Settings.Instance.ProfileMainMediaMaxSize)

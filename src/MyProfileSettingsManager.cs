@@ -59,6 +59,7 @@ public class MyProfileSettingsManager : MonoBehaviour
         PopUpManager.Instance.ShowConfirmationPopUp(() =>
         {
             _accountDeleter.gameObject.SetActive(true);
+            _accountDeleter.onSucces.RemoveListener(AppManager.Instance.LogOut);
             _accountDeleter.onSucces.AddListener(AppManager.Instance.LogOut);
 
         }, Messages.Instance.DeleteAccountConfirmation);
@@ -126,6 +127,9 @@ public class MyProfileSettingsManager : MonoBehaviour
 
     private void SetCountry(string country, string iso, bool isInitial)
     {
+        // A choice made while no location is known (its request failed) starts a new one.
+        if (!isInitial)
+            RuntimeData.MyProfileData.Location ??= new Data.LocationData();
         // Choosing the current country again is ignored, so the region and city are not wiped.
         if(!isInitial && iso == RuntimeData.MyProfileData.Location.iso)
             return;

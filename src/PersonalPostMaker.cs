@@ -157,9 +157,8 @@ public class PersonalPostMaker : PostMaker
     }
     protected override bool SelectedMediaValidationRequestHandler(string mediaPath)
     {
-        // Integer division by 1048576 truncates to whole megabytes, so with a 5 MB limit a 5.9 MB
-        // file still passes.
-        if (new System.IO.FileInfo(mediaPath).Length / 1048576 > Scriptables.Settings.Instance.PersonalMediaMaxSize)
+        // Compared in fractional megabytes, so with a 5 MB limit a 5.9 MB file is refused.
+        if (new System.IO.FileInfo(mediaPath).Length / 1048576f > Scriptables.Settings.Instance.PersonalMediaMaxSize)
         {
             PopUpManager.Instance.ShowWarningPopUp($"Files should not be larger than {Scriptables.Settings.Instance.PersonalMediaMaxSize}MB");
             return false;

@@ -129,14 +129,14 @@ public abstract class PostMaker : MonoBehaviour, IPreparable
             MemoryCleaner.Instance.MixedClean(true);
         }
 
-        // After a removal, selection moves to the last dictionary entry, or is cleared when none
+        // After a removal, selection moves to the latest added media, or is cleared when none
         // remain.
         if (_albomMedias.Count == 0)
         {
             OnMediaSelected(null);
         } 
         else
-            _albomPoolingView.ForceSelect(_albomMedias.Values.Last());
+            _albomPoolingView.ForceSelect(_albomMedias[_albomMediasOrdered.Last()]);
     }
     protected virtual void ResizeMedia(MediaData mediaData)
     {

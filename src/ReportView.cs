@@ -82,7 +82,11 @@ public class ReportView : MonoBehaviour
         options =>
         {
             if (options == null)
+            {
+                if (_view.activeSelf)
+                    PopUpManager.Instance.HideLoading(LoadingType.Simple);
                 return;
+            }
             // Extra options beyond the number of toggles are dropped, and toggles beyond the
             // number of options keep their current state.
             var count = Mathf.Min(options.Count, _toggless.Count());

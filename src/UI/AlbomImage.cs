@@ -31,7 +31,11 @@ namespace UI
 			_rawImage.texture = texture;
 
 			if (texture != null)
+			{
+				// A loading material left by an interrupted download is cleared.
+				_rawImage.material = null;
 				AdjustSize(new Vector2(texture.width, texture.height));
+			}
 			else
 			{
 				_rawImage.material = Scriptables.Settings.Instance.TextureLoadingMaterial;
@@ -61,16 +65,20 @@ namespace UI
 		{
 			base.Clean();
 			_rawImage.texture = null;
+			_downloadTextureOnEnable = false;
 		}
 
 		void DownloadTexture()
 		{
-			// The callback writes into the mediaData current when it runs; if Initialize or Clean
-			// changes it first, the wrong item or null is used.
-			RequestManager.DownloadTexture(this, mediaData.path, (tex) =>
+			// The texture goes to the media it was downloaded for; it is shown only if Initialize or
+			// Clean has not changed the media meanwhile.
+			var downloading = mediaData;
+			RequestManager.DownloadTexture(this, downloading.path, (tex) =>
 			{
+				(downloading as IImage).SetTexture(tex);
+				if (mediaData != downloading)
+					return;
 				_rawImage.material = null;
-				(mediaData as IImage).SetTexture(tex);
 				_rawImage.texture = tex;
 				AdjustSize(new Vector2(tex.width, tex.height));
 

@@ -33,8 +33,8 @@ namespace UI
         protected void Initialize(AlbomData albomData)
         {
             _descriptionElipseController.Reset();
-            // Video takes precedence over multimedia when both apply; with neither, the badge's
-            // active state is left unchanged, so reused cards keep the previous badge.
+            // Video takes precedence over multimedia when both apply; with neither, the badge is
+            // hidden, so a reused card drops the previous album's badge.
             if (albomData.HasVideo)
             {
                 _albomModeImage.gameObject.SetActive(true);
@@ -44,6 +44,10 @@ namespace UI
             {
                 _albomModeImage.gameObject.SetActive(true);
                 _albomModeImage.sprite = _multimediaSprite;
+            }
+            else
+            {
+                _albomModeImage.gameObject.SetActive(false);
             }
         }
     }

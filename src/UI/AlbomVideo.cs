@@ -69,6 +69,7 @@ namespace UI
             _videoPlayer.url = null;
             if (!_fixedRenderTexture)
             {
+                Destroy(_videoPlayer.targetTexture);
                 _videoPlayer.targetTexture = null;
                 _rawImage.texture = null;
             }
@@ -85,6 +86,8 @@ namespace UI
 
             if (!_fixedRenderTexture)
             {
+                // The texture of an earlier preparation is freed before a new one takes its place.
+                Destroy(_videoPlayer.targetTexture);
                 Vector2Int size = GetRenderTextureSize(width, height);
                 RenderTexture renderTexture = new RenderTexture(size.x, size.y, 24)
                 {

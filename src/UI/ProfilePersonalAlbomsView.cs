@@ -39,7 +39,7 @@ namespace UI
             // the top.
             foreach (MyPersonalAlbomData albomData in RuntimeData.notUploadedPersonlAlboms)
             {
-                AddAlbom(albomData);
+                AddUploadingAlbom(albomData);
             }
         }
 

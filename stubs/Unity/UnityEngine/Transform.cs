@@ -63,6 +63,7 @@ namespace UnityEngine
             var list = m_Parent.children; list.Remove(this); list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
         /// <summary>Finds a descendant by a path of child names separated by '/'.</summary>
         public Transform Find(string path)
         {

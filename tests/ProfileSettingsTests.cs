@@ -153,6 +153,26 @@ public class ProfileSettingsTests
     }
 
     [Fact]
+    public void ACountryIsChosenWhenTheLocationRequestFailed()
+    {
+        MyProfileTests.OpenMyProfile(_server, "ruth@settings.example.com");
+        App.RunUntil(() => RuntimeData.MyProfileData.Location != null);
+        RuntimeData.MyProfileData.Location = null;
+        // The location services answer 404 while the settings open.
+        Hosts.Server = _server.Url + "/down";
+        App.Click(MyProfileTests.First + "_parentView/_bottomView/_bottomViewButton");
+        PlayerLoopRunner.RunFor(2);
+        Hosts.Server = _server.Url;
+        Assert.Null(RuntimeData.MyProfileData.Location);
+
+        App.Click(Settings + "_countryButton");
+        App.Type(MyProfileTests.Page + "_countriesSearchView/_input", "fran");
+        App.Click(MyProfileTests.Page + "_countriesSearchView/_content/CountryItem(Clone)");
+        Assert.Equal("France", App.Text(Settings + "_countryButton/Text"));
+        Assert.Equal(("France", "FR"), (RuntimeData.MyProfileData.Location.country, RuntimeData.MyProfileData.Location.iso));
+    }
+
+    [Fact]
     public void BlockedUsersAreListedSearchedUnblockedAndOpened()
     {
         var names = new[] { "quinn", "quincy", "rita" };

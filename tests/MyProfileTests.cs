@@ -207,6 +207,32 @@ public class MyProfileTests
     }
 
     [Fact]
+    public void AnAlbumCardsVideoFreesItsRenderTextureWhenPreparedAgain()
+    {
+        var saved = App.SignedIn(_server, "olaf@myprofile.example.com");
+        RuntimeData.MyProfileData = saved;
+        var album = new Data.MyPersonalAlbomData { medias = new System.Collections.Generic.List<Data.MediaData> { new Data.PersonalVideoData(Video("card.mp4", 3), 0) } };
+        RequestManagerTests.Call<Data.MyPersonalAlbomData>((ok, err) => RequestManager.PostPersonalAlbom(album, ok, err));
+        App.Start(saved);
+        App.RunUntil(() => App.Shown(App.Menu + "_myProfileButton"));
+        App.Click(App.Menu + "_myProfileButton");
+        App.RunUntil(() => App.Shown(First + "_name"));
+        var video = Alboms + "_albomsView/_content/PersonalAlbomPreviewer(Clone)/Video(Clone)/_view";
+        Texture Shown() => Player.Commands.Find(video)?.GetComponent<UnityEngine.UI.RawImage>().texture;
+
+        App.Click(First + "_parentView/_topView/_topViewButton");
+        PlayerLoopRunner.RunFor(1);
+        App.RunUntil(() => Shown() != null);
+        var first = Shown();
+        // Folding the albums away and out again prepares the card's video again.
+        App.Click(First + "_parentView/_bottomView/_bottomViewButton");
+        App.RunUntil(() => !App.Shown(Alboms));
+        App.Click(First + "_parentView/_topView/_topViewButton");
+        App.RunUntil(() => Shown() != null && Shown() != first);
+        Assert.True(first == null, "the earlier render texture is still alive");
+    }
+
+    [Fact]
     public void TheSystemBackClosesMyProfile()
     {
         OpenMyProfile(_server, "lena@myprofile.example.com");

@@ -263,7 +263,11 @@ public class AppInitializer : MonoBehaviour
         }
         else
         {
-            Debug.LogError("Failed to load scene.");
+            // A failed load (e.g. a failed download) is released and started again, so the intro
+            // goes on once the scene has loaded.
+            Debug.LogError("Failed to load scene. Loading it again.");
+            Addressables.Release(obj);
+            LoadScene();
         }
     }
 

@@ -42,4 +42,22 @@ public class StartTests
         Assert.True(PlayerLoopRunner.QuitRequested);
         Assert.Empty(Player.Commands.Roots().Where(r => r.scene == SceneManager.GetActiveScene()));
     }
+
+    [Fact]
+    public void AMainSceneLoadThatFailsIsStartedAgain()
+    {
+        PlayerLoopRunner.Reset();
+        Unity.Entities.World.DefaultGameObjectInjectionWorld?.Dispose();
+        Player.Scenes.Start();
+        // The first download of the main scene fails; the next one finds it.
+        PlayerLoopRunner.RegisterAddressableScene(Player.Scenes.MainScene, _ =>
+        {
+            Player.Scenes.Register();
+            throw new System.Net.WebException("The download failed.");
+        });
+        var initializer = Object.FindObjectOfType<AppInitializer>();
+
+        Assert.True(PlayerLoopRunner.RunUntil(() => initializer == null), "the intro did not end");
+        Assert.Equal("Main", SceneManager.GetActiveScene().name);
+    }
 }

@@ -70,6 +70,21 @@ public class SessionTests
     }
 
     [Fact]
+    public void ALoginViewThatFailsToLoadShowsItsErrorAndLoadsOnTryAgain()
+    {
+        App.Start(firstRunInProcess: true);
+        PlayerLoopRunner.RegisterPrefab("Prefabs/Authenticator", () => throw new System.Net.WebException("The download failed."));
+
+        App.Click(App.Menu + "_loginButton");
+        App.RunUntil(() => App.Shown("PopUps/PopUp"));
+        Assert.StartsWith("Error loading asset:", App.Text(App.PopUp + "_description"));
+        Assert.False(App.Shown("PopUps/_simpleLoader"));
+        Player.Scenes.Register();
+        App.Click(App.PopUp + "_okButton");
+        App.RunUntil(() => App.Shown(App.Auth + "_loginer"));
+    }
+
+    [Fact]
     public void PopUpsShowTheirTextsAndCallBackTheirButtons()
     {
         App.Start(App.SignedIn(_server, "dave@example.com"));

@@ -34,12 +34,16 @@ namespace UI
             _assetsSpawner.GetAuthenticationView(_autheCanvas.transform,
                 view =>
                 {
-                    // Only the success path hides the loader. The failure callback is empty, so on
-                    // error the loader and its input disabler stay active.
                     PopUpManager.Instance.HideLoading();
                 },
                 (message, error) =>
                 {
+                    // A failed fetch shows its error: Try again fetches the view again, Cancel
+                    // brings the menu back.
+                    PopUpManager.Instance.HideLoading();
+                    PopUpManager.Instance.ShowErrorPopUp(
+                        string.Format(Scriptables.Messages.Instance.AssetUploadingErrorMessage, message, error),
+                        Authentificate, ShowMenuItems);
                 });
         }
     }

@@ -65,6 +65,22 @@ public class RequestManagerTests
     }
 
     [Fact]
+    public void WithNoConnectionSignInAndTheSignUpCodeAnswerNoResponse()
+    {
+        // Nothing listens on port 1 of this machine.
+        const string offline = "http://127.0.0.1:1/api/auth/";
+
+        var login = Call<Login>((ok, err) => new Request.LoginPost("a@example.com", "password1", offline + "login", ok, err).Get());
+        var code = Call<AuthVerification>((ok, err) =>
+            new Request.RequireSignUpVerificationCodePostRequest("a@example.com", "password1", offline + "register", ok, err).Get());
+
+        // Code 0 with a message: no response arrived.
+        Assert.Equal((0, 0), (login.code, code.code));
+        Assert.NotNull(login.error);
+        Assert.NotNull(code.error);
+    }
+
+    [Fact]
     public void FetchMyProfile()
     {
         SignIn("me@example.com");

@@ -26,8 +26,7 @@ namespace Request
         }
 
         /// <summary>
-        /// Despite the name this sends a POST. It is async void, so network exceptions bypass
-        /// onError.
+        /// Despite the name this sends a POST.
         /// </summary>
         public async void Get()
         {
@@ -42,8 +41,20 @@ namespace Request
                 new KeyValuePair<string, string>("email_or_phone", _username),
                 new KeyValuePair<string, string>("password", _password),
             });
-            var response = await client.PostAsync(_url, formContent);
-            var result = await response.Content.ReadAsStringAsync();
+            HttpResponseMessage response;
+            string result;
+            try
+            {
+                response = await client.PostAsync(_url, formContent);
+                result = await response.Content.ReadAsStringAsync();
+            }
+            catch (Exception ex)
+            {
+                // No answer (no network, DNS failure): code 0, which the callers read as a
+                // network error.
+                _onError?.Invoke(0, ex.Message);
+                return;
+            }
             if (response.IsSuccessStatusCode)
             {
                 Login login = null;

@@ -25,8 +25,7 @@ namespace Request
         }
 
         /// <summary>
-        /// Named Get but issues a POST. It is async void, so exceptions from HttpClient escape
-        /// rather than reach onError.
+        /// Named Get but issues a POST.
         /// </summary>
         public async void Get()
         {
@@ -41,8 +40,20 @@ namespace Request
                 new KeyValuePair<string, string>("email_or_phone", _username),
                 new KeyValuePair<string, string>("password", _password),
             });
-            var response = await client.PostAsync(_url, formContent);
-            var result = await response.Content.ReadAsStringAsync();
+            HttpResponseMessage response;
+            string result;
+            try
+            {
+                response = await client.PostAsync(_url, formContent);
+                result = await response.Content.ReadAsStringAsync();
+            }
+            catch (Exception ex)
+            {
+                // No answer (no network, DNS failure): code 0, which the callers read as a
+                // network error.
+                _onError?.Invoke(0, ex.Message);
+                return;
+            }
             if (response.IsSuccessStatusCode)
             {
                 AuthVerification verification = null;

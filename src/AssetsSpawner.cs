@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using UniRx;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
@@ -66,9 +67,9 @@ public class AssetsSpawner
         {
             var loadedAsset = handle.Result;
             var someGO = _diContainer.InstantiatePrefab(loadedAsset, parent);
-            // The handle is released once the instance exists, so the instance holds its own copy
-            // of the prefab.
-            Addressables.Release(handle); //Önemli!
+            // The handle is released when the instance is destroyed: released sooner, it can unload
+            // the prefab's bundle with the meshes, materials and textures the instance still uses.
+            Disposable.Create(() => Addressables.Release(handle)).AddTo(someGO.transform); //Önemli!
             return someGO;
         }
 
@@ -90,15 +91,16 @@ public class AssetsSpawner
             {
                 var loadedAsset = handle.Result;
                 var someGO = _diContainer.InstantiatePrefab(loadedAsset, parent);
+                // Released when the instance is destroyed, as in SyncCreateInstanceDC.
+                Disposable.Create(() => Addressables.Release(handle)).AddTo(someGO.transform); //Önemli!
                 onCreated?.Invoke(someGO);
             }
             else
             {
+                Addressables.Release(handle); //Önemli!
                 onError?.Invoke(handle.DebugName, handle.OperationException);
             }
         };
-        // Runs straight after the load is started, before Completed fires.
-        Addressables.Release(handle); //Önemli!
     }
 
     /// <summary>
@@ -114,7 +116,7 @@ public class AssetsSpawner
         {
             var loadedAsset = handle.Result;
             var someGO = _diContainer.InstantiatePrefab(loadedAsset, parent);
-            Addressables.Release(handle); //Önemli!
+            Disposable.Create(() => Addressables.Release(handle)).AddTo(someGO.transform); //Önemli!
             return someGO;
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for UniRx (Reactive Extensions for Unity) as the project calls it, on System.Reactive:
 // Observable.EveryUpdate (one value a frame from the player loop, on the main thread), Where,
-// Subscribe, CompositeDisposable, and AddTo, which disposes with a CompositeDisposable or when a
-// component's object is destroyed.
+// Subscribe, CompositeDisposable, Disposable.Create, and AddTo, which disposes with a
+// CompositeDisposable or when a component's object is destroyed.
 using System;
 using UnityEngine;
 using Rx = System.Reactive.Linq.Observable;
@@ -41,6 +41,12 @@ namespace UniRx
         readonly System.Reactive.Disposables.CompositeDisposable _items = new System.Reactive.Disposables.CompositeDisposable();
         public void Add(IDisposable item) => _items.Add(item);
         public void Dispose() => _items.Dispose();
+    }
+
+    public static class Disposable
+    {
+        /// <summary>Runs the action once, when disposed.</summary>
+        public static IDisposable Create(Action dispose) => System.Reactive.Disposables.Disposable.Create(dispose);
     }
 
     public static class DisposableExtensions

@@ -25,7 +25,7 @@ public static class StringExtensions
             return false;
         }
         // The scheme is optional, and the domain must end in a dot and 2 to 6 letters or dots.
-        var regex = new Regex(@"^(https?:\/\/)?([\da-z\.-]+)\.([a-z\.]{2,6})([\/\w \.-]*)*\/?$", RegexOptions.IgnoreCase);
+        var regex = new Regex(@"^(https?:\/\/)?([\da-z\.-]+)\.([a-z\.]{2,6})([\/\w \.-]*)\/?$", RegexOptions.IgnoreCase);
         return regex.IsMatch(text);
     }
 }

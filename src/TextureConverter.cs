@@ -17,10 +17,13 @@ public class TextureConverter : JsonConverter<Texture2D>
     public override Texture2D ReadJson(JsonReader reader, Type objectType, Texture2D existingValue, bool hasExistingValue,
         JsonSerializer serializer)
     {
+        // A JSON null value is a texture that was null.
+        if (reader.TokenType == JsonToken.Null)
+            return null;
+
         // The size 2x2 is a placeholder; LoadImage replaces it with the image's real size.
         var texture = new Texture2D(2,2);
         
-        // A JSON null value ends up as a null string here and fails in FromBase64String.
         byte[] bytes = Convert.FromBase64String((string)reader.Value);
         
         texture.LoadImage(bytes);

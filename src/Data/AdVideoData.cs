@@ -59,7 +59,7 @@ namespace Data
         /// </summary>
         public string GetPathConsiderCrash()
         {
-            return _isCrashed ? Path.Combine(Application.streamingAssetsPath, "Videos/Processing.mp4") : base.GetPath();
+            return _isCrashed ? Path.Combine(Application.streamingAssetsPath, "Videos/Processing.mp4") : GetPath();
         }
 
         public float GetRotationConsiderCrash()

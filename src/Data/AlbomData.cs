@@ -79,8 +79,9 @@ namespace Data
             JObject jobject = JObject.Load(reader);
 
             // A fresh serializer is used so this converter is not called again on the same object,
-            // which would recurse without end.
+            // which would recurse without end; MediaDataConverter reads the typed media.
             JsonSerializer localSerializer = new JsonSerializer();
+            localSerializer.Converters.Add(new MediaDataConverter());
             if (jobject.ContainsKey("link"))
             {
                 if (jobject.ContainsKey("views"))

@@ -49,7 +49,7 @@ namespace Data
         public string GetPathConsiderCrash()
         {
             // When crashed, the placeholder path is returned and the rotation is 0.
-            return _isCrashed ? Path.Combine(Application.streamingAssetsPath, "Videos/Processing.mp4") : base.GetPath();
+            return _isCrashed ? Path.Combine(Application.streamingAssetsPath, "Videos/Processing.mp4") : GetPath();
         }
 
         public float GetRotationConsiderCrash()

@@ -45,7 +45,7 @@ namespace Data
         public string GetPathConsiderCrash()
         {
             // The crash flag overrides the real path.
-            return _isCrashed ? Path.Combine(Application.streamingAssetsPath, "Videos/Processing.mp4") : base.GetPath();
+            return _isCrashed ? Path.Combine(Application.streamingAssetsPath, "Videos/Processing.mp4") : GetPath();
         }
 
         public float GetRotationConsiderCrash()

@@ -134,7 +134,10 @@ public class WorldMedia : MonoBehaviour
         transform.position = position;
         if (gameObject.activeInHierarchy)
         {
+            // The renderer sends no new visibility callback here, so the panel keeps its flag.
+            bool visibled = _visibled;
             ClearAndReset();
+            _visibled = visibled;
             LookToCamera();
             return;
         }
@@ -199,12 +202,12 @@ public class WorldMedia : MonoBehaviour
         if (_mediaData is IVideo)
         {
             float rotation = (_mediaData as IVideo).GetRotationConsiderCrash();
-            // Rotations of 90 or 270 degrees swap width and height; the shader gets the opposite
-            // angle to turn the image upright.
+            // The shader gets the opposite angle to turn the image upright; rotations of 90 or 270
+            // degrees also swap width and height.
+            _baseMaterialInstance.SetFloat("_Rotation", -rotation);
             if (Mathf.Abs((int)rotation) / 90 % 2 != 0)
             {
                 (size.y, size.x) = (size.x, size.y);
-                _baseMaterialInstance.SetFloat("_Rotation", -rotation);
             }
         }
         float width = size.x;

@@ -27,15 +27,15 @@ public class WorldFeedTests
     }
 
     /// <summary>
-    /// A seller with two active ads: a picture and a video.
+    /// A seller with two active ads: a picture and a video (shot turned by the rotation given).
     /// </summary>
-    public static (int picture, int video) MakeAds(ServerFixture server, string seller) =>
-        MakeAds(server, new Data.AuthData { Token = RequestManagerTests.SignUp(server, seller, "password1") });
+    public static (int picture, int video) MakeAds(ServerFixture server, string seller, int videoRotation = 0) =>
+        MakeAds(server, new Data.AuthData { Token = RequestManagerTests.SignUp(server, seller, "password1") }, videoRotation);
 
-    public static (int picture, int video) MakeAds(ServerFixture server, Data.AuthData seller)
+    public static (int picture, int video) MakeAds(ServerFixture server, Data.AuthData seller, int videoRotation = 0)
     {
         var token = seller.Token;
-        int Post(string file, byte[] bytes, string title, string price)
+        int Post(string file, byte[] bytes, string title, string price, int rotation = 0)
         {
             using var client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
@@ -43,14 +43,14 @@ public class WorldFeedTests
             {
                 { new StringContent("5"), "duration" }, { new StringContent("https://example.com/" + title), "link" },
                 { new ByteArrayContent(bytes), "files[]", file }, { new StringContent(title), "titles[]" },
-                { new StringContent("About " + title), "descriptions[]" }, { new StringContent(price), "prices[]" }, { new StringContent("0"), "rotations[]" }
+                { new StringContent("About " + title), "descriptions[]" }, { new StringContent(price), "prices[]" }, { new StringContent(rotation.ToString()), "rotations[]" }
             };
             var id = JObject.Parse(client.PostAsync(server.Url + "/api/posts/add", form).Result.Content.ReadAsStringAsync().Result)["id"].Value<int>();
             server.Post($"/admin/posts/{id}/status", ("status", "Active"));
             return id;
         }
         var picture = new Texture2D(400, 600);
-        return (Post("bike.png", picture.EncodeToPNG(), "Bike", "120"), Post("lesson.mp4", new byte[64], "Lessons", "35"));
+        return (Post("bike.png", picture.EncodeToPNG(), "Bike", "120"), Post("lesson.mp4", new byte[64], "Lessons", "35", videoRotation));
     }
 
     private static EntityManager Entities => World.DefaultGameObjectInjectionWorld.EntityManager;
@@ -200,10 +200,19 @@ public class WorldFeedTests
         var before = movable.Select(At).ToArray();
         PlayerLoopRunner.RunFor(1);
         Assert.Contains(movable.Select((e, i) => Vector3.Distance(At(e), before[i])), moved => moved > 0.01f);
+        // Each heads its own way: no two of them picked the same direction.
+        var ways = movable.Select(e => Entities.GetComponentData<Movable>(e)).Where(m => math.length(m.destination - m.defaultPos) > 0.01f)
+            .Select(m => math.normalize(m.destination - m.defaultPos)).Select(d => $"{d.x:F3} {d.y:F3} {d.z:F3}").ToList();
+        Assert.NotEmpty(ways);
+        Assert.Equal(ways.Count, ways.Distinct().Count());
 
         int OnTheSphere() => Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp)
             .Count(e => Mathf.Abs(V(Entities.GetComponentData<LocalTransform>(e).Position).magnitude - 50) < 0.01f);
         Assert.Equal(0, OnTheSphere());
+        var still = Entities.CreateEntityQuery(typeof(Star), typeof(LocalTransform)).ToEntityArray(Unity.Collections.Allocator.Temp)
+            .Where(e => !Entities.HasComponent<Movable>(e)).ToArray();
+        float[] Sizes() => still.Select(e => Entities.GetComponentData<LocalTransform>(e).Scale).ToArray();
+        var sizes = Sizes();
 
         // Nothing in the program switches it on: the test does, as WorldManager's holder would.
         WorldManager.Instance.starsAlignmentData = new StarsAlignmentData { isActive = true, alignmentType = StarsAlignmentData.AlignmentType.Sphere, radius = 50, count = 10 };
@@ -212,6 +221,8 @@ public class WorldFeedTests
         WorldManager.Instance.starsAlignmentData.isActive = false;
         PlayerLoopRunner.RunFor(0.1f);
         Assert.Equal(0, OnTheSphere());
+        // Back in their places, at their own sizes.
+        Assert.Equal(sizes, Sizes());
     }
 
     [Fact]
@@ -463,5 +474,15 @@ public class WorldFeedTests
         Tap(label);
         App.RunUntil(() => Panels().Any(p => Vector3.Distance(p.transform.position, label.position) < 0.01f && p.AdAndOwnerData != null));
         App.RunUntil(() => label.localScale == Vector3.zero);
+    }
+
+    [Fact]
+    public void AVideoShotUpsideDownIsTurnedUprightOnItsPanel()
+    {
+        var (_, video) = MakeAds(_server, "upside@example.com", 180);
+        App.Start(firstRunInProcess: true);
+        bool Shown(WorldMediaObjectController p) => p.AdAndOwnerData?.adAlbomData.id == video && p.GetComponentInChildren<VideoPlayer>().isPrepared;
+        App.RunUntil(() => Panels().Any(Shown));
+        Assert.Equal(-180, Panels().First(Shown).BaseMat.GetFloat("_Rotation"));
     }
 }

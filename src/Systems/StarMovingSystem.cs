@@ -17,9 +17,9 @@ namespace Systems
         private Random _random;
         public void OnCreate(ref SystemState state)
         {
-            // Only stars that have Star, Movable and LocalToWorld and are not Disabled drift.
+            // Only stars that have Star, Movable and LocalTransform and are not Disabled drift.
             _enabledStarsQuery = new EntityQueryBuilder(Allocator.Temp)
-                .WithAll<Star, Movable, LocalToWorld>()
+                .WithAll<Star, Movable, LocalTransform>()
                 .WithNone<Disabled>()
                 .Build(ref state);
 
@@ -34,7 +34,8 @@ namespace Systems
             StarMovingJob job = new StarMovingJob
             {
                 deltaTime = state.WorldUnmanaged.Time.DeltaTime,
-                randomGenerator = _random,
+                // A new seed from the system's generator each update, so frames differ.
+                randomGenerator = Random.CreateFromIndex(_random.NextUInt()),
                 camPos = camData.position,
                 camForward = camData.forward,
             };
@@ -55,9 +56,9 @@ namespace Systems
                 float3 dir = math.normalize(randomGenerator.NextFloat3() * 2 - 1);
                 return defaultPos + (radius * dir);
             }
-            public void Execute(ref Movable movable, ref LocalToWorld localToWorld)
+            public void Execute(ref Movable movable, ref LocalTransform localTransform)
             {
-                float3 pos = localToWorld.Position;
+                float3 pos = localTransform.Position;
  
                 // This is the squared distance to the camera: stars more than 2000 units away
                 // (2000 squared is 4000000) stay still.
@@ -77,10 +78,9 @@ namespace Systems
                 float3 directionToAim = math.normalize(movable.destination - pos);
                 // Moves speed * deltaTime units per frame, e.g. speed 5 at 0.02 s moves 0.1 units.
                 float3 newPos = pos + deltaTime * movable.speed * directionToAim;
-                // Only the translation column is written, so rotation and scale stay as they were.
-                localToWorld.Value.c3.x = newPos.x;
-                localToWorld.Value.c3.y = newPos.y;
-                localToWorld.Value.c3.z = newPos.z;
+                // The local transform is moved, so the transform system carries the move to the
+                // world matrix; rotation and scale stay as they were.
+                localTransform.Position = newPos;
             }
 
             public float3 camPos;

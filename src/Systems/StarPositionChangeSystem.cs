@@ -75,11 +75,11 @@ namespace Systems
                 _originalPositions.Dispose();
         }
 
-        public void SetStarsAround(StarsAlignmentData starsAlignmentData)
+        public static void SetStarsAround(StarsAlignmentData starsAlignmentData)
         {
         }
 
-        public void ResetPositions()
+        public static void ResetPositions()
         {
         }
 
@@ -172,14 +172,10 @@ namespace Systems
             {
                 var entity = _selectedEntities[i];
                 var position = _originalPositions[i];
-                // Restoring rebuilds the transform with identity rotation and scale 1, so any
-                // earlier rotation or scale is replaced.
-                _localToWordsAccessor[entity] = new LocalTransform
-                {
-                    Position = position,
-                    Rotation = quaternion.identity,
-                    Scale = 1f
-                };
+                // Only the position is restored; the star keeps its rotation and scale.
+                var localTransform = _localToWordsAccessor[entity];
+                localTransform.Position = position;
+                _localToWordsAccessor[entity] = localTransform;
             }
 
             // Empty lists mean no gathering is active, which OnUpdate relies on.

@@ -114,6 +114,16 @@ namespace Unity.Mathematics
         float NextFloat() => (NextState() >> 9) * (1f / 8388608f);
         /// <summary>Uniform in [min, max).</summary>
         public float NextFloat(float min, float max) => min + NextFloat() * (max - min);
+        /// <summary>Uniform over all uint values.</summary>
+        public uint NextUInt() => NextState() - 1u;
+        /// <summary>A generator seeded from a hash of the index, so near indices give unrelated sequences.</summary>
+        public static Random CreateFromIndex(uint index)
+        {
+            uint h = index + 62u;
+            h = (h ^ (h >> 16)) * 0x7feb352du;
+            h = (h ^ (h >> 15)) * 0x846ca68bu;
+            return new Random((h ^ (h >> 16)) | 1u);
+        }
         /// <summary>Each component uniform in [0, 1).</summary>
         public float3 NextFloat3() => new float3(NextFloat(), NextFloat(), NextFloat());
         /// <summary>A uniformly distributed unit vector.</summary>

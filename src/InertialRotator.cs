@@ -90,6 +90,14 @@ public class EarthInertialRotator : InertialRotator
 		ActivateInput();
 	}
 
+	protected override void OnRotated(float magintude)
+	{
+		// The spin's final zero: it slowed to a halt by itself, so it stops as a press off the
+		// globe would stop it.
+		if (_isActive && _rotatorCoroutine == null)
+			Stop();
+	}
+
 	private void PlayAudio()
 	{
 		var sound = _soundPooler.Get();

@@ -215,7 +215,7 @@ public class WheelnedTransportGeneric<TData> : TransportRB<TData> where TData : 
             return;
         }
         // Snaps the body upright around its current heading once a crash is detected.
-        transform.rotation *= Quaternion.FromToRotation(transform.up, -Physics.gravity);
+        transform.rotation = Quaternion.FromToRotation(transform.up, -Physics.gravity) * transform.rotation;
     }
 
     private void CheckIsTrasportGrounded()

@@ -146,6 +146,11 @@ public class GameModeTests
             .GetValue(Object.FindObjectOfType<MediaManager>());
         var view = Camera.main.transform;
         App.RunUntil(() => panel.gameObject.activeSelf && Vector3.Dot(panel.transform.position - view.position, view.forward) > 99);
+        // Filled again where it is seen, with a video ad, it plays it.
+        var (shown, video) = (panel.AdAndOwnerData, panel.GetComponentInChildren<UnityEngine.Video.VideoPlayer>(true));
+        App.RunUntil(() => panel.AdAndOwnerData != shown && panel.AdAndOwnerData?.adAlbomData.medias[0] is IVideo && video.isPrepared);
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.True(video.isPlaying);
 
         // With no solver, the fall gravity would give is a velocity set on the body: 500 below the
         // start it leaves game mode, stops, and goes back onto its ad over 5 s.
@@ -167,5 +172,28 @@ public class GameModeTests
         (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs) = (step, sleep);
         Assert.Equal(otherPlace, other.position);
         Assert.True(other.GetComponent<LookToCamOnBecameVisible>().enabled);
+    }
+
+    [Fact]
+    public void TheBicycleOnItsSideAndStillIsSetUprightFacingTheSameWay()
+    {
+        WorldFeedTests.MakeAds(_server, "tipseller@example.com");
+        App.Start(App.SignedIn(_server, "tipper@example.com"));
+        var bicycle = Of("World/SingleAds/SingleAd/Bicycle");
+        App.RunUntil(() => bicycle.gameObject.activeInHierarchy && bicycle.parent.localScale.x > 9.9f);
+        App.Click("Canvas/Sticks/_head/_sticksEnablerButton");
+        PlayerLoopRunner.RunFor(1.5f);
+        App.Do(LookAt(bicycle).on, "tapped");
+        PlayerLoopRunner.RunFor(0.2f);
+        Assert.True(RuntimeData.GameMode);
+
+        // Turned and fallen on its side: the frame after, it is found crashed, and the next it stands
+        // again, facing the same way.
+        var heading = Quaternion.Euler(0, 45, 0) * Vector3.ProjectOnPlane(bicycle.forward, Vector3.up);
+        bicycle.rotation = Quaternion.AngleAxis(90, heading) * Quaternion.LookRotation(heading);
+        PlayerLoopRunner.Step();
+        PlayerLoopRunner.Step();
+        Assert.InRange(Vector3.Angle(Vector3.up, bicycle.up), 0, 1);
+        Assert.InRange(Vector3.Angle(heading, bicycle.forward), 0, 1);
     }
 }

@@ -325,4 +325,27 @@ public class WorldInputTests
         Assert.Equal(camera.position, Player.Commands.Find(Camera + "/PositionVFX").GetComponent<VisualEffect>().GetVector3("Position"));
         Assert.NotEqual(Vector3.zero, Player.Commands.Find(Camera + "/DirectionVFX").GetComponent<VisualEffect>().GetVector3("Direction"));
     }
+
+    [Fact]
+    public void TheEarthFlickedAgainAfterItsSpinRanDownSpinsAsFarAsTheFirstTime()
+    {
+        StartOutOfTheSwipingFeed();
+        var earth = Of(Earth);
+        float Flick()
+        {
+            var point = UnityEngine.Camera.main.WorldToScreenPoint(earth.position + Vector3.up * 3);
+            var (x, y) = (Mathf.RoundToInt(point.x), Mathf.RoundToInt(point.y));
+            App.Do($"press {x} {y}", "pressed");
+            foreach (var dx in new[] { 80, 160, 240 })
+            {
+                PlayerLoopRunner.RunFor(0.1f);
+                App.Do($"move {x + dx} {y}", "moved");
+            }
+            App.Do("release", "released");
+            return Turn(earth, 3);
+        }
+        var first = Flick();
+        Assert.InRange(first, 20, 360);
+        Assert.InRange(Flick(), first * 0.8f, first * 1.2f);
+    }
 }

@@ -208,10 +208,10 @@ public class MediaManager : MonoBehaviour
             UpdateWorldAdsFeed();
         }
         mediaObject.ActivateAsEmpty(pos, withAnim);
-        if (_notShowedWorldFeedAds.Count > 0)
+        if (adAndOwnerData != null || _notShowedWorldFeedAds.Count > 0)
         {
-            // An ad passed in by the caller takes priority. It is only used when the queue is not
-            // empty, so the caller's ad is ignored when the queue is empty.
+            // An ad passed in by the caller takes priority; without one, the next queued ad is
+            // used.
             adAndOwnerData ??= _notShowedWorldFeedAds.Dequeue();
             mediaObject.Initialize(adAndOwnerData);
         }

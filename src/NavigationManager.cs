@@ -28,10 +28,10 @@ public class NavigationManager : MonoBehaviour
     }
     private void OnCameraPivoted(GameObject obj)
     {
-        // When pivoting to a new object, it raises an unpivot first so at most one object is
-        // marked pivoted. The unpivot event receives the new object, not the old one.
+        // When pivoting to a new object, it raises an unpivot for the old one first so at most one
+        // object is marked pivoted.
         if (RuntimeData.PivotedObject != null)
-            OnCameraUnpivoted(obj);
+            OnCameraUnpivoted(RuntimeData.PivotedObject);
 
         RuntimeData.PivotedObject = obj;
         OnPivoted?.Invoke(obj);

@@ -176,12 +176,12 @@ public class WorldSingleAdsManager : MonoBehaviour
 
         // Positions are saved only once, so a second line-up before the reset keeps the original
         // positions.
-        if (_lastPoses.Count > 0) return;
-
-        _lastPoses.Clear();
-        foreach (var media in _medasPooler.GetActiveInstances())
+        if (_lastPoses.Count == 0)
         {
-            _lastPoses.Add((media.transform, media.transform.position));
+            foreach (var media in _medasPooler.GetActiveInstances())
+            {
+                _lastPoses.Add((media.transform, media.transform.position));
+            }
         }
 
         var media1Scale = activeMedia.GetComponent<Renderer>().bounds.size;

@@ -45,7 +45,7 @@ namespace Universe.States
             // Also leaves when the pivot object is deactivated, not only destroyed.
             if (_pivotObject == null || !_pivotObject.gameObject.activeInHierarchy)
             {
-                _cameraController.Unpivot(_pivotObject.gameObject);
+                _cameraController.Unpivot(_pivotObject == null ? null : _pivotObject.gameObject);
             }
         }
 
@@ -82,7 +82,7 @@ namespace Universe.States
             {
                 // Zooming closer than the minimum ends the pivot instead of clamping.
                 target.transform.localPosition = targetLocalPosition;
-                _cameraController.Unpivot(_pivotObject.gameObject);
+                _cameraController.Unpivot(_pivotObject == null ? null : _pivotObject.gameObject);
             }
             else
             {

@@ -31,9 +31,9 @@ public class SkyboxSphereOpacityHandler : MonoBehaviour
         // remains.
         if(currDist > _alphaDistsnceMin)
         {         
-            // Linear fade, e.g. with min 10, max 20 and default 1, a distance of 15 gives 1 - 0.5
-            // = 0.5. A default other than 1 makes the ramp reach 0 away from the maximum distance.
-            var currAlpha = currDist <= _alphaDistsnceMin ? _defaultAlpha : currDist >= _alphaDistanceMax ? 0f : _defaultAlpha - (currDist - _alphaDistsnceMin) / (_alphaDistanceMax - _alphaDistsnceMin);
+            // Linear fade from the default to 0, e.g. with min 10, max 20 and default 1, a distance
+            // of 15 gives 1 * (1 - 0.5) = 0.5.
+            var currAlpha = currDist <= _alphaDistsnceMin ? _defaultAlpha : currDist >= _alphaDistanceMax ? 0f : _defaultAlpha * (1 - (currDist - _alphaDistsnceMin) / (_alphaDistanceMax - _alphaDistsnceMin));
 
             if (_renderer == null || _renderer.material == null)
             {

@@ -93,7 +93,7 @@ public class WorldMediaEffects : MonoBehaviour
         Vector3 centerToSelf = Camera.main.transform.position - _body.transform.position;
         Vector3 centerToSelfNormal = Vector3.Project(centerToSelf, _body.forward);
         Vector3 targetBodyPos = Vector3.forward * 0.25f;
-        if (Vector3.Angle(_body.forward, centerToSelfNormal) != 0)
+        if (Vector3.Angle(_body.forward, centerToSelfNormal) > 90)
         {
             targetBodyPos = targetBodyPos * (-1);
         }

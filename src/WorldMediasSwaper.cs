@@ -427,11 +427,11 @@ public class WorldMediasSwaper : MonoBehaviour
 
         if (pos.x == 0)
         {
-            multiplier = halfSize.y / pos.y;
+            multiplier = halfSize.y / Mathf.Abs(pos.y);
         }
         else if (pos.y == 0)
         {
-            multiplier = halfSize.x / pos.x;
+            multiplier = halfSize.x / Mathf.Abs(pos.x);
         }
         else
         {

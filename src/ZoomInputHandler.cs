@@ -112,25 +112,24 @@ public class ZoomInputHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Fires on any tracked finger's movement, but always measures slots 0 and 1, so zoom follows
-    /// those two slots.
+    /// Fires on any tracked finger's movement and measures the two tracked fingers' slots.
     /// </summary>
     private void TouchDeltaPerformed(int index, InputAction.CallbackContext context)
     {
         // Make sure that this touch is active
         if (!(_activeFingers.Contains(index)) || _activeFingers.Count < 2) { return; }
 
-        // Get movement deltas of the first two touches
+        // Get movement deltas of the two tracked touches
         float delta = 0.0f;
         // ReadValue is typed as Vector2 here even though the action declares "float".
-        var touchDeltaA = _touchDelta[0].ReadValue<Vector2>();
-        var touchDeltaB = _touchDelta[1].ReadValue<Vector2>();
+        var touchDeltaA = _touchDelta[_activeFingers[0]].ReadValue<Vector2>();
+        var touchDeltaB = _touchDelta[_activeFingers[1]].ReadValue<Vector2>();
 
         // Check that touches are moving away from or towards each other
         if (Vector2.Angle(touchDeltaA, touchDeltaB) > 60f)
         {
-            var touchPosA = _touchPos[0].ReadValue<Vector2>();
-            var touchPosB = _touchPos[1].ReadValue<Vector2>();
+            var touchPosA = _touchPos[_activeFingers[0]].ReadValue<Vector2>();
+            var touchPosB = _touchPos[_activeFingers[1]].ReadValue<Vector2>();
 
             // Current spacing minus spacing one step earlier: fingers at 100 apart that were 90
             // apart give +10, spreading zooms one way, pinching the other.

@@ -37,10 +37,10 @@ namespace Universe.States
             _cameraController.movementInput.OnStarted -= EndState;
             _cameraController.lookInput.OnStarted -= EndState;
 
-            // Reverses Enter: the viewport takes the camera's world position, keeping the
-            // viewport's own rotation, and the camera returns to its local origin.
+            // Reverses Enter: the viewport takes the camera's world position and rotation, and
+            // the camera returns to its local origin.
             Vector3 pos = _cameraController.camera.transform.position;
-            Quaternion rot = _cameraController.viewport.rotation;
+            Quaternion rot = _cameraController.camera.transform.rotation;
             _cameraController.camera.transform.localPosition = Vector3.zero;
             _cameraController.camera.transform.localRotation = Quaternion.identity;
             _cameraController.viewport.SetPositionAndRotation(pos, rot);

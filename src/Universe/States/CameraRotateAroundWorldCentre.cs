@@ -11,6 +11,7 @@ namespace Universe.States
     {
         private Vector2 _direction;
         private bool _lookToCentre;
+        private Tween _lookTween;
 
         public CameraRotateAroundWorldCentre(CameraController cameraController, Vector2 dir) : base(cameraController)
         {
@@ -28,7 +29,7 @@ namespace Universe.States
             _cameraController.camera.transform.SetPositionAndRotation(pos, rot);
 
             // Orbiting is held off until the camera has turned to face the origin.
-            _cameraController.camera.transform.DOLookAt(Vector3.zero, .3f, AxisConstraint.None, _cameraController.camera.transform.up).OnComplete(() => _lookToCentre = true).Play();
+            _lookTween = _cameraController.camera.transform.DOLookAt(Vector3.zero, .3f, AxisConstraint.None, _cameraController.camera.transform.up).OnComplete(() => _lookToCentre = true).Play();
 
             _cameraController.windEffect.SetActive(false);
 
@@ -50,6 +51,7 @@ namespace Universe.States
 
         public override void Exit()
         {
+            _lookTween.Kill();
             Vector3 worldPos = _cameraController.camera.transform.position;
             Quaternion worldRot = _cameraController.camera.transform.rotation;
             _cameraController.camera.transform.localPosition = Vector3.zero;

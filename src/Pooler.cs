@@ -34,8 +34,9 @@ public class Pooler<T> : IPooler<T>, IResetable, ISerializationCallbackReceiver
         {
             instance = _usedInstances.First();
             // Calling the virtual Return also runs the MonoPooler deactivate step, which Get then
-            // undoes.
+            // undoes; the queue entry Return adds is taken off again.
             Return(instance);
+            _reservedInstances.Dequeue();
         }
 
         _usedInstances.Add(instance);

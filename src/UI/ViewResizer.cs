@@ -125,11 +125,12 @@ namespace UI
     };
 
     /// <summary>
-    /// Returns frame and image to their starting placement and turns input off; AdjustSize calls
-    /// this first.
+    /// Returns frame and image to their starting placement and turns input off, dropping a pending
+    /// grow-back; AdjustSize calls this first.
     /// </summary>
     public void Prepare()
     {
+      _viewIncreaserSequence?.Kill();
       IsResized = false;
       DisableInput();
       _resizeView.anchoredPosition = Vector2.zero;
@@ -628,7 +629,8 @@ namespace UI
     }
     private void OnTouchZoomCancel(InputAction.CallbackContext content)
     {
-      StopCoroutine(_touchZoomCoroutine);
+      if (_touchZoomCoroutine != null)
+        StopCoroutine(_touchZoomCoroutine);
       EndZooming();
     }
     private void MouseScrollZoomStart(InputAction.CallbackContext content)

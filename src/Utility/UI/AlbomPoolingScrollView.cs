@@ -74,9 +74,9 @@ namespace Utility.UI
                 AlbomMedia r = null;
                 if (media._mediaData is IImage)
                 {
-                    // Uses the other pool when its own pool has one view or fewer; this throws if
-                    // both pools are empty.
-                    if (_reservedImages.Count > 1)
+                    // Uses the other pool when its own pool is empty; this throws if both pools are
+                    // empty.
+                    if (_reservedImages.Count > 0)
                     {
                         r = _reservedImages[_reservedImages.Count - 1];
                     }
@@ -87,7 +87,7 @@ namespace Utility.UI
                 }
                 else
                 {
-                    if (_reservedVideos.Count > 1)
+                    if (_reservedVideos.Count > 0)
                     {
                         r = _reservedVideos[_reservedVideos.Count - 1];
                     }

@@ -21,12 +21,13 @@ namespace Utility.UI
         private List<Utility.ActivityChanger> _lastActiveElements = new List<Utility.ActivityChanger>();
 
         /// <summary>
-        /// Polls once per second and recalculates only when the child count changes; scrolling
-        /// alone does not trigger a recalculation here.
+        /// Calculates once at start, then polls once per second and recalculates only when the child
+        /// count changes; scrolling alone does not trigger a recalculation here.
         /// </summary>
         IEnumerator Start()
         {
             _lastChildCount = _content.transform.childCount;
+            Calculate();
             while (true)
             {
                 if (_content.transform.childCount != _lastChildCount)
@@ -41,9 +42,8 @@ namespace Utility.UI
 
         public void Calculate()
         {
-            // Measurements and indices below are taken from this object's children, not from
-            // _content.
-            if (transform.childCount == 0)
+            // Measurements and indices below are taken from _content's children.
+            if (_content.childCount == 0)
             {
                 return;
             }
@@ -71,9 +71,9 @@ namespace Utility.UI
             _lastActiveElements.Clear();
 
 
-            float singleObjectWidth = transform.GetChild(0).GetComponent<RectTransform>().rect.width;
+            float singleObjectWidth = _content.GetChild(0).GetComponent<RectTransform>().rect.width;
             // E.g. 5 children of width 100 with spacing 10 give 5*100 + 4*10 = 540.
-            float contentWidth = singleObjectWidth * transform.childCount + _spacing * (transform.childCount - 1);
+            float contentWidth = singleObjectWidth * _content.childCount + _spacing * (_content.childCount - 1);
             float viewPort = _mask.rect.width;
 
             //position aware in content relative of parent pivot
@@ -91,8 +91,8 @@ namespace Utility.UI
             int lastActiveIndex = Mathf.CeilToInt((offsetX + viewPort - offsetContent) / (singleObjectWidth + _spacing)) - 1;
 
             // Clamped so scroll positions past either end still yield valid child indices.
-            firstActiveIndex = Mathf.Clamp(firstActiveIndex,0, transform.childCount - 1);
-            lastActiveIndex = Mathf.Clamp(lastActiveIndex, 0, transform.childCount - 1);
+            firstActiveIndex = Mathf.Clamp(firstActiveIndex,0, _content.childCount - 1);
+            lastActiveIndex = Mathf.Clamp(lastActiveIndex, 0, _content.childCount - 1);
 
             Debug.Log(lastActiveIndex - firstActiveIndex);
 
@@ -100,7 +100,7 @@ namespace Utility.UI
             // Each child in range must carry an ActivityChanger, or the call throws.
             for (int i = firstActiveIndex; i <= lastActiveIndex; i++)
             {
-                var activityChanger = transform.GetChild(i).GetComponent<Utility.ActivityChanger>();
+                var activityChanger = _content.GetChild(i).GetComponent<Utility.ActivityChanger>();
                 activityChanger.Activate();
                 _lastActiveElements.Add(activityChanger);
             }

@@ -14,8 +14,8 @@ public class SystemBackHandler : MonoBehaviour
     private void Update()
     {
         // Android maps the system back button to the escape key. Keyboard.current is null when no
-        // keyboard device exists.
-        if (Keyboard.current.escapeKey.wasPressedThisFrame)
+        // keyboard device exists, and then there is no back key to read.
+        if (Keyboard.current != null && Keyboard.current.escapeKey.wasPressedThisFrame)
         {
             // Objects are disabled before others are enabled, and the event runs last, so an
             // object listed in both arrays ends up enabled.

@@ -24,12 +24,12 @@ namespace Utility.UI
         private void Update()
         {
             // The G and H keys simulate opening with a height of 600 and closing.
-            if (Keyboard.current.gKey.wasPressedThisFrame)
+            if (Keyboard.current != null && Keyboard.current.gKey.wasPressedThisFrame)
             {
                 OnKeyboardOpened(600);
             }
 
-            if (Keyboard.current.hKey.wasPressedThisFrame)
+            if (Keyboard.current != null && Keyboard.current.hKey.wasPressedThisFrame)
             {
                 OnKeyboardClosed();
             }

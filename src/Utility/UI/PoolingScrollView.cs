@@ -172,13 +172,12 @@ namespace Utility.UI
             float height = (childHeight * _content.childCount) + _spacing * (_content.childCount - 1);
             float maskHeight = _mask.rect.height;
 
-            // Measured from the bottom edge, as for horizontal layout; index 0 is therefore
-            // treated as the bottom row.
-            float contentY = _content.anchoredPosition.y - (_content.pivot.y * height);
-            float maskY = -(_mask.pivot.y * maskHeight);
+            // Measured down from the top edge, as a vertical layout puts index 0 at the top row.
+            float contentY = _content.anchoredPosition.y + ((1 - _content.pivot.y) * height);
+            float maskY = (1 - _mask.pivot.y) * maskHeight;
 
-            int minIndex = Mathf.FloorToInt((maskY - contentY) / (childHeight + _spacing));
-            int maxIndex = Mathf.CeilToInt(((maskY + maskHeight) - contentY) / (childHeight + _spacing)) - 1;
+            int minIndex = Mathf.FloorToInt((contentY - maskY) / (childHeight + _spacing));
+            int maxIndex = Mathf.CeilToInt((contentY - (maskY - maskHeight)) / (childHeight + _spacing)) - 1;
 
             minIndex = Mathf.Clamp(minIndex, 0, _content.childCount - 1);
             maxIndex = Mathf.Clamp(maxIndex, 0, _content.childCount - 1);

@@ -272,7 +272,7 @@ public static class RectTransformExtensions
     {
         //recttransform dimensions should be same as parent dimensions
         
-        var parentRecttransform = rectTransform.gameObject.GetComponentInParent<RectTransform>(); ;
+        var parentRecttransform = rectTransform.parent.GetComponentInParent<RectTransform>(); ;
         rectTransform.KeepInsideParent(parentRecttransform);
     }   
     

@@ -88,7 +88,7 @@ public static class ViewAnimator
             rectTransformDatas.AddLast((graphicRectTf, rectTransformData));
 
             // Set the graphic at the worldStartPos
-            var scaleFactor = _scaleMaxSide / Mathf.Max(graphicRectTf.rect.width, graphicRectTf.rect.height);
+            var scaleFactor = _scaleMaxSide / (Mathf.Max(graphicRectTf.rect.width, graphicRectTf.rect.height) + 1);
             graphicRectTf.localScale = new Vector3(scaleFactor, scaleFactor, scaleFactor);
             graphicRectTf.position = startWorldPos;
             graphicRectTf.localEulerAngles = new Vector3(0, 0, UnityEngine.Random.Range(-360, 360));

@@ -371,6 +371,33 @@ public class AdsTests
     }
 
     [Fact]
+    public void AMediaPickedRightAfterTheCropFrameIsNarrowedKeepsTheFrameItGets()
+    {
+        SignedInWithAds("ads10@example.com", out _, "Framed");
+        OpenMyProfile();
+        App.Click(Card(MyAds, "Framed").TrimEnd('/'));
+        App.RunUntil(() => App.Shown(Viewer + "_editButton"));
+        PlayerLoopRunner.RunFor(1);
+        App.Click(Viewer + "_editButton");
+        const string editor = Profile + "_adMaker/_mediaUploader/";
+        const string frame = editor + "_viewResizer/_areaView/_resizeView";
+        App.RunUntil(() => App.Shown(editor) && App.Text(editor + "_uploadedMediasCount") == "2/15");
+        PlayerLoopRunner.RunFor(0.5f);
+        var image = Player.Commands.Find(editor + "_albomPoolingView/_mask/_content").GetComponentsInChildren<UI.AlbomMediaSeter>().First(row => row._mediaData is IImage);
+        App.Click(editor + "_albomPoolingView/_mask/_content/" + image.name);
+        PlayerLoopRunner.RunFor(0.5f);
+
+        // The wide picture's frame narrowed from the left would grow back a second later.
+        App.Do("drag " + frame + "/_leftDrag 200", "dragged");
+        App.Do("pick " + Media()[1], "picked 1");
+        App.Click(editor + "_viewResizer/_uploadingButtons/_uploadingButton");
+        App.RunUntil(() => App.Text(editor + "_uploadedMediasCount") == "3/15");
+        var picked = Player.Commands.Show(frame);
+        PlayerLoopRunner.RunFor(2);
+        Assert.Equal(picked, Player.Commands.Show(frame));
+    }
+
+    [Fact]
     public void DraggingTheVideoSliderScrubsTheVideo()
     {
         SignedInWithAds("ads-slider@example.com", out _, "Clip");

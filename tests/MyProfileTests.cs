@@ -256,6 +256,25 @@ public class MyProfileTests
     }
 
     [Fact]
+    public void OnAPhoneWithNoKeyboardDeviceThePhoneNumberFieldStillRisesOverTheKeyboard()
+    {
+        OpenMyProfile(_server, "olga@myprofile.example.com");
+        var current = typeof(UnityEngine.InputSystem.Keyboard).GetProperty("current");
+        var keyboard = current.GetValue(null);
+        current.SetValue(null, null);
+        try
+        {
+            App.Do("click " + First + "_phoneNumber", "selected");
+            PlayerLoopRunner.RunFor(0.2f);
+            Assert.StartsWith("_keyboardInput on screen from (490.00, 768.00) to (590.00, 868.00)", Player.Commands.Show(First + "_keyboardInput"));
+        }
+        finally
+        {
+            current.SetValue(null, keyboard);
+        }
+    }
+
+    [Fact]
     public void MyVideoPausesWhenAnotherUsersProfileOpensOverMyPage()
     {
         var otto = (int)Me(_server, App.SignedIn(_server, "otto@myprofile.example.com").AuthData.Token)["id"];

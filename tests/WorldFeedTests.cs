@@ -424,6 +424,26 @@ public class WorldFeedTests
     }
 
     [Fact]
+    public void ARefillWithEveryPanelInUseLeavesEachPanelOnceInThePool()
+    {
+        foreach (var seller in new[] { "many1@example.com", "many2@example.com", "many3@example.com" })
+            MakeAds(_server, seller);
+        App.Start(firstRunInProcess: true);
+        var ads = Object.FindObjectOfType<WorldSingleAdsManager>();
+        string Ids() => string.Join(",", ads.GetComponentsInChildren<WorldSingleMediaObjectController>().Select(p => p.AdAndOwnerData?.adAlbomData.id));
+        App.RunUntil(() => ads.GetComponentsInChildren<WorldSingleMediaObjectController>().Count(p => p.AdAndOwnerData != null) == 3);
+        var first = Ids();
+
+        // A cycle later the server has more ads than the three panels: the refill takes panels in use.
+        var (step, sleep) = (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs);
+        (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs) = (Time.maximumDeltaTime, 0);
+        PlayerLoopRunner.RunFor(61);
+        (PlayerLoopRunner.FixedStep, PlayerLoopRunner.FixedStepSleepMs) = (step, sleep);
+        App.RunUntil(() => Ids() != first);
+        Assert.Equal(3, ads.Medias.Cast<object>().Count());
+    }
+
+    [Fact]
     public void APanelsBodySlidesTowardTheCameraComingIntoItAndAFastSpinGrowsItsDrop()
     {
         MakeAds(_server, "spun@example.com");

@@ -36,7 +36,7 @@ public class AppInitializer : MonoBehaviour
     private bool _isRemote;
     private bool _isChecked;
 
-    private Vector3 __loadingVPDefaultPos;
+    private Vector3 _loadingVPDefaultPos;
     private static bool _isInitialized;
 
     #region Initialize
@@ -54,7 +54,7 @@ public class AppInitializer : MonoBehaviour
             MobileInput.Init();
         }
 
-        __loadingVPDefaultPos = _loadingVP.transform.position;
+        _loadingVPDefaultPos = _loadingVP.transform.position;
         // The canvas and loading video survive the Single-mode scene load so the intro can keep
         // playing over it.
         DontDestroyOnLoad(gameObject);
@@ -223,7 +223,7 @@ public class AppInitializer : MonoBehaviour
         {
             if (_isAnimationWaiting || _isRemote)
             {
-                _loadingVP.transform.position = __loadingVPDefaultPos;
+                _loadingVP.transform.position = _loadingVPDefaultPos;
 
                 float handleProgress = handle.PercentComplete;
 

@@ -70,11 +70,11 @@ public class AppInitializer : MonoBehaviour
 
         // When the screen is narrower than the video rect, the rect is scaled up to fill. Example:
         // 9:16 screen (0.5625) and 16:9 rect (1.778) gives scale 3.16.
-        float videoDerector = (float)Screen.width / (float)Screen.height;
-        float videoPlayerDerector = _animationRectTf.rect.width / _animationRectTf.rect.height;
-        if (videoDerector < videoPlayerDerector)
+        float screenAspect = (float)Screen.width / Screen.height;
+        float videoRectAspect = _animationRectTf.rect.width / _animationRectTf.rect.height;
+        if (screenAspect < videoRectAspect)
         {
-            _animationRectTf.localScale = Vector3.one * (videoPlayerDerector / videoDerector);
+            _animationRectTf.localScale = Vector3.one * (videoRectAspect / screenAspect);
         }
 
         _loadingVP.transform.position = new Vector3(0f, 4000f, 0f); //If invisible, prepare is not working.

@@ -488,7 +488,7 @@ public class RequestManager
 	/// </summary>
 	public static void DownloadTexture(MonoBehaviour monoBehaviour, string url, UnityAction<Texture2D> onSuccess, bool retryIfNoConnection = true)
 	{
-		IEnumerator Temp()
+		IEnumerator Download()
 		{
 			// The owner may have been destroyed by the time a retry begins; Unity's null check
 			// then stops the chain.
@@ -501,9 +501,9 @@ public class RequestManager
 			if (request.result == UnityWebRequest.Result.Success)
 				onSuccess?.Invoke(DownloadHandlerTexture.GetContent(request));
 			else if (retryIfNoConnection && request.result == UnityWebRequest.Result.ConnectionError)
-				monoBehaviour.StartCoroutine(Temp());
+				monoBehaviour.StartCoroutine(Download());
 		}
 
-		monoBehaviour.StartCoroutine(Temp());
+		monoBehaviour.StartCoroutine(Download());
 	}
 }

@@ -401,7 +401,7 @@ public class RequestManager
 			new KeyValuePair<string, string>("adId",id.ToString())
 		});
 		UserSimpleRequest<string> request =
-			new(_getRejectedAdMessageURL, onSuccess, (a,b) => { Debug.Log(b); onError?.Invoke(a, b); }, postArgs);
+			new(_getRejectedAdMessageURL, onSuccess, (code, message) => { Debug.Log(message); onError?.Invoke(code, message); }, postArgs);
 		request.Post();
 	}
 

@@ -67,7 +67,7 @@ namespace Request
                         // fields go up. Video content is never resent as an edit.
                         if (image.GetTexture() != null)
                         {
-                            var imageContent = new ByteArrayContent(((IImage)item).GetTexture().EncodeToJPG());
+                            var imageContent = new ByteArrayContent(image.GetTexture().EncodeToJPG());
                             content.Add(imageContent, $"editedFiles[{item.id}]", $"{Path.GetFileNameWithoutExtension(path)}.jpg");
                         }
                     }

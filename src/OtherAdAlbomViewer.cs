@@ -15,7 +15,7 @@ public class OtherAdAlbomViewer : AdAlbomViewer
 
         AdAndOwnerData adAndOwner = new()
         {
-            profileShortData = RuntimeData.CurrentProfileData.GetSharData(),
+            profileShortData = RuntimeData.CurrentProfileData.GetShortData(),
             adAlbomData = AlbomData as AdAlbomData
         };
 

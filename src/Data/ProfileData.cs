@@ -45,7 +45,7 @@ namespace Data
         /// <summary>
         /// Short form that shares the same mainMedia instance.
         /// </summary>
-        public ProfileShortData GetSharData()
+        public ProfileShortData GetShortData()
         {
             return new ProfileShortData()
             {

@@ -56,11 +56,11 @@ public class CountriesSearchingView : LocalSearchingView
     protected override void OnItemChoosingHandler(TextHandler textHandler)
     {
         // All items here are created as CountryItem, so the cast does not produce null.
-        var text = textHandler as CountryItem;
+        var countryItem = textHandler as CountryItem;
 
         // This class's two-argument event is raised first, then the base raises its name-only
         // event and may disable the view.
-        OnItemChoosed?.Invoke(text.GetText(), text.Code);
+        OnItemChoosed?.Invoke(countryItem.GetText(), countryItem.Code);
 
         base.OnItemChoosingHandler(textHandler);
     }

@@ -21,10 +21,10 @@ public class TextFieldsSearchingView : LocalSearchingView
 
         foreach (var text in textList)
         {
-            var country = Object.Instantiate(_itemPrefab.gameObject, _content).GetComponent<TextHandler>();
-            country.SetText(text);
-            country.OnSelected += OnItemChoosingHandler;
-            _items.Add(country);
+            var item = Object.Instantiate(_itemPrefab.gameObject, _content).GetComponent<TextHandler>();
+            item.SetText(text);
+            item.OnSelected += OnItemChoosingHandler;
+            _items.Add(item);
         }
     }
 

@@ -68,20 +68,20 @@ public class OtherProfileFirstViewController : MonoBehaviour
 		
 		// Both views are looked up including inactive ones, because one of them is normally
 		// disabled from the previous call.
-		var view1 = _profileMainMediaView.GetComponentInChildren<UI.AlbomImage>(true);
-		var view2 = _profileMainMediaView.GetComponentInChildren<UI.AlbomVideo>(true);
+		var imageView = _profileMainMediaView.GetComponentInChildren<UI.AlbomImage>(true);
+		var videoView = _profileMainMediaView.GetComponentInChildren<UI.AlbomVideo>(true);
 
 		UI.AlbomMedia view;
 		// Anything that is not an IImage is treated as a video.
 		if(mediadata is IImage)
 		{
-            view2.gameObject.SetActive(false);
-            view = view1;
+            videoView.gameObject.SetActive(false);
+            view = imageView;
         }
 		else 
 		{
-            view1.gameObject.SetActive(false);
-            view = view2;
+            imageView.gameObject.SetActive(false);
+            view = videoView;
         }
         view.gameObject.SetActive(true);
         view.Initialize(mediadata);

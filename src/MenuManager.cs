@@ -88,7 +88,6 @@ public class MenuManager : MonoBehaviour
             // Captured once at open time, so the close animation targets where the button was
             // then, even if the layout moves later.
             var buttonLocalPos = posReference.CentrePos(true);
-            var buttonWorldPos = posReference.position;
 
             var releaser = instance.GetComponent<AddressableReleaser>();
 
@@ -127,8 +126,6 @@ public class MenuManager : MonoBehaviour
             var buttonLocalPos = openerButton != null
                 ? openerButton.CentrePos(true)
                 : posReference.CentrePos();
-
-            var buttonWorldPos = posReference.position;
 
             var releaser = instance.GetComponent<AddressableReleaser>();
 

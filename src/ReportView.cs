@@ -125,9 +125,9 @@ public class ReportView : MonoBehaviour
             CloseView();
             _submitCallback?.Invoke();
         }, 
-        (_, m) =>
+        (_, message) =>
         {
-            Debug.Log(m);
+            Debug.Log(message);
             PopUpManager.Instance.HideLoading(LoadingType.Simple);
             PopUpManager.Instance.ShowDisappearingPopUpPrefab(Scriptables.Messages.Instance.SomethingWentWrong, null, 2f);
         });

@@ -95,7 +95,7 @@ public class AlbomViewer : MonoBehaviour, IPreparable, IBeginDragHandler, IDragH
         // 2 extra dots.
         for (int i = 1; i < albomData.Count; i++)
         {
-            GameObject pointObj = Instantiate(_pointPrefab, _selectedPoint.parent);
+            Instantiate(_pointPrefab, _selectedPoint.parent);
         }
 
         SetIndex(_currentMediaIndex);

@@ -23,8 +23,7 @@ public class Karma : MonoBehaviour
     {
         // A copy of the material, so the shader values set below affect only this bar, not others
         // sharing the asset.
-        var material = new Material(_line.material);
-        _line.material = material;
+        _line.material = new Material(_line.material);
     }
 
     private void OnDestroy()

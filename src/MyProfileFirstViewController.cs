@@ -292,13 +292,13 @@ public class MyProfileFirstViewController : MonoBehaviour
         _email.text = RuntimeData.MyProfileData.email;
         _phoneNumber.text = RuntimeData.MyProfileData.phoneNumber;
 
-        // Despite its name, this pattern matches phone-like usernames: an optional +, digits,
-        // optional brackets, dashes, dots and spaces, ending in a digit. Any username that does
-        // not match is treated as an email.
-        string emailPattern = @"^\+?(\d[\d-. ]+)?(\([\d-. ]+\))?[\d-. ]+\d$";
+        // This pattern matches phone-like usernames: an optional +, digits, optional brackets,
+        // dashes, dots and spaces, ending in a digit. Any username that does not match is treated
+        // as an email.
+        string phonePattern = @"^\+?(\d[\d-. ]+)?(\([\d-. ]+\))?[\d-. ]+\d$";
 
         //phone
-        if (System.Text.RegularExpressions.Regex.IsMatch(RuntimeData.MyProfileData.AuthData.Username, emailPattern))
+        if (System.Text.RegularExpressions.Regex.IsMatch(RuntimeData.MyProfileData.AuthData.Username, phonePattern))
         {
             _phoneNumber.interactable = false;
             _phoneNumber.text = RuntimeData.MyProfileData.AuthData.Username;

@@ -409,7 +409,7 @@ public class MyProfileFirstViewController : MonoBehaviour
         Tween moveButton = null;
         Tween moveContent = null;
         Tween resize = null;
-        Tween moveContenttwo = null;
+        Tween moveContentBack = null;
 
         if (_isBottomViewOpened)
         {
@@ -428,7 +428,7 @@ public class MyProfileFirstViewController : MonoBehaviour
             move = _bottomView.DOAnchorPosY(_bottomViewOpenY, _animationDuration);
             moveButton = _bottomViewButton.GetComponent<RectTransform>().DOAnchorPosY(_bottomViewButtonOpenY, _animationDuration);
             resize = _settingsView.DOSizeDelta(new Vector2(_mediasView.sizeDelta.x, _settingsViewClosedHeight), _animationDuration);
-            moveContenttwo = _settingsContentView.DOAnchorPosY(0.0f, _animationDuration);
+            moveContentBack = _settingsContentView.DOAnchorPosY(0.0f, _animationDuration);
         }
 
         PopUpManager.Instance.DisableUiInput();
@@ -444,9 +444,9 @@ public class MyProfileFirstViewController : MonoBehaviour
             sequence.Join(moveContent);
         }
 
-        if (moveContenttwo != null)
+        if (moveContentBack != null)
         {
-            sequence.Join(moveContenttwo);
+            sequence.Join(moveContentBack);
         }
 
         sequence.onComplete += () =>

@@ -288,11 +288,11 @@ public class AdMaker : PostMaker
             return;
         }
         SetWaitingToUpload();
-        MyAdAlbomData albomJson = _albomViewer.AlbomData as MyAdAlbomData;
-        RequestManager.PostAdAlbom(albomJson, (advertisementID) =>
+        MyAdAlbomData albom = _albomViewer.AlbomData as MyAdAlbomData;
+        RequestManager.PostAdAlbom(albom, (advertisementID) =>
         {
             // Added to the profile list only after the server accepts it.
-            RuntimeData.MyProfileData.advertisements.Add(albomJson);
+            RuntimeData.MyProfileData.advertisements.Add(albom);
             SetUploadSuccess();
             MemoryCleaner.Instance.MixedClean(true);
         },
@@ -301,7 +301,7 @@ public class AdMaker : PostMaker
             SetUploadError(errorCode, errorMessage);
             MemoryCleaner.Instance.MixedClean(true);
         });
-        new Advertisement(albomJson);
+        new Advertisement(albom);
         _minimizer.Minimize();
     }
 

@@ -239,9 +239,9 @@ public class PersonalPostMaker : PostMaker
             // changed ones are sent as partial objects that carry only the altered fields.
             foreach (var oldMedia in _editingAlbom.medias)
             {
-                var exitedMedia = _albomMediasOrdered.FirstOrDefault(media => media.id == oldMedia.id);
+                var existingMedia = _albomMediasOrdered.FirstOrDefault(media => media.id == oldMedia.id);
 
-                if (exitedMedia == null)
+                if (existingMedia == null)
                 {
                     deletedMediaIds.Add(oldMedia.id);
                     continue;
@@ -249,28 +249,28 @@ public class PersonalPostMaker : PostMaker
 
                 Data.PersonalMediaData alteredMedia = null;
 
-                if (exitedMedia is IImage)
+                if (existingMedia is IImage)
                 {
                     // An image counts as changed only if its texture size differs, e.g. after a
                     // crop; same-size pixel edits are not detected.
-                    if ((exitedMedia as IImage).GetTexture().width != (oldMedia as IImage).GetTexture().width || (exitedMedia as IImage).GetTexture().height != (oldMedia as IImage).GetTexture().height)
+                    if ((existingMedia as IImage).GetTexture().width != (oldMedia as IImage).GetTexture().width || (existingMedia as IImage).GetTexture().height != (oldMedia as IImage).GetTexture().height)
                     {
                         alteredMedia = new Data.PersonalImageData();
-                        (alteredMedia as IImage).SetTexture((exitedMedia as IImage).GetTexture());
+                        (alteredMedia as IImage).SetTexture((existingMedia as IImage).GetTexture());
                     }
                 }
 
-                if ((exitedMedia as Data.PersonalMediaData).title != (oldMedia as Data.PersonalMediaData).title || (exitedMedia as Data.PersonalMediaData).description != (oldMedia as Data.PersonalMediaData).description)
+                if ((existingMedia as Data.PersonalMediaData).title != (oldMedia as Data.PersonalMediaData).title || (existingMedia as Data.PersonalMediaData).description != (oldMedia as Data.PersonalMediaData).description)
                 {
                     if (alteredMedia == null)
                     {
                         // A media with only text changes gets a fresh object of the same kind, so
                         // the update carries the title and description without the texture.
-                        alteredMedia = !(exitedMedia is IImage) ? new Data.PersonalVideoData() : new Data.PersonalImageData();
+                        alteredMedia = !(existingMedia is IImage) ? new Data.PersonalVideoData() : new Data.PersonalImageData();
                     }
 
-                    alteredMedia.title = (exitedMedia as Data.PersonalMediaData).title;
-                    alteredMedia.description = (exitedMedia as Data.PersonalMediaData).description;
+                    alteredMedia.title = (existingMedia as Data.PersonalMediaData).title;
+                    alteredMedia.description = (existingMedia as Data.PersonalMediaData).description;
                 }
 
                 if (alteredMedia != null)

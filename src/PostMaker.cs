@@ -28,7 +28,7 @@ public abstract class PostMaker : MonoBehaviour, IPreparable
     protected Dictionary<MediaData, AlbomMediaSeter>        _albomMedias;
     protected List<MediaData>                               _albomMediasOrdered;
 
-    protected MediaData __selectedMediaData;
+    protected MediaData _selectedMediaData;
 
     #region Unity Methods
     protected virtual void OnEnable()
@@ -193,12 +193,12 @@ public abstract class PostMaker : MonoBehaviour, IPreparable
     #region Propeties
     protected MediaData SelectedMediaData
     {
-        get { return __selectedMediaData; }
+        get { return _selectedMediaData; }
         // The setter also highlights the media in the scroll view, so assignments change the UI.
         set 
         {
-            __selectedMediaData = value;
-            _albomPoolingView.MakeSelected(__selectedMediaData);
+            _selectedMediaData = value;
+            _albomPoolingView.MakeSelected(_selectedMediaData);
         }
     }
 

@@ -73,7 +73,7 @@ namespace UI
                 float width = rect.width - _paddingLeft - _paddingRight;
                 // Item height is 1.5 times its width, a 2:3 portrait cell. Example: a 1080 wide
                 // rect minus 50 and 50 padding gives width 980 and height 1470.
-                float ThreeQuartersHeight = (width / 2) * 3;
+                float itemHeight = (width / 2) * 3;
                 float x = 0;
 
                 // Scale maps the prefab's own width onto the computed column width, so the
@@ -89,7 +89,7 @@ namespace UI
 
                     // Anchors are top-center, so y is the item's center: padding plus half a cell,
                     // then whole cells and spacing for earlier rows.
-                    float y = -_paddingTop - (index + .5f) * ThreeQuartersHeight - _spacingOneColumn.y * index;
+                    float y = -_paddingTop - (index + .5f) * itemHeight - _spacingOneColumn.y * index;
 
                     child.anchoredPosition = new Vector3(x, y);
                     child.localScale = scale;
@@ -97,7 +97,7 @@ namespace UI
 
                 // With zero children this still subtracts one spacing, giving padding minus
                 // spacing.
-                float height = _paddingTop + _paddingBottom + _content.childCount * ThreeQuartersHeight +
+                float height = _paddingTop + _paddingBottom + _content.childCount * itemHeight +
                                (_content.childCount - 1) * _spacingOneColumn.y;
                 _content.sizeDelta = new Vector2(_content.sizeDelta.x, height);
             }
@@ -105,7 +105,7 @@ namespace UI
             {
                 var rect = (transform as RectTransform).rect;
                 float width = (rect.width - _paddingLeft - _paddingRight - _spacingTwoColumn.x) / 2;
-                float threeQuartersHeight = (width / 2) * 3;
+                float itemHeight = (width / 2) * 3;
                 Vector2 scale = Vector3.one * (width / (_albomPreviewerPrefab.transform as RectTransform).rect.size.x);
 
                 for (var index = 0; index < _content.childCount; index++)
@@ -119,7 +119,7 @@ namespace UI
                     // cell plus half the gap from center.
                     float x = index % 2 == 0 ? -(width + _spacingTwoColumn.x) / 2 : (width + _spacingTwoColumn.x) / 2;
                     // Two-column layout starts 50 units higher than the one-column padding.
-                    float y = -(_paddingTop - 50) - (index / 2 + .5f) * threeQuartersHeight -
+                    float y = -(_paddingTop - 50) - (index / 2 + .5f) * itemHeight -
                               _spacingTwoColumn.y * (index / 2);
 
                     child.anchoredPosition = new Vector3(x, y);
@@ -130,7 +130,7 @@ namespace UI
                 // items give 3 rows and 2 gaps.
                 float height = _paddingTop - 50
                                + _paddingBottom
-                               + (_content.childCount + 1) / 2 * threeQuartersHeight
+                               + (_content.childCount + 1) / 2 * itemHeight
                                + ((_content.childCount + 1) / 2 - 1) * _spacingTwoColumn.y;
                 _content.sizeDelta = new Vector2(_content.sizeDelta.x, height);
             }

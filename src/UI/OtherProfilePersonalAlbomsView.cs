@@ -51,8 +51,8 @@ namespace UI
             // Cell size is read from the rect at Awake, so it does not follow later resizes.
             float width = (GetComponent<RectTransform>().rect.width - _grid.spacing.x) / 2;
             // Same 2:3 cell ratio as the ad grids: height is 1.5 times width.
-            float threeQuartersHeight = (width / 2) * 3;
-            _albomViewSize = new Vector2(width, threeQuartersHeight);
+            float height = (width / 2) * 3;
+            _albomViewSize = new Vector2(width, height);
             _grid.cellSize = _albomViewSize;
         }
 

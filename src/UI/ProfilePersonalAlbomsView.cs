@@ -93,8 +93,8 @@ namespace UI
         {
             // Cell size is fixed from the rect width at Awake: two columns with one spacing gap.
             float width = (GetComponent<RectTransform>().rect.width - _grid.spacing.x) / 2;
-            float threeQuartersHeight = (width / 2) * 3;
-            _albomViewSize = new Vector2(width, threeQuartersHeight);
+            float height = (width / 2) * 3;
+            _albomViewSize = new Vector2(width, height);
             _grid.cellSize = _albomViewSize;
         }
 

@@ -23,7 +23,7 @@ namespace UI
         /// Count of outstanding DisableUiInput calls. The blocker stays up until every one is
         /// matched by EnableUiInput.
         /// </summary>
-        int _uiImputContition = 0;
+        int _uiInputDisableCount = 0;
 
         private void Awake()
         {
@@ -39,18 +39,18 @@ namespace UI
         public void DisableUiInput()
         {
             _uiInputDisabler.SetActive(true);
-            _uiImputContition++;
+            _uiInputDisableCount++;
         }
 
         public void EnableUiInput()
         {
-            _uiImputContition--;
+            _uiInputDisableCount--;
             // An extra enable is clamped at zero, so it cannot bank credit that would cancel a
             // later disable.
-            if (_uiImputContition < 0)
-                _uiImputContition = 0;
+            if (_uiInputDisableCount < 0)
+                _uiInputDisableCount = 0;
 
-            if (_uiImputContition == 0)
+            if (_uiInputDisableCount == 0)
                 _uiInputDisabler.SetActive(false);
         }
 
@@ -71,7 +71,7 @@ namespace UI
         }
 
         /// <summary>
-        /// The input disabler shown here is separate from the _uiImputContition counter.
+        /// The input disabler shown here is separate from the _uiInputDisableCount counter.
         /// HideLoading turns off both disabler kinds regardless of which one was shown.
         /// </summary>
         public void ShowLoading(Transform parent = null,

@@ -495,13 +495,13 @@ namespace UI
 
       // If the image would be smaller than the frame on either axis, it is scaled back up until it
       // covers the frame.
-      float magicNumber = Mathf.Max(
+      float coverScale = Mathf.Max(
         _resizeView.sizeDelta.x / resultImageSize.x,
         _resizeView.sizeDelta.y / resultImageSize.y);
 
-      if (magicNumber > 1)
+      if (coverScale > 1)
       {
-        resultImageSize *= magicNumber;
+        resultImageSize *= coverScale;
       }
 
       _imageView.sizeDelta = resultImageSize;

@@ -65,8 +65,7 @@ namespace UI
         {
             _myAdAlbomData = myAdAlbomData;
 
-            global::AdStatus adStatus = myAdAlbomData.status;
-            SetStatus(adStatus);
+            SetStatus(myAdAlbomData.status);
         }
 
         public void SetStatus(global::AdStatus statusId)

@@ -21,9 +21,7 @@ namespace UI
             // Assumes the data is MyAdAlbomData; any other AdAlbomData throws here.
             _viewsShower.SetCount((_albomData as MyAdAlbomData).views);
 
-            MyAdAlbomData md = _albomData as MyAdAlbomData;
-
-            _adStatus.Initialize(md);
+            _adStatus.Initialize(_albomData as MyAdAlbomData);
         }
     }
 }

@@ -147,11 +147,11 @@ namespace UI
             {
                 PopUpManager.Instance.ShowLoading();
                 RequestManager.ReadvertiseAd(_myAdAlbomData.id, dur,
-                    (DateTime expendData) =>
+                    (DateTime expendDate) =>
                     {
                         // Local data changes only after the server confirms, using the returned
                         // expiry date.
-                        _myAdAlbomData.expendDate = expendData;
+                        _myAdAlbomData.expendDate = expendDate;
                         _myAdAlbomData.duration = dur;
 
                         SetStatusActive();
@@ -172,9 +172,9 @@ namespace UI
             {
                 PopUpManager.Instance.ShowLoading();
                 RequestManager.ActivateAd(_myAdAlbomData.id, dur,
-                    (DateTime expendData) =>
+                    (DateTime expendDate) =>
                     {
-                        _myAdAlbomData.expendDate = expendData;
+                        _myAdAlbomData.expendDate = expendDate;
                         _myAdAlbomData.duration = dur;
 
                         SetStatusActive();

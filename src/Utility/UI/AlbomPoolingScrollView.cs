@@ -32,11 +32,11 @@ namespace Utility.UI
         {
             // New media is placed first among the content's children, so index 0 is always the
             // newest item.
-            AlbomMediaSeter p = Instantiate(_emptyMediaPrefab.gameObject, _content).GetComponent<AlbomMediaSeter>();
-            p._mediaData = mediaData;
-            p.transform.SetSiblingIndex(0);
-            _items.Add(mediaData, p.transform);
-            return p;
+            AlbomMediaSeter mediaSeter = Instantiate(_emptyMediaPrefab.gameObject, _content).GetComponent<AlbomMediaSeter>();
+            mediaSeter._mediaData = mediaData;
+            mediaSeter.transform.SetSiblingIndex(0);
+            _items.Add(mediaData, mediaSeter.transform);
+            return mediaSeter;
         }
 
         public virtual void DeleteMedia(AlbomMediaSeter media)
@@ -71,36 +71,36 @@ namespace Utility.UI
             else
             {
                 MediaData aux;
-                AlbomMedia r = null;
+                AlbomMedia spareMedia = null;
                 if (media._mediaData is IImage)
                 {
                     // Uses the other pool when its own pool is empty; this throws if both pools are
                     // empty.
                     if (_reservedImages.Count > 0)
                     {
-                        r = _reservedImages[_reservedImages.Count - 1];
+                        spareMedia = _reservedImages[_reservedImages.Count - 1];
                     }
                     else
                     {
-                        r = _reservedVideos[_reservedVideos.Count - 1];
+                        spareMedia = _reservedVideos[_reservedVideos.Count - 1];
                     }
                 }
                 else
                 {
                     if (_reservedVideos.Count > 0)
                     {
-                        r = _reservedVideos[_reservedVideos.Count - 1];
+                        spareMedia = _reservedVideos[_reservedVideos.Count - 1];
                     }
                     else
                     {
-                        r = _reservedImages[_reservedImages.Count - 1];
+                        spareMedia = _reservedImages[_reservedImages.Count - 1];
                     }
                 }
 
-                aux = r.mediaData;
-                r.mediaData = media._mediaData;
-                r.OnSelected();
-                r.mediaData = aux;
+                aux = spareMedia.mediaData;
+                spareMedia.mediaData = media._mediaData;
+                spareMedia.OnSelected();
+                spareMedia.mediaData = aux;
             }
         }
 

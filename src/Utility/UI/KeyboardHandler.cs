@@ -76,8 +76,7 @@ namespace Utility.UI
                     // The keyboard height in pixels is the screen height minus the visible frame
                     // height.
                     float height = Screen.height - rect.Call<int>("height");
-                    Rect r = _canvas.rect;
-                    float canvasHeight = r.height;
+                    float canvasHeight = _canvas.rect.height;
                     // Converts pixels to canvas units. For example, 800 px on a 2400 px screen
                     // with a 1920-unit canvas gives 640.
                     return canvasHeight * height / Screen.height;

@@ -85,11 +85,11 @@ namespace Utility.UI
         /// When the selected count reaches the total, the toolbar switches to showing "unselect
         /// all"; any deselect switches it back to "select all".
         /// </summary>
-        protected virtual void OnObjectSelected(T obj, bool value)
+        protected virtual void OnObjectSelected(T item, bool value)
         {
             if (value)
             {
-                _selectedObjects.Add(obj);
+                _selectedObjects.Add(item);
                 _selectedObjectsCount++;
                 if (_selectedObjectsCount == _objectsCount)
                 {
@@ -98,7 +98,7 @@ namespace Utility.UI
             }
             else
             {
-                _selectedObjects.Remove(obj);
+                _selectedObjects.Remove(item);
                 _selectedObjectsCount--;
                 OnUndoAllObjectsSelect();
             }

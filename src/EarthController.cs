@@ -12,7 +12,7 @@ public class EarthController : PlanetController
 {
     public static event Action<EarthController> OnClicked;
     [SerializeField] private int count;
-    [SerializeField] private D[] data;
+    [SerializeField] private RingData[] data;
 
     [Header("Rendering")]
     [SerializeField] private Material _outlineMaterial;
@@ -63,7 +63,7 @@ public class EarthController : PlanetController
 }
 
 [Serializable]
-public class D
+public class RingData
 {
     public float angle;
     public float count;

@@ -9,7 +9,7 @@ public static class MyMath
     /// First a ring of pointsCount points on the equator, then for each data entry two rings at
     /// plus and minus angle. centerPos is not applied.
     /// </summary>
-    public static List<Vector3> GetPointOnSphereSurface(int pointsCount, Vector3 centerPos = new Vector3(), float radius = 0.5f, D[] data = null)
+    public static List<Vector3> GetPointOnSphereSurface(int pointsCount, Vector3 centerPos = new Vector3(), float radius = 0.5f, RingData[] data = null)
     {
         var points = new List<Vector3>();
         

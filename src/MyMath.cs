@@ -128,12 +128,12 @@ public static class MyMath
         float horizontalAngle = Camera.VerticalToHorizontalFieldOfView(verticalAngle, mainCam.aspect);
 
         // Calculate a random angle within the frustum
-        var horAngleDegree = UnityEngine.Random.Range(-verticalAngle / 2, verticalAngle / 2);
-        var vertAngleDegree = UnityEngine.Random.Range(-horizontalAngle / 2, horizontalAngle / 2);
+        var vertAngleDegree = UnityEngine.Random.Range(-verticalAngle / 2, verticalAngle / 2);
+        var horAngleDegree = UnityEngine.Random.Range(-horizontalAngle / 2, horizontalAngle / 2);
 
         // Rotate the forward vector by the random angle
         var forward = mainCam.transform.forward;
-        forward = Quaternion.Euler(horAngleDegree, vertAngleDegree, 0) * forward;
+        forward = Quaternion.Euler(vertAngleDegree, horAngleDegree, 0) * forward;
 
         // Scale the direction vector by the desired distance from the camera
         var pos = mainCam.transform.position + forward * distance;

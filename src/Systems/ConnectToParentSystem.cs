@@ -61,14 +61,14 @@ namespace Systems
             void SetChildren(in Unity.Entities.Entity entity, bool requireToKeepActive)
             {
                 // This is the state passed down to the children, not this entity's own state.
-                bool hasChildren = requireToKeepActive;
+                bool keepChildrenActive = requireToKeepActive;
                 if (requireToKeepActive)
                 {
                     if (disabledAccessor.HasComponent(entity))
                     {
                         if (keepDisabledSelfAccessor.HasComponent(entity))
                         {
-                            hasChildren = false;
+                            keepChildrenActive = false;
                         }
                         else
                         {
@@ -93,7 +93,7 @@ namespace Systems
                     var childsValues = childsAccessor[entity];
                     foreach (var child in childsValues)
                     {
-                        SetChildren(in child.Value, hasChildren);
+                        SetChildren(in child.Value, keepChildrenActive);
                     }
                 }
             }

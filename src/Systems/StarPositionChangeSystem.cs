@@ -20,7 +20,7 @@ namespace Systems
         /// </summary>
         private EntityQuery _starsQuery;
 
-        private ComponentLookup<LocalTransform> _localToWordsAccessor;
+        private ComponentLookup<LocalTransform> _localTransformsAccessor;
 
         /// <summary>
         /// These are parallel lists: index i holds an entity and the position it returns to.
@@ -40,12 +40,12 @@ namespace Systems
                 .WithNone<Disabled, Movable>()
                 .Build(ref state);
 
-            _localToWordsAccessor = state.GetComponentLookup<LocalTransform>();
+            _localTransformsAccessor = state.GetComponentLookup<LocalTransform>();
         }
 
         public void OnUpdate(ref SystemState state)
         {
-            _localToWordsAccessor.Update(ref state);        
+            _localTransformsAccessor.Update(ref state);        
 
             // Waits for jobs that touch the queried stars, so transforms can be read and written
             // here on the main thread.
@@ -108,7 +108,7 @@ namespace Systems
                 Entity entity = entities[i];
 
                 float3 randomPos = new float3();
-                if (_localToWordsAccessor.HasComponent(entity))
+                if (_localTransformsAccessor.HasComponent(entity))
                 {
                     randomPos = new float3();
 
@@ -135,13 +135,13 @@ namespace Systems
                         randomPos = new float3(x, y, z);
                     }
 
-                    LocalTransform prevLocalToWord = _localToWordsAccessor[entity];
+                    LocalTransform localTransform = _localTransformsAccessor[entity];
                     // The old position is saved before the write so Reset can restore it.
                     _selectedEntities.Add(entity);
-                    _originalPositions.Add(prevLocalToWord.Position);
+                    _originalPositions.Add(localTransform.Position);
 
-                    prevLocalToWord.Position = randomPos;
-                    _localToWordsAccessor[entity] = prevLocalToWord;
+                    localTransform.Position = randomPos;
+                    _localTransformsAccessor[entity] = localTransform;
                 }
             }
 
@@ -173,9 +173,9 @@ namespace Systems
                 var entity = _selectedEntities[i];
                 var position = _originalPositions[i];
                 // Only the position is restored; the star keeps its rotation and scale.
-                var localTransform = _localToWordsAccessor[entity];
+                var localTransform = _localTransformsAccessor[entity];
                 localTransform.Position = position;
-                _localToWordsAccessor[entity] = localTransform;
+                _localTransformsAccessor[entity] = localTransform;
             }
 
             // Empty lists mean no gathering is active, which OnUpdate relies on.

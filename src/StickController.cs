@@ -214,9 +214,9 @@ public class StickController : MonoBehaviour, IPointerDownHandler, IPointerUpHan
     {
         // Offset divided by m_MaxDistance, so its length is 0..1 after Clump. Offset (60,80) with
         // max 100 gives (0.6,0.8). A zero m_MaxDistance divides by zero.
-        Vector2 pivot = position - m_Pivot.anchoredPosition;
-        float distance = pivot.magnitude/m_MaxDistance;
-        return pivot.normalized * distance;
+        Vector2 offset = position - m_Pivot.anchoredPosition;
+        float distance = offset.magnitude/m_MaxDistance;
+        return offset.normalized * distance;
     }
     #endregion // TRIVIAL_METHODS
 }

@@ -9,8 +9,8 @@ using UnityEngine.InputSystem;
 public class FreeLookCameraControl : MonoBehaviour, AxisState.IInputAxisProvider
 {
     [SerializeField] private CinemachineFreeLook _cinemachineFreeLook;
-    private InputAction _touc1;
-    private InputAction _touc2;
+    private InputAction _touch1;
+    private InputAction _touch2;
     private InputAction _touchPos1;
     private InputAction _touchPos2;
     private InputAction _touchDelta1;
@@ -19,8 +19,8 @@ public class FreeLookCameraControl : MonoBehaviour, AxisState.IInputAxisProvider
     private Vector2 _delta;
     private void Awake()
     {
-        _touc1 = new InputAction(type: InputActionType.Button, binding: "<Touchscreen>/touch0/press");
-        _touc2 = new InputAction(type: InputActionType.Button, binding: "<Touchscreen>/touch1/press");
+        _touch1 = new InputAction(type: InputActionType.Button, binding: "<Touchscreen>/touch0/press");
+        _touch2 = new InputAction(type: InputActionType.Button, binding: "<Touchscreen>/touch1/press");
         _touchPos1 = new InputAction(type: InputActionType.Value, binding: "<Touchscreen>/touch0/position", expectedControlType: "Vector2");
         _touchPos2 = new InputAction(type: InputActionType.Value, binding: "<Touchscreen>/touch1/position", expectedControlType: "Vector2");
         _touchDelta1 = new InputAction(type: InputActionType.Value, binding: "<Touchscreen>/touch0/delta", expectedControlType: "Vector2");
@@ -40,29 +40,29 @@ public class FreeLookCameraControl : MonoBehaviour, AxisState.IInputAxisProvider
     }
     private void OnEnable()
     {
-        _touc1.Enable();
-        _touc2.Enable();
+        _touch1.Enable();
+        _touch2.Enable();
         _touchPos1.Enable();
         _touchPos2.Enable();
         _touchDelta1.Enable();
         _touchDelta2.Enable();
-        _touc1.performed += OnTouch1Started;
-        _touc2.performed += OnTouch2Started;
-        _touc1.canceled += OnTouch1Canceled;
-        _touc2.canceled += OnTouch2Canceled;
+        _touch1.performed += OnTouch1Started;
+        _touch2.performed += OnTouch2Started;
+        _touch1.canceled += OnTouch1Canceled;
+        _touch2.canceled += OnTouch2Canceled;
     }
     private void OnDisable()
     {
-        _touc1.Disable();
-        _touc2.Disable();
+        _touch1.Disable();
+        _touch2.Disable();
         _touchPos1.Disable();
         _touchPos2.Disable();
         _touchDelta1.Disable();
         _touchDelta2.Disable();
-        _touc1.performed -= OnTouch1Started;
-        _touc2.performed -= OnTouch2Started;
-        _touc1.canceled -= OnTouch1Canceled;
-        _touc2.canceled -= OnTouch2Canceled;
+        _touch1.performed -= OnTouch1Started;
+        _touch2.performed -= OnTouch2Started;
+        _touch1.canceled -= OnTouch1Canceled;
+        _touch2.canceled -= OnTouch2Canceled;
     }
     public float GetAxisValue(int axis)
     {
@@ -81,17 +81,17 @@ public class FreeLookCameraControl : MonoBehaviour, AxisState.IInputAxisProvider
     }
     private void OnTouch1Started(InputAction.CallbackContext context)
     {
-        var contol = _touchPos1.ReadValue<Vector2>();
+        var touchPosition = _touchPos1.ReadValue<Vector2>();
         // Touches that begin on UI do not drive the camera.
-        if (!InputUtility.IsGUIOverScreenPoint(contol))
+        if (!InputUtility.IsGUIOverScreenPoint(touchPosition))
         {
             _deltaActiveAction = _touchDelta1;
         }
     }
     private void OnTouch2Started(InputAction.CallbackContext context)
     {
-        var contol = _touchPos2.ReadValue<Vector2>();
-        if (!InputUtility.IsGUIOverScreenPoint(contol))
+        var touchPosition = _touchPos2.ReadValue<Vector2>();
+        if (!InputUtility.IsGUIOverScreenPoint(touchPosition))
         {
             _deltaActiveAction = _touchDelta2;
         }

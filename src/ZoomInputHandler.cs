@@ -66,7 +66,7 @@ public class ZoomInputHandler : MonoBehaviour
 
     private void Awake()
     {
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < _touch.Length; i++)
         {
             // Copy the loop variable so each lambda captures its own slot index instead of the
             // shared counter.

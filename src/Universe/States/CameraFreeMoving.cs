@@ -33,8 +33,8 @@ namespace Universe.States
             // free flight starts from where the camera actually is.
             if (_cameraController.transform.localPosition != Vector3.zero || _cameraController.transform.localEulerAngles != Vector3.zero)
             {
-                var posEuler = _cameraController.camera.transform.GetPositionAndRotation();
-                _cameraController.viewport.transform.SetPositionAndRotation(posEuler.Pos, posEuler.Rot);
+                var posRot = _cameraController.camera.transform.GetPositionAndRotation();
+                _cameraController.viewport.transform.SetPositionAndRotation(posRot.Pos, posRot.Rot);
                 _cameraController.transform.localPosition = Vector3.zero;
                 _cameraController.camera.transform.localRotation = Quaternion.identity;
             }

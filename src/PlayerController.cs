@@ -26,9 +26,9 @@ public class PlayerController : MonoBehaviour
         float verticalAxis = UnityEngine.Input.GetAxis("Vertical");
 
         // Both axes are negated, so positive input pushes toward negative x and z.
-        Vector3 vector3 = new Vector3(-horizontalAxis, 0, -verticalAxis);
+        Vector3 movement = new Vector3(-horizontalAxis, 0, -verticalAxis);
 
-        rb.AddForce(vector3 * speed);
+        rb.AddForce(movement * speed);
 
         if (jumpRequested)
         {

@@ -54,7 +54,7 @@ public class MediaManager : MonoBehaviour
         WorldManager.OnMediaUnpivoted += OnMediaUnpivoted;
         WorldManager.OnMediaClicked += OnMediaObjectClicked;
         GameModeActivityChecker.OnGameModeActivated += BuildMediasInFrontOfCamera;
-        StarDisablerSystem.OnStarTOmediaTransformationNeed += OnStartToMediaTransformationNeed;
+        StarDisablerSystem.OnStarTOmediaTransformationNeed += OnStarToMediaTransformationNeed;
         Utility.UI.WorldText.OnClicked += BuildMediaFromText;
         CameraMoveTroughTunnel.OnEnd += HideAllActiveMedias;
     }
@@ -67,12 +67,12 @@ public class MediaManager : MonoBehaviour
         WorldManager.OnMediaUnpivoted -= OnMediaUnpivoted;
         WorldManager.OnMediaClicked -= OnMediaObjectClicked;
         GameModeActivityChecker.OnGameModeActivated -= BuildMediasInFrontOfCamera;
-        StarDisablerSystem.OnStarTOmediaTransformationNeed -= OnStartToMediaTransformationNeed;
+        StarDisablerSystem.OnStarTOmediaTransformationNeed -= OnStarToMediaTransformationNeed;
         Utility.UI.WorldText.OnClicked -= BuildMediaFromText;
         CameraMoveTroughTunnel.OnEnd -= HideAllActiveMedias;
     }
 
-    private void OnStartToMediaTransformationNeed(float3 pos)
+    private void OnStarToMediaTransformationNeed(float3 pos)
     {
         if (RuntimeData.IsMediasSwapingAnimationActive)
         {

@@ -101,10 +101,10 @@ public class WorldMediaObjectController : WorldMedia
     protected override void AdjustSize(Vector2 size)
     {
         base.AdjustSize(size);
-        float heightMinForSmoothMesh = 0.56f;
-        float heightMaxForSmoothMesh = 0.74f;
+        float ratioMinForSmoothMesh = 0.56f;
+        float ratioMaxForSmoothMesh = 0.74f;
         float currentRatio = _mediaObject.localScale.x / _mediaObject.localScale.y;
-        if(currentRatio > heightMinForSmoothMesh && currentRatio < heightMaxForSmoothMesh )
+        if(currentRatio > ratioMinForSmoothMesh && currentRatio < ratioMaxForSmoothMesh )
         {
             _meshFilter.mesh = _squareSmoothMesh;
             _meshRenderer.materials = new Material[] { _edgeMaterial, _baseMaterialInstance };

@@ -184,7 +184,7 @@ public class WorldSingleAdsManager : MonoBehaviour
             }
         }
 
-        var media1Scale = activeMedia.GetComponent<Renderer>().bounds.size;
+        var activeMediaSize = activeMedia.GetComponent<Renderer>().bounds.size;
 
         var maxX = 170f;
         var maxY = 170f;
@@ -203,7 +203,7 @@ public class WorldSingleAdsManager : MonoBehaviour
                 child.localEulerAngles = new Vector3(-90, -180, 0);
                 child.Rotate(Vector3.up, UnityEngine.Random.Range(-30, 30));
                 y += maxY;
-                z -= (media1Scale.z + maxX);
+                z -= (activeMediaSize.z + maxX);
                 maxX -= 10;
             }
         }

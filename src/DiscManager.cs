@@ -16,9 +16,9 @@ public static class DiscManager
     /// </summary>
     public static bool Load()
     {
-        var loadResult = File.Exists(Path.Combine(Application.persistentDataPath, p_MyProfile));
+        var profileFileExists = File.Exists(Path.Combine(Application.persistentDataPath, p_MyProfile));
         LoadMyProfileData();
-        return loadResult;
+        return profileFileExists;
     }
 
     public static void Save()

@@ -418,10 +418,10 @@ public class WorldMediasSwaper : MonoBehaviour
 
         Vector2 halfSize = frustumSize / 2;
 
-        var direction = UnityEngine.Random.Range(-10, 10);
+        var spreadAngle = UnityEngine.Random.Range(-10, 10);
         // Spawns on the side opposite the motion, with up to 10 degrees of random spread, so cards
         // drift into view.
-        var pos = RotateVector2(-_direction, direction);
+        var pos = RotateVector2(-_direction, spreadAngle);
 
         float multiplier;
 

@@ -88,8 +88,7 @@ public class Wheel : MonoBehaviour, IActivable
     {
         // Read in FixedUpdate so the contact matches the physics step; Update effects use the last
         // stored hit.
-        IsGrounded = _wheelCollider.GetGroundHit(out WheelHit hit);
-        _wheelHit = hit;
+        IsGrounded = _wheelCollider.GetGroundHit(out _wheelHit);
     }
 
     private void SetWheelVisuals()

@@ -863,7 +863,7 @@ namespace Player
             {
                 var video = Media<UI.AlbomVideoNonFillable>(null, "Video");
                 SceneBuilder.Set(video.gameObject.AddComponent<FeedVideoCacher>(), "_videoPlayer", video.GetComponentInChildren<VideoPlayer>(true));
-                return video.gameObject;
+                return Switched(video);
             }).GetComponent<UI.AlbomVideoNonFillable>());
 
             var owner = View<UI.ProfileShortDataViewer>(feed.gameObject, "_profileShortDataViewer", true);
@@ -1666,7 +1666,9 @@ namespace Player
         /// </summary>
         private static GameObject Switched(UI.AlbomMedia media)
         {
-            SceneBuilder.Set(media.gameObject.AddComponent<Utility.ActivityChanger>(), "_components", new Behaviour[] { media.GetComponentInChildren<RawImage>(true) });
+            var changer = media.gameObject.AddComponent<Utility.ActivityChanger>();
+            SceneBuilder.Set(changer, "_gameObjects", new GameObject[0]);
+            SceneBuilder.Set(changer, "_components", new Behaviour[] { media.GetComponentInChildren<RawImage>(true) });
             return media.gameObject;
         }
 

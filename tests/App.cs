@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Data;
@@ -15,11 +16,19 @@ public static class App
     public const string Auth = "AuthCanvas/Authenticator(Clone)/";
 
     /// <summary>
+    /// The exceptions logged since the last start.
+    /// </summary>
+    public static readonly List<string> Exceptions = new List<string>();
+
+    static App() => Application.logMessageReceived += (message, _, type) => { if (type == LogType.Exception) Exceptions.Add(message); };
+
+    /// <summary>
     /// A fresh start: nothing saved, or the profile given saved on the device.
     /// </summary>
     public static void Start(MyProfileData saved = null, bool firstRunInProcess = false)
     {
         PlayerLoopRunner.Reset();
+        Exceptions.Clear();
         DiscManager.ClearData();
         if (saved != null)
         {

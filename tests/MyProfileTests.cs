@@ -183,6 +183,7 @@ public class MyProfileTests
         App.Do("drag " + Viewer + " -400", "dragged");
         App.RunUntil(() => App.Text(Viewer + "_title") == "First");
         Assert.Equal(1, Player.Commands.Find(Viewer + "Dots/_selectedPoint").transform.GetSiblingIndex());
+        Assert.Empty(App.Exceptions);
 
         // Edit: the first media is removed, the other retitled.
         App.Click(Viewer + "_editButton");

@@ -267,6 +267,7 @@ public class WorldFeedTests
         Assert.Equal("https://example.com/Lessons", App.Text(ad + "_linkObject/_link"));
         Assert.Equal("tapped", App.Text(Viewer + "_profileShortDataViewer/_name"));
         App.RunUntil(() => Player.Commands.Show(ad + "_mediasParent").Contains("[video "));
+        Assert.Empty(App.Exceptions);
 
         App.Click(ad + "_backButton");
         App.RunUntil(() => Player.Commands.Find("Canvas/AdsFeedViewer(Clone)") == null);
